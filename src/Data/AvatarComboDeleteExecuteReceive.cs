@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class AvatarComboDeleteExecuteReceive : BaseReceive {
+    }
+}

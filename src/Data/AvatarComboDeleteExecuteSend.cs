@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class AvatarComboDeleteExecuteSend : BaseSend {
+	    public uint[] combo_id_list;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class AvatarComboGetListReceive : BaseReceive {
+	    public ComboData[] combo_list;
+	    public uint total_combo_count;
+	    public uint from;
+	    public uint count;
+    }
+}

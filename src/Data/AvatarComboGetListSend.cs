@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class AvatarComboGetListSend : BaseSend {
+	    public uint from;
+	    public uint count;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class AvatarComboGetSend : BaseSend {
+	    public uint combo_id;
+    }
+}

@@ -1,0 +1,13 @@
+/*
+ * Reply class only, with no fields beyond BaseReceive.
+ */
+using MsgPack;
+
+namespace Data
+{
+	#region レスポンスクラス
+	public class AvatarImageUploadExecuteReceive : BaseReceive
+	{
+	}
+	#endregion
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class ItemRoomGetListByCategoryReceive : BaseReceive
+    {
+        public uint user_id;
+        public string category_id;
+        public ItemData[] item_list;
+        public uint total_item_count;
+        public uint from;
+        public uint count;
+    }
+}

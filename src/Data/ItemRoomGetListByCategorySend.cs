@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class ItemRoomGetListByCategorySend : BaseSend
+    {
+        public string category_id;
+        public uint from;
+        public uint count;
+        public string sort_key = "max_created";
+        public string sort_direction = "desc";
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class ItemRoomGetMasterListReceive : BaseReceive
+    {
+        public ItemData[] item_list;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class RoomComboDeleteExecuteSend : BaseSend
+    {
+        public uint[] combo_id_list;
+    }
+}

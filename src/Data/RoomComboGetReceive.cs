@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class RoomComboGetReceive : BaseReceive
+    {
+        public ComboData combo_data;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class RoomComboGetSend : BaseSend
+    {
+        public uint combo_id;
+    }
+}

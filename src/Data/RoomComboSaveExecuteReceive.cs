@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class RoomComboSaveExecuteReceive : BaseReceive
+    {
+        public uint combo_id;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class ThemetalkAddExecuteReceive : BaseReceive
+    {
+        public ThemetalkData themetalk_data;
+    }
+}

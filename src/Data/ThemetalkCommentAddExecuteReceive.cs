@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class ThemetalkCommentAddExecuteReceive : BaseReceive
+    {
+        public CommentData comment_data;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class ThemetalkCommentGetReceive : BaseReceive
+    {
+        public CommentData[] comment_list;
+    }
+}

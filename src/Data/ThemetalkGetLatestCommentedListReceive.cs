@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class ThemetalkGetLatestCommentedListReceive : BaseReceive
+    {
+        public ThemetalkData[] themetalk_list;
+    }
+}

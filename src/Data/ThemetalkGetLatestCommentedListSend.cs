@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class ThemetalkGetLatestCommentedListSend : BaseSend
+    {
+        public uint count;
+    }
+}

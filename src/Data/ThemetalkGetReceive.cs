@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class ThemetalkGetReceive : BaseReceive
+    {
+        public ThemetalkData themetalk_data;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Data
+{
+    public class ThemetalkGetSend : BaseSend
+    {
+        public uint themetalk_id;
+    }
+}

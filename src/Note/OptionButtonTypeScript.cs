@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Note
+{
+	public class OptionButtonTypeScript : MonoBehaviour 
+	{
+		public int number;
+		public uint type;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ReasonScript : MonoBehaviour {
+	public uint reasonId;
+	public UILabel reasonLabel;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Shop
+{
+    public class DispManager : MonoBehaviour {
+	    public ShopItem[] shopItem;
+    }
+}
