@@ -8,6 +8,14 @@ namespace Common
 {
     public static class StaticManager
     {
+        /// <summary>
+        /// How a request goes out (Data.MethodAttribute).
+        /// </summary>
+        public enum SENDING_METHOD
+        {
+            WWW,
+        }
+
         public static readonly int WWW_STATUS_SUCCESS = 0;
         public static readonly int WWW_STATUS_BLOCKLIST = 21;
         public static readonly int WWW_STATUS_BLOCKLIST_LIMIT = 22;

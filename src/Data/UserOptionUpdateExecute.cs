@@ -6,6 +6,7 @@
  */
 using UnityEngine;
 using System;
+using Common;
 
 namespace Data
 {

@@ -141,10 +141,10 @@ namespace Title
 
             WWWClient client = new WWWClient(this, StaticManager.URL_USER_TRANSFER_EXECUTE, false);
             UserTransferExecuteSend request = new UserTransferExecuteSend();
-            request.transfer_code = inputTransferCode.value;
-            request.transfer_password = inputTransferPass.value;
+            request.transfer_code = uiInputTransfer0.value;
+            request.transfer_password = uiInputTransfer1.value;
             client.AddData("ssk", WWWEncryption.Base64SSK);
-            client.AddData("crypt", WWWEncryption.EncryptWWW<UserTransferExecuteSend>(request));
+            client.AddData("crypt", WWWEncryption.EncryptWWW(request));
             client.OnDone = UserTransferExecuteDone;
             client.Request();
         }

@@ -1,0 +1,179 @@
+/*
+ * The game-server stand-in. It answers the two hosts the game names (StaticManager.appServerURL
+ * and dlServerURL) inside the Player's process. The real server's RSA private key is not here, so
+ * instead of decrypting "ssk" it takes the session key from WWWEncryption.SSSK; "crypt" is
+ * decrypted with the game's own layout, unpacked into the game's Data.*Send class, and the
+ * answer is the game's Data.*Receive, packed and encrypted with WWWEncryption.EncryptWWW. Every
+ * answer is computed from the request and the store.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using Common;
+
+namespace GameServer
+{
+	public class Reply
+	{
+		public string Text;
+		public byte[] Bytes;
+		public string Error;
+		public Dictionary<string, string> Headers = new Dictionary<string, string>();
+	}
+
+	public class Session
+	{
+		public string Id;
+		public string Login;
+		public User User;
+	}
+
+	public class Context
+	{
+		public Server Server;
+		public Store Store;
+		public Session Session;
+		public User User { get { return Session != null ? Session.User : null; } }
+		public IDictionary<string, string> Fields;
+		public Reply Reply;
+
+		/// <summary>
+		/// Starts a session for the user and hands it to the client as cookies.
+		/// </summary>
+		public void StartSession(User user)
+		{
+			Session = new Session { Id = WWWEncryption.GenerateKey(), Login = WWWEncryption.GenerateKey(), User = user };
+			Server.Sessions[Session.Id] = Session;
+			Reply.Headers["SET-COOKIE"] = "clESID=" + Session.Id + "; path=/\nclLOGIN=" + Session.Login + "; path=/";
+		}
+	}
+
+	public partial class Server
+	{
+		/// <summary>
+		/// "" answers normally; "maintenance" (91), "version" (31), "tempban" (106) and "ban"
+		/// (107) answer every call with that status; "broken" answers what no client can read.
+		/// </summary>
+		public string Mode = "";
+
+		public readonly Store Store;
+		public readonly Dictionary<string, Session> Sessions = new Dictionary<string, Session>();
+
+		readonly Dictionary<string, Func<Context, byte[], object>> _routes = new Dictionary<string, Func<Context, byte[], object>>();
+		readonly MsgPack.ObjectPacker _packer = new MsgPack.ObjectPacker();
+
+		public Server(string dataFolder)
+		{
+			string here = Path.GetDirectoryName(typeof(Server).Assembly.Location);
+			Store = Store.Open(dataFolder == null ? null : Path.Combine(dataFolder, "server-store.json"), Path.Combine(here, "seed.json"));
+			AddAccountRoutes();
+		}
+
+		void On<TSend>(string path, Func<Context, TSend, object> handler)
+		{
+			_routes[path] = (context, plain) => handler(context, _packer.Unpack<TSend>(plain));
+		}
+
+		public bool Serves(string url)
+		{
+			return url.StartsWith(StaticManager.appServerURL) || url.StartsWith(StaticManager.dlServerURL);
+		}
+
+		public Reply Handle(string url, IDictionary<string, string> fields, IDictionary<string, string> headers)
+		{
+			var reply = new Reply();
+			if (url.StartsWith(StaticManager.dlServerURL))
+			{
+				return Download(url.Substring(StaticManager.dlServerURL.Length), reply);
+			}
+			// appServerURL + path + "/" + platform + "/" + version
+			string[] parts = url.Substring(StaticManager.appServerURL.Length).Split('/');
+			string path = string.Join("/", parts, 0, Math.Max(0, parts.Length - 2));
+			Func<Context, byte[], object> route;
+			if (!_routes.TryGetValue(path, out route))
+			{
+				reply.Error = "404 Not Found";
+				return reply;
+			}
+			if (Mode == "broken")
+			{
+				reply.Text = "<html>Service Unavailable</html>";
+				return reply;
+			}
+			var context = new Context { Server = this, Store = Store, Fields = fields, Reply = reply, Session = FindSession(headers) };
+			object answer = StatusOfMode() ?? route(context, Decrypt(fields["crypt"]));
+			reply.Text = WWWEncryption.EncryptWWW(answer);
+			return reply;
+		}
+
+		object StatusOfMode()
+		{
+			switch (Mode)
+			{
+				case "maintenance": return Fail(StaticManager.WWW_STATUS_MAINTENANCE, "ただいまメンテナンス中です。\n終了までしばらくお待ちください。");
+				case "version": return Fail(StaticManager.WWW_STATUS_ERR_VERSION, "新しいバージョンがあります。");
+				case "tempban": return Fail(StaticManager.WWW_STATUS_TEMPORARY_BAN, "このアカウントは一時停止されています。");
+				case "ban": return Fail(StaticManager.WWW_STATUS_BAN, "このアカウントは停止されています。");
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// An answer with only a status and a message; every reply class has both fields.
+		/// </summary>
+		public static Dictionary<string, object> Fail(int result, string message)
+		{
+			return new Dictionary<string, object> { { "result", (uint)result }, { "message", message } };
+		}
+
+		Session FindSession(IDictionary<string, string> headers)
+		{
+			string cookie;
+			if (headers == null || !headers.TryGetValue("Cookie", out cookie)) return null;
+			foreach (string part in cookie.Split(';'))
+			{
+				string[] pair = part.Trim().Split(new[] { '=' }, 2);
+				Session session;
+				if (pair.Length == 2 && pair[0] == "clESID" && Sessions.TryGetValue(pair[1], out session)) return session;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The layout of WWWEncryption: Base64(IV[32] + Rijndael-256 CBC ciphertext) under the
+		/// session key.
+		/// </summary>
+		static byte[] Decrypt(string crypt)
+		{
+			byte[] all = Convert.FromBase64String(crypt);
+			using (var rijndael = new RijndaelManaged { Mode = CipherMode.CBC, Padding = PaddingMode.PKCS7, KeySize = 256, BlockSize = 256 })
+			{
+				rijndael.Key = Encoding.UTF8.GetBytes(WWWEncryption.SSSK);
+				rijndael.IV = Sub(all, 0, 32);
+				byte[] content = Sub(all, 32, all.Length - 32);
+				using (ICryptoTransform decryptor = rijndael.CreateDecryptor())
+				{
+					return decryptor.TransformFinalBlock(content, 0, content.Length);
+				}
+			}
+		}
+
+		static byte[] Sub(byte[] bytes, int start, int length)
+		{
+			var part = new byte[length];
+			Array.Copy(bytes, start, part, 0, length);
+			return part;
+		}
+
+		/// <summary>
+		/// The download server: images are blank PNGs, anything else a placeholder bundle.
+		/// </summary>
+		Reply Download(string path, Reply reply)
+		{
+			reply.Bytes = path.EndsWith(".png") ? new UnityEngine.Texture2D(8, 8).EncodeToPNG() : new byte[0];
+			return reply;
+		}
+	}
+}

@@ -1,0 +1,49 @@
+/*
+ * Part of the game-server stand-in: the one store of everything the server keeps, in memory and
+ * in a file in the Player's data folder, first filled from seed.json.
+ */
+using System.Collections.Generic;
+using System.IO;
+using LitJson;
+
+namespace GameServer
+{
+	public class User
+	{
+		public int user_id;
+		public string owner_id;
+		public string password;
+		public string name;
+		public string transfer_code;
+		public string transfer_password;
+	}
+
+	public class Store
+	{
+		public int next_user_id;
+		public List<User> users = new List<User>();
+
+		string _path;
+
+		public static Store Open(string path, string seedPath)
+		{
+			string json = File.Exists(path) ? File.ReadAllText(path) : File.ReadAllText(seedPath);
+			Store store = JsonMapper.ToObject<Store>(json);
+			store._path = path;
+			return store;
+		}
+
+		public void Save()
+		{
+			if (_path == null) return;
+			var writer = new JsonWriter { PrettyPrint = true };
+			JsonMapper.ToJson(this, writer);
+			File.WriteAllText(_path, writer.ToString());
+		}
+
+		public User FindUser(int userId)
+		{
+			return users.Find(u => u.user_id == userId);
+		}
+	}
+}

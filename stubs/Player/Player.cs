@@ -1,0 +1,225 @@
+/*
+ * The Player: the host's part of the game, the program a user starts. It boots the engine
+ * stand-in with the game-server stand-in, loads the first scene (TitleCaution), runs frames, and
+ * takes commands one a line (see README.md). Scenes are not part of the source: the scene table
+ * below names each scene's root controllers, which the engine makes as placeholders.
+ */
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+	public class Player
+	{
+		/// <summary>
+		/// Scene name -> root controllers. LoadingManager lives in the first scene and stays.
+		/// </summary>
+		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
+		{
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager) } },
+			{ "Title", new[] { typeof(Title.Title) } },
+			{ "Error", new[] { typeof(Error.Error) } },
+		};
+
+		/// <summary>
+		/// Components a placeholder holds that the code can't name (path inside the placeholder ->
+		/// types). LoadingManager's label finds its panel through its parent.
+		/// </summary>
+		public static readonly Dictionary<string, Type[]> PrefabComponents = new Dictionary<string, Type[]>
+		{
+			{ "LoadingManager", new[] { typeof(UIPanel) } },
+		};
+
+		public readonly GameServer.Server Server;
+		readonly TextWriter _out;
+
+		public Player(string dataFolder, string serverMode, TextWriter output)
+		{
+			_out = output;
+			Directory.CreateDirectory(dataFolder);
+			string here = Path.GetDirectoryName(typeof(Player).Assembly.Location);
+			Engine.DataFolder = dataFolder;
+			Engine.ResourceFolders = new List<string> { Path.Combine(here, "Resources") };
+			Engine.Scenes = Scenes;
+			Engine.PrefabComponents = PrefabComponents;
+			Engine.Reset();
+			Server = new GameServer.Server(dataFolder) { Mode = serverMode ?? "" };
+			Engine.Web = Answer;
+		}
+
+		Engine.WebResponse Answer(Engine.WebRequest request)
+		{
+			if (!Server.Serves(request.Url))
+			{
+				return new Engine.WebResponse { Error = "Cannot resolve destination host" };
+			}
+			GameServer.Reply reply = Server.Handle(request.Url, request.Fields, request.Headers);
+			return new Engine.WebResponse { Text = reply.Text, Bytes = reply.Bytes, Error = reply.Error, Headers = reply.Headers };
+		}
+
+		public void Boot()
+		{
+			Engine.LoadScene("TitleCaution");
+			Engine.Frame();
+		}
+
+		/// <summary>
+		/// Runs one command line; false when it was quit.
+		/// </summary>
+		public bool Execute(string line)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#")) return true;
+			try
+			{
+				switch (words[0])
+				{
+					case "quit": return false;
+					case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); return true;
+					case "show": _out.Write(Show(words.Length > 1 ? line.Trim().Substring(5).Trim() : null)); return true;
+					case "scene":
+						if (words.Length == 1) _out.WriteLine(SceneManager.GetActiveScene().name);
+						else Common.CLifeSceneManager.LoadScene(words[1]);
+						break;
+					case "tap": Tap(Find(words[1])); break;
+					case "touch": Engine.Touch(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
+					case "type": Type(Find(words[1]), words.Length > 2 ? words[2] : ""); break;
+					case "call": Call(Find(words[1]), words[2]); break;
+					default: _out.WriteLine("unknown command: " + words[0]); return true;
+				}
+			}
+			catch (PlayerException e)
+			{
+				_out.WriteLine(e.Message);
+				return true;
+			}
+			Engine.Frame();
+			return true;
+		}
+
+		class PlayerException : Exception
+		{
+			public PlayerException(string message) : base(message) { }
+		}
+
+		static GameObject Find(string path)
+		{
+			GameObject go = Engine.FindPath(path);
+			if (go == null) throw new PlayerException("no object " + path);
+			return go;
+		}
+
+		void Tap(GameObject go)
+		{
+			if (LockInputManager.SharedInstance.IsLock) throw new PlayerException("input is locked");
+			if (!go.activeInHierarchy) throw new PlayerException(go.name + " is not active");
+			if (!UITap.Click(go)) _out.WriteLine(go.name + " is disabled");
+		}
+
+		static void Type(GameObject go, string text)
+		{
+			UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
+			if (input == null) throw new PlayerException(go.name + " has no UIInput");
+			input.value = text;
+			input.Submit();
+		}
+
+		/// <summary>
+		/// call PATH METHOD [ARGS]: the first component on the object with that method gets it,
+		/// with the arguments (split on spaces) converted to its parameter types.
+		/// </summary>
+		void Call(GameObject go, string rest)
+		{
+			string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			foreach (Component component in go.GetComponents<Component>())
+			{
+				MethodInfo method = null;
+				for (System.Type t = component.GetType(); t != null && method == null; t = t.BaseType)
+				{
+					method = t.GetMethods(flags | BindingFlags.DeclaredOnly)
+						.FirstOrDefault(m => m.Name == words[0] && m.GetParameters().Length >= words.Length - 1
+							&& m.GetParameters().Skip(words.Length - 1).All(p => p.IsOptional));
+				}
+				if (method == null) continue;
+				ParameterInfo[] parameters = method.GetParameters();
+				object[] args = parameters.Select((p, i) => i + 1 < words.Length
+					? Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
+				try
+				{
+					method.Invoke(component, args);
+				}
+				catch (TargetInvocationException e)
+				{
+					_out.WriteLine(e.InnerException);
+				}
+				return;
+			}
+			throw new PlayerException(go.name + " has no method " + words[0]);
+		}
+
+		/// <summary>
+		/// The screen: the active hierarchy with components, label texts, sprite names and input
+		/// values, from the roots or from PATH down.
+		/// </summary>
+		public string Show(string path = null)
+		{
+			var text = new StringBuilder();
+			if (path != null) Describe(Find(path), 0, text);
+			else foreach (GameObject root in Engine.RootObjects()) Describe(root, 0, text);
+			return text.ToString();
+		}
+
+		static void Describe(GameObject go, int depth, StringBuilder text)
+		{
+			if (!go.activeInHierarchy) return;
+			text.Append(' ', depth * 2).Append(go.name);
+			Component[] components = go.GetComponents<Component>().Where(c => !(c is Transform)).ToArray();
+			if (components.Length > 0) text.Append(" [").Append(string.Join(", ", components.Select(c => c.GetType().Name))).Append(']');
+			foreach (Component c in components)
+			{
+				if (c is UILabel && !string.IsNullOrEmpty(((UILabel)c).text)) text.Append(" \"").Append(((UILabel)c).text.Replace("\n", "\\n")).Append('"');
+				if (c is UISprite && !string.IsNullOrEmpty(((UISprite)c).spriteName)) text.Append(" sprite=").Append(((UISprite)c).spriteName);
+				if (c is UI2DSprite && ((UI2DSprite)c).sprite2D != null) text.Append(" sprite=").Append(((UI2DSprite)c).sprite2D.name);
+				if (c is UIInput) text.Append(" value=\"").Append(((UIInput)c).value).Append('"');
+				if (c is UIToggle) text.Append(((UIToggle)c).value ? " (on)" : " (off)");
+				if (c is UIButton && !((UIButton)c).isEnabled) text.Append(" (disabled)");
+			}
+			text.Append('\n');
+			foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, text);
+		}
+	}
+
+	public static class Program
+	{
+		/// <summary>
+		/// mono Player.exe [--data DIR] [--server-mode MODE]
+		/// </summary>
+		public static int Main(string[] args)
+		{
+			string data = "player-data";
+			string mode = "";
+			for (int i = 0; i + 1 < args.Length; i += 2)
+			{
+				if (args[i] == "--data") data = args[i + 1];
+				else if (args[i] == "--server-mode") mode = args[i + 1];
+			}
+			var player = new Player(Path.GetFullPath(data), mode, Console.Out);
+			player.Boot();
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				Console.WriteLine("> " + line);
+				if (!player.Execute(line)) break;
+			}
+			return 0;
+		}
+	}
+}
