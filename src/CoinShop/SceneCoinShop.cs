@@ -84,7 +84,7 @@ namespace CoinShop {
         void _OnClickHeaderBackButton() {
             Debug.Log("シーン遷移");
 
-            SingletonMonoBehaviour<LoadingManager>.Instance?.FadeIn(TorveVanSceneManager.LoadPrevScene);
+            SingletonMonoBehaviour<LoadingManager>.Instance?.FadeIn(CLifeSceneManager.LoadPrevScene);
         }
 
         void _OnClickHeaderHelpButton() {

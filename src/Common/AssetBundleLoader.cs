@@ -66,7 +66,7 @@ namespace Common {
                                 AllAssetUnload();
                                 Caching.CleanCache();
                                 SingletonMonoBehaviour<LoadingManager>.Instance.FadeIn(() => {
-                                    TorveVanSceneManager.LoadScene("Title");
+                                    CLifeSceneManager.LoadScene("Title");
                                     m_popError = null;
                                 });
                             };
@@ -95,7 +95,7 @@ namespace Common {
             var p = Popup.Show("通信タイムアウト。\nタイトル画面に戻ります。", PopupType.OK);
             p.OnClickOk += () => {
                 SingletonMonoBehaviour<LoadingManager>.Instance.FadeIn(() => {
-                    TorveVanSceneManager.LoadScene("Title");
+                    CLifeSceneManager.LoadScene("Title");
                     Caching.CleanCache();
                 });
             };

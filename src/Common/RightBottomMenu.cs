@@ -218,7 +218,7 @@ namespace Common
 			popup.OnClickOk += () =>
 			{
 				SingletonMonoBehaviour<LoadingManager>.Instance.FadeIn(() => {
-					TorveVanSceneManager.LoadScene("Title");
+					CLifeSceneManager.LoadScene("Title");
 				});
 			};
 		}

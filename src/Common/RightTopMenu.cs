@@ -107,7 +107,7 @@ namespace Common
 			// is shown.
 			SingletonMonoBehaviour<LoadingManager>.Instance.FadeIn(() =>
 			{
-				TorveVanSceneManager.LoadScene(sceneName);
+				CLifeSceneManager.LoadScene(sceneName);
 			});
 		}
 	}

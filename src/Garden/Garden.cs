@@ -1720,7 +1720,7 @@ namespace Garden
 			// The scene loads only after the loading fade has covered the screen.
 			Common.LoadingManager.Instance.FadeIn(() =>
 			{
-				Common.TorveVanSceneManager.LoadScene( sceneName );
+				Common.CLifeSceneManager.LoadScene( sceneName );
 			});
 		}
 
@@ -2816,7 +2816,7 @@ namespace Garden
 			// Uses the same fade-then-load pattern as _LoadScene to open the omikuji scene.
 			Common.LoadingManager.Instance.FadeIn(() =>
 			{
-				Common.TorveVanSceneManager.LoadScene("Omikuji");
+				Common.CLifeSceneManager.LoadScene("Omikuji");
 			});
 		}
 	} // class

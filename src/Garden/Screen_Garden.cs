@@ -358,7 +358,7 @@ namespace Garden
                 Common.Popup errorPopup = Common.Popup.Show("エラーが発生しました。\nタイトル画面に戻ります。", Common.PopupType.OK);
                 errorPopup.OnClickOk += delegate() {
                     LoadingManager.Instance.FadeIn(delegate() {
-                        TorveVanSceneManager.LoadScene("Title");
+                        CLifeSceneManager.LoadScene("Title");
                     });
                 };
                 return;
@@ -515,7 +515,7 @@ namespace Garden
         {
             // フェードイン→フェードアウトコールバックで、ローカル動物島に移動
             LoadingManager.Instance.FadeIn(delegate() {
-                TorveVanSceneManager.LoadScene("Garden");
+                CLifeSceneManager.LoadScene("Garden");
             });
         }
 
@@ -684,7 +684,7 @@ namespace Garden
                 Common.Popup errorPopup = Common.Popup.Show("エラーが発生しました。\nタイトルに戻ります。", Common.PopupType.OK);
                 errorPopup.OnClickOk += delegate() {
                     LoadingManager.Instance.FadeIn(delegate() {
-                        TorveVanSceneManager.LoadScene("Title");
+                        CLifeSceneManager.LoadScene("Title");
                     });
                 };
                 return;
@@ -814,7 +814,7 @@ namespace Garden
 
             // マイルームに移動
             LoadingManager.Instance.FadeIn(delegate() {
-                TorveVanSceneManager.LoadScene("Room");
+                CLifeSceneManager.LoadScene("Room");
             });
         }
         /// <summary>
@@ -850,7 +850,7 @@ namespace Garden
 
             // 移動してきたら、潜水艇を消す演出を開始
             LoadingManager.Instance.FadeIn(delegate() {
-                TorveVanSceneManager.LoadScene("EventDig");
+                CLifeSceneManager.LoadScene("EventDig");
             });
         }
 
@@ -884,7 +884,7 @@ namespace Garden
                     Common.Popup errorPopup = Common.Popup.Show("エラーが発生しました。\nタイトル画面に戻ります。", Common.PopupType.OK);
                     errorPopup.OnClickOk += delegate() {
                         LoadingManager.Instance.FadeIn(delegate() {
-                            TorveVanSceneManager.LoadScene("Title");
+                            CLifeSceneManager.LoadScene("Title");
                         });
                     };
                 }
@@ -995,7 +995,7 @@ namespace Garden
                     Common.Popup popup = Common.Popup.Show("エラーが発生しました。\nタイトル画面に戻ります。", PopupType.OK);
                     popup.OnClickOk += delegate() {
                         LoadingManager.Instance.FadeIn(delegate() {
-                            TorveVanSceneManager.LoadScene("Title");
+                            CLifeSceneManager.LoadScene("Title");
                         });
                     };
                     yield break;
@@ -1026,7 +1026,7 @@ namespace Garden
         {
             // おみくじに移動
             LoadingManager.Instance.FadeIn(delegate() {
-                TorveVanSceneManager.LoadScene("Omikuji");
+                CLifeSceneManager.LoadScene("Omikuji");
             });
         }
 
@@ -1037,7 +1037,7 @@ namespace Garden
         {
             // ダイエットに移動
             LoadingManager.Instance.FadeIn(delegate() {
-                TorveVanSceneManager.LoadScene("Diet");
+                CLifeSceneManager.LoadScene("Diet");
             });
         }
 
@@ -1101,7 +1101,7 @@ namespace Garden
             {
                 StaticManager.roomUserId = StaticManager.userID;
                 LoadingManager.Instance.FadeIn(delegate() {
-                    TorveVanSceneManager.LoadScene("Room");
+                    CLifeSceneManager.LoadScene("Room");
                 });
                 return;
             }
@@ -1110,7 +1110,7 @@ namespace Garden
             Common.Popup popup = Common.Popup.Show(message + "\n\n[error_code=" + result.ToString() + "]", Common.PopupType.OK);
             popup.OnClickOk += delegate() {
                 LoadingManager.Instance.FadeIn(delegate() {
-                    TorveVanSceneManager.LoadScene("Title");
+                    CLifeSceneManager.LoadScene("Title");
                 });
             };
         }

@@ -105,7 +105,7 @@ namespace Regist {
 				//エラーポップアップ
 				Common.Popup popup = Common.Popup.Show(root.message, Common.PopupType.OK, 100, -5);
 				popup.OnClickOk += () => {
-					Common.TorveVanSceneManager.LoadScene("Title");
+					Common.CLifeSceneManager.LoadScene("Title");
 				};
 			}
 		}

@@ -1,0 +1,62 @@
+namespace Common
+{
+	/// <summary>
+	/// Which screen the menu (MenuManager) is shown on.
+	/// </summary>
+	public enum MenuType
+	{
+		Home,
+		MyRoom,
+		FriendRoom,
+		MyGarden,
+		FriendGarden,
+		Play,
+	}
+
+	/// <summary>
+	/// Kind of the running event (event_type of the menu's global state).
+	/// </summary>
+	public enum RunningEventType
+	{
+		Claming = 1,
+		Synthesis = 2,
+	}
+
+	/// <summary>
+	/// Which screen an exchange popup serves; also part of its prefab's path.
+	/// </summary>
+	public enum BuyItemPopupType
+	{
+		CoinShop,
+		SystemTrade,
+	}
+
+	/// <summary>
+	/// Which screen a price button serves; also part of its prefab's path.
+	/// </summary>
+	public enum PriceButtonType
+	{
+		CoinShop,
+		SystemTrade,
+	}
+
+	/// <summary>
+	/// Repeat interval of a local notification.
+	/// </summary>
+	public enum LocalNotificationInterval
+	{
+		Week,
+		Day,
+		Hour,
+		Minute,
+		Second,
+	}
+
+	/// <summary>
+	/// How the share sheet offers a screenshot.
+	/// </summary>
+	public enum ShareSpriteSNSType
+	{
+		ShowAll,
+	}
+}
