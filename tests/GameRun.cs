@@ -29,6 +29,17 @@ namespace Tests
 			Player.Boot();
 		}
 
+		/// <summary>
+		/// Logs in as the seed account from Title, as a player who took it over would.
+		/// </summary>
+		public void LogIn()
+		{
+			PlayerPrefs.SetString("PASSWORD", "seedpass0001");
+			PlayerPrefs.SetString("OWNERID", Encryption.EncryptString("seedowner0001"));
+			Encryption.ClearKey();
+			Do("wait 3", "call Title OnTouchScreen", "wait 3");
+		}
+
 		public void Do(params string[] lines)
 		{
 			foreach (string line in lines) Player.Execute(line);

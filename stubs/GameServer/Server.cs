@@ -68,7 +68,11 @@ namespace GameServer
 		{
 			string here = Path.GetDirectoryName(typeof(Server).Assembly.Location);
 			Store = Store.Open(dataFolder == null ? null : Path.Combine(dataFolder, "server-store.json"), Path.Combine(here, "seed.json"));
-			AddAccountRoutes();
+			// Each area of the server (a partial file) adds its routes in a method named Add...Routes.
+			foreach (var method in typeof(Server).GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+			{
+				if (method.Name.StartsWith("Add") && method.Name.EndsWith("Routes")) method.Invoke(this, null);
+			}
 		}
 
 		void On<TSend>(string path, Func<Context, TSend, object> handler)

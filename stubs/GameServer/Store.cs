@@ -18,7 +18,11 @@ namespace GameServer
 		public string transfer_password;
 	}
 
-	public class Store
+	/// <summary>
+	/// Each area of the server adds its own records in a partial file, and its seed data in a
+	/// seed*.json file beside seed.json.
+	/// </summary>
+	public partial class Store
 	{
 		public int next_user_id;
 		public List<User> users = new List<User>();
@@ -27,10 +31,22 @@ namespace GameServer
 
 		public static Store Open(string path, string seedPath)
 		{
-			string json = File.Exists(path) ? File.ReadAllText(path) : File.ReadAllText(seedPath);
+			string json = File.Exists(path) ? File.ReadAllText(path) : Seed(Path.GetDirectoryName(seedPath));
 			Store store = JsonMapper.ToObject<Store>(json);
 			store._path = path;
 			return store;
+		}
+
+		static string Seed(string folder)
+		{
+			var all = new JsonData();
+			all.SetJsonType(JsonType.Object);
+			foreach (string file in Directory.GetFiles(folder, "seed*.json"))
+			{
+				JsonData part = JsonMapper.ToObject(File.ReadAllText(file));
+				foreach (string key in part.Keys) all[key] = part[key];
+			}
+			return all.ToJson();
 		}
 
 		public void Save()
