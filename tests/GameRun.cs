@@ -34,9 +34,9 @@ namespace Tests
 		/// </summary>
 		public void LogIn()
 		{
+			Encryption.ClearKey();
 			PlayerPrefs.SetString("PASSWORD", "seedpass0001");
 			PlayerPrefs.SetString("OWNERID", Encryption.EncryptString("seedowner0001"));
-			Encryption.ClearKey();
 			Do("wait 3", "call Title OnTouchScreen", "wait 3");
 		}
 
