@@ -16,6 +16,11 @@ namespace GameServer
 		public string name;
 		public string transfer_code;
 		public string transfer_password;
+		/// <summary>
+		/// The profile user/get answers; user_id, name and the flags that depend on who asks are
+		/// filled in when it is sent.
+		/// </summary>
+		public Data.UserData profile = new Data.UserData();
 	}
 
 	/// <summary>

@@ -1,0 +1,34 @@
+/*
+ * Part of the game-server stand-in: a player's profile.
+ */
+using Data;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		const int STATUS_NO_USER = 3;
+
+		void AddUserRoutes()
+		{
+			On<UserGetSend>("user/get", (context, send) =>
+			{
+				User user = Store.FindUser((int)send.user_id);
+				if (user == null) return Fail(STATUS_NO_USER, "ユーザーが見つかりません。");
+				return new UserGetReceive { user_id = send.user_id, user_data = UserDataFor(user, context.User) };
+			});
+		}
+
+		/// <summary>
+		/// The user's profile as the viewer sees it.
+		/// </summary>
+		public UserData UserDataFor(User user, User viewer)
+		{
+			UserData data = (UserData)user.profile.GetType().GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(user.profile, null);
+			data.user_id = (uint)user.user_id;
+			data.name = user.name;
+			data.self_flag = viewer != null && viewer.user_id == user.user_id ? 1u : 0u;
+			return data;
+		}
+	}
+}
