@@ -162,8 +162,8 @@ namespace Common.Purchase
 
 		private void _Refresh(bool bRequest, Action didUpdate)
 		{
-			GetScript<UILabel>("LabelGem").text = GemText;
-			GetScript<UILabel>("LabelCoin").text = Coin.ToString("N0");
+			GetScript<UILabel>("Gem/LabelGem").text = GemText;
+			GetScript<UILabel>("Coin/LabelCoin").text = Coin.ToString("N0");
 			if (DidUpdateWalletData != null) DidUpdateWalletData();
 			if (bRequest)
 			{
