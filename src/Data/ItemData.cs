@@ -25,7 +25,7 @@ namespace Data
 		public uint direction_count;
 		public int position_x;
 		public int position_y;
-		public string tweak_code;
+		public uint tweak_code;
 		public uint multi_image_flag;
 		public uint horizontal_flip_flag;
 		public uint stack_type;
