@@ -304,7 +304,7 @@ namespace Regist
     public void RequestRegistGetItemAvatarList(WWW www){
       registIndexReceive = WWWEncryption.DecryptWWW<RegistIndexReceive>(www.text);
 
-      if((ulong)registIndexReceive.result == StaticManager.WWW_STATUS_SUCCESS){
+      if(registIndexReceive.result == StaticManager.WWW_STATUS_SUCCESS){
         tmpPassword = WWWEncryption.GenerateKey();
 
         //次の通信
@@ -324,7 +324,7 @@ namespace Regist
     public void GetRegistGetItemAvatarList(WWW www){
       RegistGetItemAvatarListReceive registGetItemAvatarListReceive = WWWEncryption.DecryptWWW<RegistGetItemAvatarListReceive>(www.text);
 
-      if((ulong)registGetItemAvatarListReceive.result == StaticManager.WWW_STATUS_SUCCESS){
+      if(registGetItemAvatarListReceive.result == StaticManager.WWW_STATUS_SUCCESS){
         setItemList = registGetItemAvatarListReceive.set_item_list;
 
         for (int i = 0; i < setItemList.Length; i++) {
@@ -419,7 +419,7 @@ namespace Regist
     public void RegistEnd(WWW www){
       RegistDataExecuteReceive registDataExecuteReceive = WWWEncryption.DecryptWWW<RegistDataExecuteReceive>(www.text);
 
-      if((ulong)registDataExecuteReceive.result == StaticManager.WWW_STATUS_SUCCESS)
+      if(registDataExecuteReceive.result == StaticManager.WWW_STATUS_SUCCESS)
       {
         //PlayerPrefsに保存
         PlayerPrefs.SetString("PASSWORD", tmpPassword);
@@ -1901,7 +1901,7 @@ namespace Regist
     private void CheckLoginExecuteBeforeWater (WWW www){
       LoginExecuteReceive loginExecuteReceive = WWWEncryption.DecryptWWW<LoginExecuteReceive>(www.text);
 
-      if((ulong)loginExecuteReceive.result == StaticManager.WWW_STATUS_SUCCESS)
+      if(loginExecuteReceive.result == StaticManager.WWW_STATUS_SUCCESS)
       {
         //ログインExecuteで取得した共通項目を登録
         StaticManager.timeout =  loginExecuteReceive.timeout;
@@ -1935,7 +1935,7 @@ namespace Regist
     private void GetTutorialGardenGetWaterCandidateList(WWW www){
       TutorialGardenGetWaterCandidateListReceive receive = WWWEncryption.DecryptWWW<TutorialGardenGetWaterCandidateListReceive>(www.text);
 
-      if((ulong)receive.result == StaticManager.WWW_STATUS_SUCCESS)
+      if(receive.result == StaticManager.WWW_STATUS_SUCCESS)
       {
         getUserImageListCompleteFlag = true;
         if(receive.user_image_list.Length > 0){
@@ -2015,7 +2015,7 @@ namespace Regist
       Debug.Log ("www.text" + www.text);
       TutorialGardenBatchWaterExecuteReceive receive = WWWEncryption.DecryptWWW<TutorialGardenBatchWaterExecuteReceive>(www.text);
 
-      if((ulong)receive.result == StaticManager.WWW_STATUS_SUCCESS)
+      if(receive.result == StaticManager.WWW_STATUS_SUCCESS)
       {
         waterNum += 1;
         userImageGridForWater0.gameObject.SetActive(false);
