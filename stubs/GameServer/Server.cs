@@ -107,7 +107,7 @@ namespace GameServer
 				return reply;
 			}
 			var context = new Context { Server = this, Store = Store, Fields = fields, Reply = reply, Session = FindSession(headers) };
-			object answer = StatusOfMode() ?? route(context, Decrypt(fields["crypt"]));
+			object answer = StatusOfMode() ?? route(context, fields.ContainsKey("crypt") ? Decrypt(fields["crypt"]) : null);
 			reply.Text = WWWEncryption.EncryptWWW(answer);
 			return reply;
 		}

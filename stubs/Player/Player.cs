@@ -26,6 +26,7 @@ namespace Player
 			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager) } },
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
+			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
 		};
 
 		/// <summary>
