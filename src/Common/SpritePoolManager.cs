@@ -31,7 +31,7 @@ namespace Common
 			}
 		}
 
-		void Start()
+		void Awake()
 		{
 			Debug.Log("[SpritePoolManager.Start]");
 

@@ -11,7 +11,7 @@ namespace Player
 {
 	public class RegistSceneData : MonoBehaviour
 	{
-		const int Balloons = 4, WaterCandidates = 10;
+		const int Balloons = 4, WaterCandidates = 10, ColorGrids = 3, ColorsPerGrid = 8;
 
 		void Awake()
 		{
@@ -42,6 +42,23 @@ namespace Player
 				var picture = new GameObject("Sprite").AddComponent<UI2DSprite>();
 				picture.transform.SetParent(cell.transform, false);
 				regist.userImageSpriteList[i] = picture;
+			}
+
+			PartsColorPallet palette = regist.pCP;
+			palette.rCS = regist;
+			palette.grids = new GameObject[ColorGrids];
+			palette.colorButton = new UIButton[ColorGrids * ColorsPerGrid];
+			for (int g = 0; g < ColorGrids; g++)
+			{
+				palette.grids[g] = new GameObject("ColorGrid" + g);
+				palette.grids[g].transform.SetParent(palette.uIScrollView.transform, false);
+				for (int c = 0; c < ColorsPerGrid; c++)
+				{
+					var button = new GameObject("ColorButton" + (g * ColorsPerGrid + c));
+					button.transform.SetParent(palette.grids[g].transform, false);
+					button.AddComponent<ColorPalletButton>().colorNum = (uint)(g * ColorsPerGrid + c);
+					palette.colorButton[g * ColorsPerGrid + c] = button.AddComponent<UIButton>();
+				}
 			}
 
 			TypewriterEffectControl opening = regist.tEC;
