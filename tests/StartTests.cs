@@ -38,7 +38,7 @@ namespace Tests
 				Assert.Contains("lb [UILabel] \"Loading\"", run.Screen("Title"));
 				Assert.Contains("_label [UILabel] \"", run.Screen("LoadingManager"));
 				run.Do("wait 3");
-				Assert.Contains("Scene 'Regist' is not in the build", run.Output.ToString());
+				Assert.Equal("Regist", run.Scene);
 			}
 		}
 

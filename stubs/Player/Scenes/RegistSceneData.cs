@@ -44,6 +44,10 @@ namespace Player
 				regist.userImageSpriteList[i] = picture;
 			}
 
+			regist.dSC.rCS = regist;
+			regist.dSC.setDisps = new[] { regist.setDisp0, regist.setDisp1 };
+			regist.dSC.itemDisps = new[] { regist.itemDisp0, regist.itemDisp1, regist.itemDisp2, regist.itemDisp3 };
+
 			PartsColorPallet palette = regist.pCP;
 			palette.rCS = regist;
 			palette.grids = new GameObject[ColorGrids];
