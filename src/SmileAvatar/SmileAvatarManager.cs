@@ -15,6 +15,13 @@ namespace SmileAvatar
 	public class SmileAvatarManager : MonoBehaviour, IPoolReceiver 
 	{
 		/// <summary>
+		/// Named values callers pass to InitSmileAvatar and MotionChange.
+		/// </summary>
+		public enum Angle { ANGLE_DEFAULT = 0 }
+		public enum Biginner { BIGINNER_FALSE = 0, BIGINNER_TRUE = 1 }
+		public enum MOTION_IDX { MOTION_MOVE = SmileAvatarDefine.MOTION_WALK }
+
+		/// <summary>
 		/// アバターロード完了アクション
 		/// </summary>
 		public Action					AvatarLoadComp;
