@@ -394,7 +394,7 @@ namespace Profile
                 yield return null;
             }
 
-            using (WWW www = new WWW(Common.StaticManager.GetAvatarImageURL(filename)))
+            using (WWW www = new WWW(Common.StaticManager.GetAvatarImageURL(filename, 0)))
             {
                 yield return www;
 

@@ -324,7 +324,7 @@ namespace Report {
 		}
 
 		public void SetZ(float z) {
-			Common.TransformExt.SetLocalPositionZ(root.transform, z);
+			root.transform.SetLocalPositionZ(z);
 		}
 
 		//理由選択処理

@@ -1,0 +1,9 @@
+namespace Data
+{
+	/// <summary>
+	/// The update_list of the generic *_update/execute requests; the areas that send one add the fields they set.
+	/// </summary>
+	public class UpdateList
+	{
+	}
+}

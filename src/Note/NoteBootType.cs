@@ -1,0 +1,15 @@
+namespace Note
+{
+	/// <summary>
+	/// What started the Note scene (INoteParam.BootType).
+	/// </summary>
+	public enum NoteBootType
+	{
+		Normal,
+		Closet,
+		Room,
+		Omikuji,
+		Diet,
+		StepCount,
+	}
+}
