@@ -91,7 +91,11 @@ namespace Player
 					case "tap": Tap(Find(words[1])); break;
 					case "touch": Engine.Touch(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
 					case "type": Type(Find(words[1]), words.Length > 2 ? words[2] : ""); break;
-					case "call": Call(Find(words[1]), words[2]); break;
+					case "call":
+						System.Type type = Engine.FindPath(words[1]) == null ? typeof(Common.StaticManager).Assembly.GetType(words[1]) : null;
+						if (type != null) CallStatic(type, words[2]);
+						else Call(Find(words[1]), words[2]);
+						break;
 					default: _out.WriteLine("unknown command: " + words[0]); return true;
 				}
 			}
@@ -132,6 +136,19 @@ namespace Player
 		}
 
 		/// <summary>
+		/// call TYPE METHOD [ARGS]: a public static method of a game class (a popup's Show, for the
+		/// popups whose callers are not in the build), when no object has that path.
+		/// </summary>
+		void CallStatic(System.Type type, string rest)
+		{
+			string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			MethodInfo method = type.GetMethods(BindingFlags.Static | BindingFlags.Public).FirstOrDefault(m => m.Name == words[0]
+				&& m.GetParameters().Length >= words.Length - 1 && m.GetParameters().Skip(words.Length - 1).All(p => p.IsOptional));
+			if (method == null) throw new PlayerException(type.Name + " has no static method " + words[0]);
+			Invoke(method, null, words);
+		}
+
+		/// <summary>
 		/// call PATH METHOD [ARGS]: the first component on the object with that method gets it,
 		/// with the arguments (split on spaces) converted to its parameter types.
 		/// </summary>
@@ -149,20 +166,25 @@ namespace Player
 							&& m.GetParameters().Skip(words.Length - 1).All(p => p.IsOptional));
 				}
 				if (method == null) continue;
-				ParameterInfo[] parameters = method.GetParameters();
-				object[] args = parameters.Select((p, i) => i + 1 < words.Length
-					? Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
-				try
-				{
-					method.Invoke(component, args);
-				}
-				catch (TargetInvocationException e)
-				{
-					_out.WriteLine(e.InnerException);
-				}
+				Invoke(method, component, words);
 				return;
 			}
 			throw new PlayerException(go.name + " has no method " + words[0]);
+		}
+
+		void Invoke(MethodInfo method, object target, string[] words)
+		{
+			ParameterInfo[] parameters = method.GetParameters();
+			object[] args = parameters.Select((p, i) => i + 1 < words.Length
+				? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+			try
+			{
+				method.Invoke(target, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				_out.WriteLine(e.InnerException);
+			}
 		}
 
 		/// <summary>
