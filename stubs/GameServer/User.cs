@@ -28,6 +28,7 @@ namespace GameServer
 			data.user_id = (uint)user.user_id;
 			data.name = user.name;
 			data.self_flag = viewer != null && viewer.user_id == user.user_id ? 1u : 0u;
+			FillViewerFields(data, user, viewer);
 			return data;
 		}
 	}

@@ -35,6 +35,10 @@ namespace Player
 		public static readonly Dictionary<string, Type[]> PrefabComponents = new Dictionary<string, Type[]>
 		{
 			{ "LoadingManager", new[] { typeof(UIPanel) } },
+			{ "ProfileAvatar", new[] { typeof(ProfilePrefabData) } },
+			{ "PanelEdit", new[] { typeof(ProfilePrefabData) } },
+			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
+			{ "Report", new[] { typeof(ProfilePrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;

@@ -1,0 +1,70 @@
+/*
+ * Stand-in for the inspector data of the Profile and Report prefabs, which are not part of the
+ * source: the button and row arrays they fill (hobby sprites and check boxes, the age, job and
+ * blood-type pickers, the report reasons) and the fades' On Finished calls. Button On Click
+ * wiring is left to the Player's `call` and `tap` commands, except the report reasons, whose
+ * click hands the row itself to the popup.
+ */
+using System;
+using Profile;
+using Report;
+using UnityEngine;
+
+namespace Player
+{
+	public class ProfilePrefabData : MonoBehaviour
+	{
+		void Awake()
+		{
+			var avatar = GetComponent<ProfileAvatar>();
+			if (avatar != null)
+			{
+				avatar.hobbyList = Children<UISprite>(avatar.widgetHobby.transform, "Hobby", 10);
+				EventDelegate.Set(avatar.tweenAlphaFade.onFinished, avatar.OnFinishedFade);
+			}
+			var robo = GetComponent<ProfileRobo>();
+			if (robo != null) EventDelegate.Set(robo.tweenAlphaFade.onFinished, robo.OnFinishedFade);
+			var edit = GetComponent<ProfileEdit>();
+			if (edit != null)
+			{
+				edit.btnHobbyList = Children<UIButton>(edit.editDisp.transform, "CheckBox", 10);
+				edit.profileAgeManager.typeButtonList = Children<UIButton>(edit.profileAgeManager.transform, "Type", 3);
+				edit.profileJobManager.typeButtonList = Children<UIButton>(edit.profileJobManager.transform, "Type", 7);
+				edit.profileBloodTypeManager.typeButtonList = Children<UIButton>(edit.profileBloodTypeManager.transform, "Type", 5);
+				EventDelegate.Set(edit.profileAgeManager.tweenAlpha.onFinished, edit.profileAgeManager.OnfinishFade);
+				EventDelegate.Set(edit.profileJobManager.tweenAlpha.onFinished, edit.profileJobManager.OnfinishFade);
+				EventDelegate.Set(edit.profileBloodTypeManager.tweenAlpha.onFinished, edit.profileBloodTypeManager.OnfinishFade);
+				EventDelegate.Set(edit.tweenAlphaModal.onFinished, edit.OnFinishedModal);
+				EventDelegate.Set(edit.tweenAlphaBirth.onFinished, edit.OnFinishedBirth);
+				EventDelegate.Set(edit.tweenAlphaFriendOpen.onFinished, edit.OnFinishedFriendOpen);
+			}
+			var report = GetComponent<ReportPopup>();
+			if (report != null)
+			{
+				report.reasonScript = Children<ReasonScript>(report.reasonGrid.transform, "Reason", 8);
+				foreach (ReasonScript row in report.reasonScript)
+				{
+					row.reasonLabel = new GameObject("Label").AddComponent<UILabel>();
+					row.reasonLabel.transform.SetParent(row.transform, false);
+					var click = new EventDelegate(report, "UIButton_OnClickSetReason");
+					click.parameters[0].obj = row;
+					row.gameObject.AddComponent<UIButton>().onClick.Add(click);
+				}
+				EventDelegate.Set(report.fadeSprite.GetComponent<TweenAlpha>().onFinished, report.OnFinishedFade);
+				EventDelegate.Set(report.menuFadeSprite.GetComponent<TweenAlpha>().onFinished, report.MenuOnFinishFade);
+			}
+		}
+
+		static T[] Children<T>(Transform parent, string name, int count) where T : Component
+		{
+			var list = new T[count];
+			for (int i = 0; i < count; i++)
+			{
+				var child = new GameObject(name + i);
+				child.transform.SetParent(parent, false);
+				list[i] = child.AddComponent<T>();
+			}
+			return list;
+		}
+	}
+}
