@@ -5,7 +5,7 @@
  * wiring is left to the Player's `call` and `tap` commands, except the report reasons, whose
  * click hands the row itself to the popup.
  */
-using System;
+using System.Linq;
 using Profile;
 using Report;
 using UnityEngine;
@@ -16,17 +16,23 @@ namespace Player
 	{
 		void Awake()
 		{
-			var avatar = GetComponent<ProfileAvatar>();
+			var avatar = Own<ProfileAvatar>();
 			if (avatar != null)
 			{
+				avatar.profileEdit = Drop(avatar.profileEdit);
 				avatar.hobbyList = Children<UISprite>(avatar.widgetHobby.transform, "Hobby", 10);
 				EventDelegate.Set(avatar.tweenAlphaFade.onFinished, avatar.OnFinishedFade);
 			}
-			var robo = GetComponent<ProfileRobo>();
-			if (robo != null) EventDelegate.Set(robo.tweenAlphaFade.onFinished, robo.OnFinishedFade);
-			var edit = GetComponent<ProfileEdit>();
+			var robo = Own<ProfileRobo>();
+			if (robo != null)
+			{
+				robo.profileEdit = Drop(robo.profileEdit);
+				EventDelegate.Set(robo.tweenAlphaFade.onFinished, robo.OnFinishedFade);
+			}
+			var edit = Own<ProfileEdit>();
 			if (edit != null)
 			{
+				edit.profileAvatar = Drop(edit.profileAvatar);
 				edit.btnHobbyList = Children<UIButton>(edit.editDisp.transform, "CheckBox", 10);
 				edit.profileAgeManager.typeButtonList = Children<UIButton>(edit.profileAgeManager.transform, "Type", 3);
 				edit.profileJobManager.typeButtonList = Children<UIButton>(edit.profileJobManager.transform, "Type", 7);
@@ -38,7 +44,7 @@ namespace Player
 				EventDelegate.Set(edit.tweenAlphaBirth.onFinished, edit.OnFinishedBirth);
 				EventDelegate.Set(edit.tweenAlphaFriendOpen.onFinished, edit.OnFinishedFriendOpen);
 			}
-			var report = GetComponent<ReportPopup>();
+			var report = Own<ReportPopup>();
 			if (report != null)
 			{
 				report.reasonScript = Children<ReasonScript>(report.reasonGrid.transform, "Reason", 8);
@@ -53,6 +59,21 @@ namespace Player
 				EventDelegate.Set(report.fadeSprite.GetComponent<TweenAlpha>().onFinished, report.OnFinishedFade);
 				EventDelegate.Set(report.menuFadeSprite.GetComponent<TweenAlpha>().onFinished, report.MenuOnFinishFade);
 			}
+		}
+
+		// GetComponent on a placeholder would make the component; only look at what the prefab holds.
+		T Own<T>() where T : Component
+		{
+			return GetComponents<Component>().OfType<T>().FirstOrDefault();
+		}
+
+		// The other popup is joined at run time (Show sets it); the placeholder made one of its own.
+		T Drop<T>(T placeholder) where T : Component
+		{
+			if (placeholder == null || placeholder.transform.parent != transform) return placeholder;
+			placeholder.gameObject.SetActive(false);
+			Destroy(placeholder.gameObject);
+			return null;
 		}
 
 		static T[] Children<T>(Transform parent, string name, int count) where T : Component

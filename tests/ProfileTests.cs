@@ -1,0 +1,77 @@
+using System.Linq;
+using GameServer;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The profile popups and the report popup, opened as their callers do (ProfileAvatar.Show).
+	/// </summary>
+	public class ProfileTests
+	{
+		const string Sakura = "ProfileAvatar(Clone)";
+
+		static GameRun Open(uint userId)
+		{
+			var run = new GameRun();
+			run.LogIn();
+			run.Do("call Profile.ProfileAvatar Show " + userId, "wait 2");
+			return run;
+		}
+
+		[Fact]
+		public void OtherProfileMasksFieldsByVisibility()
+		{
+			using (var run = Open(1002))
+			{
+				string screen = run.Screen(Sakura);
+				Assert.Contains("labelName [UILabel] \"さくら\"", screen);
+				Assert.Contains("labelBirthdayData [UILabel] \"ひみつ\"", screen);   // friends only
+				Assert.Contains("labelAgeData [UILabel] \"ひみつ\"", screen);        // hidden
+				Assert.Contains("labelJobData [UILabel] \"会社員\"", screen);        // public
+				Assert.Contains("labelBtn1 [UILabel] \"友だち申請\"", screen);
+				Assert.DoesNotContain("error_code", run.Screen());
+				run.Player.Server.Store.friends.Add(new PairRecord { user_id = 1001, target_user_id = 1002 });
+				run.Do("call " + Sakura + " Close", "wait 2", "call Profile.ProfileAvatar Show 1002", "wait 2");
+				screen = run.Screen(Sakura);
+				Assert.Contains("labelBirthdayData [UILabel] \"4月3日\"", screen);
+				Assert.Contains("labelBtn1 [UILabel] \"１：１トーク\"", screen);
+			}
+		}
+
+		[Fact]
+		public void WaterOncePerDayAndBlockLimit()
+		{
+			using (var run = Open(1002))
+			{
+				run.Do("call " + Sakura + " OnClickWater", "wait 1");
+				Assert.Contains("さくらさんのお庭の木に\\n水やりをしました。", run.Screen());
+				run.Do("call " + Sakura + " GardenWaterExecute", "wait 1");
+				Assert.Contains("既に水やり済みです。", run.Screen());
+				Store store = run.Player.Server.Store;
+				for (int i = 0; i < Server.BLOCKLIST_MAX; i++) store.blocks.Add(new PairRecord { user_id = 1001, target_user_id = 5000 + i });
+				run.Do("call " + Sakura + " BlockExec", "wait 1");
+				Assert.Contains("ブロックリストが上限に達しているため", run.Screen());
+				Assert.False(store.Has(store.blocks, 1001, 1002));
+			}
+		}
+
+		[Fact]
+		public void ReportNeedsReasonThenSends()
+		{
+			using (var run = Open(1002))
+			{
+				run.Do("call " + Sakura + " Squeal", "wait 2", "call Report(Clone) UIButton_OnClickOk", "wait 1");
+				Assert.Contains("申告理由を選んでください", run.Screen());
+				Assert.Empty(run.Player.Server.Store.reports);
+				run.Do("call Report(Clone) UIButton_OnClickReason", "wait 2", "tap Report(Clone)/reasonGrid/Reason1", "wait 2");
+				Assert.Contains("reportReasonLabel [UILabel] \"迷惑行為・嫌がらせ\"", run.Screen("Report(Clone)"));
+				// the first OK's popup cleared the double-tap guard
+				run.Do("call Popup(Clone) UIButton_OnClickOk", "call Report(Clone) UIButton_OnClickOk", "wait 2");
+				Assert.Contains("申告が完了しました。", run.Screen());
+				ReportRecord report = run.Player.Server.Store.reports.Single();
+				Assert.Equal(new uint[] { 1002, 2, 1, 1 }, new[] { report.target_user_id, report.reason_id, report.target_type, report.primary_id });
+			}
+		}
+	}
+}
