@@ -1,4 +1,8 @@
+using System.Linq;
 using Common;
+using GameServer;
+using Regist;
+using SmileAvatar;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +16,40 @@ namespace Tests
 		static void StartRegist(GameRun run)
 		{
 			run.Do("wait 3", "call Title OnTouchScreen", "wait 4");
+		}
+
+		/// <summary>
+		/// A popup's OK, with the fade-in and fade-out ends its prefab would wire.
+		/// </summary>
+		static void Ok(GameRun run)
+		{
+			run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade");
+		}
+
+		/// <summary>
+		/// From Title through the story pages to the avatar maker, with the first set on.
+		/// </summary>
+		static void MakeAvatar(GameRun run)
+		{
+			StartRegist(run);
+			run.Do("call RegistControlScript NextButtonOnClick", "call RegistControlScript NextButtonOnClick", "wait 3");
+		}
+
+		/// <summary>
+		/// Confirms the avatar, agrees to the terms and registers under the name.
+		/// </summary>
+		static void Register(GameRun run, string name)
+		{
+			run.Do("call RegistControlScript SaveAvatar");
+			Ok(run);
+			run.Do("wait 1", "call RegistControlScript NextButtonOnClick", "wait 1", "type RegistControlScript/inputUserName " + name, "call RegistControlScript NextButtonOnClick");
+			Ok(run);
+			run.Do("wait 2");
+		}
+
+		static bool WentHome(GameRun run)
+		{
+			return run.Scene == "Home" || run.Output.ToString().Contains("Scene 'Home' is not in the build");
 		}
 
 		[Fact]
@@ -66,6 +104,90 @@ namespace Tests
 				run.Do("wait 3", "scene Regist", "wait 3");
 				Assert.Equal(1001u, StaticManager.userID);
 				Assert.Contains("Scene 'Home' is not in the build", run.Output.ToString());
+			}
+		}
+	
+
+		[Fact]
+		public void AvatarShowsPickedSetPartsColourHeightAndAngleThenIsConfirmed()
+		{
+			using (var run = new GameRun())
+			{
+				MakeAvatar(run);
+				var avatar = Object.FindObjectOfType<SmileAvatarManager>();
+				Assert.Contains("010101", avatar.itemIds);
+				run.Do("call RegistControlScript/setGrid0/SetReceipt[1] ButtonOnClick", "wait 1");
+				Assert.Contains("ガーリー", run.Screen("RegistControlScript/itemNameLabel"));
+				Assert.Contains("010102", avatar.itemIds);
+				Assert.DoesNotContain("010101", avatar.itemIds);
+				run.Do("call RegistControlScript CoordinateCategoryPanelSet 2", "call RegistControlScript/itemGrid0/ItemReceipt[2] ButtonOnClick", "wait 1",
+					"call RegistControlScript PartsColorChange 3", "call RegistControlScript PartsHeightSet 1", "tap RegistControlScript/makeAvatarPanel/angleButton");
+				Assert.Contains("め3", run.Screen("RegistControlScript/itemNameLabel"));
+				Assert.Contains("700203", avatar.itemIds);
+				Assert.Equal(new[] { 3, 1, 1 }, new[] { avatar.PartsColor.Eye, avatar.PartsPosition.Eye, avatar.AngleIdx });
+				// a mole is put on and, tapped again, taken off
+				run.Do("call RegistControlScript CoordinateCategoryPanelSet 9", "call RegistControlScript/itemGrid0/ItemReceipt[0] ButtonOnClick", "wait 1");
+				Assert.Contains("700901", avatar.itemIds);
+				run.Do("call RegistControlScript/itemGrid0/ItemReceipt[0] ButtonOnClick", "wait 1");
+				Assert.DoesNotContain("700901", avatar.itemIds);
+
+				run.Do("call RegistControlScript SaveAvatar");
+				Assert.Contains("このアバターで始めます。", run.Screen("Popup(Clone)"));
+				Ok(run);
+				run.Do("wait 1");
+				Assert.Contains("Balloon1", run.Screen("RegistControlScript/termsPanel"));
+			}
+		}
+
+		[Fact]
+		public void RegisteringStoresAccountAndPicturesOrAsksForAName()
+		{
+			using (var run = new GameRun())
+			{
+				MakeAvatar(run);
+				Register(run, "");
+				Assert.Contains("ニックネームを入力してください。", run.Screen("Popup(Clone)"));
+				Ok(run);
+				run.Do("type RegistControlScript/inputUserName たろう", "call RegistControlScript NextButtonOnClick");
+				Ok(run);
+				run.Do("wait 2");
+				Store store = run.Player.Server.Store;
+				User user = store.users.Last();
+				Assert.Equal("たろう", user.name);
+				Assert.Equal(user.owner_id, Encryption.DecryptString(PlayerPrefs.GetString("OWNERID")));
+				Assert.Equal(user.password, PlayerPrefs.GetString("PASSWORD"));
+				AvatarRecord avatar = store.FindAvatar(user.user_id, 1);
+				Assert.Contains("030201", avatar.item_ids);
+				Assert.Equal(user.user_id + "_right.png", avatar.right_image_filename);
+				Assert.Contains("Balloon3", run.Screen("RegistControlScript/completePanel"));
+			}
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void SlidesThenWaterTheCandidatesOrGoStraightHome(bool candidates)
+		{
+			using (var run = new GameRun())
+			{
+				if (!candidates) run.Player.Server.Store.avatars.ForEach(a => a.right_image_filename = null);
+				MakeAvatar(run);
+				Register(run, "はなこ");
+				run.Do("call RegistControlScript NextButtonOnClick", "wait 2", "call RegistControlScript NextButtonOnClick", "wait 3");
+				Assert.Contains("bg_signup04", run.Screen("RegistControlScript/completeUISprite"));
+				for (int i = 0; i < 7; i++) run.Do("call RegistControlScript NextButtonOnClick");
+				run.Do("wait 3");
+				if (candidates)
+				{
+					Assert.Contains("UserImage0", run.Screen("RegistControlScript/userImageGridForWater0"));
+					Assert.False(WentHome(run));
+					run.Do("call RegistControlScript NextButtonOnClick", "wait 1");
+					Assert.Equal(1001, run.Player.Server.Store.tutorial_waters.Single().target_user_id);
+					Assert.Contains("次へ", run.Screen("RegistControlScript/waterButtonLabel"));
+					run.Do("call RegistControlScript NextButtonOnClick", "wait 3");
+				}
+				Assert.True(WentHome(run));
+				Assert.Equal((uint)run.Player.Server.Store.users.Last().user_id, StaticManager.userID);
 			}
 		}
 	}

@@ -1,7 +1,8 @@
 /*
  * Stand-in for the Regist scene file's inspector data, which is not part of the source: the arrays
  * the scene fills (the four balloon typewriters, the water candidates' pictures), the opening
- * typewriters, the fades' On Finished calls, and the UI root the thumbnail is taken under.
+ * typewriters, the fades' On Finished calls, the rotate button on the avatar, and the UI root the
+ * thumbnail is taken under.
  * Button On Click wiring is left to the Player's `call` command.
  */
 using Regist;
@@ -47,6 +48,10 @@ namespace Player
 			regist.dSC.rCS = regist;
 			regist.dSC.setDisps = new[] { regist.setDisp0, regist.setDisp1 };
 			regist.dSC.itemDisps = new[] { regist.itemDisp0, regist.itemDisp1, regist.itemDisp2, regist.itemDisp3 };
+
+			var rotate = new GameObject("angleButton").AddComponent<AvatarAngleChange>();
+			rotate.transform.SetParent(regist.makeAvatarPanel.transform, false);
+			rotate.sAM = regist.smileAvatarManager;
 
 			PartsColorPallet palette = regist.pCP;
 			palette.rCS = regist;
