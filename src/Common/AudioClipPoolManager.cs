@@ -20,11 +20,20 @@ namespace Common
 
 		void OnDestroy()
 		{
+			Clear();
+		}
+
+		/// <summary>
+		/// Disposes of every pool (a scene that starts afresh).
+		/// </summary>
+		public void Clear(bool isLaunchUnloadUnusedAssets = false)
+		{
 			foreach (AudioClipPool pool in new List<AudioClipPool>(_poolDic.Values))
 			{
 				pool.Dispose();
 			}
 			_poolDic.Clear();
+			if (isLaunchUnloadUnusedAssets) Resources.UnloadUnusedAssets();
 		}
 
 		/// <summary>

@@ -27,6 +27,8 @@ namespace Player
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
+			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
+			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 		};
 
 		/// <summary>
@@ -36,6 +38,7 @@ namespace Player
 		public static readonly Dictionary<string, Type[]> PrefabComponents = new Dictionary<string, Type[]>
 		{
 			{ "LoadingManager", new[] { typeof(UIPanel) } },
+			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
 		};
 
 		public readonly GameServer.Server Server;

@@ -146,12 +146,24 @@ namespace Common.Purchase
 		}
 
 		/// <summary>
-		/// Opens the gem shop over the scene. The shop (View_GemBuyPop with its PurchaseBehaviour)
-		/// comes with the shops; until then this tells the scene nothing opened.
+		/// Opens the gem shop over the scene: the scene's buttons are off until it closes, and what
+		/// it reports of a purchase goes on as DidBuyGem.
 		/// </summary>
 		public void OpenGemShop()
 		{
-			Debug.Log("[CurrencyBar] OpenGemShop : the gem shop is not in the build yet.");
+			if (SetEnabledButtonEvent != null) SetEnabledButtonEvent(false);
+			View_GemBuyPop view = View_GemBuyPop.Create(null);
+			view.DidBuyGem += bSuccess =>
+			{
+				if (DidBuyGem != null) DidBuyGem(bSuccess);
+			};
+			StartCoroutine(_WaitGemShopClosed(view));
+		}
+
+		private System.Collections.IEnumerator _WaitGemShopClosed(View_GemBuyPop view)
+		{
+			while (view != null) yield return null;
+			if (SetEnabledButtonEvent != null) SetEnabledButtonEvent(true);
 		}
 
 		public override void Dispose()

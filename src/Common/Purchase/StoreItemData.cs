@@ -21,6 +21,7 @@ namespace Common.Purchase
 		public int BonusGemCount{get{return (int)(m_data == null ? null as uint? : m_data.bonus_gem_count);}}
 		public int TotalGemCount {get{return (m_data != null ? GemCount + BonusGemCount : 0);}}
 		public string CampaignDescription{get{return m_data == null ? null : m_data.campaign_description;}}
+		public Data.PaymentItemData PaymentItem{get{return m_data;}}
 		public void Merge(string priceText)
 		{
 			this.PriceText = priceText;

@@ -1,0 +1,116 @@
+using Billing;
+using Common.Purchase;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The shops: the portal, the coin shop, the gem shop (billing answers unpaid) and the
+	/// rewarded video.
+	/// </summary>
+	public class ShopTests
+	{
+		static GameRun Enter(string scene)
+		{
+			var run = new GameRun();
+			run.LogIn();
+			CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, null);
+			run.Do("scene " + scene, "wait 3");
+			return run;
+		}
+
+		static GameServer.Wallet Wallet(GameRun run)
+		{
+			return run.Player.Server.Store.WalletOf(1001);
+		}
+
+		[Fact]
+		public void PortalShowsBannersAndGoesWhereTheyLead()
+		{
+			using (var run = Enter("ShopPortal"))
+			{
+				string screen = run.Screen("ShopPortal");
+				Assert.Contains("labelGem [UILabel] \"[EB5F5F]2099年12月", screen);
+				Assert.Contains("btnLight(Clone) [BtnLIght, CommonButton, UIPlaySound] (disabled)", screen);
+				run.Do("wait 6");
+				Assert.Contains("btnLight(Clone) [BtnLIght, CommonButton, UIPlaySound]\n", run.Screen("ShopPortal/gridLight"));
+				run.Do("call ShopPortal/wrapContent/1 OnClickEvent", "wait 3");
+				Assert.Equal("CoinShop", run.Scene);
+			}
+		}
+
+		[Fact]
+		public void GemShopAsksAgeThenBuysNothingUnpaid()
+		{
+			using (var run = Enter("ShopPortal"))
+			{
+				run.Do("call ShopPortal OnClickGemBanner", "wait 1");
+				Assert.Contains("View_BirthCheckPop", run.Screen("View_GemBuyPop(Clone)"));
+				run.Do("type View_GemBuyPop(Clone)/View_BirthCheckPop(Clone)/InputYear 2000",
+					"type View_GemBuyPop(Clone)/View_BirthCheckPop(Clone)/InputMonth 4",
+					"tap View_GemBuyPop(Clone)/View_BirthCheckPop(Clone)/ok", "wait 1", "call Popup(Clone) UIButton_OnClickOk", "wait 2");
+				Assert.Equal(2000, PlayerPrefs.GetInt("GEM_BIRTH_YEAR"));
+				string shop = run.Screen("View_GemBuyPop(Clone)");
+				Assert.Contains("LabelPrice [UILabel] \"¥600\"", shop);
+				Assert.Contains("LabelBonus [UILabel] \"今だけ60個おまけ\"", shop);
+				run.Do("tap View_GemBuyPop(Clone)/Grid/ListItem_StoreGem(Clone)/BtnBuy", "wait 2");
+				Assert.Contains("購入できませんでした。", run.Screen());
+				Assert.Equal(30, Wallet(run).paid_gem_count);
+				run.Do("call View_GemBuyPop(Clone) DidTapSettlementLaw", "wait 1");
+				Assert.Contains("資金決済法に基づく表記", run.Screen());
+			}
+		}
+
+		[Fact]
+		public void PaidGemsAreAddedOnceAndCappedByAge()
+		{
+			using (var run = Enter("ShopPortal"))
+			{
+				PlayerPrefs.SetInt("GEM_BIRTH_YEAR", GameTime.SharedInstance.Now.Year - 10);
+				PlayerPrefs.SetInt("GEM_BIRTH_MONTH", 1);
+				StoreBilling.AnswerPaid = true;
+				try
+				{
+					run.Do("call ShopPortal OnClickGemBanner", "wait 2", "tap View_GemBuyPop(Clone)/Grid/ListItem_StoreGem(Clone)/BtnBuy", "wait 2");
+					Assert.Contains("ジェムを購入しました。", run.Screen("Popup(Clone)"));
+					Assert.Equal(150, Wallet(run).paid_gem_count);
+					run.Player.Server.Store.payments[0].price = 4950;
+					run.Do("call Popup(Clone) UIButton_OnClickOk", "wait 1", "tap View_GemBuyPop(Clone)/Grid/ListItem_StoreGem(Clone)/BtnBuy", "wait 2");
+					Assert.Contains("今月の購入上限（5,000円）", run.Screen());
+					Assert.Equal(150, Wallet(run).paid_gem_count);
+				}
+				finally
+				{
+					StoreBilling.AnswerPaid = false;
+				}
+			}
+		}
+
+		[Fact]
+		public void CoinShopBuysWithCoins()
+		{
+			using (var run = Enter("CoinShop"))
+			{
+				const string item = "SceneCoinShop/scrollViewTable/New Game Object/CoinShopItemContainer(Clone)";
+				UITap.Click(GameObject.Find(item + "/PriceButtonCoinShop(Clone)/button"));
+				run.Do("wait 1",
+					"tap SceneCoinShop/root/BuyItemPopup(Clone)/footerButton", "call SceneCoinShop/root/BuyItemPopup(Clone)/Popup(Clone) UIButton_OnClickOk", "wait 2");
+				Assert.Contains("インテリアに送りました", run.Screen("SceneCoinShop/root/BuyItemPopup(Clone)"));
+				Assert.Equal(2000, Wallet(run).coin_count);
+				Assert.Equal(1, run.Player.Server.Store.CountOf(1001, "i000101"));
+			}
+		}
+
+		[Fact]
+		public void RewardedVideoGivesGems()
+		{
+			using (var run = Enter("ShopPortal"))
+			{
+				run.Do("tap MovieRewardButton/_button", "wait 1", "tap MovieRewardButton/MovieRewardAvailablePopup(Clone)/_buttonOk", "wait 2");
+				Assert.Contains("ジェムを取得しました", run.Screen("MovieRewardButton"));
+				Assert.Equal(1210, Wallet(run).free_gem_count);
+			}
+		}
+	}
+}
