@@ -27,6 +27,8 @@ namespace Player
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
+			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
+			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 		};
 
 		/// <summary>
@@ -40,6 +42,7 @@ namespace Player
 			{ "PanelEdit", new[] { typeof(ProfilePrefabData) } },
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
+			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
 		};
 
 		public readonly GameServer.Server Server;
