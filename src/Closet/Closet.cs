@@ -618,7 +618,7 @@ namespace Closet
             sendData.count = 4;
             WWWClient client = new WWWClient(this, StaticManager.URL_AVATAR_COMBO_GET_LIST);
             client.AddData("crypt", WWWEncryption.EncryptWWW(sendData));
-            client.OnDone = WWWClient.FinishedDelegate(AvatarComboGetListOnDOne0);
+            client.OnDone = new WWWClient.FinishedDelegate(AvatarComboGetListOnDOne0);
             client.Request();
         }
 
@@ -634,7 +634,7 @@ namespace Closet
                 sendData.count = resultData.total_combo_count;
                 WWWClient client = new WWWClient(this, StaticManager.URL_AVATAR_COMBO_GET_LIST);
                 client.AddData("crypt", WWWEncryption.EncryptWWW(sendData));
-                client.OnDone = WWWClient.FinishedDelegate(AvatarComboGetListOnDOne1);
+                client.OnDone = new WWWClient.FinishedDelegate(AvatarComboGetListOnDOne1);
                 client.Request();
             }
             else
@@ -927,7 +927,7 @@ namespace Closet
             sendData.position_data = smileAvatarManager[currentAvatarIdx].PartsPosition.ConvertPositionData();
             WWWClient client = new WWWClient(this, StaticManager.URL_AVATAR_COMBO_SAVE_EXECUTE);
             client.AddData("crypt", WWWEncryption.EncryptWWW(sendData));
-            client.OnDone = WWWClient.FinishedDelegate(AvatarComboSaveExecuteOnDOne);
+            client.OnDone = new WWWClient.FinishedDelegate(AvatarComboSaveExecuteOnDOne);
             client.Request();
         }
 
@@ -1126,7 +1126,7 @@ namespace Closet
             }
             WWWClient client = new WWWClient(this, StaticManager.URL_ITEM_AVATAR_GET_MASTER_LIST);
             client.AddData("crypt", WWWEncryption.EncryptWWW(sendData));
-            client.OnDone = WWWClient.FinishedDelegate(ItemAvatarGetMasterListOnDOne);
+            client.OnDone = new WWWClient.FinishedDelegate(ItemAvatarGetMasterListOnDOne);
             client.Request();
         }
 
@@ -1241,7 +1241,7 @@ namespace Closet
 
                     WWWClient client = new WWWClient(this, StaticManager.URL_ITEM_AVATAR_GET_MASTER_LIST);
                     client.AddData("crypt", WWWEncryption.EncryptWWW(sendData));
-                    client.OnDone = WWWClient.FinishedDelegate(ItemAvatarGetMasterListCategoryOnDOne);
+                    client.OnDone = new WWWClient.FinishedDelegate(ItemAvatarGetMasterListCategoryOnDOne);
                     client.Request();
                 }
                 else
@@ -1305,7 +1305,7 @@ namespace Closet
         {
             WWWClient client = new WWWClient(this, StaticManager.URL_ITEM_AVATAR_GET_LIST_BY_SUBCATEGORY);
             client.AddData("crypt", WWWEncryption.EncryptWWW(postData));
-            client.OnDone = WWWClient.FinishedDelegate(GetSubcategoryItemOnDOne);
+            client.OnDone = new WWWClient.FinishedDelegate(GetSubcategoryItemOnDOne);
             client.Request();
         }
 
@@ -1895,7 +1895,7 @@ namespace Closet
 
             WWWClient client = new WWWClient(this, StaticManager.URL_AVATAR_ITEM_BATCH_SAVE_EXECUTE);
             client.AddData("crypt", WWWEncryption.EncryptWWW(sendData));
-            client.OnDone = WWWClient.FinishedDelegate(SaveAvatarOnDOne);
+            client.OnDone = new WWWClient.FinishedDelegate(SaveAvatarOnDOne);
             client.Request();
         }
 
@@ -1949,7 +1949,7 @@ namespace Closet
             sendData.combo_id_list = tmpIds;
             WWWClient client = new WWWClient(this, StaticManager.URL_AVATAR_COMBO_DELETE_EXECUTE);
             client.AddData("crypt", WWWEncryption.EncryptWWW(sendData));
-            client.OnDone = WWWClient.FinishedDelegate(AvatarComboDeleteExecuteOnDOne);
+            client.OnDone = new WWWClient.FinishedDelegate(AvatarComboDeleteExecuteOnDOne);
             client.Request();
         }
 

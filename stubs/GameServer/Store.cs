@@ -49,7 +49,12 @@ namespace GameServer
 			foreach (string file in Directory.GetFiles(folder, "seed*.json"))
 			{
 				JsonData part = JsonMapper.ToObject(File.ReadAllText(file));
-				foreach (string key in part.Keys) all[key] = part[key];
+				foreach (string key in part.Keys)
+				{
+					// a list that two seed files both name is joined (one file extends another's records)
+					if (all.Keys.Contains(key) && all[key].IsArray && part[key].IsArray) foreach (JsonData record in part[key]) all[key].Add(record);
+					else all[key] = part[key];
+				}
 			}
 			return all.ToJson();
 		}

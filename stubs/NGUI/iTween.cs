@@ -159,7 +159,7 @@ public class iTween : MonoBehaviour
         {
             var e = args["easetype"];
             if (e is EaseType) tw.easeType = (EaseType)e;
-            else if (e is string) { try { tw.easeType = (EaseType)Enum.Parse(typeof(EaseType), (string)e, true); } catch (ArgumentException) { } }
+            else if (e is string) { try { tw.easeType = (EaseType)System.Enum.Parse(typeof(EaseType), (string)e, true); } catch (ArgumentException) { } }
         }
         if (type == "punch" || type == "shake") tw.easeType = EaseType.linear;
         tw.time = args.Contains("time") ? ToFloat(args["time"]) : Defaults.time;

@@ -27,6 +27,7 @@ namespace Player
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
+			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 		};
 
 		/// <summary>
