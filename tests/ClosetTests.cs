@@ -47,5 +47,18 @@ namespace Tests
 				Assert.True(items.IndexOf("060101_disp") < items.IndexOf("060103_disp"));
 			}
 		}
+	
+		[Fact]
+		public void TakingOffTheDressLeavesNothingToSaveWith()
+		{
+			using (var run = new GameRun())
+			{
+				OpenCloset(run);
+				run.Do("call Closet/ItemCategoryPanel/BtnCategory0201 OnTouchEvent", "wait 2", "call Closet/ItemScroll0/0/dispGrid/disp(Clone) OnClickEvent", "wait 2");
+				Assert.Contains("labelCnt [UILabel] \"1 / 1\"", run.Screen("Closet/ItemScroll0"));
+				run.Do("call Closet/btnSave OnClickEvent", "wait 2");
+				Assert.Contains("セット服／スカート／ボトムス", run.Screen("Popup(Clone)"));
+			}
+		}
 	}
 }
