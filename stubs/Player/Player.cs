@@ -29,6 +29,7 @@ namespace Player
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
+			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 		};
 
 		/// <summary>
@@ -184,7 +185,7 @@ namespace Player
 		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = parameters.Select((p, i) => i + 1 < words.Length
-				? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+				? (p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
 			try
 			{
 				method.Invoke(target, args);
