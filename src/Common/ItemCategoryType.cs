@@ -5,10 +5,10 @@ namespace Common
 	/// </summary>
 	public enum ItemCategoryType
 	{
-		Avatar = 1,
-		Interior = 2,
-		Ticket = 3,
-		Gem = 4,
-		Coin = 5,
+		Gem = 3,
+		Coin = 4,
+		Avatar = 11,
+		Interior = 12,
+		Ticket = 18,
 	}
 }

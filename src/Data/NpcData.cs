@@ -8,5 +8,6 @@ namespace Data
 		public string npc_id;
 		public string npc_branch_id;
 		public uint bundle_version;
+		public string name;
 	}
 }

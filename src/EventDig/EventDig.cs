@@ -172,7 +172,7 @@ namespace EventDig
 				nowScore = 0;
 				//報酬獲得前に表示すべき報酬の数を獲得
 				for (int i = 0; i < eventGet.event_data.event_quest_list.Length; i++) {
-					if (eventGet.event_data.event_quest_list[i].quest_type == 1001 || (eventGet.event_data.event_quest_list[i].quest_type == 1002 && eventGet.event_data.event_quest_list [i - 1].achieve_flag == 1)) {
+					if (eventGet.event_data.event_quest_list[i].quest_type == 1001 || (eventGet.event_data.event_quest_list[i].quest_type == 1002 && i > 0 && eventGet.event_data.event_quest_list [i - 1].achieve_flag == 1)) {
 						rewardItemCnt++;
 					}
 

@@ -172,11 +172,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The download server: images are blank PNGs, anything else a placeholder bundle.
+		/// The download server: images are blank PNGs, anything else a placeholder bundle (listing its
+		/// assets where BundleAssets names them).
 		/// </summary>
 		Reply Download(string path, Reply reply)
 		{
-			reply.Bytes = path.EndsWith(".png") ? new UnityEngine.Texture2D(8, 8).EncodeToPNG() : new byte[0];
+			string[] names;
+			reply.Bytes = path.EndsWith(".png") ? new UnityEngine.Texture2D(8, 8).EncodeToPNG()
+				: BundleAssets.TryGetValue(path, out names) ? System.Text.Encoding.UTF8.GetBytes(string.Join("\n", names)) : new byte[0];
 			return reply;
 		}
 	}
