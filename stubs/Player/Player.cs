@@ -26,7 +26,7 @@ namespace Player
 			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager) } },
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
-			{ "EventDig", new[] { typeof(EventDig.EventDig) } },
+			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
 		};
 

@@ -1,0 +1,57 @@
+using Common;
+using Common.Purchase;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// EventDig: the portal and its pages, score rewards, synthesis and exchange of crops.
+	/// </summary>
+	public class EventDigTests
+	{
+		/// <summary>
+		/// Logs in, puts up the currency bar Home would have made, and opens the event.
+		/// </summary>
+		static GameRun Open(string eventId)
+		{
+			var run = new GameRun();
+			run.LogIn();
+			CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
+			StaticManager.eventDigId = eventId;
+			run.Do("wait 1", "scene EventDig", "wait 3");
+			return run;
+		}
+
+		[Fact]
+		public void PortalPagesAndScoreReward()
+		{
+			using (var run = Open("000001"))
+			{
+				Assert.Contains("labelSum [UILabel] \"350\"", run.Screen("EventDig"));
+				run.Do("call EventDig Change1");
+				Assert.Contains("howTo", run.Screen("EventDig"));
+				run.Do("call EventDig BackSean", "call EventDig Change2");
+				Assert.DoesNotContain("howTo", run.Screen("EventDig"));
+				run.Do("call EventDig/gridReward/rewardItem(Clone) OnClickEvent", "wait 1");
+				Assert.Contains("報酬を受け取りました\\n\\nジェム\\n×5", run.Screen("Popup(Clone)"));
+				Assert.Contains("受取済み", run.Screen("EventDig/gridReward"));
+			}
+		}
+
+		[Fact]
+		public void SynthesisSpendsCropsAndShowsResult()
+		{
+			using (var run = Open("000002"))
+			{
+				run.Do("call EventDig/gridSynthesis/synthesisItem(Clone) OnClickEvent", "wait 1", "call Popup(Clone) UIButton_OnClickOk", "wait 8");
+				string screen = run.Screen("EventDig");
+				Assert.Contains("label [UILabel] \"星のつぶができました♪\"", screen);
+				Assert.Contains("label [UILabel] \"×3\"", screen);
+				run.Do("call EventDig/panelPop ClosePop", "wait 2");
+				screen = run.Screen("EventDig");
+				Assert.Contains("labelCount0 [UILabel] \"7 個\"", screen);
+				Assert.Contains("label_star_count [UILabel] \"3\"", screen);
+			}
+		}
+	}
+}
