@@ -1,3 +1,4 @@
+using System;
 using Billing;
 using Common.Purchase;
 using UnityEngine;
@@ -69,7 +70,7 @@ namespace Tests
 			{
 				PlayerPrefs.SetInt("GEM_BIRTH_YEAR", GameTime.SharedInstance.Now.Year - 10);
 				PlayerPrefs.SetInt("GEM_BIRTH_MONTH", 1);
-				StoreBilling.AnswerPaid = true;
+				StoreBilling.Store = productId => "receipt:" + productId + ":" + Guid.NewGuid().ToString("N");
 				try
 				{
 					run.Do("call ShopPortal OnClickGemBanner", "wait 2", "tap View_GemBuyPop(Clone)/Grid/ListItem_StoreGem(Clone)/BtnBuy", "wait 2");
@@ -82,7 +83,7 @@ namespace Tests
 				}
 				finally
 				{
-					StoreBilling.AnswerPaid = false;
+					StoreBilling.Store = productId => null;
 				}
 			}
 		}

@@ -1,19 +1,22 @@
 /*
  * Stand-in for the phone store's billing plugin. It knows the gem products the game lists (from
- * payment/get_list) and answers every purchase unpaid: no receipt, so no gems. Only test code may
- * set AnswerPaid, to see the paid path.
+ * payment/get_list) and answers every purchase unpaid: no receipt, so no gems. Only the tests may
+ * put a store that takes payment in its place, to see the paid path.
  */
 using System;
 using System.Collections.Generic;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
 
 namespace Billing
 {
 	public static class StoreBilling
 	{
 		/// <summary>
-		/// Test code only: a purchase is then answered paid, with a receipt.
+		/// The store's answer to a purchase: its receipt, or null when nothing was paid. This
+		/// store never takes payment.
 		/// </summary>
-		public static bool AnswerPaid;
+		internal static Func<string, string> Store = productId => null;
 
 		static readonly HashSet<string> _products = new HashSet<string>();
 
@@ -31,8 +34,7 @@ namespace Billing
 		/// </summary>
 		public static void Purchase(string productId, Action<string> onDone)
 		{
-			bool paid = AnswerPaid && _products.Contains(productId);
-			onDone(paid ? "receipt:" + productId + ":" + Guid.NewGuid().ToString("N") : null);
+			onDone(_products.Contains(productId) ? Store(productId) : null);
 		}
 	}
 }
