@@ -1,10 +1,12 @@
+using System.Collections.Generic;
 using Common.Purchase;
+using StepCount;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>
-	/// Home's parts that run before Home itself: the currency bar over the scenes.
+	/// Home's parts that run before Home itself: the currency bar over the scenes, the pedometer.
 	/// </summary>
 	public class HomeTests
 	{
@@ -29,6 +31,39 @@ namespace Tests
 				Assert.Contains("LabelCoin [UILabel] \"2,600\"", run.Screen("CurrencyBar(Clone)"));
 				run.Do("scene Title", "wait 1");
 				Assert.Contains("LabelCoin", run.Screen("CurrencyBar(Clone)"));
+			}
+		}
+
+		[Fact]
+		public void PedometerReportsTodayForCoinsAndWalkingEventRewards()
+		{
+			using (var run = new GameRun())
+			{
+				run.LogIn();
+				Plugins.AndroidStep.StepsPerDay = 5200;
+				bool? ready = null;
+				StepCountRequest.Create(ok => ready = ok);
+				run.Do("wait 1");
+				Assert.True(ready);
+				var request = StepCountRequest.SharedInstance;
+				Assert.True(request.IsEvent);
+				Assert.Equal(1000, request.NextRewardStepCnt);
+				List<WalkRewardItemData> items = null;
+				Data.CoinGainData coins = null;
+				request.RequestUpdateStepCount((list, gain) => { items = list; coins = gain; });
+				run.Do("wait 1");
+				Assert.Equal(50u, coins.gain_count);
+				Assert.Equal("コイン", Assert.Single(items).Name);
+				Assert.Equal(2500 + 50 + 300, run.Player.Server.Store.WalletOf(1001).coin_count);
+				request.RequestUpdateStepCount((list, gain) => { items = list; coins = gain; });
+				run.Do("wait 1");
+				Assert.Null(items);
+				Assert.Equal(0u, coins.gain_count);
+				request.UpdateStatus(ok => ready = ok);
+				run.Do("wait 1");
+				Assert.Equal(5200, request.LatestStepCount);
+				Assert.Equal(6000, request.NextRewardStepCnt);
+				Plugins.AndroidStep.StepsPerDay = 0;
 			}
 		}
 	}

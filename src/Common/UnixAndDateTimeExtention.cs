@@ -18,5 +18,29 @@ namespace Common
 		{
 			return (long)(dateTime.ToUniversalTime() - _UNIX_EPOCH).TotalSeconds;
 		}
+
+		/// <summary>
+		/// A server date id ("yyyyMMdd", or "yyyyMM" for a month) to local midnight.
+		/// </summary>
+		public static DateTime StrIdToDateTime(this string strId)
+		{
+			return DateTime.ParseExact(strId, strId.Length == 6 ? "yyyyMM" : "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// The server's date id of the day, or of the month when bMonth.
+		/// </summary>
+		public static string ToStrId(this DateTime dateTime, bool bMonth = false)
+		{
+			return dateTime.ToString(bMonth ? "yyyyMM" : "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// Whole days from start's day to this day.
+		/// </summary>
+		public static int GetDays(this DateTime dateTime, DateTime start)
+		{
+			return (dateTime.Date - start.Date).Days;
+		}
 	}
 }

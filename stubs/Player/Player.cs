@@ -19,11 +19,11 @@ namespace Player
 	public class Player
 	{
 		/// <summary>
-		/// Scene name -> root controllers. LoadingManager lives in the first scene and stays.
+		/// Scene name -> root controllers. LoadingManager and StepCountManager live in the first scene and stay.
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
-			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager) } },
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager) } },
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 		};
@@ -50,6 +50,7 @@ namespace Player
 			Engine.Scenes = Scenes;
 			Engine.PrefabComponents = PrefabComponents;
 			Engine.Reset();
+			Plugins.AndroidStep.Register();
 			Server = new GameServer.Server(dataFolder) { Mode = serverMode ?? "" };
 			Engine.Web = Answer;
 		}
@@ -200,7 +201,7 @@ namespace Player
 	public static class Program
 	{
 		/// <summary>
-		/// mono Player.exe [--data DIR] [--server-mode MODE]
+		/// mono Player.exe [--data DIR] [--server-mode MODE] [--steps N]
 		/// </summary>
 		public static int Main(string[] args)
 		{
@@ -210,6 +211,7 @@ namespace Player
 			{
 				if (args[i] == "--data") data = args[i + 1];
 				else if (args[i] == "--server-mode") mode = args[i + 1];
+				else if (args[i] == "--steps") Plugins.AndroidStep.StepsPerDay = int.Parse(args[i + 1]);
 			}
 			var player = new Player(Path.GetFullPath(data), mode, Console.Out);
 			player.Boot();

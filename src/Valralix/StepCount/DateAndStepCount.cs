@@ -1,0 +1,14 @@
+using System;
+
+namespace Valralix.StepCount
+{
+	/// <summary>
+	/// One day's steps (and the coins they earned), as the pedometer and the server history give them.
+	/// </summary>
+	public struct DateAndStepCount
+	{
+		public DateTime	date;
+		public int		step;
+		public int		coin;
+	}
+}
