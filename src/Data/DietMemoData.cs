@@ -1,14 +1,9 @@
 namespace Data
 {
 	/// <summary>
-	/// One diet memo: what was eaten, its calories, a note and when.
+	/// One memo of the calorie checker (a Note can be started from it); its fields come with the Diet screens.
 	/// </summary>
 	public class DietMemoData
 	{
-		public uint diet_memo_id;
-		public uint calorie;
-		public string diet_name;
-		public string text;
-		public uint created;
 	}
 }

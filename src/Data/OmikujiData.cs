@@ -1,11 +1,10 @@
 namespace Data
 {
 	/// <summary>
-	/// The day's omikuji: its date and result (0: not drawn yet).
+	/// Today's fortune: result_id 0 when not drawn yet, else 1 to 5.
 	/// </summary>
 	public class OmikujiData
 	{
-		public string date_id;
 		public uint result_id;
 	}
 }

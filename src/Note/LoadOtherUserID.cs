@@ -1,7 +1,7 @@
 namespace Note
 {
 	/// <summary>
-	/// Whose notes the Note scene opens on (0: the player's own) and on which tab (0: timeline, 1: greetings).
+	/// Set by the scene that loads "Note": another user's notes (otherUserFlag 1) and the tab (0 timeline, 1 greeting).
 	/// </summary>
 	public static class LoadOtherUserID
 	{

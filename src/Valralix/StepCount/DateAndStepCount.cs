@@ -3,12 +3,12 @@ using System;
 namespace Valralix.StepCount
 {
 	/// <summary>
-	/// One day's steps (and the coins they earned), as the pedometer and the server history give them.
+	/// One day's steps and the coins they earned.
 	/// </summary>
 	public struct DateAndStepCount
 	{
-		public DateTime	date;
-		public int		step;
-		public int		coin;
+		public DateTime date;
+		public int step;
+		public int coin;
 	}
 }
