@@ -63,7 +63,30 @@ namespace Tests
 				run.Do("wait 1");
 				Assert.Equal(5200, request.LatestStepCount);
 				Assert.Equal(6000, request.NextRewardStepCnt);
-				Plugins.AndroidStep.StepsPerDay = 0;
+			}
+		}
+
+		[Fact]
+		public void PedometerOffWhenThePhoneHasNoStepSensorUntilItComesBack()
+		{
+			using (var run = new GameRun())
+			{
+				Plugins.AndroidStep.StepsPerDay = -1;
+				run.LogIn();
+				var manager = Valralix.StepCount.StepCountManager.SharedInstance;
+				Assert.False(manager.IsPermanentEnable);
+				bool? needUpdate = null;
+				StepCountRequest.Create(ok => { });
+				run.Do("wait 1");
+				StepCountRequest.SharedInstance.CheckNeedUpdateInfo(need => needUpdate = need);
+				Assert.False(needUpdate);
+				Plugins.AndroidStep.StepsPerDay = 1500;
+				UnityEngine.Engine.SendApplicationPause(false);
+				run.Do("wait 1");
+				Assert.True(manager.IsPermanentEnable);
+				StepCountRequest.SharedInstance.CheckNeedUpdateInfo(need => needUpdate = need);
+				run.Do("wait 1");
+				Assert.True(needUpdate);
 			}
 		}
 	}

@@ -234,13 +234,15 @@ namespace Player
 		{
 			string data = "player-data";
 			string mode = "";
+			int steps = 0;
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
 				if (args[i] == "--data") data = args[i + 1];
 				else if (args[i] == "--server-mode") mode = args[i + 1];
-				else if (args[i] == "--steps") Plugins.AndroidStep.StepsPerDay = int.Parse(args[i + 1]);
+				else if (args[i] == "--steps") steps = int.Parse(args[i + 1]);
 			}
 			var player = new Player(Path.GetFullPath(data), mode, Console.Out);
+			Plugins.AndroidStep.StepsPerDay = steps;
 			player.Boot();
 			string line;
 			while ((line = Console.ReadLine()) != null)

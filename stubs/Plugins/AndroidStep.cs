@@ -20,6 +20,7 @@ namespace Plugins
 		public static void Register()
 		{
 			Running = false;
+			StepsPerDay = 0;
 			Engine.JavaClasses[ClassName] = Call;
 		}
 
