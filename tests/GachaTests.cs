@@ -148,14 +148,16 @@ namespace Tests
 			using (var run = new GameRun())
 			{
 				OpenGacha(run);
+				var store = run.Player.Server.Store;
+				int Rare() => store.OwnedAvatarItems(1001)["110101"].count + store.CountOf(1001, "i000301");
+				int before = Rare();
 				OpenTheme(run);
 				run.Do("call Gacha/menu/scrollArea/GachaButtonTicketRarity3(Clone) _OnClickButton", "wait 1");
 				Assert.Contains("\"★3確定チケットを\\n1枚消費して\\nガチャをまわします。\\nよろしいですか？\"", run.Screen("Popup(Clone)"));
 				Ok(run);
 				Reveal(run);
-				var store = run.Player.Server.Store;
 				Assert.Equal(new[] { "000001" }, Wallet(run).gacha_tickets.Select(t => t.gacha_ticket_id));
-				Assert.True(store.owned_avatar_items.Any(o => o.item_id == "110101") || store.CountOf(1001, "i000301") == 1);
+				Assert.Equal(before + 1, Rare());
 				// the menu came back without the used ticket's button
 				Assert.DoesNotContain("GachaButtonTicketRarity3", run.Screen("Gacha/menu"));
 
