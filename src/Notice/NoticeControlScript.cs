@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Common;
 using Data;
+using TimeStamp = Note.TimeStamp;
 
 namespace Notice
 {

@@ -5,6 +5,7 @@ using UnityEngine;
 using System;
 using System.Globalization;
 using Common;
+using TimeStamp = Note.TimeStamp;
 
 namespace Notice {
     public class NoticePopup : MonoBehaviour {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Data;
 using Common;
+using TimeStamp = Note.TimeStamp;
 
 namespace Notice {
     public class NoticeScript : MonoBehaviour {

@@ -27,6 +27,7 @@ namespace Player
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
+			{ "Notice", new[] { typeof(Notice.NoticeControlScript) } },
 		};
 
 		/// <summary>
@@ -155,7 +156,7 @@ namespace Player
 
 		/// <summary>
 		/// call PATH METHOD [ARGS]: the first component on the object with that method gets it,
-		/// with the arguments (split on spaces) converted to its parameter types.
+		/// with the arguments (split on spaces) converted to its parameter types ("null" is null).
 		/// </summary>
 		void Call(GameObject go, string rest)
 		{
@@ -181,7 +182,7 @@ namespace Player
 		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = parameters.Select((p, i) => i + 1 < words.Length
-				? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
 			try
 			{
 				method.Invoke(target, args);

@@ -1,0 +1,10 @@
+namespace Notice
+{
+	/// <summary>
+	/// How many list rows have been made.
+	/// </summary>
+	public class ReceiptCount
+	{
+		public int noticeContainer;
+	}
+}

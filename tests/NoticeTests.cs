@@ -1,0 +1,71 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The Notice scene (list, filters, reading one) and the home screen's notice popup.
+	/// </summary>
+	public class NoticeTests
+	{
+		const string Grid = "NoticeControlScript/noticeListGrid";
+
+		static GameRun Open()
+		{
+			var run = new GameRun();
+			run.LogIn();
+			run.Do("call Common.Purchase.CurrencyBar Create Hide CenterTop null", "wait 1", "scene Notice", "wait 2");
+			return run;
+		}
+
+		[Fact]
+		public void ListFiltersAndReadOne()
+		{
+			using (var run = Open())
+			{
+				string list = run.Screen(Grid);
+				Assert.Contains("Notice0 [NoticeScript]\n    title [UILabel] \"新しいきせかえアイテムが登場！\"", list.Replace("\r", ""));
+				Assert.Equal(3, Count(list, "newIcon"));
+				Assert.Equal(3, Count(list, "readSprite"));
+				run.Do("call " + Grid + "/Notice0 OnClickOpenButton", "wait 1");
+				Assert.Contains("descriptionLabel [UILabel] \"[383c3c]きせかえに春のアイテムが入荷しました。[-]\"", run.Screen("Notice(Clone)"));
+				Assert.Equal(2, Count(run.Screen(Grid), "readSprite"));
+				Assert.Contains("0000001:", PlayerPrefs.GetString("NoticeReadData"));
+				run.Do("call Notice(Clone) OnClickBack", "wait 1", "call NoticeControlScript MaintenanceButtonOnClick");
+				list = run.Screen(Grid);
+				Assert.Contains("定期メンテナンスのお知らせ", list);
+				Assert.Equal(1, Count(list, "[NoticeScript]"));
+				Assert.Equal(0, Count(list, "newIcon"));   // seen in the list before
+				run.Do("call NoticeControlScript MaintenanceButtonOnClick", "call " + Grid + "/Notice2 OnClickOpenButton", "wait 1");
+				Assert.Contains("imageWidget", run.Screen("Notice(Clone)"));
+				Assert.DoesNotContain("textWidget", run.Screen("Notice(Clone)"));
+				Assert.Equal(3, Count(run.Screen(Grid), "[NoticeScript]"));
+			}
+		}
+
+		[Fact]
+		public void HomePopupNeverShowAgainAndVisit()
+		{
+			using (var run = Open())
+			{
+				PlayerPrefs.DeleteKey("NoticeShowData");
+				run.Do("call NoticeControlScript RequestInfoGetPopupList", "wait 1");
+				Assert.Contains("neverShowBG", run.Screen("Notice(Clone)"));
+				run.Do("call Notice(Clone) OnClickToggle", "call Notice(Clone) OnClickExit", "wait 1");
+				Assert.Contains("imageWidget", run.Screen("Notice(Clone)"));   // the next one, an image
+				run.Do("call Notice(Clone) OnClickExit", "wait 1");
+				Assert.Equal(0, run.Count("Notice(Clone)"));
+				Assert.Contains("0000001:4102444800,1,", PlayerPrefs.GetString("NoticeShowData"));
+				Assert.Contains("0000003:4102444800,0,", PlayerPrefs.GetString("NoticeShowData"));
+				PlayerPrefs.DeleteKey("NoticeShowData");
+				run.Do("call NoticeControlScript RequestInfoGetPopupList", "wait 1", "call Notice(Clone) OnClickVisit", "wait 2");
+				Assert.Contains("Scene 'Closet' is not in the build", run.Output.ToString());
+			}
+		}
+
+		static int Count(string text, string part)
+		{
+			return text.Split(new[] { part }, System.StringSplitOptions.None).Length - 1;
+		}
+	}
+}
