@@ -57,6 +57,35 @@ namespace Tests
 		}
 
 		[Fact]
+		public void OwnEditsNameLockAndBirthdayOnce()
+		{
+			const string Edit = "ProfileAvatar(Clone)/PanelEdit(Clone)";
+			// OK, then the popup's fade in and out end (their On Finished is inspector wiring)
+			string[] ok = { "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) OnFinishedFade" };
+			using (var run = Open(1001))
+			{
+				run.Do("call " + Sakura + " ShowEditTweet", "type " + Edit + "/uiInputTweet はじめまして");
+				Assert.Contains("\"6 / 45\"", run.Screen(Edit + "/labelTweetCnt"));
+				run.Do("call " + Edit + " SaveTweet", "wait 1");
+				run.Do(ok);
+				run.Do("call " + Sakura + " ShowEditName", "type " + Edit + "/uiInputName はなこ", "call " + Edit + " SaveName", "wait 1");
+				run.Do(ok);
+				User me = run.Player.Server.Store.users.Find(u => u.user_id == 1001);
+				Assert.Equal(new[] { "はじめまして", "はなこ" }, new[] { me.profile.tweet, me.name });
+				run.Do("call " + Sakura + " Close", "wait 2", "call Profile.ProfileAvatar Show 1001", "wait 2", "call " + Sakura + " ShowEditName");
+				Assert.Contains("前回変更日時：", run.Screen(Edit + "/labelCaution2"));
+				run.Do("call " + Edit + " Close", "wait 1", "call " + Sakura + " OnClickBtn3", "wait 1",
+					"call " + Edit + "/profileBirthManager CheckSelect 0 3", "call " + Edit + "/profileBirthManager CheckSelect 1 9",
+					"call " + Edit + " SetBirthText", "call " + Edit + " OnClickSaveProfile", "wait 1");
+				Assert.Contains("この誕生日でよろしいですか？", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) UIButton_OnClickOk", "wait 2");
+				Assert.Equal(4, (int)me.profile.birth_month);
+				Assert.Contains("labelBirthdayData [UILabel] \"4月10日\"", run.Screen(Sakura));
+				Assert.DoesNotContain("btnBirthDay", run.Screen(Edit));
+			}
+		}
+
+		[Fact]
 		public void ReportNeedsReasonThenSends()
 		{
 			using (var run = Open(1002))

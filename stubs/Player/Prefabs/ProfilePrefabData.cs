@@ -1,9 +1,9 @@
 /*
  * Stand-in for the inspector data of the Profile and Report prefabs, which are not part of the
  * source: the button and row arrays they fill (hobby sprites and check boxes, the age, job and
- * blood-type pickers, the report reasons) and the fades' On Finished calls. Button On Click
- * wiring is left to the Player's `call` and `tap` commands, except the report reasons, whose
- * click hands the row itself to the popup.
+ * blood-type pickers, the report reasons), the fades' On Finished and the inputs' On Change
+ * calls. Button On Click wiring is left to the Player's `call` and `tap` commands, except the
+ * report reasons, whose click hands the row itself to the popup.
  */
 using System.Linq;
 using Profile;
@@ -33,6 +33,15 @@ namespace Player
 			if (edit != null)
 			{
 				edit.profileAvatar = Drop(edit.profileAvatar);
+				// the inputs show their text in the labels the saves read
+				edit.uiInputName.label = edit.labelName;
+				edit.uiInputTweet.label = edit.labelTweet;
+				edit.uiInputIntroduction.label = edit.labelIntroduction;
+				EventDelegate.Set(edit.uiInputName.onChange, edit.ChangeNameCnt);
+				EventDelegate.Set(edit.uiInputTweet.onChange, edit.ChangeTweetCnt);
+				EventDelegate.Set(edit.uiInputIntroduction.onChange, edit.ChangeIntroductionCnt);
+				EventDelegate.Set(edit.roboNameInput.onChange, edit.ChangeRoboNameCnt);
+				EventDelegate.Set(edit.editRoboIntroductionInput.onChange, edit.ChangeRoboIntroductionCnt);
 				edit.btnHobbyList = Children<UIButton>(edit.editDisp.transform, "CheckBox", 10);
 				edit.profileAgeManager.typeButtonList = Children<UIButton>(edit.profileAgeManager.transform, "Type", 3);
 				edit.profileJobManager.typeButtonList = Children<UIButton>(edit.profileJobManager.transform, "Type", 7);
