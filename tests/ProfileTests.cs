@@ -10,6 +10,8 @@ namespace Tests
 	public class ProfileTests
 	{
 		const string Sakura = "ProfileAvatar(Clone)";
+		// OK on the oldest popup, then its fades in and out end (their On Finished is inspector wiring)
+		static readonly string[] Ok = { "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) OnFinishedFade", "wait 1" };
 
 		static GameRun Open(uint userId)
 		{
@@ -57,19 +59,48 @@ namespace Tests
 		}
 
 		[Fact]
+		public void CopyCodeFriendRequestAndTwoStepBlock()
+		{
+			const string Edit = Sakura + "/PanelEdit(Clone)";
+			using (var run = Open(1002))
+			{
+				run.Do("call " + Sakura + " SetClipoard", "wait 1");
+				Assert.Equal("SAKU1002", UnityEngine.GUIUtility.systemCopyBuffer);
+				run.Do(Ok);
+				run.Do("call " + Sakura + " OnClickFriendRequest", "type " + Edit + "/uiInputFriendApply よろしくね", "call " + Edit + " FriendApplyExecute", "wait 1");
+				Assert.Contains("labelFriendApplyCnt [UILabel] \"5 / 22\"", run.Screen(Edit));
+				run.Do(Ok);
+				Assert.Contains("友だち申請しました", run.Screen("Popup(Clone)"));
+				Store store = run.Player.Server.Store;
+				Assert.Equal("よろしくね", store.friend_requests.Single(r => r.user_id == 1001 && r.target_user_id == 1002).text);
+				run.Do(Ok);
+				store.friends.Add(new PairRecord { user_id = 1001, target_user_id = 1002 });
+				run.Do("call " + Sakura + " Close", "wait 2", "call Profile.ProfileAvatar Show 1002", "wait 2", "call " + Sakura + " BlockAlert", "wait 1");
+				run.Do(Ok);
+				Assert.Contains("同時に友だち解除も行います。", run.Screen("Popup(Clone)"));
+				Assert.False(store.Has(store.blocks, 1001, 1002));
+				run.Do(Ok);
+				Assert.True(store.Has(store.blocks, 1001, 1002));
+				Assert.False(store.AreFriends(1001, 1002));
+				run.Do(Ok);
+				run.Do("wait 2");
+				Assert.Contains("Scene 'Option' is not in the build", run.Output.ToString());
+				Assert.Equal(1, Option.BlocklistFlag.blockFlag);
+			}
+		}
+
+		[Fact]
 		public void OwnEditsNameLockAndBirthdayOnce()
 		{
 			const string Edit = "ProfileAvatar(Clone)/PanelEdit(Clone)";
-			// OK, then the popup's fade in and out end (their On Finished is inspector wiring)
-			string[] ok = { "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) OnFinishedFade" };
 			using (var run = Open(1001))
 			{
 				run.Do("call " + Sakura + " ShowEditTweet", "type " + Edit + "/uiInputTweet はじめまして");
 				Assert.Contains("\"6 / 45\"", run.Screen(Edit + "/labelTweetCnt"));
 				run.Do("call " + Edit + " SaveTweet", "wait 1");
-				run.Do(ok);
+				run.Do(Ok);
 				run.Do("call " + Sakura + " ShowEditName", "type " + Edit + "/uiInputName はなこ", "call " + Edit + " SaveName", "wait 1");
-				run.Do(ok);
+				run.Do(Ok);
 				User me = run.Player.Server.Store.users.Find(u => u.user_id == 1001);
 				Assert.Equal(new[] { "はじめまして", "はなこ" }, new[] { me.profile.tweet, me.name });
 				run.Do("call " + Sakura + " Close", "wait 2", "call Profile.ProfileAvatar Show 1001", "wait 2", "call " + Sakura + " ShowEditName");

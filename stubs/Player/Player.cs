@@ -58,6 +58,9 @@ namespace Player
 			Engine.Reset();
 			Server = new GameServer.Server(dataFolder) { Mode = serverMode ?? "" };
 			Engine.Web = Answer;
+			// the phone's clipboard (the Java side of UniClipboard) is the engine's copy buffer
+			Engine.JavaClasses["jp.ne.donuts.uniclipboard.Clipboard"] = (method, args) =>
+				method == "setText" ? GUIUtility.systemCopyBuffer = (string)args[0] : GUIUtility.systemCopyBuffer;
 		}
 
 		Engine.WebResponse Answer(Engine.WebRequest request)

@@ -42,6 +42,7 @@ namespace Player
 				EventDelegate.Set(edit.uiInputIntroduction.onChange, edit.ChangeIntroductionCnt);
 				EventDelegate.Set(edit.roboNameInput.onChange, edit.ChangeRoboNameCnt);
 				EventDelegate.Set(edit.editRoboIntroductionInput.onChange, edit.ChangeRoboIntroductionCnt);
+				EventDelegate.Set(edit.uiInputFriendApply.onChange, edit.ChangeFriendApplyCnt);
 				edit.btnHobbyList = Children<UIButton>(edit.editDisp.transform, "CheckBox", 10);
 				edit.profileAgeManager.typeButtonList = Children<UIButton>(edit.profileAgeManager.transform, "Type", 3);
 				edit.profileJobManager.typeButtonList = Children<UIButton>(edit.profileJobManager.transform, "Type", 7);
