@@ -117,6 +117,30 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RobotOwnerEditsOthersReport()
+		{
+			const string Robo = "ProfileRobo(Clone)", Edit = Robo + "/PanelEdit(Clone)";
+			using (var run = Open(1001))
+			{
+				run.Do("call " + Sakura + " Close", "wait 2", "call Profile.ProfileRobo Show 1001 2", "wait 2");
+				Assert.Contains("labelTweet [UILabel] \"おそうじ中\"", run.Screen(Robo));
+				run.Do("call " + Robo + " ShowEditName", "type " + Edit + "/roboNameInput  ", "call " + Edit + " SaveName", "wait 1");
+				Assert.Contains("名前を入力してください。", run.Screen("Popup(Clone)"));
+				run.Do(Ok);
+				run.Do("type " + Edit + "/roboNameInput ロボたろう", "call " + Edit + " SaveName", "wait 1",
+					"call " + Robo + " ShowEditIntroduction", "type " + Edit + "/editRoboIntroductionInput よろしくね", "call " + Edit + " SaveIntroduction", "wait 1");
+				AvatarRecord robo = run.Player.Server.Store.FindAvatar(1001, 2);
+				Assert.Equal(new[] { "ロボたろう", "よろしくね" }, new[] { robo.name, robo.introduction });
+				Assert.Contains("labelName [UILabel] \"ロボたろう\"", run.Screen(Robo));
+				Assert.DoesNotContain("btnSqueal", run.Screen(Robo));
+				run.Do("call " + Robo + " Close", "wait 2", "call Profile.ProfileRobo Show 1002 2", "wait 2", "call " + Robo + " Squeal", "wait 2");
+				Assert.Contains("btnSqueal", run.Screen(Robo));
+				Assert.Contains("さくらロボ", run.Screen(Robo));
+				Assert.NotNull(UnityEngine.GameObject.Find("Report(Clone)"));
+			}
+		}
+
+		[Fact]
 		public void ReportNeedsReasonThenSends()
 		{
 			using (var run = Open(1002))

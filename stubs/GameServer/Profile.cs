@@ -90,6 +90,29 @@ namespace GameServer
 				return new UserProfileUpdateExecuteReceive();
 			});
 
+			// a robot's texts, by its owner only
+			On<Dictionary<string, object>>("avatar_profile_update/execute", (context, send) =>
+			{
+				AvatarRecord avatar = Store.FindAvatar(context.User.user_id, (int)Number(send, "avatar_id"));
+				if (avatar == null) return Fail(STATUS_NOT_FOUND, "アバターが見つかりません。");
+				var list = (Dictionary<string, object>)send["update_list"];
+				object value;
+				if (list.TryGetValue("avatar_name", out value))
+				{
+					Dictionary<string, object> bad = CheckText((string)value, 10, "名前");
+					if (bad != null) return bad;
+					avatar.name = (string)value;
+				}
+				foreach (var field in new[] { new { name = "avatar_tweet", max = 45, label = "ひとこと" }, new { name = "avatar_introduction", max = 280, label = "自己紹介" } })
+				{
+					if (list.TryGetValue(field.name, out value) && ((string)value).Length > field.max) return Fail(STATUS_TOO_LONG, field.label + "は" + field.max + "文字までです。");
+				}
+				if (list.TryGetValue("avatar_tweet", out value)) avatar.tweet = (string)value;
+				if (list.TryGetValue("avatar_introduction", out value)) avatar.introduction = (string)value;
+				Store.Save();
+				return new AvatarProfileUpdateExecuteReceive();
+			});
+
 			On<UserBirthdaySetExecuteSend>("user_birthday_set/execute", (context, send) =>
 			{
 				UserData profile = context.User.profile;

@@ -49,7 +49,12 @@ namespace GameServer
 			foreach (string file in Directory.GetFiles(folder, "seed*.json"))
 			{
 				JsonData part = JsonMapper.ToObject(File.ReadAllText(file));
-				foreach (string key in part.Keys) all[key] = part[key];
+				foreach (string key in part.Keys)
+				{
+					// two areas' rows of one list (avatars, users) join
+					if (all.Keys.Contains(key) && all[key].IsArray && part[key].IsArray) foreach (JsonData row in part[key]) all[key].Add(row);
+					else all[key] = part[key];
+				}
 			}
 			return all.ToJson();
 		}
