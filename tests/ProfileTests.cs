@@ -113,6 +113,10 @@ namespace Tests
 				Assert.Equal(4, (int)me.profile.birth_month);
 				Assert.Contains("labelBirthdayData [UILabel] \"4月10日\"", run.Screen(Sakura));
 				Assert.DoesNotContain("btnBirthDay", run.Screen(Edit));
+				// the birthday hidden: others' user/get no longer has it
+				run.Do("call " + Edit + " ShowBirthdayFriendOpen", "call " + Edit + " SetOpenType 3", "call " + Edit + " OnClickSaveProfile", "wait 2");
+				Server server = run.Player.Server;
+				Assert.Equal(0u, server.UserDataFor(me, server.Store.FindUser(1002)).birth_month);
 			}
 		}
 

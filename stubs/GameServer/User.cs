@@ -28,6 +28,16 @@ namespace GameServer
 			data.user_id = (uint)user.user_id;
 			data.name = user.name;
 			data.self_flag = viewer != null && viewer.user_id == user.user_id ? 1u : 0u;
+			// the options user_option_update/execute keeps that are profile fields (open types, seek friend)
+			UserOptions options = Store.user_options.Find(o => o.user_id == user.user_id);
+			if (options != null)
+			{
+				foreach (var flag in options.flags)
+				{
+					System.Reflection.FieldInfo field = typeof(UserData).GetField(flag.Key);
+					if (field != null && field.FieldType == typeof(uint)) field.SetValue(data, (uint)flag.Value);
+				}
+			}
 			FillViewerFields(data, user, viewer);
 			return data;
 		}
