@@ -59,7 +59,7 @@ namespace Tests
 				Assert.Contains("0000003:4102444800,0,", PlayerPrefs.GetString("NoticeShowData"));
 				PlayerPrefs.DeleteKey("NoticeShowData");
 				run.Do("call NoticeControlScript RequestInfoGetPopupList", "wait 1", "call Notice(Clone) OnClickVisit", "wait 2");
-				Assert.Contains("Scene 'Closet' is not in the build", run.Output.ToString());
+				Assert.Equal("Closet", run.Scene);   // the link "closet" in title case
 			}
 		}
 

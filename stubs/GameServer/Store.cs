@@ -51,8 +51,8 @@ namespace GameServer
 				JsonData part = JsonMapper.ToObject(File.ReadAllText(file));
 				foreach (string key in part.Keys)
 				{
-					// two areas' rows of one list (avatars, users) join
-					if (all.Keys.Contains(key) && all[key].IsArray && part[key].IsArray) foreach (JsonData row in part[key]) all[key].Add(row);
+					// a list that two seed files both name is joined (one file extends another's records)
+					if (all.Keys.Contains(key) && all[key].IsArray && part[key].IsArray) foreach (JsonData record in part[key]) all[key].Add(record);
 					else all[key] = part[key];
 				}
 			}

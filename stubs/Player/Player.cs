@@ -19,15 +19,19 @@ namespace Player
 	public class Player
 	{
 		/// <summary>
-		/// Scene name -> root controllers. LoadingManager lives in the first scene and stays.
+		/// Scene name -> root controllers. LoadingManager and StepCountManager live in the first scene and stay.
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
-			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager) } },
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager) } },
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
+			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
 			{ "Notice", new[] { typeof(Notice.NoticeControlScript) } },
+			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
+			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
+			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 		};
 
 		/// <summary>
@@ -41,6 +45,7 @@ namespace Player
 			{ "PanelEdit", new[] { typeof(ProfilePrefabData) } },
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
+			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
 		};
 
 		public readonly GameServer.Server Server;
@@ -56,6 +61,7 @@ namespace Player
 			Engine.Scenes = Scenes;
 			Engine.PrefabComponents = PrefabComponents;
 			Engine.Reset();
+			Plugins.AndroidStep.Register();
 			Server = new GameServer.Server(dataFolder) { Mode = serverMode ?? "" };
 			Engine.Web = Answer;
 			// the phone's clipboard (the Java side of UniClipboard) is the engine's copy buffer
@@ -185,7 +191,7 @@ namespace Player
 		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = parameters.Select((p, i) => i + 1 < words.Length
-				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
 			try
 			{
 				method.Invoke(target, args);
@@ -231,18 +237,21 @@ namespace Player
 	public static class Program
 	{
 		/// <summary>
-		/// mono Player.exe [--data DIR] [--server-mode MODE]
+		/// mono Player.exe [--data DIR] [--server-mode MODE] [--steps N]
 		/// </summary>
 		public static int Main(string[] args)
 		{
 			string data = "player-data";
 			string mode = "";
+			int steps = 0;
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
 				if (args[i] == "--data") data = args[i + 1];
 				else if (args[i] == "--server-mode") mode = args[i + 1];
+				else if (args[i] == "--steps") steps = int.Parse(args[i + 1]);
 			}
 			var player = new Player(Path.GetFullPath(data), mode, Console.Out);
+			Plugins.AndroidStep.StepsPerDay = steps;
 			player.Boot();
 			string line;
 			while ((line = Console.ReadLine()) != null)
