@@ -28,6 +28,7 @@ namespace Player
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
+			{ "Notice", new[] { typeof(Notice.NoticeControlScript) } },
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
@@ -64,6 +65,9 @@ namespace Player
 			Plugins.AndroidStep.Register();
 			Server = new GameServer.Server(dataFolder) { Mode = serverMode ?? "" };
 			Engine.Web = Answer;
+			// the phone's clipboard (the Java side of UniClipboard) is the engine's copy buffer
+			Engine.JavaClasses["jp.ne.donuts.uniclipboard.Clipboard"] = (method, args) =>
+				method == "setText" ? GUIUtility.systemCopyBuffer = (string)args[0] : GUIUtility.systemCopyBuffer;
 		}
 
 		Engine.WebResponse Answer(Engine.WebRequest request)
@@ -162,7 +166,7 @@ namespace Player
 
 		/// <summary>
 		/// call PATH METHOD [ARGS]: the first component on the object with that method gets it,
-		/// with the arguments (split on spaces) converted to its parameter types.
+		/// with the arguments (split on spaces) converted to its parameter types ("null" is null).
 		/// </summary>
 		void Call(GameObject go, string rest)
 		{
@@ -188,7 +192,7 @@ namespace Player
 		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = parameters.Select((p, i) => i + 1 < words.Length
-				? (p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
 			try
 			{
 				method.Invoke(target, args);
