@@ -73,11 +73,15 @@ namespace Tests
 		{
 			using (var run = new GameRun())
 			{
+				// the term shows for a sale of under two years: one that ends a year from today
+				System.DateTime end = System.DateTime.Today.AddYears(1);
+				run.Player.Server.Store.gacha_themes[0].theme.start_date = (uint)System.DateTime.Today.AddDays(-1).ToUniversalTime().Subtract(new System.DateTime(1970, 1, 1)).TotalSeconds;
+				run.Player.Server.Store.gacha_themes[0].theme.end_date = (uint)end.ToUniversalTime().Subtract(new System.DateTime(1970, 1, 1)).TotalSeconds;
 				OpenGacha(run);
 				OpenTheme(run);
 				string menu = run.Screen("Gacha/menu");
 				Assert.Contains("LabelTabDiscount [UILabel] \"10%off\"", menu);
-				Assert.Contains("labelTerm [UILabel] \"販売期限  2028年3月1日  0時0分まで\"", menu);
+				Assert.Contains("labelTerm [UILabel] \"販売期限  " + end.Year + "年" + end.Month + "月" + end.Day + "日  0時0分まで\"", menu);
 				Assert.Contains("spriteSample [UI2DSprite] sprite=sample_0001", menu);
 				Assert.Contains("labelPrice [UILabel] \"45\"\n      labelPriceStrike [UILabel] \"[s]50[-]\"", menu);
 				Assert.Contains("labelTicketCount [UILabel] \"(所持数 1枚)\"", menu);
