@@ -62,6 +62,7 @@ namespace Common
 			}
 
 			WWW www = new WWW(_url, _form.data, headers);
+			bool isAnswered = false;
 			try
 			{
 				float limit = Time.realtimeSinceStartup + StaticManager.timeout;
@@ -70,6 +71,7 @@ namespace Common
 					yield return null;
 				}
 
+				isAnswered = true;
 				if (!www.isDone || !string.IsNullOrEmpty(www.error))
 				{
 					if (OnFail != null) OnFail(www);
@@ -83,7 +85,8 @@ namespace Common
 			finally
 			{
 				www.Dispose();
-				if (OnDisposed != null) OnDisposed();
+				// only a request dropped unanswered (its owner destroyed) reports its release
+				if (!isAnswered && OnDisposed != null) OnDisposed();
 			}
 		}
 

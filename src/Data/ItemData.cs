@@ -23,11 +23,15 @@ namespace Data
 		public uint size_y;
 		public uint direction;
 		public uint direction_count;
-		public int position_x;
-		public int position_y;
+		public uint position_x;
+		public uint position_y;
 		public uint tweak_code;
 		public uint multi_image_flag;
 		public uint horizontal_flip_flag;
 		public uint stack_type;
+		public uint left;
+		public uint right;
+		public uint up;
+		public uint down;
 	}
 }

@@ -261,7 +261,7 @@ namespace Room
 		// function
 		// ============================================================
 
-		private void _UpdatePosition()
+		protected override void _UpdatePosition()
 		{
 			if ( ItemData.horizontal_flip_flag <= 0 )
 			{

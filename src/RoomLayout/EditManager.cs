@@ -470,7 +470,7 @@ namespace RoomLayout
                     break;
                 }
                 var head = gridObjectList[indexHead];
-                if (head.EditDataLayer == EditDataLayer.None)
+                if (head.EditDataLayer <= EditDataLayer.NonGrid)
                 {
                     continue;
                 }
@@ -483,7 +483,7 @@ namespace RoomLayout
                     }
 
                     var next = gridObjectList[indexNext];
-                    if (next.EditDataLayer == EditDataLayer.None)
+                    if (next.EditDataLayer <= EditDataLayer.NonGrid)
                     {
                         continue;
                     }

@@ -1339,7 +1339,7 @@ namespace RoomLayout
         {
             RoomItemSaveExecuteSend param = _EM.GetRoomItemSaveExecuteSend(roomId);
 
-            _CommonSend(param, StaticManager.URL_ROOM_ITEM_SAVE_EXECUTE, _RequestRoomItemSaveExecute_OnDone);
+            _CommonSend<RoomItemSaveExecuteReceive>(param, StaticManager.URL_ROOM_ITEM_SAVE_EXECUTE, _RequestRoomItemSaveExecute_OnDone);
         }
 
         void _RequestRoomItemSaveExecute_OnDone(RoomItemSaveExecuteReceive receive)

@@ -172,11 +172,12 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The download server: images are blank PNGs, anything else a placeholder bundle.
+		/// The download server: images are blank PNGs, anything else a placeholder bundle (an interior
+		/// bundle lists its sprites' names).
 		/// </summary>
 		Reply Download(string path, Reply reply)
 		{
-			reply.Bytes = path.EndsWith(".png") ? new UnityEngine.Texture2D(8, 8).EncodeToPNG() : new byte[0];
+			reply.Bytes = path.EndsWith(".png") ? new UnityEngine.Texture2D(8, 8).EncodeToPNG() : Encoding.UTF8.GetBytes(InteriorBundleNames(path));
 			return reply;
 		}
 	}

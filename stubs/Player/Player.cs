@@ -27,6 +27,7 @@ namespace Player
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
+			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
 		};
 
 		/// <summary>
