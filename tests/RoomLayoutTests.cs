@@ -54,5 +54,17 @@ namespace Tests
 				Assert.Equal(2, run.Screen("SceneRoomLayout/interiorRoot").Split('\n').Count(l => l.Contains("Interior_050101")));
 			}
 		}
+	
+		[Fact]
+		public void SaveIsRefusedUnchangedAndClearAsksFirst()
+		{
+			using (var run = Open())
+			{
+				run.Do("call " + Footer + " OnClickSaveButton", "wait 1");
+				Assert.Contains("変更がありません。", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) UIButton_OnClickOk", "wait 3", "call SceneRoomLayout OnClickClearButton", "wait 1");
+				Assert.Contains("部屋を空にしますか？", run.Screen());
+			}
+		}
 	}
 }
