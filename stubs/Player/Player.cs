@@ -33,6 +33,7 @@ namespace Player
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
+			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
 		};
 
 		/// <summary>
