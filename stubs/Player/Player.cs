@@ -31,6 +31,8 @@ namespace Player
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
+			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
+			{ "Diet", new[] { typeof(Diet.DietBootController) } },
 		};
 
 		/// <summary>
