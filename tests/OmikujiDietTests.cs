@@ -49,5 +49,55 @@ namespace Tests
 				Assert.Contains("Scene 'Garden' is not in the build", run.Output.ToString());
 			}
 		}
+	
+		[Fact]
+		public void DietSearchAddsToMemosWithCoinsAndBack()
+		{
+			using (var run = Open("Diet"))
+			{
+				run.Do("call Screen_Diet(Clone) DidTapSearch");
+				Assert.Contains("調べたい食べ物の名前を", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade");
+				run.Do("type Screen_Diet(Clone)/Input ラーメン", "call Screen_Diet(Clone) DidTapSearch", "wait 2");
+				Assert.Contains(Diet.Diet_Define.TEXT_RESOLVE_FAILD, t => run.Screen("Screen_Diet(Clone)/lines").Contains(t.Replace("\n", "\\n")));
+				run.Do("type Screen_Diet(Clone)/Input カレー", "call Screen_Diet(Clone) DidTapSearch", "wait 3");
+				Assert.Contains("DietNameLabel [UILabel] \"カレーライス\"", run.Screen("Screen_Diet(Clone)/ListItem_Diet_Memo"));
+				Assert.Contains("コイン\\n×10", run.Screen("View_GainCoinPopup(Clone)"));
+				Assert.Equal(2510, run.Player.Server.Store.WalletOf(1001).coin_count);
+				run.Do("call View_GainCoinPopup(Clone) DidTapClose", "wait 1", "call Screen_Diet(Clone)/ListItem_Diet_Memo DidTapMemo", "wait 2");
+				Assert.Contains("メモに追加しました。", run.Screen("Popup(Clone)"));
+				Assert.Contains("MemoButton [UIButton] (disabled)", run.Screen("Screen_Diet(Clone)/ListItem_Diet_Memo"));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Screen_Diet(Clone) DidTapHelp", "wait 1");
+				Assert.Contains("カロリーチェッカーとは", run.Screen("View_SlideScrollPop(Clone)"));
+				run.Do("call Screen_Diet(Clone) DidTapBack", "wait 2");
+				Assert.Equal(Garden.BootMode.Mirco, StaticManager.gardenBoot);
+			}
+		}
+
+		[Fact]
+		public void DietMemoLogPagesDeletesAndPostsToNote()
+		{
+			using (var run = Open("Diet"))
+			{
+				var store = run.Player.Server.Store;
+				for (int i = 1; i <= 12; i++)
+				{
+					store.diet_records.Add(new GameServer.DietRecord { user_id = 1001, id = i.ToString("D8"), diet_name = "ごはん" + i, calorie = 252, text = "", created = 1700000000u + (uint)i * 3600, memo = true });
+				}
+				run.Do("call Screen_Diet(Clone) DidTapShowLog", "wait 2");
+				string log = run.Screen("Screen_Diet(Clone)/View_Diet_Memo(Clone)");
+				Assert.Equal(10, log.Split(new[] { "ListItem_Diet_Memo(Clone)" }, System.StringSplitOptions.None).Length - 1);
+				Assert.Contains("\"ごはん12\"", log);
+				run.Do("call Screen_Diet(Clone)/View_Diet_Memo(Clone) ScrollDown", "wait 2");
+				log = run.Screen("Screen_Diet(Clone)/View_Diet_Memo(Clone)");
+				Assert.Contains("\"ごはん1\"", log);
+				run.Do("call Screen_Diet(Clone)/View_Diet_Memo(Clone)/ScrollView_Diet_Memo/Table1/ListItem_Diet_Memo(Clone) DidTapDelete", "wait 1");
+				Assert.Contains("削除しました。", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "wait 2");
+				Assert.Equal(11, store.diet_records.FindAll(r => r.memo).Count);
+				run.Do("call Screen_Diet(Clone)/View_Diet_Memo(Clone)/ScrollView_Diet_Memo/Table0/ListItem_Diet_Memo(Clone) DidTapNote", "wait 2");
+				Assert.Equal("00000012", ((Note.NoteParamDiet)Note.ToNoteSceneParam.data).Data.diet_memo_id);
+			}
+		}
 	}
 }
