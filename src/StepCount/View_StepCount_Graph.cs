@@ -34,6 +34,7 @@ namespace StepCount
 
             graph = GetScript<View_Graph_Monthly>("View_Graph");
             graph.InitObject();
+            graph.InitLightButton();
             graph.OnClickPrevious += PreviousButton;
             graph.OnClickNext += NextButton;
 

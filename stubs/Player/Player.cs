@@ -33,6 +33,7 @@ namespace Player
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
 			{ "Diet", new[] { typeof(Diet.DietBootController) } },
+			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
 		};
 
 		/// <summary>
@@ -47,6 +48,7 @@ namespace Player
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
+			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
 		};
 
 		public readonly GameServer.Server Server;
@@ -143,6 +145,12 @@ namespace Player
 		static void Type(GameObject go, string text)
 		{
 			UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
+			UIPopupList list = go.GetComponents<UIPopupList>().FirstOrDefault();
+			if (input == null && list != null)
+			{
+				list.value = text;
+				return;
+			}
 			if (input == null) throw new PlayerException(go.name + " has no UIInput");
 			input.value = text;
 			input.Submit();

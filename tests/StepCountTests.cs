@@ -1,0 +1,58 @@
+using System;
+using Common;
+using Common.Purchase;
+using StepCount;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// StepCount: today's steps from the phone, the monthly history and its graph, the first-time help.
+	/// </summary>
+	public class StepCountTests
+	{
+		/// <summary>
+		/// Logs in with a day walked last month, makes what Home would have made (the pedometer
+		/// request, the currency bar) and opens the scene.
+		/// </summary>
+		static GameRun Open(int steps)
+		{
+			var run = new GameRun();
+			Plugins.AndroidStep.StepsPerDay = steps;
+			run.LogIn();
+			DateTime lastMonth = DateTime.Today.AddDays(1 - DateTime.Today.Day).AddMonths(-1);
+			run.Player.Server.Store.step_days.Add(new GameServer.StepDay { user_id = 1001, date_id = lastMonth.ToString("yyyyMMdd"), step_count = 8100, coin_count = 80 });
+			StepCountRequest.Create(ok => { });
+			CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
+			run.Do("wait 1", "call Common.CLifeSceneManager LoadScene StepCount", "wait 3");
+			return run;
+		}
+
+		[Fact]
+		public void TodayHistoryPagesGraphAndFirstHelp()
+		{
+			using (var run = Open(5200))
+			{
+				Assert.Contains("歩数計とは？", run.Screen("View_SlideScrollPop(Clone)"));
+				string history = run.Screen("Screen_StepCount/View_StepCount_History");
+				Assert.Contains(StepCountTimeLabel.HeaderMonth(DateTime.Today), history);
+				Assert.Contains("StepCountLabel [UILabel] \"5,200 歩\"", history);
+				run.Do("call Screen_StepCount/View_StepCount_History PreviousButton", "wait 2");
+				history = run.Screen("Screen_StepCount/View_StepCount_History");
+				Assert.Contains(StepCountTimeLabel.HeaderMonth(DateTime.Today.AddDays(1 - DateTime.Today.Day).AddMonths(-1)), history);
+				Assert.Contains("StepCountLabel [UILabel] \"8,100 歩\"", history);
+				Assert.DoesNotContain("PreviousButton", history);
+				run.Do("call Screen_StepCount OnClickGraphTab", "wait 2", "type Screen_StepCount/View_StepCount_Graph/SortButton 獲得コイン", "wait 1");
+				string graph = run.Screen("Screen_StepCount/View_StepCount_Graph");
+				Assert.Contains("YUnitLabel [UILabel] \"(枚)\"", graph);
+				Assert.Contains("ItemName [UILabel] \"獲得コイン\"", graph);
+				run.Do("call Screen_StepCount/View_StepCount_Graph/View_Graph OnClickPreviousButton", "wait 2");
+				graph = run.Screen("Screen_StepCount/View_StepCount_Graph");
+				Assert.Contains(StepCountTimeLabel.HeaderMonth(DateTime.Today.AddDays(1 - DateTime.Today.Day).AddMonths(-1)), graph);
+				Assert.Contains("YMaxLabel [UILabel] \"80\"", graph);
+				run.Do("scene Title", "wait 1", "call Common.CLifeSceneManager LoadScene StepCount", "wait 3");
+				Assert.Equal(0, run.Count("View_SlideScrollPop(Clone)"));
+			}
+		}
+	}
+}
