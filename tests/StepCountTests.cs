@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Common;
 using Common.Purchase;
 using StepCount;
@@ -52,6 +53,24 @@ namespace Tests
 				Assert.Contains("YMaxLabel [UILabel] \"80\"", graph);
 				run.Do("scene Title", "wait 1", "call Common.CLifeSceneManager LoadScene StepCount", "wait 3");
 				Assert.Equal(0, run.Count("View_SlideScrollPop(Clone)"));
+			}
+		}
+	
+		[Fact]
+		public void TodaysStepsSentWithRewardPopupsBeforeTheNote()
+		{
+			using (var run = Open(5200))
+			{
+				run.Do("tap Screen_StepCount/View_StepCount_History/Table/ListItem_StepCount_History(Clone)/ToNoteButton", "wait 2");
+				var store = run.Player.Server.Store;
+				int gain = store.step_days.FindAll(d => d.user_id == 1001).ConvertAll(d => d.coin_count).Sum() - 80;
+				Assert.Contains("コイン\\n×" + gain, run.Screen("View_GainCoinPopup(Clone)"));
+				run.Do("call View_GainCoinPopup(Clone) DidTapClose", "wait 2");
+				Assert.Contains("5000歩のごほうび", run.Screen("View_WalkRewardPopup(Clone)"));
+				Assert.Equal(2500 + gain + 300, store.WalletOf(1001).coin_count);
+				run.Do("call View_WalkRewardPopup(Clone) DidTapClose", "wait 3");
+				Assert.Equal(5200, ((Note.NoteParamStepCount)Note.ToNoteSceneParam.data).Data.step);
+				Assert.Contains("Scene 'Note' is not in the build", run.Output.ToString());
 			}
 		}
 	}
