@@ -37,6 +37,11 @@ namespace Tests
 				int coin = run.Player.Server.Store.omikuji_results.Find(r => r.result_id == result).coin;
 				Assert.Equal(2500 + coin, run.Player.Server.Store.WalletOf(1001).coin_count);
 				if (coin > 0) Assert.Contains("コイン\\n×" + coin, run.Screen("View_GainCoinPopup(Clone)"));
+				Data.OmikujiDrawExecuteReceive again = null;
+				UnityEngine.Object.FindObjectOfType<Omikuji.OmikujiDownLoader>().OmikujiDrawExecute(r => again = r);
+				run.Do("wait 1");
+				Assert.Equal(401u, again.result);
+				Assert.Equal(2500 + coin, run.Player.Server.Store.WalletOf(1001).coin_count);
 				run.Do("call Common.CLifeSceneManager LoadScene Garden", "call Common.CLifeSceneManager LoadScene Omikuji", "wait 3");
 				screen = run.Screen("Screen_Omikuji");
 				Assert.Contains("今日のおみくじはこんな感じでしたよ！", screen);
@@ -69,6 +74,10 @@ namespace Tests
 				Assert.Contains("MemoButton [UIButton] (disabled)", run.Screen("Screen_Diet(Clone)/ListItem_Diet_Memo"));
 				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Screen_Diet(Clone) DidTapHelp", "wait 1");
 				Assert.Contains("カロリーチェッカーとは", run.Screen("View_SlideScrollPop(Clone)"));
+				run.Do("call View_SlideScrollPop(Clone) DidTapClose", "type Screen_Diet(Clone)/Input ごはん", "call Screen_Diet(Clone) DidTapSearch", "wait 3");
+				Assert.Contains("DietNameLabel [UILabel] \"ごはん\"", run.Screen("Screen_Diet(Clone)/ListItem_Diet_Memo"));
+				Assert.Equal(1, run.Count("View_GainCoinPopup(Clone)"));
+				Assert.Equal(2510, run.Player.Server.Store.WalletOf(1001).coin_count);
 				run.Do("call Screen_Diet(Clone) DidTapBack", "wait 2");
 				Assert.Equal(Garden.BootMode.Mirco, StaticManager.gardenBoot);
 			}

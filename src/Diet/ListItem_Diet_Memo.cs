@@ -49,7 +49,6 @@ namespace Diet
 		//メモに追加
 		private void DidTapMemo ()
 		{
-			IsEnableMemoButton = false;
 			m_didAdd(m_data, (enable) => { IsEnableMemoButton = enable; });
 		}
 
