@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Billing;
 using Common.Purchase;
 using UnityEngine;
@@ -24,6 +25,14 @@ namespace Tests
 		static GameServer.Wallet Wallet(GameRun run)
 		{
 			return run.Player.Server.Store.WalletOf(1001);
+		}
+
+		/// <summary>
+		/// A popup's button, with the fades' On Finished the scene wires (in, then out).
+		/// </summary>
+		static string[] Answer(string button)
+		{
+			return new[] { "call Popup(Clone) OnFinishedFade", "call Popup(Clone) " + button, "wait 1", "call Popup(Clone) OnFinishedFade" };
 		}
 
 		[Fact]
@@ -85,6 +94,38 @@ namespace Tests
 				{
 					StoreBilling.Store = productId => null;
 				}
+			}
+		}
+
+		[Fact]
+		public void ShopTriesOnAndBuysWithGems()
+		{
+			using (var run = Enter("Shop"))
+			{
+				const string areas = "call Shop/panelBottom/dispAreaManager";
+				run.Do("call Shop/uIScrollItemCategory/BtnCategory0101 OnTouchEvent", "wait 1", areas + "1/scrollView/dispArea/ShopItem0 OnClicEvent", "wait 2");
+				Assert.Contains("labelItemName [UILabel] \"おだんご\"", run.Screen("Shop"));
+				run.Do(areas + "0/scrollView/dispArea/ShopItem0 OnClicEvent", "wait 2", "call Shop DispBuyWindow", "wait 2");
+				string cart = run.Screen("Shop");
+				Assert.Contains("labelBatch [UILabel] \"3\"", cart);
+				Assert.Contains("labelBuyMoney22 [UILabel] \"640\"", cart);
+				run.Do("call Shop/gridBuy/shopItemBuy(Clone) OnClicCheck", "wait 1");
+				Assert.Contains("セット割引価格は適用されません", run.Screen("Popup(Clone)"));
+				run.Do(Answer("UIButton_OnClickOk"));
+				run.Do("call Shop ExecBuy", "wait 1");
+				run.Do(Answer("UIButton_OnClickOk"));
+				run.Do("wait 2");
+				Assert.Contains("labelBuyMoney1 [UILabel] \"500\"", run.Screen("Shop"));
+				Assert.Contains("クローゼットへ行って", run.Screen());
+				Assert.Equal(730, Wallet(run).free_gem_count + Wallet(run).paid_gem_count);
+				Assert.Equal(new[] { 0, 1, 1 }, new[] { "010103", "020103", "030202" }.Select(id => run.Player.Server.Store.OwnedAvatarItems(1001).TryGetValue(id, out var o) ? o.count : 0));
+				run.Do("call Popup(Clone) UIButton_OnClickCancel", "wait 3", "call Shop/uIScrollItemCategory/BtnCategory1101 OnTouchEvent", "wait 1");
+				run.Do(areas + "1(Clone)/scrollView/dispArea/ShopItem0 OnClicEvent", "wait 2", "call Shop DispBuyWindow", "call Shop ExecBuy", "wait 1");
+				Assert.Contains("所持ジェムが不足しています。", run.Screen("Popup(Clone)"));
+				run.Do(Answer("UIButton_OnClickOk"));
+				run.Do("wait 2");
+				Assert.Contains("View_GemBuyPop(Clone)", run.Screen());
+				Assert.Equal(730, Wallet(run).free_gem_count + Wallet(run).paid_gem_count);
 			}
 		}
 

@@ -55,6 +55,14 @@ namespace Common
 	/// <summary>
 	/// How the share sheet offers a screenshot.
 	/// </summary>
+	/// <summary>
+	/// Which clothes an avatar is shown in; the number is the user id asked for (0: the player).
+	/// </summary>
+	public enum CLifeDressType
+	{
+		Normal = 0,
+	}
+
 	public enum ShareSpriteSNSType
 	{
 		ShowAll,

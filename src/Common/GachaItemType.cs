@@ -6,6 +6,7 @@ namespace Common
 	/// </summary>
 	public enum GachaItemType
 	{
+		TEMPOTEST = 2,
 		Piece = 11,
 		AVATAR_ITEM = 11,
 		Interior = 12,

@@ -103,7 +103,11 @@ namespace GameServer
 			On<ShopGetBannerListSend>("shop/get_banner_list", (context, send) => new ShopGetBannerListReceive { rotate_banner_list = Store.shop_banners.ToArray() });
 			On<ShopAvatarGetListSend>("shop_avatar/get_list", (context, send) => new ShopAvatarGetListReceive
 			{
-				shop_item_list = Store.shop_avatar_items.Select(s => _Owned(context, s)).ToArray(),
+				shop_item_list = Store.shop_avatar_items.Select(s =>
+				{
+					if (s.item_data != null) s.item_data.total_count = Store.OwnedAvatarItems(context.User.user_id).TryGetValue(s.item_data.item_id, out OwnedAvatarItem owned) ? (uint)owned.count : 0;
+					return s;
+				}).ToArray(),
 			});
 			On<ShopAvatarPurchaseExecuteSend>("shop_avatar_purchase/execute", (context, send) =>
 			{
@@ -111,7 +115,14 @@ namespace GameServer
 				if (items.Count == 0 || items.Contains(null)) return Fail(NOT_ENOUGH, "商品が見つかりません。");
 				Wallet wallet = Store.WalletOf(context.User.user_id);
 				if (!_SpendGems(wallet, items.Sum(s => (int)s.sell_price))) return Fail(NOT_ENOUGH, "ジェムが足りません。");
-				foreach (ShopItemData item in items) Store.GiveItem(wallet.user_id, item.item_data);
+				// a set brings each of its items; avatar items are the closet's owned records
+				foreach (ShopItemData item in items.SelectMany(s => s.set_item_list != null ? s.set_item_list.Select(i => Store.shop_avatar_items.Find(a => a.shop_item_id == i.shop_item_id)) : new[] { s }))
+				{
+					OwnedAvatarItem owned = Store.owned_avatar_items.Find(o => o.user_id == wallet.user_id && o.item_id == item.item_data.item_id);
+					if (owned == null) Store.owned_avatar_items.Add(owned = new OwnedAvatarItem { user_id = wallet.user_id, item_id = item.item_data.item_id });
+					owned.count++;
+					owned.created = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				}
 				Store.Save();
 				return new ShopAvatarPurchaseExecuteReceive { wallet_data = WalletDataOf(wallet) };
 			});

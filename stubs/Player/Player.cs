@@ -31,6 +31,7 @@ namespace Player
 			{ "Notice", new[] { typeof(Notice.NoticeControlScript) } },
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
+			{ "Shop", new[] { typeof(Shop.Shop), typeof(ShopSceneData) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
 			{ "Diet", new[] { typeof(Diet.DietBootController) } },
