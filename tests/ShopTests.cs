@@ -134,12 +134,17 @@ namespace Tests
 		{
 			using (var run = Enter("CoinShop"))
 			{
-				const string item = "SceneCoinShop/scrollViewTable/New Game Object/CoinShopItemContainer(Clone)";
-				UITap.Click(GameObject.Find(item + "/PriceButtonCoinShop(Clone)/button"));
-				run.Do("wait 1",
-					"tap SceneCoinShop/root/BuyItemPopup(Clone)/footerButton", "call SceneCoinShop/root/BuyItemPopup(Clone)/Popup(Clone) UIButton_OnClickOk", "wait 2");
-				Assert.Contains("インテリアに送りました", run.Screen("SceneCoinShop/root/BuyItemPopup(Clone)"));
+				const string item = "tap SceneCoinShop/scrollViewTable/New Game Object/CoinShopItemContainer(Clone)/PriceButtonCoinShop(Clone)/button";
+				const string popup = "SceneCoinShop/root/BuyItemPopup(Clone)";
+				run.Do(item, "wait 1", "tap " + popup + "/footerButton", "call " + popup + "/Popup(Clone) UIButton_OnClickOk", "wait 2");
+				Assert.Contains("アイテムを交換しました", run.Screen(popup));
 				Assert.Equal(2000, Wallet(run).coin_count);
+				Assert.Equal(1, run.Player.Server.Store.CountOf(1001, "i000101"));
+				Wallet(run).coin_count = 100;
+				run.Do("tap " + popup + "/footerButton", "wait 2", item, "wait 2");
+				Assert.Contains("labelBodyHead [UILabel] \"コインが足りません\"", run.Screen(popup));
+				run.Do("tap " + popup + "/footerButton", "wait 2");
+				Assert.DoesNotContain("BuyItemPopup", run.Screen());
 				Assert.Equal(1, run.Player.Server.Store.CountOf(1001, "i000101"));
 			}
 		}

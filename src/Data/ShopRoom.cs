@@ -14,7 +14,6 @@ namespace Data
 	[Method(RequestMethod.POST), Uri("shop_room_purchase/execute")]
 	public class ShopRoomPurchaseExecuteReceive : BaseReceive
 	{
-		public WalletData wallet_data;
 	}
 	#endregion
 

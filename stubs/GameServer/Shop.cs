@@ -144,7 +144,8 @@ namespace GameServer
 				wallet.coin_count -= (int)item.price;
 				Store.GiveItem(wallet.user_id, item.item_data);
 				Store.Save();
-				return new ShopRoomPurchaseExecuteReceive { wallet_data = WalletDataOf(wallet) };
+				// the coin shop reads this reply as a trade's (result only) and asks for the wallet after
+				return new ShopRoomPurchaseExecuteReceive();
 			});
 			On<RewardAdGetSend>("reward_ad/get", (context, send) => new RewardAdGetReceive
 			{

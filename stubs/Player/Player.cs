@@ -110,7 +110,7 @@ namespace Player
 						if (words.Length == 1) _out.WriteLine(SceneManager.GetActiveScene().name);
 						else Common.CLifeSceneManager.LoadScene(words[1]);
 						break;
-					case "tap": Tap(Find(words[1])); break;
+					case "tap": Tap(Find(line.Trim().Substring(4).Trim())); break;
 					case "touch": Engine.Touch(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
 					case "type": Type(Find(words[1]), words.Length > 2 ? words[2] : ""); break;
 					case "call":
