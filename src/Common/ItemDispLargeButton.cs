@@ -1,90 +1,92 @@
 using System;
-using Common;
 using UnityEngine;
 
-/// <summary>
-/// A large picture of an item that can be tapped: its name, rarity, and marks for a moving item
-/// and for one already owned.
-/// </summary>
-public class ItemDispLargeButton : MonoBehaviour
+namespace Common
 {
-	private const string _PREFAB_PATH = "Prefabs/Common/ItemDispLargeButton";
-
-	[SerializeField]
-	private UIComponents _ui;
-
-	[Serializable]
-	private class UIComponents
+	/// <summary>
+	/// A large picture of an item that can be tapped: its name, rarity, and marks for a moving item
+	/// and for one already owned.
+	/// </summary>
+	public class ItemDispLargeButton : MonoBehaviour
 	{
-		public UIButton button;
-		public UI2DSprite spriteItem;
-		public UISprite spriteRarity;
-		public UILabel labelName;
-		public GameObject markAnimation;
-		public GameObject markGet;
-	}
+		private const string _PREFAB_PATH = "Prefabs/Common/ItemDispLargeButton";
 
-	public event Action Click;
+		[SerializeField]
+		private UIComponents _ui;
 
-	private int _Depth;
-	private string _Name;
-
-	public static ItemDispLargeButton Show(Transform parent)
-	{
-		var prefab = Resources.Load<ItemDispLargeButton>(_PREFAB_PATH);
-		var instance = Instantiate<ItemDispLargeButton>(prefab);
-		instance.transform.SetParent(parent, false);
-		instance._ui.button.SetOnClickMethod(instance._OnClickButton);
-		return instance;
-	}
-
-	public Sprite ItemSprite
-	{
-		get { return _ui.spriteItem.sprite2D; }
-		set { _ui.spriteItem.sprite2D = value; }
-	}
-
-	public bool IsAnimation
-	{
-		get { return _ui.markAnimation.activeSelf; }
-		set { _ui.markAnimation.SetActive(value); }
-	}
-
-	public bool IsGet
-	{
-		get { return _ui.markGet.activeSelf; }
-		set { _ui.markGet.SetActive(value); }
-	}
-
-	public int Rarity
-	{
-		set { _ui.spriteRarity.spriteName = "img_rarity_" + value; }
-	}
-
-	public string Name
-	{
-		get { return _Name; }
-		set
+		[Serializable]
+		private class UIComponents
 		{
-			_Name = value;
-			_ui.labelName.text = value;
+			public UIButton button;
+			public UI2DSprite spriteItem;
+			public UISprite spriteRarity;
+			public UILabel labelName;
+			public GameObject markAnimation;
+			public GameObject markGet;
 		}
-	}
 
-	public int Depth
-	{
-		get { return _Depth; }
-		set
+		public event Action Click;
+
+		private int _Depth;
+		private string _Name;
+
+		public static ItemDispLargeButton Show(Transform parent)
 		{
-			_Depth = value;
-			_ui.spriteItem.depth = value + 1;
-			_ui.spriteRarity.depth = value + 2;
-			_ui.labelName.depth = value + 3;
+			var prefab = Resources.Load<ItemDispLargeButton>(_PREFAB_PATH);
+			var instance = Instantiate<ItemDispLargeButton>(prefab);
+			instance.transform.SetParent(parent, false);
+			instance._ui.button.SetOnClickMethod(instance._OnClickButton);
+			return instance;
 		}
-	}
 
-	private void _OnClickButton()
-	{
-		if (Click != null) Click();
+		public Sprite ItemSprite
+		{
+			get { return _ui.spriteItem.sprite2D; }
+			set { _ui.spriteItem.sprite2D = value; }
+		}
+
+		public bool IsAnimation
+		{
+			get { return _ui.markAnimation.activeSelf; }
+			set { _ui.markAnimation.SetActive(value); }
+		}
+
+		public bool IsGet
+		{
+			get { return _ui.markGet.activeSelf; }
+			set { _ui.markGet.SetActive(value); }
+		}
+
+		public int Rarity
+		{
+			set { _ui.spriteRarity.spriteName = "img_rarity_" + value; }
+		}
+
+		public string Name
+		{
+			get { return _Name; }
+			set
+			{
+				_Name = value;
+				_ui.labelName.text = value;
+			}
+		}
+
+		public int Depth
+		{
+			get { return _Depth; }
+			set
+			{
+				_Depth = value;
+				_ui.spriteItem.depth = value + 1;
+				_ui.spriteRarity.depth = value + 2;
+				_ui.labelName.depth = value + 3;
+			}
+		}
+
+		private void _OnClickButton()
+		{
+			if (Click != null) Click();
+		}
 	}
 }

@@ -1,3 +1,5 @@
+using Common;
+using Data;
 using UnityEngine;
 
 namespace SystemTrade

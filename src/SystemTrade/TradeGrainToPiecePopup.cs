@@ -7,6 +7,7 @@
  * trade shows a confirm popup and sends the request; on reply a done popup appears, and its OK
  * raises TradeCompleted and closes.
  */
+using Common;
 using UnityEngine;
 
 namespace SystemTrade

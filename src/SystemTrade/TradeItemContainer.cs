@@ -6,6 +6,7 @@
  * when destroyed. Button clicks are relayed as the container's own events, and
  * ShowTradeItemDetailView builds a detail view from the current name and the pooled sprites.
  */
+using Data;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -10,6 +10,7 @@
 using UnityEngine;
 using System;
 using Common;
+using Data;
 
 namespace SystemTrade
 {

@@ -8,6 +8,7 @@
 using System;
 using UnityEngine;
 using Common;
+using Data;
 
 namespace SystemTrade
 {

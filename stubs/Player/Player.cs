@@ -31,6 +31,7 @@ namespace Player
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
+			{ "SystemTrade", new[] { typeof(SystemTrade.SceneSystemTrade), typeof(SystemTradeSceneData) } },
 		};
 
 		/// <summary>
@@ -45,6 +46,8 @@ namespace Player
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
+			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
+			{ "ItemFilterView", new[] { typeof(ItemFilterViewPrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;

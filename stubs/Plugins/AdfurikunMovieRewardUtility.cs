@@ -16,6 +16,13 @@ public class AdfurikunMovieRewardUtility : MonoBehaviour
 		ADF_MOVIE_FINISH,
 		ADF_MOVIE_FAILED,
 		ADF_MOVIE_CLOSED,
+		// the names another version of the SDK gives the same statuses
+		PREPARE_NG = ADF_MOVIE_NOT_PREPARED,
+		PREPARE_OK = ADF_MOVIE_PREPARED,
+		PLAY_START = ADF_MOVIE_START,
+		PLAY_FINISH = ADF_MOVIE_FINISH,
+		PLAY_FAILURE = ADF_MOVIE_FAILED,
+		CLOSE_FINISH = ADF_MOVIE_CLOSED,
 	}
 
 	const string _APP_ID = "standin";
