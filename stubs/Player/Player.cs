@@ -47,7 +47,8 @@ namespace Player
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
 			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
-			{ "ItemFilterView", new[] { typeof(ItemFilterViewPrefabData) } },
+			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
+			{ "TradeItemToStarPiecePopup", new[] { typeof(SystemTradePrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;
