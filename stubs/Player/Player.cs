@@ -37,6 +37,7 @@ namespace Player
 			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
 			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
 			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
+			{ "SystemTrade", new[] { typeof(SystemTrade.SceneSystemTrade), typeof(SystemTradeSceneData) } },
 		};
 
 		/// <summary>
@@ -52,6 +53,9 @@ namespace Player
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
 			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
+			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
+			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
+			{ "TradeItemToStarPiecePopup", new[] { typeof(SystemTradePrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;
