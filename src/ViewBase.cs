@@ -54,6 +54,17 @@ public class ViewBase : MonoBehaviour
 		EventDelegate.Set(GetScript<UIButton>(childName).onClick, new EventDelegate.Callback(handler));
 	}
 
+	/// <summary>
+	/// Refreshes every UIPanel of the view (after it is instantiated or its parts change).
+	/// </summary>
+	public void RefleshUIPanels()
+	{
+		foreach (UIPanel panel in gameObject.GetComponentsInChildrenAndMyself<UIPanel>())
+		{
+			panel.Refresh();
+		}
+	}
+
 	public virtual void Dispose()
 	{
 		IsDestroyed = true;
