@@ -10,6 +10,8 @@ namespace Tests
 	public class ProfileTests
 	{
 		const string Sakura = "ProfileAvatar(Clone)";
+		// OK on the oldest popup, then its fades in and out end (their On Finished is inspector wiring)
+		static readonly string[] Ok = { "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) OnFinishedFade", "wait 1" };
 
 		static GameRun Open(uint userId)
 		{
@@ -53,6 +55,92 @@ namespace Tests
 				run.Do("call " + Sakura + " BlockExec", "wait 1");
 				Assert.Contains("ブロックリストが上限に達しているため", run.Screen());
 				Assert.False(store.Has(store.blocks, 1001, 1002));
+			}
+		}
+
+		[Fact]
+		public void CopyCodeFriendRequestAndTwoStepBlock()
+		{
+			const string Edit = Sakura + "/PanelEdit(Clone)";
+			using (var run = Open(1002))
+			{
+				run.Do("call " + Sakura + " SetClipoard", "wait 1");
+				Assert.Equal("SAKU1002", UnityEngine.GUIUtility.systemCopyBuffer);
+				run.Do(Ok);
+				run.Do("call " + Sakura + " OnClickFriendRequest", "type " + Edit + "/uiInputFriendApply よろしくね", "call " + Edit + " FriendApplyExecute", "wait 1");
+				Assert.Contains("labelFriendApplyCnt [UILabel] \"5 / 22\"", run.Screen(Edit));
+				run.Do(Ok);
+				Assert.Contains("友だち申請しました", run.Screen("Popup(Clone)"));
+				Store store = run.Player.Server.Store;
+				Assert.Equal("よろしくね", store.friend_requests.Single(r => r.user_id == 1001 && r.target_user_id == 1002).text);
+				run.Do(Ok);
+				store.friends.Add(new PairRecord { user_id = 1001, target_user_id = 1002 });
+				run.Do("call " + Sakura + " Close", "wait 2", "call Profile.ProfileAvatar Show 1002", "wait 2", "call " + Sakura + " BlockAlert", "wait 1");
+				run.Do(Ok);
+				Assert.Contains("同時に友だち解除も行います。", run.Screen("Popup(Clone)"));
+				Assert.False(store.Has(store.blocks, 1001, 1002));
+				run.Do(Ok);
+				Assert.True(store.Has(store.blocks, 1001, 1002));
+				Assert.False(store.AreFriends(1001, 1002));
+				run.Do(Ok);
+				run.Do("wait 2");
+				Assert.Contains("Scene 'Option' is not in the build", run.Output.ToString());
+				Assert.Equal(1, Option.BlocklistFlag.blockFlag);
+			}
+		}
+
+		[Fact]
+		public void OwnEditsNameLockAndBirthdayOnce()
+		{
+			const string Edit = "ProfileAvatar(Clone)/PanelEdit(Clone)";
+			using (var run = Open(1001))
+			{
+				run.Do("call " + Sakura + " ShowEditTweet", "type " + Edit + "/uiInputTweet はじめまして");
+				Assert.Contains("\"6 / 45\"", run.Screen(Edit + "/labelTweetCnt"));
+				run.Do("call " + Edit + " SaveTweet", "wait 1");
+				run.Do(Ok);
+				run.Do("call " + Sakura + " ShowEditName", "type " + Edit + "/uiInputName はなこ", "call " + Edit + " SaveName", "wait 1");
+				run.Do(Ok);
+				User me = run.Player.Server.Store.users.Find(u => u.user_id == 1001);
+				Assert.Equal(new[] { "はじめまして", "はなこ" }, new[] { me.profile.tweet, me.name });
+				run.Do("call " + Sakura + " Close", "wait 2", "call Profile.ProfileAvatar Show 1001", "wait 2", "call " + Sakura + " ShowEditName");
+				Assert.Contains("前回変更日時：", run.Screen(Edit + "/labelCaution2"));
+				run.Do("call " + Edit + " Close", "wait 1", "call " + Sakura + " OnClickBtn3", "wait 1",
+					"call " + Edit + "/profileBirthManager CheckSelect 0 3", "call " + Edit + "/profileBirthManager CheckSelect 1 9",
+					"call " + Edit + " SetBirthText", "call " + Edit + " OnClickSaveProfile", "wait 1");
+				Assert.Contains("この誕生日でよろしいですか？", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) UIButton_OnClickOk", "wait 2");
+				Assert.Equal(4, (int)me.profile.birth_month);
+				Assert.Contains("labelBirthdayData [UILabel] \"4月10日\"", run.Screen(Sakura));
+				Assert.DoesNotContain("btnBirthDay", run.Screen(Edit));
+				// the birthday hidden: others' user/get no longer has it
+				run.Do("call " + Edit + " ShowBirthdayFriendOpen", "call " + Edit + " SetOpenType 3", "call " + Edit + " OnClickSaveProfile", "wait 2");
+				Server server = run.Player.Server;
+				Assert.Equal(0u, server.UserDataFor(me, server.Store.FindUser(1002)).birth_month);
+			}
+		}
+
+		[Fact]
+		public void RobotOwnerEditsOthersReport()
+		{
+			const string Robo = "ProfileRobo(Clone)", Edit = Robo + "/PanelEdit(Clone)";
+			using (var run = Open(1001))
+			{
+				run.Do("call " + Sakura + " Close", "wait 2", "call Profile.ProfileRobo Show 1001 2", "wait 2");
+				Assert.Contains("labelTweet [UILabel] \"おそうじ中\"", run.Screen(Robo));
+				run.Do("call " + Robo + " ShowEditName", "type " + Edit + "/roboNameInput  ", "call " + Edit + " SaveName", "wait 1");
+				Assert.Contains("名前を入力してください。", run.Screen("Popup(Clone)"));
+				run.Do(Ok);
+				run.Do("type " + Edit + "/roboNameInput ロボたろう", "call " + Edit + " SaveName", "wait 1",
+					"call " + Robo + " ShowEditIntroduction", "type " + Edit + "/editRoboIntroductionInput よろしくね", "call " + Edit + " SaveIntroduction", "wait 1");
+				AvatarRecord robo = run.Player.Server.Store.FindAvatar(1001, 2);
+				Assert.Equal(new[] { "ロボたろう", "よろしくね" }, new[] { robo.name, robo.introduction });
+				Assert.Contains("labelName [UILabel] \"ロボたろう\"", run.Screen(Robo));
+				Assert.DoesNotContain("btnSqueal", run.Screen(Robo));
+				run.Do("call " + Robo + " Close", "wait 2", "call Profile.ProfileRobo Show 1002 2", "wait 2", "call " + Robo + " Squeal", "wait 2");
+				Assert.Contains("btnSqueal", run.Screen(Robo));
+				Assert.Contains("さくらロボ", run.Screen(Robo));
+				Assert.NotNull(UnityEngine.GameObject.Find("Report(Clone)"));
 			}
 		}
 
