@@ -41,7 +41,12 @@ namespace GameServer
 	{
 		void AddMenuRoutes()
 		{
-			On<MenuGetGlobalStateSend>("menu/get_global_state", (context, send) => Store.menu_state);
+			On<MenuGetGlobalStateSend>("menu/get_global_state", (context, send) =>
+			{
+				// The notices running now, for the "N" badge.
+				Store.menu_state.info_state = new InfoState { info_id_list = RunningInfos().Select(i => i.info_id).ToArray() };
+				return Store.menu_state;
+			});
 
 			On<Dictionary<string, object>>("user_option_update/execute", (context, send) =>
 			{
