@@ -103,7 +103,7 @@ namespace Tests
 				PlayerPrefs.SetString("OWNERID", Encryption.EncryptString("seedowner0001"));
 				run.Do("wait 3", "scene Regist", "wait 3");
 				Assert.Equal(1001u, StaticManager.userID);
-				Assert.Contains("Scene 'Home' is not in the build", run.Output.ToString());
+				Assert.Equal("Home", run.Scene);
 			}
 		}
 	

@@ -52,7 +52,7 @@ namespace Tests
 				Assert.Equal("seedpass0001", PlayerPrefs.GetString("PASSWORD"));
 				run.Do("call Popup(Clone) UIButton_OnClickOk", "call Title OnTouchScreen", "wait 3");
 				Assert.Equal(1001u, StaticManager.userID);
-				Assert.Contains("Scene 'Home' is not in the build", run.Output.ToString());
+				Assert.Equal("Home", run.Scene);
 			}
 		}
 

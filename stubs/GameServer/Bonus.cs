@@ -85,6 +85,7 @@ namespace GameServer
 				foreach (MandatoryDist dist in due)
 				{
 					Give(Store.WalletOf(userId), dist.item);
+					if (dist.item.type != ITEM_TYPE_GEM && dist.item.type != ITEM_TYPE_COIN) Store.GiveItem(userId, dist.item);
 					dist.given_user_ids.Add(userId);
 				}
 				Store.Save();

@@ -25,6 +25,7 @@ namespace Player
 		{
 			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager) } },
 			{ "Title", new[] { typeof(Title.Title) } },
+			{ "Home", new[] { typeof(Home.HomeBootController) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
@@ -47,6 +48,7 @@ namespace Player
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
+			{ "Screen_Home", new[] { typeof(UIRoot) } },
 		};
 
 		public readonly GameServer.Server Server;

@@ -188,13 +188,15 @@ namespace Common.Purchase
 		}
 
 		/// <summary>
-		/// A new scene listens afresh: the handlers of the scene before are dropped.
+		/// A new scene listens afresh: the handlers of the scene before are dropped, and the wallet
+		/// is asked for again, so the new scene hears DidUpdateWalletData (Gacha waits for it).
 		/// </summary>
 		private void _SceneLoaded(Scene scene, LoadSceneMode mode)
 		{
 			SetEnabledButtonEvent = null;
 			DidUpdateWalletData = null;
 			DidBuyGem = null;
+			UpdateWallet();
 		}
 
 		private void Awake()
