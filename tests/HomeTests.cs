@@ -215,11 +215,9 @@ namespace Tests
 		[Fact]
 		public void UserRecordFailingShowsTheErrorAndGoesToTitle()
 		{
-			using (var run = new GameRun())
+			using (var run = new GameRun("fail:user/get"))
 			{
 				run.LogIn();
-				StaticManager.userID = 9999;
-				run.Do("scene Home", "wait 3");
 				Assert.Contains("エラーが発生しました。タイトル画面に戻ります。", run.Screen("Popup(Clone)"));
 				run.Do(ClosePopup);
 				run.Do("wait 3");

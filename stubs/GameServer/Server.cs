@@ -54,7 +54,8 @@ namespace GameServer
 	{
 		/// <summary>
 		/// "" answers normally; "maintenance" (91), "version" (31), "tempban" (106) and "ban"
-		/// (107) answer every call with that status; "broken" answers what no client can read.
+		/// (107) answer every call with that status; "broken" answers what no client can read;
+		/// "fail:PATH" answers that path alone with a failure status (1).
 		/// </summary>
 		public string Mode = "";
 
@@ -107,7 +108,7 @@ namespace GameServer
 				return reply;
 			}
 			var context = new Context { Server = this, Store = Store, Fields = fields, Reply = reply, Session = FindSession(headers) };
-			object answer = StatusOfMode() ?? route(context, fields.ContainsKey("crypt") ? Decrypt(fields["crypt"]) : null);
+			object answer = StatusOfMode() ?? (Mode == "fail:" + path ? Fail(1, "エラーが発生しました。") : null) ?? route(context, fields.ContainsKey("crypt") ? Decrypt(fields["crypt"]) : null);
 			reply.Text = WWWEncryption.EncryptWWW(answer);
 			return reply;
 		}
