@@ -173,14 +173,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The download server: images are blank PNGs, anything else a placeholder bundle (listing its
-		/// assets where BundleAssets names them).
+		/// The download server: images are blank PNGs, anything else a placeholder bundle listing its
+		/// assets (where BundleAssets names them, or an interior bundle's sprites).
 		/// </summary>
 		Reply Download(string path, Reply reply)
 		{
 			string[] names;
 			reply.Bytes = path.EndsWith(".png") ? new UnityEngine.Texture2D(8, 8).EncodeToPNG()
-				: BundleAssets.TryGetValue(path, out names) ? System.Text.Encoding.UTF8.GetBytes(string.Join("\n", names)) : new byte[0];
+				: Encoding.UTF8.GetBytes(BundleAssets.TryGetValue(path, out names) ? string.Join("\n", names) : InteriorBundleNames(path));
 			return reply;
 		}
 	}

@@ -33,7 +33,11 @@ namespace Player
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
+			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
+			{ "Diet", new[] { typeof(Diet.DietBootController) } },
+			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
 			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
+			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
 		};
 
 		/// <summary>
@@ -49,6 +53,7 @@ namespace Player
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
 			{ "Screen_Home", new[] { typeof(UIRoot) } },
+			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
 		};
 
 		public readonly GameServer.Server Server;
@@ -148,6 +153,12 @@ namespace Player
 		static void Type(GameObject go, string text)
 		{
 			UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
+			UIPopupList list = go.GetComponents<UIPopupList>().FirstOrDefault();
+			if (input == null && list != null)
+			{
+				list.value = text;
+				return;
+			}
 			if (input == null) throw new PlayerException(go.name + " has no UIInput");
 			input.value = text;
 			input.Submit();
