@@ -208,7 +208,9 @@ namespace Tests
 				run.Do("tap " + Home + "/ProfileButton", "wait 2");
 				Assert.Equal(1, run.Count("ProfileAvatar(Clone)"));
 				run.Do("scene Home", "wait 3", "tap " + Home + "/WalkEventButton", "wait 2");
-				Assert.Equal(1, run.Count("WalkingEvent_Popup(Clone)"));
+				string walk = run.Screen("WalkingEvent_Popup(Clone)");
+				Assert.Contains("ItemNameLabel [UILabel] \"ジェム\"", walk);
+				Assert.Contains("Reward2DSprite [UI2DSprite] sprite=item02", walk);
 			}
 		}
 

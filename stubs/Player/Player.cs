@@ -23,7 +23,7 @@ namespace Player
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
-			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager) } },
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager), typeof(Common.AssetBundleLoader) } },
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Home", new[] { typeof(Home.HomeBootController) } },
 			{ "Error", new[] { typeof(Error.Error) } },
