@@ -23,8 +23,9 @@ namespace Player
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
-			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager) } },
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager), typeof(Common.AssetBundleLoader) } },
 			{ "Title", new[] { typeof(Title.Title) } },
+			{ "Home", new[] { typeof(Home.HomeBootController) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
@@ -52,6 +53,7 @@ namespace Player
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
+			{ "Screen_Home", new[] { typeof(UIRoot) } },
 			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
 			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
 			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
