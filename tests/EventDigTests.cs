@@ -53,5 +53,20 @@ namespace Tests
 				Assert.Contains("label_star_count [UILabel] \"3\"", screen);
 			}
 		}
+
+		[Fact]
+		public void ExchangeSpendsCropsAndTooFewDisablesTheButton()
+		{
+			using (var run = Open("000002"))
+			{
+				Assert.Contains("btn [CommonButton, UIPlaySound] (disabled)", run.Screen("EventDig/gridSynthesis2"));
+				int coins = run.Player.Server.Store.WalletOf(1001).coin_count;
+				run.Do("call EventDig/gridSynthesis2/exchangeItem(Clone) OnClickEvent", "wait 1", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "wait 2");
+				Assert.Contains("交換しました", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "wait 2");
+				Assert.Contains("labelCount0 [UILabel] \"10 個\"", run.Screen("EventDig"));
+				Assert.Equal(coins + 100, run.Player.Server.Store.WalletOf(1001).coin_count);
+			}
+		}
 	}
 }

@@ -442,7 +442,7 @@ namespace Quest
         public void RewardAllGet()
         {
             rewardReceiveFlag = 1;
-            string[] questKeyList = new string[cntQuestGetAchievedList];
+            string[] questKeyList = new string[pageCnt];
             for (int i = 0; i < pageCnt; i ++)
             {
                 questKeyList[i] = GetQuestId(tmpQuestContents1[i].questData);

@@ -19,11 +19,11 @@ namespace Player
 	public class Player
 	{
 		/// <summary>
-		/// Scene name -> root controllers. LoadingManager and StepCountManager live in the first scene and stay.
+		/// Scene name -> root controllers. LoadingManager, StepCountManager and AssetBundleLoader live in the first scene and stay.
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
-			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager) } },
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager), typeof(Common.AssetBundleLoader) } },
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
@@ -33,6 +33,7 @@ namespace Player
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
+			{ "Quest", new[] { typeof(Quest.Quest), typeof(QuestSceneData) } },
 		};
 
 		/// <summary>
