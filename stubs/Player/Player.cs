@@ -32,8 +32,12 @@ namespace Player
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
+			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
+			{ "Diet", new[] { typeof(Diet.DietBootController) } },
+			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
 			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
 			{ "Quest", new[] { typeof(Quest.Quest), typeof(QuestSceneData) } },
+			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
 		};
 
 		/// <summary>
@@ -48,6 +52,7 @@ namespace Player
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
+			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
 		};
 
 		public readonly GameServer.Server Server;
@@ -147,6 +152,12 @@ namespace Player
 		static void Type(GameObject go, string text)
 		{
 			UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
+			UIPopupList list = go.GetComponents<UIPopupList>().FirstOrDefault();
+			if (input == null && list != null)
+			{
+				list.value = text;
+				return;
+			}
 			if (input == null) throw new PlayerException(go.name + " has no UIInput");
 			input.value = text;
 			input.Submit();
