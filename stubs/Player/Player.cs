@@ -19,7 +19,7 @@ namespace Player
 	public class Player
 	{
 		/// <summary>
-		/// Scene name -> root controllers. LoadingManager and StepCountManager live in the first scene and stay.
+		/// Scene name -> root controllers. LoadingManager, StepCountManager and AssetBundleLoader live in the first scene and stay.
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
@@ -37,6 +37,7 @@ namespace Player
 			{ "Diet", new[] { typeof(Diet.DietBootController) } },
 			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
 			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
+			{ "Quest", new[] { typeof(Quest.Quest), typeof(QuestSceneData) } },
 			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
 			{ "SystemTrade", new[] { typeof(SystemTrade.SceneSystemTrade), typeof(SystemTradeSceneData) } },
 		};
