@@ -50,4 +50,12 @@ public static class GameObjectEx
 			Object.Destroy(child.gameObject);
 		}
 	}
+
+	/// <summary>
+	/// Moves child under gameObject, keeping its local position, rotation and scale.
+	/// </summary>
+	public static void AddInChild(this GameObject gameObject, GameObject child)
+	{
+		child.transform.SetParent(gameObject.transform, false);
+	}
 }

@@ -18,9 +18,15 @@ namespace Common
 		private class UIComponents
 		{
 			public UIGrid grid;
+			public CommonButton closeButton;
 		}
 
 		public event EventHandler OnClickButton;
+
+		/// <summary>
+		/// The close button was tapped: the popup closes without a choice.
+		/// </summary>
+		public event EventHandler OnClickCloseButton;
 
 		public int ButtonId { get; private set; }
 
@@ -32,6 +38,16 @@ namespace Common
 			var instance = Instantiate<MenuPopup>(prefab);
 			instance.transform.SetParent(parent, false);
 			return instance;
+		}
+
+		protected override void _Unity_Start()
+		{
+			base._Unity_Start();
+			EventDelegate.Add(_ui.closeButton.onClick, () =>
+			{
+				if (OnClickCloseButton != null) OnClickCloseButton(this, EventArgs.Empty);
+				Close();
+			});
 		}
 
 		public MenuPopupButton AddButton(string text, bool isPushed = false)

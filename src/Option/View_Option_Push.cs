@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Common;
 using Garden;
-using Battle;
 
 namespace Option
 {

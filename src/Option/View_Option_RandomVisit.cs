@@ -61,7 +61,7 @@ namespace Option
 			
 			client.OnDone = GetPushNoticeOptionProfile;
 			client.OnFail = (wwwError) => {
-				Popup popup = Popup.Show("エラー\n"+wwwError.error, PopupType.OK, 100f, -5f);
+				Popup popup = Popup.Show("エラー\n"+wwwError.error, PopupType.OK, 100, -5f);
 				popup.OnClickOk += () => {
 					OptionMenuHelper.SharedInstance.IsLoading = false;
 				};
@@ -93,7 +93,7 @@ namespace Option
 			else
 			{
 				OptionMenuHelper.SharedInstance.IsLoading = false;
-				Popup.Show( receivePost.message, PopupType.OK, 100f, -5f );
+				Popup.Show( receivePost.message, PopupType.OK, 100, -5f );
 				Debug.Log("Error:"+receivePost.message);
 			}
 			
@@ -120,7 +120,7 @@ namespace Option
 			
 			client.OnDone = CheckProfileOptionUpdateExecute;
 			client.OnFail = (wwwError) => {
-				Popup popup = Popup.Show("エラー\n"+wwwError.error, PopupType.OK, 100f, -5f);
+				Popup popup = Popup.Show("エラー\n"+wwwError.error, PopupType.OK, 100, -5f);
 				popup.OnClickOk += () => {
 				};
 			};

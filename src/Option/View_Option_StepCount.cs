@@ -110,7 +110,7 @@ namespace Option
 			//端末のデバイスチェック
 			if(StepCountManager.SharedInstance.IsEnableDevice == false)
 			{
-				Popup.Show("端末側の歩数計がOFFになっています。\n\n端末側の歩数計が有効でなければ\nこのアプリの歩数計は使えません。\n\n端末の設定状況をご確認下さい。", PopupType.OK, popupTextSize:250, valScale:-5);
+				Popup.Show("端末側の歩数計がOFFになっています。\n\n端末側の歩数計が有効でなければ\nこのアプリの歩数計は使えません。\n\n端末の設定状況をご確認下さい。", PopupType.OK, 100, -5);
 				return;
 			}
 			
@@ -125,7 +125,7 @@ namespace Option
 		//オフボタンタップ
 		void DidTapOff()
 		{
-			Popup popup = Popup.Show("歩数計を[OFF]にすると\n歩数によるコインやイベント報酬が\n獲得できなくなります。\n\nよろしいですか？", PopupType.OK_Cancel, popupTextSize:250, valScale:-5);
+			Popup popup = Popup.Show("歩数計を[OFF]にすると\n歩数によるコインやイベント報酬が\n獲得できなくなります。\n\nよろしいですか？", PopupType.OK_Cancel, 100, -5);
 			popup.OnClickOk += () =>  {
 				//無効に(ルームじゃないので吸わせない)
 				StepCountManager.SharedInstance.MeasurementStop();
@@ -155,7 +155,7 @@ namespace Option
 				{
 					Debug.LogError("[View_Option_StepCount] DownloadSprite Error!! : <WWW> url = " + www.url + "\n" + www.error);
 					
-					var popup = Popup.Show("エラーが発生しました。\nタイトル画面に戻ります。", PopupType.OK, popupTextSize:260, valScale:-5);
+					var popup = Popup.Show("エラーが発生しました。\nタイトル画面に戻ります。", PopupType.OK, 100, -5);
 					popup.OnClickOk += () =>  {
 						LoadingManager.Instance.FadeIn( () => {
 							CLifeSceneManager.LoadScene("Title");

@@ -1,0 +1,12 @@
+namespace Common
+{
+	/// <summary>
+	/// How many list rows have been made (and taken out), per list.
+	/// </summary>
+	public class ReceiptCount
+	{
+		public int noticeContainer;
+		public int blocklist;
+		public int receiveList;
+	}
+}
