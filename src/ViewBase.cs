@@ -30,7 +30,10 @@ public class ViewBase : MonoBehaviour
 	/// </summary>
 	public T GetScript<T>(string childName) where T : Component
 	{
-		Transform child = _FindChild(transform, childName) ?? transform.Find(childName);
+		// a path starts at the nearest descendant named like its first part
+		int slash = childName.IndexOf('/');
+		Transform first = slash < 0 ? null : _FindChild(transform, childName.Substring(0, slash));
+		Transform child = (first != null ? first.Find(childName.Substring(slash + 1)) : _FindChild(transform, childName)) ?? transform.Find(childName);
 		return child != null ? child.GetComponent<T>() : null;
 	}
 

@@ -48,6 +48,8 @@ namespace Player
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
+			{ "View_Option_Push", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_RandomVisit", new[] { typeof(OptionPrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;
