@@ -84,8 +84,9 @@ namespace Tests
 				Assert.False(store.AreFriends(1001, 1002));
 				run.Do(Ok);
 				run.Do("wait 2");
-				Assert.Contains("Scene 'Option' is not in the build", run.Output.ToString());
-				Assert.Equal(1, Option.BlocklistFlag.blockFlag);
+				Assert.Equal("Option", run.Scene);   // its block list, with the one just blocked
+				Assert.Contains("nameLabel [UILabel] \"さくら\"", run.Screen("OptionMenuHelper/View_Option_BlockList(Clone)/Grid"));
+				Assert.Equal(0, Option.BlocklistFlag.blockFlag);
 			}
 		}
 
