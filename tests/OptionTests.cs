@@ -91,5 +91,19 @@ namespace Tests
 				Assert.Contains("BlockListHelp", run.Screen(R + "PopupRootObject"));
 			}
 		}
+	
+		[Fact]
+		public void GemPassbookInquiryAndRules()
+		{
+			using (var run = Open("PassbookGem"))
+			{
+				const string V = R + "View_Option_PassbookGem(Clone)";
+				Assert.Contains("nameLabel [UILabel] \"ジェム100個\"", run.Screen(V + "/table"));
+				run.Do("tap " + V + "/BackButton", "tap " + R + "MenuWidget/InquiryButton", "tap " + R + "View_Option_Inquiry(Clone)/BugReport", "wait 1");
+				Assert.Contains("OpenURL: mailto:support@mail.example?subject=%E4%B8%8D%E5%85%B7%E5%90%88%E5%A0%B1%E5%91%8A", run.Output.ToString());
+				run.Do("tap " + R + "View_Option_Inquiry(Clone)/BackButton", "tap " + R + "MenuWidget/RuleButton", "wait 1");
+				Assert.Contains("＜チョコッとライフのマナーガイド＞", run.Screen(R + "View_Option_Text(Clone)/TextWidget2"));
+			}
+		}
 	}
 }
