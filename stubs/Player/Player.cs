@@ -30,6 +30,7 @@ namespace Player
 			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
 			{ "Notice", new[] { typeof(Notice.NoticeControlScript) } },
+			{ "Option", new[] { typeof(Option.OptionMenuHelper) } },
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
@@ -59,6 +60,8 @@ namespace Player
 			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
 			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
 			{ "TradeItemToStarPiecePopup", new[] { typeof(SystemTradePrefabData) } },
+			{ "View_Option_Push", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_RandomVisit", new[] { typeof(OptionPrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;
