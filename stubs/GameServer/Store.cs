@@ -21,6 +21,7 @@ namespace GameServer
 		/// filled in when it is sent.
 		/// </summary>
 		public Data.UserData profile = new Data.UserData();
+		public uint last_login;
 	}
 
 	/// <summary>
