@@ -128,6 +128,8 @@ namespace Tests
 				Assert.True(Reveal(run) >= 2);
 				Assert.Equal(1185 - 500, Wallet(run).free_gem_count + Wallet(run).paid_gem_count);
 				Assert.Equal(before + 12, Owned());
+				// the gems used are lines of the passbook's use list
+				Assert.Equal(new[] { 45, 500 }, store.passbook.Where(r => r.user_id == 1001 && r.book == "gem" && r.list == "out").Select(r => r.amount));
 			}
 		}
 
@@ -170,6 +172,7 @@ namespace Tests
 				Ok(run);
 				Reveal(run);
 				Assert.Empty(Wallet(run).gacha_tickets);
+				Assert.Equal(new[] { "★3確定チケットで1回まわす", "チケットで1回まわす" }, store.passbook.Where(r => r.book == "ticket" && r.list == "out").Select(r => r.name));
 				Assert.Equal(1230, Wallet(run).free_gem_count + Wallet(run).paid_gem_count);
 			}
 		}

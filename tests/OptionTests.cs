@@ -93,13 +93,62 @@ namespace Tests
 		}
 	
 		[Fact]
-		public void GemPassbookInquiryAndRules()
+		public void ReceivedHistoryListsTheLoginStampAndTheBannerOpensTheCard()
 		{
-			using (var run = Open("PassbookGem"))
+			using (var run = new GameRun())
 			{
+				const string Bonus = "Screen_Home(Clone)/PopUpRoot/BonusPopup(Clone)/";
+				run.LogIn();
+				run.Do("tap " + Bonus + "apologyPopup/closeButton", "wait 1", "tap " + Bonus + "dailyPopup/stampButton", "wait 1");
+				run.Do("scene Option", "wait 2", "tap " + R + "MenuWidget/HistoryButton", "wait 2");
+				const string V = R + "View_Option_History(Clone)/";
+				string list = run.Screen(V + "Grid").Replace("\r", "");
+				Assert.Contains("nameLabel [UILabel] \"メンテナンス延長のおわび\"\n    countLabel [UILabel] \"×1\"", list);
+				Assert.Contains("nameLabel [UILabel] \"コイン\"\n    countLabel [UILabel] \"×100\"", list);
+				Assert.Contains("次のスタンプまであと", run.Screen(V + "Bannar"));
+				run.Do("tap " + V + "Bannar", "wait 2");
+				Assert.Contains("textLabel [UILabel] \"まいにちスタンプ\"", run.Screen(V + "BonusPopup(Clone)/dailyPopup"));
+			}
+		}
+
+		[Fact]
+		public void PassbooksLoginInfoInquiryAndRules()
+		{
+			using (var run = new GameRun())
+			{
+				var store = run.Player.Server.Store;
+				System.DateTime first = System.DateTime.Today.AddDays(-9);
+				store.users.Find(u => u.user_id == 1001).profile.created = (uint)new System.DateTimeOffset(first).ToUnixTimeSeconds();
+				// a purchase the shop recorded after its receipt was verified
+				store.payments.Add(new GameServer.Payment { user_id = 1001, product_id = "gem_pack_120", price = 120, date = System.DateTimeOffset.Now.ToUnixTimeSeconds() });
+				run.LogIn();
+				run.Do("scene Option", "wait 2", "tap " + R + "MenuWidget/PassbookGemButton", "wait 2");
 				const string V = R + "View_Option_PassbookGem(Clone)";
-				Assert.Contains("nameLabel [UILabel] \"ジェム100個\"", run.Screen(V + "/table"));
-				run.Do("tap " + V + "/BackButton", "tap " + R + "MenuWidget/InquiryButton", "tap " + R + "View_Option_Inquiry(Clone)/BugReport", "wait 1");
+				string buy = run.Screen(V + "/table");
+				Assert.Contains("nameLabel [UILabel] \"ジェム120個\"", buy);
+				Assert.Contains("priceLabel [UILabel] \"¥120\"", buy);
+				Assert.Contains("nameLabel [UILabel] \"ジェム100個\"", buy);
+				run.Do("tap " + V + "/Tab/Use");
+				Assert.Contains("Label_Gem [UILabel] \"消費ジェム\"", run.Screen(V));
+				Assert.Contains("NoHistoryPanel", run.Screen(V + "/NoHistoryPanel"));
+				// the seeded gift of 40 days ago shows under its month
+				System.DateTime gift = System.DateTime.Now.AddDays(-40);
+				int back = (System.DateTime.Now.Year - gift.Year) * 12 + System.DateTime.Now.Month - gift.Month;
+				run.Do("tap " + V + "/DateFilterButton", "wait 1", "tap " + R + "PopupRootObject/MenuPopup(Clone)/grid/MenuPopupButton" + back + "/button", "wait 1", "tap " + V + "/Tab/Gift");
+				Assert.Contains("Label_Date [UILabel] \"" + gift.Year + "年 " + gift.Month + "月\"", run.Screen(V));
+				Assert.Contains("nameLabel [UILabel] \"ログインボーナス\"", run.Screen(V + "/table"));
+
+				run.Do("tap " + V + "/BackButton", "tap " + R + "MenuWidget/PassbookTicketButton", "wait 2");
+				Assert.Contains("nameLabel [UILabel] \"ガチャチケット10枚セット\"", run.Screen(R + "View_Option_PassbookTicket(Clone)/table"));
+
+				run.Do("tap " + R + "View_Option_PassbookTicket(Clone)/BackButton", "tap " + R + "MenuWidget/LoginInfoButton", "wait 2");
+				string info = run.Screen(R + "View_Option_LoginInfo(Clone)");
+				Assert.Contains("FirstDayLabel [UILabel] \"" + first.Year + "年" + first.Month + "月" + first.Day + "日\"", info);
+				Assert.Contains("LoginDayCountLabel [UILabel] \"1日\"", info);
+				Assert.Contains("AllDayCountLabel [UILabel] \"10日\"", info);
+				Assert.Contains("LoginInfoAvatarSprite [UI2DSprite] sprite=", info);
+
+				run.Do("tap " + R + "View_Option_LoginInfo(Clone)/BackButton", "tap " + R + "MenuWidget/InquiryButton", "tap " + R + "View_Option_Inquiry(Clone)/BugReport", "wait 1");
 				Assert.Contains("OpenURL: mailto:support@mail.example?subject=%E4%B8%8D%E5%85%B7%E5%90%88%E5%A0%B1%E5%91%8A", run.Output.ToString());
 				run.Do("tap " + R + "View_Option_Inquiry(Clone)/BackButton", "tap " + R + "MenuWidget/RuleButton", "wait 1");
 				Assert.Contains("＜チョコッとライフのマナーガイド＞", run.Screen(R + "View_Option_Text(Clone)/TextWidget2"));

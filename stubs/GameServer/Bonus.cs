@@ -67,6 +67,7 @@ namespace GameServer
 					StampProgress progress = ProgressOf(card, context.User);
 					if (!CanReceive(card, progress)) continue;
 					Give(wallet, card.items[progress.received_count]);
+					PassbookGift(wallet.user_id, card.items[progress.received_count], card.name);
 					progress.received_count++;
 					progress.last_received_day = Today();
 				}
@@ -85,6 +86,7 @@ namespace GameServer
 				foreach (MandatoryDist dist in due)
 				{
 					Give(Store.WalletOf(userId), dist.item);
+					PassbookGift(userId, dist.item, dist.description);
 					if (dist.item.type != ITEM_TYPE_GEM && dist.item.type != ITEM_TYPE_COIN) Store.GiveItem(userId, dist.item);
 					dist.given_user_ids.Add(userId);
 				}

@@ -70,6 +70,7 @@ namespace GameServer
 				ShopGachaData gacha = category.shop_gacha_list.Find(g => g.shop_gacha_id == send.shop_gacha_id);
 				Wallet wallet = Store.WalletOf(context.User.user_id);
 				if (!_SpendGems(wallet, (int)gacha.sell_price)) return Fail(NOT_ENOUGH, "ジェムが足りません。");
+				Store.AddPassbook(wallet.user_id, "gem", "out", gacha.description, (int)gacha.sell_price);
 				WinItemData[] wins = _Draw(wallet.user_id, category.lines, gacha.gacha_count);
 				Store.Save();
 				return new ShopGachaPurchaseExecuteReceive { wallet_data = WalletDataOf(wallet), win_item_list = wins };
@@ -86,6 +87,7 @@ namespace GameServer
 				var tickets = wallet.gacha_tickets.Where(t => ticketIds.Contains(t.gacha_ticket_id)).OrderBy(t => Array.IndexOf(ticketIds, t.gacha_ticket_id)).Take((int)gacha.gacha_ticket_count).ToList();
 				if (tickets.Count < gacha.gacha_ticket_count) return Fail(NOT_ENOUGH, "チケットが足りません。");
 				foreach (GachaTicketData ticket in tickets) wallet.gacha_tickets.Remove(ticket);
+				Store.AddPassbook(wallet.user_id, "ticket", "out", gacha.description, tickets.Count);
 				WinItemData[] wins = _Draw(wallet.user_id, gacha.rarity == 3 ? category.lines.Where(l => l.rarity == 3).ToList() : category.lines, gacha.gacha_count);
 				Store.Save();
 				return new TicketGachaPurchaseExecuteReceive { win_item_list = wins };

@@ -1,7 +1,8 @@
 /*
  * Part of the game-server stand-in: the settings screens' routes. Note and talk push settings (kept
  * with the player's other option flags, under "note." and "talk."), the block list, the received
- * rewards (login stamps and distributions given), and the gem and gacha-ticket passbooks.
+ * rewards (login stamps and distributions given), and the gem and gacha-ticket passbooks: gem
+ * purchases from the shop's payments, other moves from the lines the shop, gacha and bonus add.
  */
 using System;
 using System.Collections.Generic;
@@ -12,13 +13,15 @@ using Data;
 namespace GameServer
 {
 	/// <summary>
-	/// A passbook line: book "gem" or "ticket", list "payment", "in" or "out", dated days_ago.
+	/// A passbook line: book "gem" or "ticket", list "payment", "in" or "out", dated date (Unix
+	/// seconds) or, in the seed, days_ago.
 	/// </summary>
 	public class PassbookRecord
 	{
 		public int user_id;
 		public string book;
 		public string list;
+		public long date;
 		public int days_ago;
 		public string name;
 		public int amount;
@@ -28,6 +31,14 @@ namespace GameServer
 	public partial class Store
 	{
 		public List<PassbookRecord> passbook = new List<PassbookRecord>();
+
+		/// <summary>
+		/// Writes a move of gems or tickets into the user's passbook, dated now.
+		/// </summary>
+		public void AddPassbook(int userId, string book, string list, string name, int amount)
+		{
+			passbook.Add(new PassbookRecord { user_id = userId, book = book, list = list, date = DateTimeOffset.Now.ToUnixTimeSeconds(), name = name, amount = amount });
+		}
 	}
 
 	public partial class Server
@@ -60,8 +71,8 @@ namespace GameServer
 			On<PresentGetReceivedListSend>("present/get_received_list", (context, send) =>
 			{
 				int userId = context.User.user_id;
-				List<ItemData> received = Store.mandatory_dists.Where(d => d.given_user_ids.Contains(userId)).Select(d => d.item)
-					.Concat(Store.login_stamps.SelectMany(c => c.items.Take(ProgressOf(c, context.User).received_count))).ToList();
+				List<ItemData> received = Store.mandatory_dists.Where(d => d.given_user_ids.Contains(userId)).Select(d => Named(d.item, d.description))
+					.Concat(Store.login_stamps.SelectMany(c => c.items.Take(ProgressOf(c, context.User).received_count).Select(i => Named(i, c.name)))).ToList();
 				StampCard card = Store.login_stamps.FirstOrDefault();
 				return new PresentGetReceivedListReceive
 				{
@@ -108,10 +119,36 @@ namespace GameServer
 			Store.Save();
 		}
 
+		/// <summary>
+		/// Gems a bonus gave go into the passbook's received list.
+		/// </summary>
+		void PassbookGift(int userId, ItemData item, string name)
+		{
+			if (item != null && item.type == ITEM_TYPE_GEM) Store.AddPassbook(userId, "gem", "in", name, (int)item.count);
+		}
+
+		/// <summary>
+		/// A received item with the name the list shows: its own, gems, coins, or what gave it.
+		/// </summary>
+		static ItemData Named(ItemData item, string source)
+		{
+			string name = item.name ?? (item.type == ITEM_TYPE_GEM ? "ジェム" : item.type == ITEM_TYPE_COIN ? "コイン" : source);
+			return new ItemData { item_id = item.item_id, type = item.type, count = item.count, bundle_version = item.bundle_version, name = name };
+		}
+
+		/// <summary>
+		/// The passbook's lines of one list, newest first; gem purchases are the shop's payments.
+		/// </summary>
 		HistoryData[] History(User user, string book, string list)
 		{
-			return Store.passbook.Where(r => r.user_id == user.user_id && r.book == book && r.list == list).OrderBy(r => r.days_ago)
-				.Select(r => new HistoryData { created = Now - (uint)r.days_ago * 86400, name = r.name, amount = (uint)r.amount, price = (uint)r.price }).ToArray();
+			IEnumerable<HistoryData> lines = Store.passbook.Where(r => r.user_id == user.user_id && r.book == book && r.list == list)
+				.Select(r => new HistoryData { created = r.date != 0 ? (uint)r.date : Now - (uint)r.days_ago * 86400, name = r.name, amount = (uint)r.amount, price = (uint)r.price });
+			if (book == "gem" && list == "payment")
+			{
+				lines = lines.Concat(Store.payments.Where(p => p.user_id == user.user_id).Select(p => new { p, item = Store.payment_items.Find(i => i.product_id == p.product_id) })
+					.Select(x => new HistoryData { created = (uint)x.p.date, name = x.item.name, amount = x.item.gem_count, price = (uint)x.p.price }));
+			}
+			return lines.OrderByDescending(h => h.created).ToArray();
 		}
 	}
 }

@@ -112,6 +112,7 @@ namespace GameServer
 				Wallet wallet = Store.WalletOf(context.User.user_id);
 				if (!_SpendGems(wallet, items.Sum(s => (int)s.sell_price))) return Fail(NOT_ENOUGH, "ジェムが足りません。");
 				foreach (ShopItemData item in items) Store.GiveItem(wallet.user_id, item.item_data);
+				Store.AddPassbook(wallet.user_id, "gem", "out", string.Join("、", items.Select(s => s.name)), items.Sum(s => (int)s.sell_price));
 				Store.Save();
 				return new ShopAvatarPurchaseExecuteReceive { wallet_data = WalletDataOf(wallet) };
 			});
@@ -159,6 +160,7 @@ namespace GameServer
 				if (_ViewsToday(context, view.reward_ad_id).Count(v => v.completed) >= REWARDS_A_DAY) return new RewardAdCompletePlaybackExecuteReceive();
 				view.completed = true;
 				Store.WalletOf(view.user_id).free_gem_count += GEMS_A_VIDEO;
+				Store.AddPassbook(view.user_id, "gem", "in", "動画視聴", GEMS_A_VIDEO);
 				Store.Save();
 				return new RewardAdCompletePlaybackExecuteReceive
 				{

@@ -62,6 +62,8 @@ namespace Player
 			{ "TradeItemToStarPiecePopup", new[] { typeof(SystemTradePrefabData) } },
 			{ "View_Option_Push", new[] { typeof(OptionPrefabData) } },
 			{ "View_Option_RandomVisit", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_PassbookGem", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_PassbookTicket", new[] { typeof(OptionPrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;

@@ -1,9 +1,12 @@
 /*
  * Stand-in for the layout of the Option prefabs with switches, which is not part of the source:
  * the on/off toggles sit in the screen's widget, hidden until the settings have loaded (so they
- * start, and report their state, only once it is shown); each on/off pair is a radio group.
+ * start, and report their state, only once it is shown); each on/off pair is a radio group. The
+ * passbooks' Tab holds the buy, gift and use tab buttons.
  */
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Option;
 using UnityEngine;
 
@@ -19,6 +22,15 @@ namespace Player
 				Toggles("PushWidget", "FriendRequest", "FriendAccept", "Water", "MyNoteComment", "MyNoteAgree", "MyMessageComment", "MyCommentReplied", "BirthDay", "AllTalk", "Event", "Diet");
 			if (Own<View_Option_RandomVisit>())
 				Toggles("RandomWidget", "Permit", "Same");
+			if (Own<View_Option_PassbookGem>() || Own<View_Option_PassbookTicket>())
+				foreach (string tab in new[] { "Buy", "Gift", "Use" })
+				{
+					SelectButton button = NGUITools.AddChild(transform.Find("Tab").gameObject).AddComponent<SelectButton>();
+					button.name = tab;
+					foreach (string state in new[] { "on", "off" })
+						typeof(SelectButton).GetField(state + "SpriteName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(button, "tab_" + state);
+					typeof(SelectButton).GetField("spriteActivePanels", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(button, new List<UISprite>());
+				}
 		}
 
 		// GetComponent on a placeholder would make the component; only look at what the prefab holds.
