@@ -130,10 +130,12 @@ namespace Tests
 				foreach (int sub in new[] { 3, 4 })
 				{
 					StaticManager.roomUserId = 0;
+					BackHome(run);
 					run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton" + sub, "wait 2");
 					Assert.Equal(1002u, StaticManager.roomUserId);
 				}
 				run.Player.Server.Store.users.RemoveAll(u => u.user_id == 1002);
+				BackHome(run);
 				var nobody = new[] { Tuple.Create(2, "訪問できるお部屋がありません。"), Tuple.Create(3, "訪問できる友だちがいません"), Tuple.Create(4, "該当するユーザーがいません") };
 				foreach (var entry in nobody)
 				{

@@ -53,10 +53,10 @@ namespace Common
 	}
 
 	/// <summary>
-	/// How the share sheet offers a screenshot.
+	/// How the share sheet offers a screenshot (passed as ShareSpriteSNS.Exec's int postType).
 	/// </summary>
-	public enum ShareSpriteSNSType
+	public static class ShareSpriteSNSType
 	{
-		ShowAll,
+		public const int ShowAll = 0;
 	}
 }

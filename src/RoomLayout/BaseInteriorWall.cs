@@ -45,7 +45,9 @@ namespace RoomLayout {
 					_Panel.transform.SetLocalPositionX(value);
 				}
 
-				_AdjustCollider();
+				if (_Sprite != null) {
+					_AdjustCollider();
+				}
 			}
 		}
 
@@ -60,7 +62,9 @@ namespace RoomLayout {
 					_Panel.transform.SetLocalPositionY(value);
 				}
 				
-				_AdjustCollider();
+				if (_Sprite != null) {
+					_AdjustCollider();
+				}
 			}
 		}
 
@@ -130,14 +134,14 @@ namespace RoomLayout {
 			var height = _Sprite.sprite2D.texture.height;
 			var gridX = 180;
 			var gridY = 72;
-			var offsetX = (int)EditDataItem.Item.size_x * gridX / 4;
-			var offsetY = height / 2 - (int)EditDataItem.Item.size_x * gridY / 2;
-			var posX = offsetX + EditDataItem.X * gridX / 2;
-			var posY = offsetY - EditDataItem.X * gridY / 2 + EditDataItem.Y * gridY;
+			var offsetX = (int)ItemData.size_x * gridX / 4;
+			var offsetY = height / 2 - (int)ItemData.size_x * gridY / 2;
+			var posX = offsetX + PositionX * gridX / 2;
+			var posY = offsetY - PositionX * gridY / 2 + PositionY * gridY;
 			
-			switch (EditDataItem.Direction) {
+			switch (Direction) {
 				case 0:
-					if (0 < EditDataItem.Item.horizontal_flip_flag) {
+					if (0 < ItemData.horizontal_flip_flag) {
 						_Sprite.sprite2D = _SpritePool["0"];
 					}
 					else {
@@ -147,7 +151,7 @@ namespace RoomLayout {
 					break;
 					
 				case 1:
-					if (0 < EditDataItem.Item.horizontal_flip_flag) {
+					if (0 < ItemData.horizontal_flip_flag) {
 						_Sprite.sprite2D = _SpritePool["0_r"];
 					}
 					else {

@@ -38,6 +38,7 @@ namespace Player
 			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
 			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
 			{ "Quest", new[] { typeof(Quest.Quest), typeof(QuestSceneData) } },
+			{ "Room", new[] { typeof(Room.SceneRoom), typeof(RoomSceneData) } },
 			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
 			{ "SystemTrade", new[] { typeof(SystemTrade.SceneSystemTrade), typeof(SystemTradeSceneData) } },
 		};

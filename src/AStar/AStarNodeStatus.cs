@@ -1,0 +1,7 @@
+namespace AStar {
+	public enum AStarNodeStatus {
+		None,
+		Open,
+		Closed,
+	}
+}

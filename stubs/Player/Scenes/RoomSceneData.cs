@@ -1,0 +1,50 @@
+/*
+ * Stand-in for the Room scene file's inspector data, which is not part of the source: the UI under
+ * its UIRoot, what starts hidden, the lists the scene holds (avatarList, gridObjectList), the avatar child the blank avatar prefab lacks, and
+ * the share component that lives in the scene. Button wiring is left to the Player's `call` command.
+ */
+using System.Collections.Generic;
+using System.Reflection;
+using Room;
+using UnityEngine;
+
+namespace Player
+{
+	public class RoomSceneData : MonoBehaviour
+	{
+		const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+		void Awake()
+		{
+			GameObject avatarPrefab = Common.StaticManager.smileAvatarPrefab;
+			if (avatarPrefab.transform.childCount == 0)
+			{
+				Instantiate(Resources.Load<SmileAvatar.SmileAvatarManager>("SmileAvatar/Avatar")).transform.SetParent(avatarPrefab.transform, false);
+			}
+			if (Common.ShareSpriteSNS.SharedInstance == null)
+			{
+				new GameObject("ShareSpriteSNS").AddComponent<Common.ShareSpriteSNS>();
+			}
+			var scene = FindObjectOfType<SceneRoom>();
+			object main = Get(scene, "_main"), ui = Get(scene, "_ui");
+			// the UI hangs under the scene's UIRoot
+			((GameObject)Get(ui, "rootMain")).transform.SetParent(((Component)Get(ui, "uiRoot")).transform, false);
+			// shown only when used: the night or morning background, screenshot, dance and hidden-UI parts
+			foreach (string name in new[] { "bgMorning", "bgNight" }) ((Component)Get(main, name)).gameObject.SetActive(false);
+			foreach (string name in new[] { "rootScreenShot", "rootDance" }) ((GameObject)Get(ui, name)).SetActive(false);
+			foreach (string name in new[] { "danceFinishButton", "roomMenuHide" }) ((Component)Get(ui, name)).gameObject.SetActive(false);
+			Set(main, "avatarList", new List<AvatarController>());
+			Set(main, "gridObjectList", new List<GridObject>());
+		}
+
+		static object Get(object obj, string name)
+		{
+			return obj.GetType().GetField(name, Field).GetValue(obj);
+		}
+
+		static void Set(object obj, string name, object value)
+		{
+			obj.GetType().GetField(name, Field).SetValue(obj, value);
+		}
+	}
+}
