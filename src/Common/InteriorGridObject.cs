@@ -101,6 +101,12 @@ namespace Common
 			Click(this, EventArgs.Empty);
 		}
 
+		/// <summary>A tap on the furniture (NGUI's click on its collider).</summary>
+		void OnClick()
+		{
+			_NotifyClick();
+		}
+
 		void Awake()
 		{
 			_Widget = gameObject.AddComponent<UIWidget>();
