@@ -53,9 +53,6 @@ namespace Common
 	}
 
 	/// <summary>
-	/// How the share sheet offers a screenshot.
-	/// </summary>
-	/// <summary>
 	/// Which clothes an avatar is shown in; the number is the user id asked for (0: the player).
 	/// </summary>
 	public enum CLifeDressType
@@ -63,8 +60,11 @@ namespace Common
 		Normal = 0,
 	}
 
-	public enum ShareSpriteSNSType
+	/// <summary>
+	/// How the share sheet offers a screenshot (passed as ShareSpriteSNS.Exec's int postType).
+	/// </summary>
+	public static class ShareSpriteSNSType
 	{
-		ShowAll,
+		public const int ShowAll = 0;
 	}
 }
