@@ -18,6 +18,29 @@ public class CLife2DSpriteAnimation : ViewBase
 		GetScript<UI2DSprite>("Sprite").transform.localPosition = position;
 	}
 
+	/// <summary>
+	/// Loops the frames Resources/{prefix}0 .. {prefix}{count - 1} on "Sprite" until the object is hidden.
+	/// </summary>
+	public void PlayStartLoadLocalResources(string prefix, int count)
+	{
+		var frames = new Sprite[count];
+		for (int i = 0; i < count; i++)
+		{
+			var texture = Resources.Load<Texture2D>(prefix + i);
+			frames[i] = texture == null ? null : Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+		}
+		StartCoroutine(PlayFrames(frames));
+	}
+
+	IEnumerator PlayFrames(Sprite[] frames)
+	{
+		for (int i = 0; frames.Length > 0; i = (i + 1) % frames.Length)
+		{
+			GetScript<UI2DSprite>("Sprite").sprite2D = frames[i];
+			yield return new WaitForSeconds(0.1f);
+		}
+	}
+
 	IEnumerator LoadNPC(Data.NpcData data, Action didPlay)
 	{
 		string name = "npc_" + data.npc_id + "_" + data.npc_branch_id + "_disp";

@@ -37,11 +37,11 @@ public class ViewBase : MonoBehaviour
 	/// <summary>
 	/// The components of that type on the descendants whose names start with namePrefix, by name.
 	/// </summary>
-	public List<KeyValuePair<string, Component>> GetScriptList(string namePrefix, Type type)
+	public List<KeyValuePair<string, object>> GetScriptList(string namePrefix, Type type)
 	{
 		return GetComponentsInChildren(type, true)
 			.Where(c => c.name.StartsWith(namePrefix))
-			.Select(c => new KeyValuePair<string, Component>(c.name, c))
+			.Select(c => new KeyValuePair<string, object>(c.name, c))
 			.OrderBy(pair => pair.Key, StringComparer.Ordinal)
 			.ToList();
 	}

@@ -9,5 +9,9 @@ namespace Data
 		public string npc_branch_id;
 		public uint bundle_version;
 		public string name;
+		public string title;
+		public uint levelup_flag;
+		public uint point;
+		public uint npc_role_type;
 	}
 }

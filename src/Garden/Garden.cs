@@ -907,7 +907,7 @@ namespace Garden
 			if ( eventType == 2 )
 			{
 				/// ハルヴェストの時の採掘ポイントの座標設定
-				Common.TransformExt.SetLocalPositionXY( sprite2DDig.transform, GardenDefine.POS_EFFECT_CROP_TREE_X, GardenDefine.POS_EFFECT_CROP_TREE_Y );
+				TransformExtension.SetLocalPositionXY( sprite2DDig.transform, GardenDefine.POS_EFFECT_CROP_TREE_X, GardenDefine.POS_EFFECT_CROP_TREE_Y );
 			}
 		} // CreateDigPoint()
 		/// <summary>
@@ -1227,7 +1227,7 @@ namespace Garden
 					sprite2DNPC.gameObject.SetActive ( true );
 					sprite2DNPC.sprite2D = spriteNPC[0];
 					sprite2DNPC.MakePixelPerfect();
-					Common.TransformExt.SetLocalScaleXY( sprite2DNPC.gameObject.transform, 0.7f, 0.7f );
+					TransformExtension.SetLocalScaleXY( sprite2DNPC.gameObject.transform, 0.7f, 0.7f );
 
 					assetBundle.Unload(false);
 				}

@@ -51,7 +51,7 @@ namespace Garden
 
         // 動物アニメーション制御コンポーネント
         private GardenAnimalAnimation m_animNpc;
-        private TorveVan2DSpriteAnimation m_animCropEffect;
+        private CLife2DSpriteAnimation m_animCropEffect;
 
         // アバター
         private GardenAvatar m_myAvatar;
@@ -1188,7 +1188,7 @@ namespace Garden
             m_sptBalloonTime = GetScript<UI2DSprite>("SpriteTime");
 
             m_animNpc = GetScript<GardenAnimalAnimation>("PanelNPC");
-            m_animCropEffect = GetScript<TorveVan2DSpriteAnimation>("PanelCropEffect");
+            m_animCropEffect = GetScript<CLife2DSpriteAnimation>("PanelCropEffect");
 
             m_myAvatar = GetScript<GardenAvatar>("SmileAvatar/View");
         }
