@@ -50,8 +50,7 @@ namespace Tests
 				run.Do("call Screen_Omikuji OnClickHelp");
 				Assert.Contains("占いは1日1回です。", run.Screen("Popup(Clone)"));
 				run.Do("call Popup(Clone) UIButton_OnClickOk", "call Screen_Omikuji OnClickBack", "wait 2");
-				Assert.Equal(Garden.BootMode.Inarin, StaticManager.gardenBoot);
-				Assert.Contains("Scene 'Garden' is not in the build", run.Output.ToString());
+				Assert.Contains("InarinBox [UIButton]", run.Screen("Screen_Garden(Clone)"));
 			}
 		}
 	
@@ -78,8 +77,8 @@ namespace Tests
 				Assert.Contains("DietNameLabel [UILabel] \"ごはん\"", run.Screen("Screen_Diet(Clone)/ListItem_Diet_Memo"));
 				Assert.Equal(1, run.Count("View_GainCoinPopup(Clone)"));
 				Assert.Equal(2510, run.Player.Server.Store.WalletOf(1001).coin_count);
-				run.Do("call Screen_Diet(Clone) DidTapBack", "wait 2");
-				Assert.Equal(Garden.BootMode.Mirco, StaticManager.gardenBoot);
+				run.Do("call Screen_Diet(Clone) DidTapBack", "wait 3");
+				Assert.Contains("mircoBox [UIButton]", run.Screen("Screen_Garden(Clone)"));
 			}
 		}
 

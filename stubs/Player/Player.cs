@@ -40,6 +40,8 @@ namespace Player
 			{ "Quest", new[] { typeof(Quest.Quest), typeof(QuestSceneData) } },
 			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
 			{ "SystemTrade", new[] { typeof(SystemTrade.SceneSystemTrade), typeof(SystemTradeSceneData) } },
+			{ "Garden", new[] { typeof(Garden.GardenBootController) } },
+			{ "WaterHistory", new[] { typeof(WaterHistory.WaterHistory) } },
 		};
 
 		/// <summary>
@@ -55,6 +57,7 @@ namespace Player
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
 			{ "Screen_Home", new[] { typeof(UIRoot) } },
+			{ "Screen_Garden", new[] { typeof(UIRoot) } },
 			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
 			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
 			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
