@@ -84,6 +84,7 @@ namespace GameServer
 		public static readonly Dictionary<string, string[]> BundleAssets = new Dictionary<string, string[]>
 		{
 			{ "assetbundle/ja/android/event/v1/eventse", new[] { "eventse_1.wav", "eventse_2.wav", "eventse_3.wav", "eventse_4.wav" } },
+			{ "assetbundle/ja/android/avatar/v1/avatar_effect", Enumerable.Range(1, 11).Select(i => "ef_" + i.ToString("00") + ".pvr").ToArray() },
 		};
 
 		void AddEventRoutes()

@@ -153,7 +153,7 @@ namespace GameServer
 
 		GardenGetWaterReceivedListReceive WaterHistory(User me, bool received, uint hideInteract, uint from, uint count)
 		{
-			var rows = Store.waters.Where(r => received ? r.target_user_id == me.user_id : r.user_id == me.user_id).OrderByDescending(r => r.created)
+			var rows = Store.waters.Where(r => r.user_id != r.target_user_id && (received ? r.target_user_id == me.user_id : r.user_id == me.user_id)).OrderByDescending(r => r.created)
 				.Select(r =>
 				{
 					User other = Store.FindUser(received ? r.user_id : r.target_user_id);
