@@ -43,6 +43,8 @@ namespace Player
 			{ "Room", new[] { typeof(Room.SceneRoom), typeof(RoomSceneData) } },
 			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
 			{ "SystemTrade", new[] { typeof(SystemTrade.SceneSystemTrade), typeof(SystemTradeSceneData) } },
+			{ "Garden", new[] { typeof(Garden.GardenBootController) } },
+			{ "WaterHistory", new[] { typeof(WaterHistory.WaterHistory) } },
 		};
 
 		/// <summary>
@@ -58,6 +60,7 @@ namespace Player
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
 			{ "Screen_Home", new[] { typeof(UIRoot) } },
+			{ "Screen_Garden", new[] { typeof(UIRoot) } },
 			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
 			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
 			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
