@@ -193,7 +193,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void HomeButtonsOpenProfileScenesAndWalkingEvent()
+		public void HomeButtonsOpenProfileScenesAndWalkingEventToStepCount()
 		{
 			using (var run = new GameRun())
 			{
@@ -211,6 +211,9 @@ namespace Tests
 				string walk = run.Screen("WalkingEvent_Popup(Clone)");
 				Assert.Contains("ItemNameLabel [UILabel] \"ジェム\"", walk);
 				Assert.Contains("Reward2DSprite [UI2DSprite] sprite=item02", walk);
+				run.Do("tap WalkingEvent_Popup(Clone)/ToStepCountSceneButton", "wait 3");
+				Assert.Equal("StepCount", run.Scene);
+				Assert.Equal(0, run.Count("WalkingEvent_Popup(Clone)"));
 			}
 		}
 
