@@ -150,6 +150,28 @@ namespace Tests
 		}
 
 		[Fact]
+		public void GemBarShowsWalletAndAsksAgeOnlyBeforeTheFirstShop()
+		{
+			using (var run = new GameRun())
+			{
+				run.LogIn();
+				run.Do("scene Garden", "wait 3");
+				// Garden's screen hosts the bar ("GemBar"); while Garden is not in the build, Home's screen stands in.
+				string root = run.Scene == "Garden" ? "Screen_Garden(Clone)" : "Screen_Home(Clone)";
+				if (run.Scene != "Garden") GameObject.Find(root).transform.Find("GemBar").GetComponent<Common.GemBar>();
+				run.Do("wait 1");
+				Assert.Contains("label [UILabel] \"1,230\"", run.Screen(root + "/GemBar"));
+				const string birth = "/PopGemBirth/View_BirthCheckPop(Clone)/";
+				run.Do("call " + root + "/GemBar OnClickButton", "wait 1", "type " + root + birth + "InputYear 2000",
+					"type " + root + birth + "InputMonth 4", "tap " + root + birth + "ok", "wait 1", "call Popup(Clone) UIButton_OnClickOk", "wait 2");
+				Assert.Contains("labelTotalGemCount [UILabel] \"660\"", run.Screen(root + "/PopGemBuy(Clone)"));
+				run.Do("tap " + root + "/PopGemBuy(Clone)/BtnClose", "wait 1", "call " + root + "/GemBar OnClickButton", "wait 2");
+				Assert.DoesNotContain("PopGemBirth", run.Screen(root));
+				Assert.Contains("PopGemBuy(Clone)", run.Screen(root));
+			}
+		}
+
+		[Fact]
 		public void RewardedVideoGivesGems()
 		{
 			using (var run = Enter("ShopPortal"))
