@@ -155,11 +155,10 @@ namespace Tests
 			using (var run = new GameRun())
 			{
 				run.LogIn();
+				// Garden's screen hosts the bar ("GemBar")
 				run.Do("scene Garden", "wait 3");
-				// Garden's screen hosts the bar ("GemBar"); while Garden is not in the build, Home's screen stands in.
-				string root = run.Scene == "Garden" ? "Screen_Garden(Clone)" : "Screen_Home(Clone)";
-				if (run.Scene != "Garden") GameObject.Find(root).transform.Find("GemBar").GetComponent<Common.GemBar>();
-				run.Do("wait 1");
+				Assert.Equal("Garden", run.Scene);
+				const string root = "Screen_Garden(Clone)";
 				Assert.Contains("label [UILabel] \"1,230\"", run.Screen(root + "/GemBar"));
 				const string birth = "/PopGemBirth/View_BirthCheckPop(Clone)/";
 				run.Do("call " + root + "/GemBar OnClickButton", "wait 1", "type " + root + birth + "InputYear 2000",
