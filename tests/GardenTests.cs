@@ -9,14 +9,20 @@ namespace Tests
 	public class GardenTests
 	{
 		const string Garden = "Screen_Garden(Clone)";
+		const string Footer = "tap Screen_Home(Clone)/Menu(Clone)/containerCB/FooterMenu(Clone)/";
+
+		static void OpenOwnGarden(GameRun run)
+		{
+			run.LogIn();
+			run.Do(Footer + "MainButton0", Footer + "SubMenu0/SubButton1", "wait 5");
+		}
 
 		[Fact]
 		public void OwnAndVisitedGardenAndBlockedVisitGoesToOwnRoom()
 		{
 			using (var run = new GameRun())
 			{
-				run.LogIn();
-				run.Do("tap Screen_Home(Clone)/Menu(Clone)/containerCB/FooterMenu(Clone)/MainButton0", "tap Screen_Home(Clone)/Menu(Clone)/containerCB/FooterMenu(Clone)/SubMenu0/SubButton1", "wait 5");
+				OpenOwnGarden(run);
 				string screen = run.Screen(Garden);
 				Assert.Contains("UserNameLabel [UserNameLabel, UILabel] \"みほん\"", screen);
 				Assert.Contains("SpriteEventTree [UI2DSprite] sprite=tree_000002_", screen);
@@ -31,6 +37,35 @@ namespace Tests
 				run.Do("scene Garden", "wait 5");
 				Assert.True(run.Scene == "Room" || run.Output.ToString().Contains("Scene 'Room' is not in the build"));
 				Assert.Equal(1001u, StaticManager.roomUserId);
+				// any other failure: its popup, then Title
+				run.Player.Server.Mode = "fail:garden/get";
+				run.Do("scene Garden", "wait 5");
+				Assert.Contains("[error_code=1]", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "wait 3");
+				Assert.Equal("Title", run.Scene);
+			}
+		}
+
+		[Fact]
+		public void AnimalListHelpVisitRewardAndSpeech()
+		{
+			using (var run = new GameRun())
+			{
+				OpenOwnGarden(run);
+				run.Do("tap " + Garden + "/BtnAnimal", "wait 4");
+				string list = run.Screen(Garden + "/ContainerCenter");
+				Assert.Contains("LabelName [UILabel] \"じむうさ\"\n        LabelRelation [UILabel] \"[関係] まじめなうさぎ\"\n        SpriteGift", list);
+				Assert.Contains("PanelHelp [UIWidget]", list);
+				run.Do("tap " + Garden + "/ContainerCenter/View_GardenAnimalList(Clone)/grid/ListItem_GardenAnimalList(Clone)/BtnVisit", "wait 15");
+				Assert.Contains("UserNameLabel [UserNameLabel, UILabel] \"じむうさ\"", run.Screen(Garden));
+				Assert.Contains("LabelItemName [UILabel] \"ジェム×10\"", run.Screen(Garden + "/Balloon"));
+				run.Do("tap " + Garden + "/Balloon/View_GardenAnimalRewardPop(Clone)/BtnClose", "wait 15");
+				Assert.Matches("LabelBalloon \\[UILabel\\] \"(きょうも いい天気だね|お庭の木 大きくなったね|また来てね)\"", run.Screen(Garden + "/Balloon"));
+				Assert.DoesNotContain("SpriteGift", run.Screen(Garden));
+				Assert.Equal(1, run.Player.Server.Store.npc_relations.Find(r => r.user_id == 1001 && r.npc_id == "000001").received_count);
+				// the help opens by itself only the first time
+				run.Do("tap " + Garden + "/BtnHomeIcon", "wait 6", "tap " + Garden + "/BtnAnimal", "wait 4");
+				Assert.DoesNotContain("PanelHelp [UIWidget]", run.Screen(Garden + "/ContainerCenter"));
 			}
 		}
 
@@ -50,6 +85,34 @@ namespace Tests
 				Assert.Equal(2, run.Player.Server.Store.waters.FindAll(r => r.user_id == 1001 && r.target_user_id == 1002).Count);
 				run.Do("call WaterHistory/grid0/500 OnClickWater", "wait 2");
 				Assert.Equal(2, run.Player.Server.Store.waters.FindAll(r => r.user_id == 1001 && r.target_user_id == 1002).Count);
+			}
+		}
+
+		[Fact]
+		public void WaterHistoryFiltersVisitProfileHelpAndBack()
+		{
+			using (var run = new GameRun())
+			{
+				run.LogIn();
+				run.Player.Server.Store.friends.Add(new GameServer.PairRecord { user_id = 1001, target_user_id = 1002 });
+				run.Do(Footer + "MainButton1", Footer + "SubMenu1/SubButton3", "wait 4");
+				Assert.Equal("WaterHistory", run.Scene);
+				// さくら waters back and forth (mutual) and is a friend
+				run.Do("call WaterHistory OnClickCheck");
+				Assert.DoesNotContain("500", run.Screen("WaterHistory/grid0"));
+				run.Do("call WaterHistory OnClickCheck", "call WaterHistory OnClickCheckFriend");
+				Assert.Contains("500 [ListContent]", run.Screen("WaterHistory/grid0"));
+				run.Do("call WaterHistory OnClickCheck");
+				Assert.DoesNotContain("500", run.Screen("WaterHistory/grid1"));
+				run.Do("call WaterHistory OnClickCheck", "call WaterHistory OnClickCheckFriend", "call WaterHistory OnClickHelp");
+				Assert.Contains("最大50件まで表示されます", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call WaterHistory/grid0/500 OnClickThumbnail", "wait 3");
+				Assert.Contains("labelUID [UILabel] \"友だちコード  SAKU1002\"", run.Screen("ProfileAvatar(Clone)"));
+				run.Do("call WaterHistory BackSean", "wait 4");
+				Assert.Equal("Home", run.Scene);
+				run.Do("scene WaterHistory", "wait 3", "call WaterHistory/grid1/500 OnClickVisit", "wait 5");
+				Assert.Equal("Room", run.Scene);
+				Assert.Equal(1002u, StaticManager.roomUserId);
 			}
 		}
 	}
