@@ -70,6 +70,29 @@ namespace Tests
 		}
 
 		[Fact]
+		public void EventNpcBoxesAndWalkHome()
+		{
+			using (var run = new GameRun())
+			{
+				OpenOwnGarden(run);
+				run.Do("tap " + Garden + "/SpriteNPC", "wait 6");
+				Assert.Equal("EventDig", run.Scene);
+				Assert.Equal("000002", StaticManager.eventDigId);
+				// Inarin's island: its box to Omikuji, whose back leads to the island again
+				StaticManager.gardenBoot = global::Garden.BootMode.Inarin;
+				run.Do("scene Garden", "wait 6", "tap " + Garden + "/InarinBox", "wait 6");
+				Assert.Equal("Omikuji", run.Scene);
+				run.Do("tap Screen_Omikuji/BackButton", "wait 6");
+				Assert.Contains("UserNameLabel [UserNameLabel, UILabel] \"イナリン\"", run.Screen(Garden));
+				run.Do("tap " + Garden + "/BtnHomeIcon", "wait 6", "tap " + Garden + "/DietIcon", "wait 6");
+				Assert.Equal("Diet", run.Scene);
+				StaticManager.roomUserId = 1002;
+				run.Do("scene Garden", "wait 5", "tap " + Garden + "/BtnHome", "wait 6");
+				Assert.Equal("Room", run.Scene);
+			}
+		}
+
+		[Fact]
 		public void WaterHistoryListsWaterBackAndAlready()
 		{
 			using (var run = new GameRun())
