@@ -70,6 +70,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void InstantHarvestWithTooFewGemsGoesToTheGemShop()
+		{
+			using (var run = new GameRun())
+			{
+				// the synthesis event's tree, harvested just now; a wallet short of the price
+				var store = run.Player.Server.Store;
+				store.events.Find(e => e.event_id == "000001").event_status = 0;
+				store.garden_event_states.Add(new GameServer.GardenEventState { user_id = 1001, event_id = "000002", harvested_at = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+				var wallet = store.WalletOf(1001);
+				wallet.paid_gem_count = wallet.free_gem_count = 0;
+				OpenOwnGarden(run);
+				run.Do("tap " + Garden + "/BtnPurchase", "wait 1");
+				Assert.Contains("ジェム", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "wait 1");
+				Assert.Contains("PopGemBirth", run.Screen(Garden));
+			}
+		}
+
+		[Fact]
 		public void EventNpcBoxesAndWalkHome()
 		{
 			using (var run = new GameRun())
