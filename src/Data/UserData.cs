@@ -45,5 +45,9 @@ namespace Data
 		public uint login_count;
 		public uint created;
 		public uint elapsed_days;
+		public string note;
+		public uint favorite_flag;
+		public uint new_flag;
+		public uint login_flag;
 	}
 }

@@ -19,10 +19,10 @@ namespace FriendList {
 		public void OnFinishedFade() {
 			if (0.5f < spriteBg.alpha) {
 				PopupOpen();
-				PopupOpen = null;
+				PopupOpen = delegate () {};
 			} else {
 				PopupClose();
-				PopupClose = null;
+				PopupClose = delegate () {};
 				gameObject.SetActive(false);
 			}
 		}

@@ -31,6 +31,7 @@ namespace Player
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
+			{ "FriendList", new[] { typeof(FriendList.FriendList), typeof(FriendListSceneData) } },
 			{ "InviteFriend", new[] { typeof(InviteFriend.InviteFriendControlScript) } },
 		};
 
