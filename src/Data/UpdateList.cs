@@ -5,5 +5,8 @@ namespace Data
 	/// </summary>
 	public class UpdateList
 	{
+		public string talk_comment;
+		public uint pn_talk_comment_flag;
+		public uint allow_comment_post_flag;
 	}
 }
