@@ -15,13 +15,4 @@ namespace Data
 		public uint new_count;
 		public uint pn_talk_comment_flag;
 	}
-
-	/// <summary>
-	/// The player's talk settings: whether others may talk to them, and talk pushes.
-	/// </summary>
-	public class TalkOptionData
-	{
-		public uint allow_comment_post_flag;
-		public uint pn_talk_comment_flag;
-	}
 }

@@ -1,6 +1,5 @@
 /*
- * The talk list (talk/get_list), the stamp list (item_stamp/get_list), the player's talk settings
- * (talk/get_user_option, talk_user_option_update/execute), a conversation's push switch
+ * The talk list (talk/get_list), the stamp list (item_stamp/get_list), a conversation's push switch
  * (talk_member_option_update/execute) and adding, editing or deleting a message
  * (talk_comment_add/update/delete/execute).
  */
@@ -26,26 +25,6 @@ namespace Data
 
 	public class ItemStampGetListSend : BaseSend
 	{
-	}
-
-	[Method(RequestMethod.POST), Uri("talk/get_user_option")]
-	public class TalkGetUserOptionReceive : BaseReceive
-	{
-		public TalkOptionData talk_option_data;
-	}
-
-	public class TalkGetUserOptionSend : BaseSend
-	{
-	}
-
-	[Method(RequestMethod.POST), Uri("talk_user_option_update/execute")]
-	public class TalkUserOptionUpdateExecuteReceive : BaseReceive
-	{
-	}
-
-	public class TalkUserOptionUpdateExecuteSend : BaseSend
-	{
-		public UpdateList update_list = new UpdateList();
 	}
 
 	[Method(RequestMethod.POST), Uri("talk_member_option_update/execute")]

@@ -54,7 +54,8 @@ namespace GameServer
 	{
 		/// <summary>
 		/// "" answers normally; "maintenance" (91), "version" (31), "tempban" (106) and "ban"
-		/// (107) answer every call with that status; "broken" answers what no client can read.
+		/// (107) answer every call with that status; "broken" answers what no client can read;
+		/// "fail:PATH" answers that path alone with a failure status (1).
 		/// </summary>
 		public string Mode = "";
 
@@ -107,7 +108,7 @@ namespace GameServer
 				return reply;
 			}
 			var context = new Context { Server = this, Store = Store, Fields = fields, Reply = reply, Session = FindSession(headers) };
-			object answer = StatusOfMode() ?? route(context, fields.ContainsKey("crypt") ? Decrypt(fields["crypt"]) : null);
+			object answer = StatusOfMode() ?? (Mode == "fail:" + path ? Fail(1, "エラーが発生しました。") : null) ?? route(context, fields.ContainsKey("crypt") ? Decrypt(fields["crypt"]) : null);
 			reply.Text = WWWEncryption.EncryptWWW(answer);
 			return reply;
 		}
@@ -172,14 +173,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The download server: images are blank PNGs, anything else a placeholder bundle (listing its
-		/// assets where BundleAssets names them).
+		/// The download server: images are blank PNGs, anything else a placeholder bundle listing its
+		/// assets (where BundleAssets names them, or an interior bundle's sprites).
 		/// </summary>
 		Reply Download(string path, Reply reply)
 		{
 			string[] names;
 			reply.Bytes = path.EndsWith(".png") ? new UnityEngine.Texture2D(8, 8).EncodeToPNG()
-				: BundleAssets.TryGetValue(path, out names) ? System.Text.Encoding.UTF8.GetBytes(string.Join("\n", names)) : new byte[0];
+				: Encoding.UTF8.GetBytes(BundleAssets.TryGetValue(path, out names) ? string.Join("\n", names) : InteriorBundleNames(path));
 			return reply;
 		}
 	}

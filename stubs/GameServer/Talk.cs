@@ -1,7 +1,7 @@
 /*
  * Part of the game-server stand-in: one-to-one talk. Messages between two users, the talk list
- * built from them (latest message, unread count), the player's talk settings and each
- * conversation's push switch. talk/get answers once the client's CommentData exists (issue 11).
+ * built from them (latest message, unread count) and each conversation's push switch (the
+ * player's own talk settings are Option.cs's). talk/get answers once the client's CommentData exists (issue 11).
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -23,8 +23,7 @@ namespace GameServer
 	public class TalkOptionRecord
 	{
 		public int user_id;
-		public int target_user_id;                 // 0: the player's own settings
-		public uint allow_comment_post_flag = 1;
+		public int target_user_id;
 		public uint pn_talk_comment_flag = 1;
 	}
 
@@ -66,21 +65,6 @@ namespace GameServer
 
 			On<ItemStampGetListSend>("item_stamp/get_list", (context, send) => new ItemStampGetListReceive());
 
-			On<TalkGetUserOptionSend>("talk/get_user_option", (context, send) =>
-			{
-				TalkOptionRecord option = Store.TalkOption(context.User.user_id, 0);
-				return new TalkGetUserOptionReceive { talk_option_data = new TalkOptionData { allow_comment_post_flag = option.allow_comment_post_flag, pn_talk_comment_flag = option.pn_talk_comment_flag } };
-			});
-
-			On<TalkUserOptionUpdateExecuteSend>("talk_user_option_update/execute", (context, send) =>
-			{
-				TalkOptionRecord option = Store.TalkOption(context.User.user_id, 0);
-				option.allow_comment_post_flag = send.update_list.allow_comment_post_flag;
-				option.pn_talk_comment_flag = send.update_list.pn_talk_comment_flag;
-				Store.Save();
-				return new TalkUserOptionUpdateExecuteReceive();
-			});
-
 			On<TalkMemberOptionUpdateExecuteSend>("talk_member_option_update/execute", (context, send) =>
 			{
 				if (Store.FindUser((int)send.user_id) == null) return Fail(STATUS_NO_USER, "ユーザーが見つかりません。");
@@ -94,7 +78,7 @@ namespace GameServer
 				int me = context.User.user_id, target = (int)send.user_id;
 				if (Store.FindUser(target) == null) return Fail(STATUS_NO_USER, "ユーザーが見つかりません。");
 				if (string.IsNullOrEmpty(send.talk_comment)) return Fail(STATUS_EMPTY, "メッセージを入力してください。");
-				if (Store.TalkOption(target, 0).allow_comment_post_flag == 0 || Store.Has(Store.blocks, target, me)) return Fail(STATUS_TALK_DENIED, "このユーザーにはメッセージを送れません。");
+				if (OptionData<TalkOptionData>(Store.FindUser(target), "talk.").allow_comment_post_flag == 0 || Store.Has(Store.blocks, target, me)) return Fail(STATUS_TALK_DENIED, "このユーザーにはメッセージを送れません。");
 				uint id = Store.talk_messages.Count == 0 ? 1 : Store.talk_messages.Max(m => m.comment_id) + 1;
 				Store.talk_messages.Add(new TalkMessageRecord { comment_id = id, user_id = me, target_user_id = target, comment = send.talk_comment, stamp_flag = send.stamp_flag, created = Now });
 				Store.Save();

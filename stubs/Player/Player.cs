@@ -19,20 +19,31 @@ namespace Player
 	public class Player
 	{
 		/// <summary>
-		/// Scene name -> root controllers. LoadingManager and StepCountManager live in the first scene and stay.
+		/// Scene name -> root controllers. LoadingManager, StepCountManager and AssetBundleLoader live in the first scene and stay.
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
-			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager) } },
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager), typeof(Common.AssetBundleLoader) } },
 			{ "Title", new[] { typeof(Title.Title) } },
+			{ "Home", new[] { typeof(Home.HomeBootController) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
+			{ "Notice", new[] { typeof(Notice.NoticeControlScript) } },
+			{ "Option", new[] { typeof(Option.OptionMenuHelper) } },
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
+			{ "Shop", new[] { typeof(Shop.Shop), typeof(ShopSceneData) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 			{ "FriendList", new[] { typeof(FriendList.FriendList), typeof(FriendListSceneData) } },
 			{ "InviteFriend", new[] { typeof(InviteFriend.InviteFriendControlScript) } },
+			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
+			{ "Diet", new[] { typeof(Diet.DietBootController) } },
+			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
+			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
+			{ "Quest", new[] { typeof(Quest.Quest), typeof(QuestSceneData) } },
+			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
+			{ "SystemTrade", new[] { typeof(SystemTrade.SceneSystemTrade), typeof(SystemTradeSceneData) } },
 		};
 
 		/// <summary>
@@ -47,6 +58,13 @@ namespace Player
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
+			{ "Screen_Home", new[] { typeof(UIRoot) } },
+			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
+			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
+			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
+			{ "TradeItemToStarPiecePopup", new[] { typeof(SystemTradePrefabData) } },
+			{ "View_Option_Push", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_RandomVisit", new[] { typeof(OptionPrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;
@@ -65,6 +83,9 @@ namespace Player
 			Plugins.AndroidStep.Register();
 			Server = new GameServer.Server(dataFolder) { Mode = serverMode ?? "" };
 			Engine.Web = Answer;
+			// the phone's clipboard (the Java side of UniClipboard) is the engine's copy buffer
+			Engine.JavaClasses["jp.ne.donuts.uniclipboard.Clipboard"] = (method, args) =>
+				method == "setText" ? GUIUtility.systemCopyBuffer = (string)args[0] : GUIUtility.systemCopyBuffer;
 		}
 
 		Engine.WebResponse Answer(Engine.WebRequest request)
@@ -101,7 +122,7 @@ namespace Player
 						if (words.Length == 1) _out.WriteLine(SceneManager.GetActiveScene().name);
 						else Common.CLifeSceneManager.LoadScene(words[1]);
 						break;
-					case "tap": Tap(Find(words[1])); break;
+					case "tap": Tap(Find(line.Trim().Substring(4).Trim())); break;
 					case "touch": Engine.Touch(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
 					case "type": Type(Find(words[1]), words.Length > 2 ? words[2] : ""); break;
 					case "call":
@@ -143,6 +164,12 @@ namespace Player
 		static void Type(GameObject go, string text)
 		{
 			UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
+			UIPopupList list = go.GetComponents<UIPopupList>().FirstOrDefault();
+			if (input == null && list != null)
+			{
+				list.value = text;
+				return;
+			}
 			if (input == null) throw new PlayerException(go.name + " has no UIInput");
 			input.value = text;
 			input.Submit();
@@ -163,7 +190,7 @@ namespace Player
 
 		/// <summary>
 		/// call PATH METHOD [ARGS]: the first component on the object with that method gets it,
-		/// with the arguments (split on spaces) converted to its parameter types.
+		/// with the arguments (split on spaces) converted to its parameter types ("null" is null).
 		/// </summary>
 		void Call(GameObject go, string rest)
 		{
@@ -189,7 +216,7 @@ namespace Player
 		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = parameters.Select((p, i) => i + 1 < words.Length
-				? (p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
 			try
 			{
 				method.Invoke(target, args);
