@@ -1,12 +1,10 @@
-using System.Linq;
-using Common.Purchase;
 using GameServer;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>
-	/// Talk, FriendList and InviteFriend, opened from a logged-in run with the currency bar Home makes.
+	/// Talk, FriendList and InviteFriend, opened from Home after logging in.
 	/// </summary>
 	public class SocialTests
 	{
@@ -14,8 +12,7 @@ namespace Tests
 		{
 			var run = new GameRun();
 			run.LogIn();
-			CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
-			run.Do("wait 1", "scene " + scene, "wait 3");
+			run.Do("scene " + scene, "wait 3");
 			return run;
 		}
 
