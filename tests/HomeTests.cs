@@ -134,8 +134,8 @@ namespace Tests
 					run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton" + sub, "wait 2");
 					Assert.Equal(1002u, StaticManager.roomUserId);
 				}
-				run.Player.Server.Store.users.RemoveAll(u => u.user_id == 1002);
 				BackHome(run);
+				run.Player.Server.Store.users.RemoveAll(u => u.user_id != 1001);
 				var nobody = new[] { Tuple.Create(2, "訪問できるお部屋がありません。"), Tuple.Create(3, "訪問できる友だちがいません"), Tuple.Create(4, "該当するユーザーがいません") };
 				foreach (var entry in nobody)
 				{

@@ -15,5 +15,6 @@ namespace Data
 		public uint pn_note_crop_share_flag;
 		public uint pn_note_themetalk_flag;
 		public uint pn_talk_comment_flag;
+		public string talk_comment;
 	}
 }

@@ -35,6 +35,8 @@ namespace Player
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Shop", new[] { typeof(Shop.Shop), typeof(ShopSceneData) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
+			{ "FriendList", new[] { typeof(FriendList.FriendList), typeof(FriendListSceneData) } },
+			{ "InviteFriend", new[] { typeof(InviteFriend.InviteFriendControlScript) } },
 			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
 			{ "Diet", new[] { typeof(Diet.DietBootController) } },
 			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
