@@ -1,29 +1,52 @@
+using System.Linq;
 using Common.Purchase;
+using SmileAvatar;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>
-	/// The closet (Closet scene): the seed player's avatars and owned avatar items.
+	/// The closet (Closet scene): the seed player's four avatars and owned avatar items.
 	/// </summary>
 	public class ClosetTests
 	{
-		static void OpenCloset(GameRun run)
+		const string Items = "Closet/ItemScroll0", First = "Closet/ItemScroll0/0/dispGrid/disp(Clone) OnClickEvent";
+		const string Ok = "call Popup(Clone) OnFinishedFade|call Popup(Clone) UIButton_OnClickOk|call Popup(Clone) OnFinishedFade|wait 2";
+
+		static GameRun OpenCloset()
 		{
+			var run = new GameRun();
 			run.LogIn();
 			// Home makes the currency bar; until Home is in the build the test makes it as Home would
 			if (CurrencyBar.SharedInstance == null) CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			run.Do("scene Closet", "wait 5");
+			return run;
+		}
+
+		static void Do(GameRun run, params string[] lines)
+		{
+			foreach (string line in lines) run.Do(line.Split('|'));
+		}
+
+		static SmileAvatarManager Avatar(int i)
+		{
+			return GameObject.Find("Closet/avatarTweenManager/avatarPanel" + i + "/smileAvatarManager" + i).GetComponent<SmileAvatarManager>();
+		}
+
+		static string Tap(string category)
+		{
+			return "call Closet/ItemCategoryPanel/BtnCategory" + category + " OnTouchEvent|wait 2|call " + First + "|wait 2";
 		}
 
 		[Fact]
-		public void OpeningShowsNameAndWornItemsWithCountsAndNewBadges()
+		public void OpeningLoadsFourAvatarsAndListsWornItemsWithCountsAndNewBadges()
 		{
-			using (var run = new GameRun())
+			using (var run = OpenCloset())
 			{
-				OpenCloset(run);
 				Assert.Contains("labelAvatarName [UILabel] \"みほん\"", run.Screen("Closet"));
-				string items = run.Screen("Closet/ItemScroll0");
+				Assert.All(Enumerable.Range(0, 4), i => Assert.True(Avatar(i).IsLoadAvatar));
+				string items = run.Screen(Items);
 				Assert.Contains("sprite=010102_disp", items);
 				Assert.Contains("sprite=020102_disp", items);
 				Assert.Contains("labelCnt [UILabel] \"0 / 1\"", items);
@@ -32,32 +55,76 @@ namespace Tests
 		}
 
 		[Fact]
-		public void CategoryListsOwnedItemsNewestFirstAndSortFlips()
+		public void CategoryListsOwnedItemsNewestFirstSortFlipsAndFaceModeShowsPalette()
 		{
-			using (var run = new GameRun())
+			using (var run = OpenCloset())
 			{
-				OpenCloset(run);
 				run.Do("call Closet/ItemCategoryPanel/BtnCategory0601 OnTouchEvent", "wait 2");
-				string items = run.Screen("Closet/ItemScroll0");
+				string items = run.Screen(Items);
 				Assert.True(items.IndexOf("060103_disp") < items.IndexOf("060101_disp"));
 				Assert.Contains("labelCnt [UILabel] \"1 / 1\"", items);
 				run.Do("call Closet/btnSort/BtnSortExec1 OnClickEvent", "wait 2");
 				Assert.Contains("labelSort [UILabel] \"古い順\"", run.Screen("Closet"));
-				items = run.Screen("Closet/ItemScroll0");
+				items = run.Screen(Items);
 				Assert.True(items.IndexOf("060101_disp") < items.IndexOf("060103_disp"));
+				run.Do("call Closet/btnModeChange OnTouchEvent", "wait 2");
+				string screen = run.Screen("Closet");
+				Assert.Contains("BtnCategory7001", screen);
+				Assert.DoesNotContain("BtnCategory0601", screen);
+				Assert.Contains("pallet0 [BtnColorChange]", screen);
+				Assert.Contains("sprite=700101_disp", run.Screen(Items));
 			}
 		}
-	
+
+		[Fact]
+		public void TryingOnTakesOneAndTheLimitsOfAccessoriesAndAnimatedItemsRefuse()
+		{
+			using (var run = OpenCloset())
+			{
+				// the seed avatar wears five accessories: a sixth is refused
+				Do(run, Tap("0601"));
+				Assert.Contains("最大５つまで", run.Screen("Popup(Clone)"));
+				Do(run, Ok, Tap("0501"));
+				Assert.Contains("labelItemName [UILabel] \"ひかるスニーカー\"", run.Screen("Closet"));
+				Assert.Contains("labelCnt [UILabel] \"0 / 1\"", run.Screen(Items));
+				Do(run, Tap("0901"), Tap("1101"), "call Closet/ItemCategoryPanel/BtnCategory0401 OnTouchEvent|wait 2|call Closet/ItemScroll2/0/dispGrid/disp(Clone) OnClickEvent|wait 2");
+				Assert.Contains("最大３つまで", run.Screen("Popup(Clone)"));
+				Assert.Contains("110101", Avatar(0).itemIds);
+				Assert.DoesNotContain("040201", Avatar(0).itemIds);
+			}
+		}
+
 		[Fact]
 		public void TakingOffTheDressLeavesNothingToSaveWith()
 		{
-			using (var run = new GameRun())
+			using (var run = OpenCloset())
 			{
-				OpenCloset(run);
-				run.Do("call Closet/ItemCategoryPanel/BtnCategory0201 OnTouchEvent", "wait 2", "call Closet/ItemScroll0/0/dispGrid/disp(Clone) OnClickEvent", "wait 2");
-				Assert.Contains("labelCnt [UILabel] \"1 / 1\"", run.Screen("Closet/ItemScroll0"));
+				Do(run, Tap("0201"));
+				Assert.Contains("labelCnt [UILabel] \"1 / 1\"", run.Screen(Items));
 				run.Do("call Closet/btnSave OnClickEvent", "wait 2");
 				Assert.Contains("セット服／スカート／ボトムス", run.Screen("Popup(Clone)"));
+			}
+		}
+
+		[Fact]
+		public void FaceColourAndPositionAreSavedThenThePostAreaOffersNote()
+		{
+			using (var run = OpenCloset())
+			{
+				run.Do("call Closet/btnModeChange OnTouchEvent", "wait 2", "call Closet/colorPalletManager/uIScrollView/uICenterOnChild/grid0/pallet5 onClickEvent", "wait 1");
+				Assert.Equal(5, Avatar(0).PartsColor.Skin);
+				run.Do("call Closet/FaceCategoryPanel/BtnCategory7002 OnTouchEvent", "wait 2", "call Closet/faceMove/faceMoveUp OnClickEvent", "wait 1");
+				Assert.Contains("faceMoveUp [CommonButton, UIPlaySound, BtnFaceMove] (disabled)", run.Screen("Closet/faceMove"));
+				run.Do("call Closet/btnSave OnClickEvent", "wait 3");
+				var saved = run.Player.Server.Store.FindAvatar(1001, 1);
+				Assert.Equal(new uint[] { 5, 1 }, new[] { saved.color_data.skin, saved.position_data.eye });
+				Assert.Contains("投稿しますか", run.Screen("Popup(Clone)"));
+				Do(run, Ok);
+				Assert.Contains("BtnMoveNote", run.Screen("Closet/ContainerBottom2"));
+				run.Do("call Closet/ContainerBottom2/BtnPostBack OnClickEvent", "wait 1");
+				Assert.Contains("BtnBack", run.Screen("Closet/ContainerTop"));
+				run.Do("call Closet ShowCodePostArea", "call Closet/ContainerBottom2/BtnMoveNote OnClickEvent", "wait 3");
+				Assert.Contains("Scene 'Note' is not in the build", run.Output.ToString());
 			}
 		}
 	}

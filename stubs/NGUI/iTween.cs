@@ -132,7 +132,9 @@ public class iTween : MonoBehaviour
         foreach (DictionaryEntry item in args)
         {
             object v = item.Value;
-            if (v is int) v = (float)(int)v;
+            // a callback's params go to it as given (the closet carousel's CompleteTween takes an int)
+            if (item.Key.ToString().ToLower().EndsWith("params")) { }
+            else if (v is int) v = (float)(int)v;
             else if (v is double) v = (float)(double)v;
             clean[item.Key.ToString().ToLower()] = v;
         }

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Closet scene file's inspector data, which is not part of the source: the
  * category buttons and their subcategories, the avatars inside the carousel's panels, the palette
- * and face-move buttons, the code, sort, save, menu and post-area buttons with their numbers, and
+ * and face-move buttons, the code, sort, save, menu and post-area buttons (to Note, back, to Room) with their numbers, and
  * the `closet` reference every button holds. Taps are left to the Player's `call` command.
  */
 using Closet;
@@ -48,6 +48,9 @@ namespace Player
 			for (int status = 1; status <= 2; status++) Add<BtnCodeMenu>(closet.CodeBar, "BtnCodeMenu" + status, b => { b.closet = closet; b.status = status; });
 			closet.btnCodeClose.gameObject.AddComponent<BtnCodeClose>().closet = closet;
 
+			ColorPalletManager palette = closet.colorPalletManager;
+			palette.uICenterOnChild.transform.SetParent(palette.uIScrollView.transform, false);
+			foreach (GameObject grid in new[] { palette.grid0, palette.grid1, palette.grid2 }) grid.transform.SetParent(palette.uICenterOnChild.transform, false);
 			BtnColorChange[] pallets = closet.colorPalletManager.GetComponentsInChildren<BtnColorChange>(true);
 			for (int i = 0; i < pallets.Length; i++)
 			{
@@ -60,7 +63,8 @@ namespace Player
 			Add<BtnColorArrow>(closet.colorPalletManager.btnColorLeft, null, b => { b.colorPalletManager = closet.colorPalletManager; b.nextPage = -1; });
 			Add<BtnColorArrow>(closet.colorPalletManager.btnColorRight, null, b => { b.colorPalletManager = closet.colorPalletManager; b.nextPage = 1; });
 
-			Common.CommonButton[] moves = { closet.faceMoveUp, closet.faceMoveMiddle, closet.faceMoveDown };
+			// position 0 is the middle (SetFaceMoveEnable greys out the button of the current one)
+			Common.CommonButton[] moves = { closet.faceMoveMiddle, closet.faceMoveUp, closet.faceMoveDown };
 			for (int i = 0; i < 3; i++)
 			{
 				moves[i].transform.SetParent(closet.faceMove.transform, false);
@@ -76,6 +80,7 @@ namespace Player
 			for (int idx = 0; idx < 3; idx++) Add<BtnMenu>(closet.popList, "BtnMenu" + idx, b => b.btnIdx = idx);
 			Add<BtnPostBack>(closet.ContainerBottom2, "BtnPostBack", b => b.closet = closet);
 			Add<BtnPostClose>(closet.ContainerBottom2, "BtnPostClose", null);
+			Add<BtnMoveNote>(closet.ContainerBottom2, "BtnMoveNote", b => b.closet = closet);
 			closet.ContainerBottom2.SetActive(false);
 			closet.ContainerTop2.SetActive(false);
 		}
