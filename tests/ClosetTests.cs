@@ -17,6 +17,7 @@ namespace Tests
 		static GameRun OpenCloset()
 		{
 			var run = new GameRun();
+			Common.StaticManager.closetNoteFlag = 0; // a static a previous run's "to My Note" left set
 			run.LogIn();
 			// Home makes the currency bar; until Home is in the build the test makes it as Home would
 			if (CurrencyBar.SharedInstance == null) CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
@@ -125,6 +126,52 @@ namespace Tests
 				Assert.Contains("BtnBack", run.Screen("Closet/ContainerTop"));
 				run.Do("call Closet ShowCodePostArea", "call Closet/ContainerBottom2/BtnMoveNote OnClickEvent", "wait 3");
 				Assert.Contains("Scene 'Note' is not in the build", run.Output.ToString());
+			}
+		}
+	
+
+		[Fact]
+		public void SwipingPicksTheNextAvatarAndATapTurnsIt()
+		{
+			using (var run = OpenCloset())
+			{
+				run.Do("call Closet/avatarTweenManager Dragcontrol 100", "wait 1");
+				Assert.Contains("\"よにんめ\"", run.Screen("Closet/labelAvatarName"));
+				run.Do("call Closet/avatarTweenManager/avatarPanel3/smileAvatarManager3 OnClick");
+				Assert.Equal(1, Avatar(3).AngleIdx);
+				// the carousel is free again once the swipe's tweens end
+				run.Do("call Closet/avatarTweenManager Dragcontrol -100", "wait 1");
+				Assert.Contains("\"みほん\"", run.Screen("Closet/labelAvatarName"));
+			}
+		}
+
+		[Fact]
+		public void ASavedCoordinateIsListedAppliedAndDeleted()
+		{
+			using (var run = OpenCloset())
+			{
+				const string Code = "call Closet/uiScrollViewCode/dispAreaCode(Clone)/dispGrid/dispCode(Clone) OnClickEvent|wait 3";
+				Do(run, "call Closet/btnCode OnClickEvent|wait 1", Ok, Ok, Tap("0201"), "call Closet/CodeBar/BtnCodeMenu1 OnClickEvent|wait 5", Code);
+				Assert.Contains("020102", Avatar(0).itemIds);
+				Do(run, "call Closet/CodeBar/BtnCodeMenu2 OnClickEvent|wait 5", Code);
+				Assert.Contains("labelBatch [UILabel] \"1\"", run.Screen("Closet"));
+				Do(run, "call Closet/btnSave OnClickEvent|wait 1", Ok);
+				Assert.Contains("削除しました", run.Screen("Popup(Clone)"));
+				Assert.Empty(run.Player.Server.Store.avatar_combos);
+			}
+		}
+
+		[Fact]
+		public void BackWarnsOfUnsavedChangesAndTheMenuGoesToGacha()
+		{
+			using (var run = OpenCloset())
+			{
+				Do(run, Tap("0501"), "call Closet/ContainerTop/BtnBack OnClickEvent|wait 1");
+				Assert.Contains("保存されていません", run.Screen("Popup(Clone)"));
+				Do(run, Ok);
+				Assert.Equal("Closet", run.Scene);
+				Do(run, "call Closet/ContainerTop/BtnWindowOpen OnClickEvent|wait 1|call Closet/popList/BtnMenu0 OnClickEvent|wait 3");
+				Assert.Equal("Gacha", run.Scene);
 			}
 		}
 	}

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Closet scene file's inspector data, which is not part of the source: the
  * category buttons and their subcategories, the avatars inside the carousel's panels, the palette
- * and face-move buttons, the code, sort, save, menu and post-area buttons (to Note, back, to Room) with their numbers, and
+ * and face-move buttons, the code, sort, save, menu (opener and its three) and post-area buttons (to Note, back, to Room) with their numbers, and
  * the `closet` reference every button holds. Taps are left to the Player's `call` command.
  */
 using Closet;
@@ -77,6 +77,7 @@ namespace Player
 			sorts[1].anotherBtn = sorts[0].thisBtn;
 
 			Add<BtnBack>(closet.ContainerTop, "BtnBack", b => b.closet = closet);
+			Add<BtnWindowOpen>(closet.ContainerTop, "BtnWindowOpen", b => { b.closet = closet; b.tweenScale = closet.popList.AddComponent<TweenScale>(); b.tweenAlpah = closet.popList.AddComponent<TweenAlpha>(); });
 			for (int idx = 0; idx < 3; idx++) Add<BtnMenu>(closet.popList, "BtnMenu" + idx, b => b.btnIdx = idx);
 			Add<BtnPostBack>(closet.ContainerBottom2, "BtnPostBack", b => b.closet = closet);
 			Add<BtnPostClose>(closet.ContainerBottom2, "BtnPostClose", null);
