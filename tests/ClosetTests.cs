@@ -56,7 +56,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void CategoryListsOwnedItemsNewestFirstSortFlipsAndFaceModeShowsPalette()
+		public void CategoryListsOwnedItemsNewestFirstSortFlipsPagesAndFaceModeShowsPalette()
 		{
 			using (var run = OpenCloset())
 			{
@@ -68,6 +68,11 @@ namespace Tests
 				Assert.Contains("labelSort [UILabel] \"古い順\"", run.Screen("Closet"));
 				items = run.Screen(Items);
 				Assert.True(items.IndexOf("060101_disp") < items.IndexOf("060103_disp"));
+				// five skirts come four a page: the second page loads when the first is dragged on
+				run.Do("call Closet/ItemCategoryPanel/BtnCategory0301 OnTouchEvent", "wait 2");
+				Assert.DoesNotContain("030205_disp", run.Screen("Closet/ItemScroll2"));
+				run.Do("call Closet/ItemScroll2/0/itemScrollControl OnDrag -50,0", "wait 2");
+				Assert.Contains("030205_disp", run.Screen("Closet/ItemScroll2/1"));
 				run.Do("call Closet/btnModeChange OnTouchEvent", "wait 2");
 				string screen = run.Screen("Closet");
 				Assert.Contains("BtnCategory7001", screen);

@@ -199,11 +199,20 @@ namespace Player
 			throw new PlayerException(go.name + " has no method " + words[0]);
 		}
 
+		/// <summary>
+		/// A Vector2 argument written "x,y" (a drag's delta).
+		/// </summary>
+		static object Vector(string word)
+		{
+			float[] xy = word.Split(',').Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+			return new Vector2(xy[0], xy[1]);
+		}
+
 		void Invoke(MethodInfo method, object target, string[] words)
 		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = parameters.Select((p, i) => i + 1 < words.Length
-				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : p.ParameterType == typeof(Vector2) ? Vector(words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
 			try
 			{
 				method.Invoke(target, args);
