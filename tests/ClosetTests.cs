@@ -129,7 +129,9 @@ namespace Tests
 				Assert.Contains("BtnMoveNote", run.Screen("Closet/ContainerBottom2"));
 				run.Do("call Closet/ContainerBottom2/BtnPostBack OnClickEvent", "wait 1");
 				Assert.Contains("BtnBack", run.Screen("Closet/ContainerTop"));
-				run.Do("call Closet ShowCodePostArea", "call Closet/ContainerBottom2/BtnMoveNote OnClickEvent", "wait 3");
+				// Note and Room are other issues' scenes: the closet asks for them
+				run.Do("call Closet ShowCodePostArea", "call Closet/ContainerBottom2/BtnPostClose OnClickEvent", "wait 3", "call Closet/ContainerBottom2/BtnMoveNote OnClickEvent", "wait 3");
+				Assert.Contains("Scene 'Room' is not in the build", run.Output.ToString());
 				Assert.Contains("Scene 'Note' is not in the build", run.Output.ToString());
 			}
 		}
@@ -175,6 +177,8 @@ namespace Tests
 				Assert.Contains("保存されていません", run.Screen("Popup(Clone)"));
 				Do(run, Ok);
 				Assert.Equal("Closet", run.Scene);
+				Do(run, "call Closet/ContainerTop/BtnBack OnClickEvent|wait 1|call Popup(Clone) OnFinishedFade|call Popup(Clone) UIButton_OnClickCancel|wait 3");
+				Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(run.Output.ToString(), "Scene 'Home' is not in the build").Count);
 				Do(run, "call Closet/ContainerTop/BtnWindowOpen OnClickEvent|wait 1|call Closet/popList/BtnMenu0 OnClickEvent|wait 3");
 				Assert.Equal("Gacha", run.Scene);
 			}
