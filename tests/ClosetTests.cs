@@ -1,5 +1,4 @@
 using System.Linq;
-using Common.Purchase;
 using SmileAvatar;
 using UnityEngine;
 using Xunit;
@@ -19,8 +18,6 @@ namespace Tests
 			var run = new GameRun();
 			Common.StaticManager.closetNoteFlag = 0; // a static a previous run's "to My Note" left set
 			run.LogIn();
-			// Home makes the currency bar; until Home is in the build the test makes it as Home would
-			if (CurrencyBar.SharedInstance == null) CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			run.Do("scene Closet", "wait 5");
 			return run;
 		}
@@ -169,7 +166,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void BackWarnsOfUnsavedChangesAndTheMenuGoesToGacha()
+		public void BackWarnsOfUnsavedChangesAndTheMenuGoesToTheShop()
 		{
 			using (var run = OpenCloset())
 			{
@@ -178,9 +175,9 @@ namespace Tests
 				Do(run, Ok);
 				Assert.Equal("Closet", run.Scene);
 				Do(run, "call Closet/ContainerTop/BtnBack OnClickEvent|wait 1|call Popup(Clone) OnFinishedFade|call Popup(Clone) UIButton_OnClickCancel|wait 3");
-				Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(run.Output.ToString(), "Scene 'Home' is not in the build").Count);
-				Do(run, "call Closet/ContainerTop/BtnWindowOpen OnClickEvent|wait 1|call Closet/popList/BtnMenu0 OnClickEvent|wait 3");
-				Assert.Equal("Gacha", run.Scene);
+				Assert.Equal("Home", run.Scene);
+				Do(run, "scene Closet|wait 5|call Closet/ContainerTop/BtnWindowOpen OnClickEvent|wait 1|call Closet/popList/BtnMenu1 OnClickEvent|wait 3");
+				Assert.Equal("Shop", run.Scene);
 			}
 		}
 	}

@@ -19,24 +19,29 @@ namespace Player
 	public class Player
 	{
 		/// <summary>
-		/// Scene name -> root controllers. LoadingManager and StepCountManager live in the first scene and stay.
+		/// Scene name -> root controllers. LoadingManager, StepCountManager and AssetBundleLoader live in the first scene and stay.
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
-			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager) } },
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager), typeof(Common.AssetBundleLoader) } },
 			{ "Title", new[] { typeof(Title.Title) } },
+			{ "Home", new[] { typeof(Home.HomeBootController) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
 			{ "Notice", new[] { typeof(Notice.NoticeControlScript) } },
+			{ "Option", new[] { typeof(Option.OptionMenuHelper) } },
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
+			{ "Shop", new[] { typeof(Shop.Shop), typeof(ShopSceneData) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
 			{ "Diet", new[] { typeof(Diet.DietBootController) } },
 			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
 			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
+			{ "Quest", new[] { typeof(Quest.Quest), typeof(QuestSceneData) } },
 			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
+			{ "SystemTrade", new[] { typeof(SystemTrade.SceneSystemTrade), typeof(SystemTradeSceneData) } },
 		};
 
 		/// <summary>
@@ -51,7 +56,15 @@ namespace Player
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
+			{ "Screen_Home", new[] { typeof(UIRoot) } },
 			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
+			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
+			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
+			{ "TradeItemToStarPiecePopup", new[] { typeof(SystemTradePrefabData) } },
+			{ "View_Option_Push", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_RandomVisit", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_PassbookGem", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_PassbookTicket", new[] { typeof(OptionPrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;
@@ -109,7 +122,7 @@ namespace Player
 						if (words.Length == 1) _out.WriteLine(SceneManager.GetActiveScene().name);
 						else Common.CLifeSceneManager.LoadScene(words[1]);
 						break;
-					case "tap": Tap(Find(words[1])); break;
+					case "tap": Tap(Find(line.Trim().Substring(4).Trim())); break;
 					case "touch": Engine.Touch(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
 					case "type": Type(Find(words[1]), words.Length > 2 ? words[2] : ""); break;
 					case "call":
