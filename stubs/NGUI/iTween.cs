@@ -133,8 +133,7 @@ public class iTween : MonoBehaviour
         {
             object v = item.Value;
             // a callback's params go to it as given (the closet carousel's CompleteTween takes an int)
-            if (item.Key.ToString().ToLower().EndsWith("params")) { }
-            else if (v is int) v = (float)(int)v;
+            if (v is int && !item.Key.ToString().ToLower().EndsWith("params")) v = (float)(int)v;
             else if (v is double) v = (float)(double)v;
             clean[item.Key.ToString().ToLower()] = v;
         }
