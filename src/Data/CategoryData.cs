@@ -1,0 +1,11 @@
+namespace Data
+{
+	/// <summary>
+	/// A note category.
+	/// </summary>
+	public class CategoryData
+	{
+		public uint category_id;
+		public string name;
+	}
+}
