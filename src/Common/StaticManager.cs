@@ -16,7 +16,7 @@ namespace Common
             WWW,
         }
 
-        public static readonly int WWW_STATUS_SUCCESS = 0;
+        public const int WWW_STATUS_SUCCESS = 0;
         public static readonly int WWW_STATUS_BLOCKLIST = 21;
         public static readonly int WWW_STATUS_BLOCKLIST_LIMIT = 22;
         public static readonly int WWW_STATUS_ERR_VERSION = 31;

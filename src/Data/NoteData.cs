@@ -1,7 +1,7 @@
 namespace Data
 {
 	/// <summary>
-	/// A note (normal 1, birthday 2, greeting 4) with its counts, latest comment and attached content.
+	/// A note (normal 1, birthday 3, greeting 4) with its counts, latest comment and attached content.
 	/// </summary>
 	public class NoteData
 	{

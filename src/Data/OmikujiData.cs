@@ -6,5 +6,6 @@ namespace Data
 	public class OmikujiData
 	{
 		public uint result_id;
+		public string date_id;
 	}
 }

@@ -5,5 +5,17 @@ namespace Data
 	/// </summary>
 	public class UpdateList
 	{
+		public uint category_id;
+		public string note_description;
+		public uint access_type;
+		public uint comment_flag;
+		public string note_comment;
+		public uint pn_note_comment_flag;
+		public uint pn_note_agree_flag;
+		public uint pn_note_short_note_comment_flag;
+		public uint pn_note_short_note_reply_flag;
+		public uint pn_note_birthday_flag;
+		public uint allow_note_post_flag;
+		public uint allow_comment_post_flag;
 	}
 }

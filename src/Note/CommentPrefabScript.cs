@@ -227,7 +227,7 @@ namespace Note{
 			}
 			else
 			{
-				Common.Popup pop = Common.Popup.Show(commentData.user_data.name + NoteDefine.TEXT_VISIT_NPC_ISLAND, Common.PopupType.OK_Cancel, 100f, -5f);
+				Common.Popup pop = Common.Popup.Show(commentData.user_data.name + NoteDefine.TEXT_VISIT_NPC_ISLAND, Common.PopupType.OK_Cancel, 100, -5f);
 				pop.OnClickOk += delegate()
 				{
 					LoadingManager.Instance.FadeIn(delegate
@@ -256,7 +256,7 @@ namespace Note{
 			Debug.Log("MenuButtonOnClick");
 			nPS.nCS.savedComment = this;
 
-			if(nPS.nCS.noteStatus == NOTE_STATUS.TIMELINE_NOTE)
+			if(nPS.nCS.noteStatus == NoteStatus.Timeline)
 			{
 				nPS.nCS.savedTimelineNote = nPS;
 			}

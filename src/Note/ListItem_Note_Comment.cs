@@ -84,10 +84,10 @@ namespace Note
             if (noteData.note_type != 4u)
             {
                 // モーメントごとで更新日時の位置を変更
-                Common.TransformExt.SetLocalPositionX(dateLabel.transform, commentData.user_data.self_flag == NoteDefine.TRUE ? 153 : 34);
+                TransformExtension.SetLocalPositionX(dateLabel.transform, commentData.user_data.self_flag == NoteDefine.TRUE ? 153 : 34);
 
                 replyButton.gameObject.SetActive(noteData.hard_limit_flag == NoteDefine.FALSE && noteData.comment_flag == NoteDefine.TRUE);
-                Common.TransformExt.SetLocalPositionX(replyButton.transform, commentData.user_data.self_flag == NoteDefine.TRUE ? 239 : 120);
+                TransformExtension.SetLocalPositionX(replyButton.transform, commentData.user_data.self_flag == NoteDefine.TRUE ? 239 : 120);
 
                 EventDelegate replyEvent = new EventDelegate(this, "OnClickReply");
                 replyEvent.parameters[0].value = noteData;

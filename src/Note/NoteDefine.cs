@@ -119,5 +119,13 @@ namespace Note
 
         public static readonly Rect IMAGE_RECT = new Rect(0, 0, 512, 400);
         #endregion
+
+        /// <summary>note_type の種別</summary>
+        public enum NoteType : uint
+        {
+            Normal = NUM_NOTE_TYPE_NORMAL,
+            Birthday = NUM_NOTE_TYPE_BIRTHDAY,
+            Greeting = NUM_NOTE_TYPE_GREETING,
+        }
     }
 }

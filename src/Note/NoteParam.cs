@@ -180,7 +180,7 @@ namespace Note
 		
 		System.Action<Data.BaseReceive> m_didLoad;
 		
-		public NoteParamUser(uint userId, NoteTabType tab)
+		public NoteParamUser(uint userId, NoteTabType tab = NoteTabType.Timeline)
 		{
 			m_userId = userId == Common.StaticManager.userID ? 0 : userId;
 			m_tab = tab;

@@ -262,7 +262,7 @@ namespace Note
                 case 5: num = 1; break;
 
             }
-            timelineSelectButton.gameObject.SetActive(num == 0 && Common.ToNoteSceneParam.data.UserId == 0);
+            timelineSelectButton.gameObject.SetActive(num == 0 && ToNoteSceneParam.data.UserId == 0);
             for (int i = 0; i < timelineTab.Length; i++)
             {
                 timelineTab[i].normalSprite = (i == num ? NoteDefine.SPRITE_NAME_TAB_ON : NoteDefine.SPRITE_NAME_TAB_OFF);

@@ -128,6 +128,15 @@ public abstract class UIRect : MonoBehaviour
         ResetAndUpdateAnchors();
     }
 
+    public void SetAnchor(GameObject go, float left, int leftAbs, float bottom, int bottomAbs, float right, int rightAbs, float top, int topAbs)
+    {
+        var t = go != null ? go.transform : null;
+        leftAnchor.target = t; rightAnchor.target = t; topAnchor.target = t; bottomAnchor.target = t;
+        leftAnchor.relative = left; rightAnchor.relative = right; bottomAnchor.relative = bottom; topAnchor.relative = top;
+        leftAnchor.absolute = leftAbs; rightAnchor.absolute = rightAbs; bottomAnchor.absolute = bottomAbs; topAnchor.absolute = topAbs;
+        ResetAndUpdateAnchors();
+    }
+
     public abstract void SetRect(float x, float y, float width, float height);
 }
 
