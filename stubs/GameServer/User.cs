@@ -13,9 +13,10 @@ namespace GameServer
 		{
 			On<UserGetSend>("user/get", (context, send) =>
 			{
-				User user = Store.FindUser((int)send.user_id);
+				// user 0 is the player who asks
+				User user = send.user_id == 0 ? context.User : Store.FindUser((int)send.user_id);
 				if (user == null) return Fail(STATUS_NO_USER, "ユーザーが見つかりません。");
-				return new UserGetReceive { user_id = send.user_id, user_data = UserDataFor(user, context.User) };
+				return new UserGetReceive { user_id = (uint)user.user_id, user_data = UserDataFor(user, context.User) };
 			});
 		}
 

@@ -19,11 +19,11 @@ namespace Player
 	public class Player
 	{
 		/// <summary>
-		/// Scene name -> root controllers. LoadingManager and StepCountManager live in the first scene and stay.
+		/// Scene name -> root controllers. LoadingManager, StepCountManager and ShareSpriteSNS live in the first scene and stay.
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
-			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager) } },
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager), typeof(Common.ShareSpriteSNS) } },
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
@@ -31,6 +31,7 @@ namespace Player
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
+			{ "Note", new[] { typeof(Note.Note_Panel_Object), typeof(Note.Note_RequestHelper), typeof(Note.Screen_Note) } },
 		};
 
 		/// <summary>
@@ -45,6 +46,18 @@ namespace Player
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
+			{ "ListItem_Note_Normal_Self", new[] { typeof(Note.ListItem_Note_Normal) } },
+			{ "ListItem_Note_Normal_Other", new[] { typeof(Note.ListItem_Note_Normal) } },
+			{ "ListItem_Note_Birthday_Self", new[] { typeof(Note.ListItem_Note_Birthday) } },
+			{ "ListItem_Note_Birthday_Other", new[] { typeof(Note.ListItem_Note_Birthday) } },
+			{ "ListItem_Note_Birthday_New", new[] { typeof(Note.ListItem_Note_Birthday) } },
+			{ "ListItem_Note_Greeting_Self", new[] { typeof(Note.ListItem_Note_Greeting) } },
+			{ "ListItem_Note_Greeting_Other", new[] { typeof(Note.ListItem_Note_Greeting) } },
+			{ "ListItem_Note_Notice", new[] { typeof(Note.ListItem_Note_Notice) } },
+			{ "View_Note_Option", new[] { typeof(Note.View_Note_Option) } },
+			{ "View_Note_Popup_Timeline", new[] { typeof(Note.View_Note_Popup_Timeline) } },
+			{ "View_Note_Popup_Report", new[] { typeof(Note.View_Note_Popup_Report) } },
+			{ "Note_ContentCapture", new[] { typeof(UIRoot), typeof(Note.Note_ContentCapture) } },
 		};
 
 		public readonly GameServer.Server Server;
