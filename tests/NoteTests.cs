@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Common.Purchase;
+using Data;
 using GameServer;
 using Note;
 using Xunit;
@@ -12,23 +13,97 @@ namespace Tests
 	/// </summary>
 	public class NoteTests
 	{
-		static GameRun Open(INoteParam param)
+		const string Top = "Note_Panel_Object/View_Note_Top_Self(Clone)/";
+
+		static GameRun Open(INoteParam param, bool friendBirthday = false)
 		{
 			var run = new GameRun();
 			run.LogIn();
+			if (friendBirthday)
+			{
+				run.Player.Server.Store.friends.Add(new PairRecord { user_id = 1001, target_user_id = 1002 });
+				UserData sakura = run.Player.Server.Store.FindUser(1002).profile;
+				sakura.birth_month = (uint)GameTime.SharedInstance.Now.Month;
+				sakura.birth_day = (uint)GameTime.SharedInstance.Now.Day;
+			}
 			// Home makes the currency bar; until Home is in the build the test makes it as Home would
 			if (CurrencyBar.SharedInstance == null) CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			ToNoteSceneParam.data = param;
-			run.Do("scene Note", "wait 5");
+			Do(run, "scene Note", "wait 5");
 			return run;
+		}
+
+		const string Ok = "call Popup(Clone) OnFinishedFade|call Popup(Clone) UIButton_OnClickOk|call Popup(Clone) OnFinishedFade";
+
+		static void Do(GameRun run, params string[] lines) { run.Do(lines.SelectMany(l => l.Split('|')).ToArray()); }
+
+		static string Table(GameRun run) { return run.Screen(Top + "NoteTable"); }
+
+		[Fact]
+		public void OwnNoteTimelineWithBirthdayCardTabsAndFilters()
+		{
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline), true))
+			{
+				string table = Table(run);
+				Assert.Contains("ListItem_Note_Birthday_New(Clone)", table);
+				Assert.Contains("今日のお昼はオムライス。", table);          // a friend's note
+				Assert.Contains("はじめまして！よろしくね。", table);
+				Do(run, "tap " + Top + "TimelineSelectButton", "wait 1", "tap Note_Panel_Object/View_Note_Popup/View_Note_Popup_Timeline(Clone)/ShowSelf", "wait 3");
+				table = Table(run);
+				Assert.DoesNotContain("今日のお昼はオムライス。", table);
+				Assert.Contains("はじめまして！よろしくね。", table);
+				Do(run, "tap " + Top + "GreetingTab", "wait 3");
+				Assert.Contains("遊びに来たよ！", Table(run));
+				Do(run, "tap " + Top + "NoticeTab", "wait 3");
+				string notices = run.Screen(Top + "NoteNoticeGrid");
+				Assert.Contains("伝言板に投稿しました。", notices);
+				Assert.Contains("共感しました。", notices);
+				Assert.Contains("コメントしました。", notices);
+			}
+		}
+
+		[Fact]
+		public void PostNoteShowsInTimelineAndEmptyTextIsRefused()
+		{
+			const string Input = "Note_Panel_Object/View_Note_Input(Clone)/";
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline)))
+			{
+				Do(run, "tap " + Top + "NotePosting/InputButton", "wait 2", "tap " + Input + "NoteCheckButton", "wait 1");
+				Assert.Contains("文字を入力してください。", run.Screen("Popup(Clone)"));
+				Do(run, Ok, "wait 1", "type " + Input + "NoteInputFrame 新しいノートです",
+					"tap " + Input + "NoteCommentOff", "tap " + Input + "NoteCheckButton", "wait 1");
+				Assert.Contains("新しいノートです", run.Screen(Input + "NormalPreview"));
+				Do(run, "tap " + Input + "NormalPostButton", "wait 2");
+				Assert.Contains("投稿しました。", run.Screen("Popup(Clone)"));
+				Do(run, Ok, "wait 3");
+				Assert.Contains("新しいノートです", Table(run));
+				NoteRecord note = run.Player.Server.Store.notes.Last();
+				Assert.Equal(new[] { 1, 0 }, new[] { note.note_type, note.comment_flag });
+			}
+		}
+
+		[Fact]
+		public void BirthdayMessageCommentsOnTheFriendsBirthdayNote()
+		{
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline), true))
+			{
+				Do(run, "tap " + Top + "NoteTable/ListItem_Note_Birthday_New(Clone)/SendButton", "wait 3");
+				Assert.Contains("投稿しました。", run.Screen("Popup(Clone)"));
+				Do(run, Ok, "wait 3");
+				NoteRecord birthday = run.Player.Server.Store.notes.Single(n => n.note_type == Server.NOTE_BIRTHDAY);
+				Assert.Equal("お誕生日おめでとうございます！これからも仲良くしてね☆", birthday.comments.Single().comment);
+				Assert.DoesNotContain("ListItem_Note_Birthday_New(Clone)", Table(run));
+			}
 		}
 
 		[Fact]
 		public void Explore()
 		{
-			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline)))
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
 			{
-				Console.Error.WriteLine(run.Screen());
+				var cmds = Environment.GetEnvironmentVariable("NOTE_CMDS");
+				if (cmds != null) Do(run, cmds);
+				var show = Environment.GetEnvironmentVariable("NOTE_SHOW"); Console.Error.WriteLine(run.Screen(string.IsNullOrEmpty(show) ? null : show));
 				Console.Error.WriteLine(run.Output.ToString().Substring(Math.Max(0, run.Output.ToString().Length - 6000)));
 			}
 		}

@@ -375,6 +375,7 @@ namespace Note
             NotePostData postData;
             if(data == null) {
                 postData = new NotePostData();
+                postData.note_type = NoteDefine.NUM_NOTE_TYPE_NORMAL;
                 postData.category_id = (uint)PlayerPrefs.GetInt(NoteDefine.PPKEY_CATEGORY, 6);
                 postData.access_type = (uint)PlayerPrefs.GetInt(NoteDefine.PPKEY_ACCESS_TYPE, 1);
                 postData.comment_flag = Data.NoteDefine.TRUE;
@@ -399,6 +400,7 @@ namespace Note
         private NotePostData SetNoteDataFromOtherScene(NoteBootType bootType)
         {
             NotePostData postData = new NotePostData();
+            postData.note_type = NoteDefine.NUM_NOTE_TYPE_NORMAL;
             switch(bootType) {
             case NoteBootType.Closet:            // クローゼット用
                 postData.category_id = NoteDefine.ID_CATEGORY_COORDINATE;
