@@ -13,7 +13,7 @@ namespace Tests
 	/// </summary>
 	public class NoteTests
 	{
-		const string Top = "Note_Panel_Object/View_Note_Top_Self(Clone)/";
+		const string Top = "Note_Panel_Object/View_Note_Top_Self(Clone)/", Detail = "Note_Panel_Object/View_Note_Detail(Clone)/";
 
 		static GameRun Open(INoteParam param, bool friendBirthday = false)
 		{
@@ -93,6 +93,51 @@ namespace Tests
 				NoteRecord birthday = run.Player.Server.Store.notes.Single(n => n.note_type == Server.NOTE_BIRTHDAY);
 				Assert.Equal("お誕生日おめでとうございます！これからも仲良くしてね☆", birthday.comments.Single().comment);
 				Assert.DoesNotContain("ListItem_Note_Birthday_New(Clone)", Table(run));
+			}
+		}
+
+		[Fact]
+		public void AgreeAndUnagreeInTimelineAndDetail()
+		{
+			const string Sakura = Top + "NoteTable/ListItem_Note_Normal_Other(Clone)/";
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline), true))
+			{
+				Do(run, "tap " + Sakura + "AgreeIcon", "wait 2");
+				Assert.Contains("共感(1)", run.Screen(Sakura + "AgreeLabel"));
+				Do(run, "tap " + Sakura + "AgreeIcon", "wait 2");
+				Assert.Contains("共感(0)", run.Screen(Sakura + "AgreeLabel"));
+				Do(run, "tap " + Sakura + "AgreeIcon", "wait 2", "tap " + Sakura + "CommentIcon", "wait 2");
+				Assert.Contains("1人が共感しています", run.Screen(Detail + "DetailTable"));
+				Do(run, "tap " + Detail + "DetailTable/ListItem_Note_Normal_Other(Clone)/AgreeIcon", "wait 2");
+				Assert.Contains("共感(0)", run.Screen(Detail + "DetailTable"));
+				Assert.Contains("共感(0)", run.Screen(Sakura + "AgreeLabel"));
+				Assert.Empty(run.Player.Server.Store.notes.Single(n => n.note_id == 2).agrees);
+			}
+		}
+
+		[Fact]
+		public void DetailCommentReplyEditAndDelete()
+		{
+			const string Input = "Note_Panel_Object/View_Note_Input(Clone)/", Mine = Detail + "DetailTable/ListItem_Note_Comment_Self(Clone)/";
+			const string Menu = "Note_Panel_Object/View_Note_Popup/View_Note_Popup_CommentEdit(Clone)/";
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline)))
+			{
+				Do(run, "tap " + Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/CommentIcon", "wait 2");
+				Assert.Contains("よろしくね！", run.Screen(Detail + "DetailTable"));
+				Do(run, "type " + Detail + "InputFrame ありがとう", "tap " + Detail + "SendButton", "wait 2");
+				Assert.Contains("コメントを投稿しました。", run.Screen("Popup(Clone)"));
+				Do(run, Ok, "wait 2", "tap " + Detail + "DetailTable/ListItem_Note_Comment_Other(Clone)/ReplyButton", "wait 2");
+				Assert.Contains("to:さくらさん", run.Screen(Input + "CommentInputFrame"));
+				Do(run, "type " + Input + "CommentInputFrame to:さくらさん 返信です", "tap " + Input + "CommentCheckButton", "wait 1", "tap " + Input + "CommentPostButton", "wait 2", Ok, "wait 2");
+				Assert.Contains("3件のコメントがあります", run.Screen(Detail + "DetailTable"));
+				NoteRecord note = run.Player.Server.Store.notes.Single(n => n.note_id == 1);
+				Assert.Equal(1, note.comments.Last().parent_comment_id);
+				Do(run, "tap " + Mine + "CommentMenuButton", "wait 1", "tap " + Menu + "EditButton", "wait 2",
+					"type " + Input + "CommentInputFrame 直しました", "tap " + Input + "CommentCheckButton", "wait 1", "tap " + Input + "CommentPostButton", "wait 2", Ok, "wait 2");
+				Assert.Contains("直しました", run.Screen(Mine + "CommentLabel"));
+				Do(run, "tap " + Mine + "CommentMenuButton", "wait 1", "tap " + Menu + "DeleteButton", "wait 1", Ok, "wait 2");
+				Assert.Contains("削除しました。", run.Screen("Popup(Clone)"));
+				Assert.Equal(new[] { "よろしくね！", "to:さくらさん 返信です" }, note.comments.Select(c => c.comment));
 			}
 		}
 
