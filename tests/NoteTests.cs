@@ -142,9 +142,43 @@ namespace Tests
 		}
 
 		[Fact]
+		public void OtherUsersNoteAndWritingOnTheirGreetingBoard()
+		{
+			const string Other = "Note_Panel_Object/View_Note_Top_Other(Clone)/", Input = "Note_Panel_Object/View_Note_Input(Clone)/";
+			using (var run = Open(new NoteParamUser(1002, NoteTabType.Timeline)))
+			{
+				Assert.Contains("今日のお昼はオムライス。", run.Screen(Other + "NoteTable"));
+				Assert.DoesNotContain("はじめまして", run.Screen(Other + "NoteTable"));
+				Do(run, "tap " + Other + "UserGreetingTab", "wait 3");
+				Assert.Contains("さくらさん", run.Screen(Other + "GreetingPosting"));
+				Do(run, "tap " + Other + "GreetingPosting/InputButton", "wait 2",
+					"type " + Input + "GreetingInputFrame こんにちは", "tap " + Input + "GreetingCheckButton", "wait 1", "tap " + Input + "GreetingPostButton", "wait 2", Ok, "wait 3");
+				Assert.Contains("さくらさんへ", run.Screen(Other + "NoteTable/ListItem_Note_Greeting_Self(Clone)/CounterPartNameLabel"));
+				run.Player.Server.Store.NoteOptionOf(1002).allow_note_post_flag = 0;
+				Do(run, "tap " + Other + "GreetingPosting/InputButton", "wait 2",
+					"type " + Input + "GreetingInputFrame もう一度", "tap " + Input + "GreetingCheckButton", "wait 1", "tap " + Input + "GreetingPostButton", "wait 2");
+				Assert.Contains("この伝言板には投稿できません。", run.Screen("Note_Panel_Object/View_Note_Popup/Popup(Clone)"));
+			}
+		}
+
+		[Fact]
+		public void EditAndDeleteOwnNote()
+		{
+			const string Input = "Note_Panel_Object/View_Note_Input(Clone)/", Mine = Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/";
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline)))
+			{
+				Do(run, "tap " + Mine + "EditIcon", "wait 2", "type " + Input + "NoteInputFrame 書き直しました", "tap " + Input + "NoteCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 2", Ok, "wait 3");
+				Assert.Contains("書き直しました", run.Screen(Mine + "DescriptionLabel"));
+				Do(run, "tap " + Mine + "EditIcon", "wait 2", "tap " + Input + "NoteDeleteButton", "wait 1", Ok, "wait 2", Ok, "wait 3");
+				Assert.DoesNotContain(run.Player.Server.Store.notes, n => n.note_id == 1);
+				Assert.Contains("まだ投稿はありません", run.Screen(Top + "TopNoPostYet"));
+			}
+		}
+
+		[Fact]
 		public void Explore()
 		{
-			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
+			using (var run = Open(new NoteParamUser(uint.Parse(Environment.GetEnvironmentVariable("NOTE_USER") ?? "0"), NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
 			{
 				var cmds = Environment.GetEnvironmentVariable("NOTE_CMDS");
 				if (cmds != null) Do(run, cmds);
