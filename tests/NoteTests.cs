@@ -35,6 +35,8 @@ namespace Tests
 
 		const string Ok = "call Popup(Clone) OnFinishedFade|call Popup(Clone) UIButton_OnClickOk|call Popup(Clone) OnFinishedFade";
 
+		const string PanelPopup = "Note_Panel_Object/View_Note_Popup/Popup(Clone)";
+
 		static void Do(GameRun run, params string[] lines) { run.Do(lines.SelectMany(l => l.Split('|')).ToArray()); }
 
 		static string Table(GameRun run) { return run.Screen(Top + "NoteTable"); }
@@ -157,7 +159,7 @@ namespace Tests
 				run.Player.Server.Store.NoteOptionOf(1002).allow_note_post_flag = 0;
 				Do(run, "tap " + Other + "GreetingPosting/InputButton", "wait 2",
 					"type " + Input + "GreetingInputFrame もう一度", "tap " + Input + "GreetingCheckButton", "wait 1", "tap " + Input + "GreetingPostButton", "wait 2");
-				Assert.Contains("この伝言板には投稿できません。", run.Screen("Note_Panel_Object/View_Note_Popup/Popup(Clone)"));
+				Assert.Contains("この伝言板には投稿できません。", run.Screen(PanelPopup));
 			}
 		}
 
@@ -172,6 +174,23 @@ namespace Tests
 				Do(run, "tap " + Mine + "EditIcon", "wait 2", "tap " + Input + "NoteDeleteButton", "wait 1", Ok, "wait 2", Ok, "wait 3");
 				Assert.DoesNotContain(run.Player.Server.Store.notes, n => n.note_id == 1);
 				Assert.Contains("まだ投稿はありません", run.Screen(Top + "TopNoPostYet"));
+			}
+		}
+
+		[Fact]
+		public void SettingsPermissionsAndBulkVisibility()
+		{
+			const string Option = "Note_Panel_Object/View_Note_Option(Clone)/";
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline)))
+			{
+				Do(run, "tap " + Top + "NoteOptionButton", "wait 2", "tap " + Option + "ToPermitButton", "tap " + Option + "GreetingOffButton", "wait 1", "tap " + Option + "CommentOffButton", "wait 1");
+				NoteOptionData option = run.Player.Server.Store.NoteOptionOf(1001);
+				Assert.Equal(new uint[] { 0, 0 }, new[] { option.allow_note_post_flag, option.allow_comment_post_flag });
+				Do(run, "tap " + Option + "BackButton", "tap " + Option + "ToAccessTypeButton", "tap " + Option + "AccessTypeButton3", "wait 1");
+				Assert.Contains("非公開", run.Screen(PanelPopup));
+				Do(run, Ok.Replace("Popup(Clone)", PanelPopup), "wait 2");
+				Assert.Contains("非公開\\nに変更しました。", run.Screen(PanelPopup));
+				Assert.Equal(4, run.Player.Server.Store.notes.Single(n => n.note_id == 1).access_type);
 			}
 		}
 
