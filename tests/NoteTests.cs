@@ -195,6 +195,47 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NotificationOpensTheNoteDetail()
+		{
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline)))
+			{
+				Do(run, "tap " + Top + "NoticeTab", "wait 3", "tap " + Top + "NoteNoticeGrid/ListItem_Note_Notice(Clone)/VisitButton", "wait 3");
+				string detail = run.Screen(Detail);
+				Assert.Contains("ListItem_Note_Greeting_Other(Clone)", detail);
+				Assert.Contains("遊びに来たよ！", detail);
+			}
+		}
+
+		[Fact]
+		public void AgreeListVisitsRoomAndOpensProfile()
+		{
+			const string Agree = "Note_Panel_Object/View_Note_Agree(Clone)/AgreeGrid/ListItem_Note_Agree(Clone)/";
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline)))
+			{
+				Do(run, "tap " + Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/CommentIcon", "wait 2", "tap " + Detail + "DetailTable/Bar_Detail_Agree(Clone)/AgreeLabel", "wait 2");
+				Assert.Contains("さくら", run.Screen(Agree + "NameLabel"));
+				Do(run, "tap " + Agree + "AvatarButton", "wait 2");
+				Assert.Contains("\"さくら\"", run.Screen("Note_Panel_Object/View_Note_Popup/ProfileAvatar(Clone)"));
+				Do(run, "tap " + Agree + "VisitButton", "wait 3");
+				Assert.Equal(1002u, Common.StaticManager.roomUserId);
+				Assert.Contains("Scene 'Room'", run.Output.ToString());
+			}
+		}
+
+		[Fact]
+		public void ReportAnotherUsersNote()
+		{
+			using (var run = Open(new NoteParamUser(1002, NoteTabType.Timeline)))
+			{
+				Do(run, "tap Note_Panel_Object/View_Note_Top_Other(Clone)/NoteTable/ListItem_Note_Normal_Other(Clone)/MenuIcon", "wait 1",
+					"tap Note_Panel_Object/View_Note_Popup/View_Note_Popup_Report(Clone)/ReportButton", "wait 2",
+					"call Report(Clone) UIButton_OnClickReason", "wait 2", "tap Report(Clone)/reasonGrid/Reason1", "wait 2", "call Report(Clone) UIButton_OnClickOk", "wait 2");
+				ReportRecord report = run.Player.Server.Store.reports.Single();
+				Assert.Equal(new uint[] { 1002, 2, 1, 2 }, new[] { report.target_user_id, report.target_type, report.primary_id, report.secondary_id });
+			}
+		}
+
+		[Fact]
 		public void Explore()
 		{
 			using (var run = Open(new NoteParamUser(uint.Parse(Environment.GetEnvironmentVariable("NOTE_USER") ?? "0"), NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
