@@ -236,9 +236,30 @@ namespace Tests
 		}
 
 		[Fact]
+		public void PostFromOmikujiThenShareItAsAnImage()
+		{
+			const string Input = "Note_Panel_Object/View_Note_Input(Clone)/", Posted = Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/";
+			using (var run = Open(new NoteParamOmikuji(new OmikujiData { result_id = 1, date_id = "20261218" })))
+			{
+				Assert.Contains("占い", run.Screen(Input + "ImageCategoryLabel"));
+				Assert.Contains("img_omikuji_result01", run.Screen(Input + "Input_Omikuji_Result"));
+				Do(run, "type " + Input + "ImageInputFrame 大吉でした", "tap " + Input + "ImageCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 2", Ok, "wait 3");
+				Assert.Contains("img_omikuji_result01", run.Screen(Posted + "View_Omikuji_Result"));
+				Assert.Equal("20261218", run.Player.Server.Store.notes.Last().omikuji_date_id);
+				Do(run, "tap " + Posted + "SNS", "wait 3");
+				Assert.Contains("画像をSNSへ投稿しますか？", run.Screen("Popup(Clone)"));
+				Do(run, Ok, "wait 2");
+				Assert.Contains(".png", SocialConnector.SocialConnector.LastShare);
+				int homes = run.Output.ToString().Split(new[] { "Scene 'Home'" }, StringSplitOptions.None).Length;
+				Do(run, "tap " + Top + "TopExitButton", "wait 3");
+				Assert.Equal(homes + 1, run.Output.ToString().Split(new[] { "Scene 'Home'" }, StringSplitOptions.None).Length);
+			}
+		}
+
+		[Fact]
 		public void Explore()
 		{
-			using (var run = Open(new NoteParamUser(uint.Parse(Environment.GetEnvironmentVariable("NOTE_USER") ?? "0"), NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
+			using (var run = Open(Environment.GetEnvironmentVariable("NOTE_OMIKUJI") != null ? (INoteParam)new NoteParamOmikuji(new OmikujiData { result_id = 2, date_id = "20261218" }) : new NoteParamUser(uint.Parse(Environment.GetEnvironmentVariable("NOTE_USER") ?? "0"), NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
 			{
 				var cmds = Environment.GetEnvironmentVariable("NOTE_CMDS");
 				if (cmds != null) Do(run, cmds);

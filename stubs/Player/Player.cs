@@ -57,7 +57,7 @@ namespace Player
 			{ "View_Note_Option", new[] { typeof(Note.View_Note_Option) } },
 			{ "View_Note_Popup_Timeline", new[] { typeof(Note.View_Note_Popup_Timeline) } },
 			{ "View_Note_Popup_Report", new[] { typeof(Note.View_Note_Popup_Report) } },
-			{ "Note_ContentCapture", new[] { typeof(UIRoot), typeof(Note.Note_ContentCapture) } },
+			{ "Note_ContentCapture", new[] { typeof(NotePrefabData), typeof(UIRoot), typeof(Note.Note_ContentCapture) } },
 		};
 
 		public readonly GameServer.Server Server;
