@@ -4,6 +4,7 @@ using Common.Purchase;
 using Data;
 using GameServer;
 using Note;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -15,17 +16,19 @@ namespace Tests
 	{
 		const string Top = "Note_Panel_Object/View_Note_Top_Self(Clone)/", Detail = "Note_Panel_Object/View_Note_Detail(Clone)/";
 
-		static GameRun Open(INoteParam param, bool friendBirthday = false)
+		static GameRun Open(INoteParam param, bool friendBirthday = false, Action<Store> setup = null)
 		{
 			var run = new GameRun();
 			run.LogIn();
+			Store store = run.Player.Server.Store;
 			if (friendBirthday)
 			{
-				run.Player.Server.Store.friends.Add(new PairRecord { user_id = 1001, target_user_id = 1002 });
-				UserData sakura = run.Player.Server.Store.FindUser(1002).profile;
+				store.friends.Add(new PairRecord { user_id = 1001, target_user_id = 1002 });
+				UserData sakura = store.FindUser(1002).profile;
 				sakura.birth_month = (uint)GameTime.SharedInstance.Now.Month;
 				sakura.birth_day = (uint)GameTime.SharedInstance.Now.Day;
 			}
+			if (setup != null) setup(store);
 			// Home makes the currency bar; until Home is in the build the test makes it as Home would
 			if (CurrencyBar.SharedInstance == null) CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			ToNoteSceneParam.data = param;
@@ -253,6 +256,28 @@ namespace Tests
 				int homes = run.Output.ToString().Split(new[] { "Scene 'Home'" }, StringSplitOptions.None).Length;
 				Do(run, "tap " + Top + "TopExitButton", "wait 3");
 				Assert.Equal(homes + 1, run.Output.ToString().Split(new[] { "Scene 'Home'" }, StringSplitOptions.None).Length);
+			}
+		}
+
+		[Fact]
+		public void DraggingPagesInTheNextTenAndPullingReloads()
+		{
+			Action<Store> elevenMore = store => { for (int i = 0; i < 11; i++) store.notes.Add(new NoteRecord { note_id = 200 + i, note_type = 1, user_id = 1001, access_type = 2, note_description = "ページ" + i, created = 1767400000u + (uint)i }); };
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline), false, elevenMore))
+			{
+				Transform top = Engine.RootObjects().First(g => g.name == "Note_Panel_Object").transform.Find("View_Note_Top_Self(Clone)");
+				Func<int> shown = () => Table(run).Split(new[] { "ListItem_Note_Normal_Self(Clone)" }, StringSplitOptions.None).Length - 1;
+				Assert.Equal(10, shown());
+				top.Find("ReloadAnchor").position = new Vector3(0, 10, 0);     // dragged up to the bottom: the next page
+				top.GetComponentsInChildren<Transform>(true).First(t => t.name == "RequestAnchor").position = Vector3.zero;
+				top.Find("TopScrollView").GetComponent<UIScrollView>().onDragFinished();
+				Do(run, "wait 3");
+				Assert.Equal(12, shown());
+				run.Player.Server.Store.notes.RemoveAll(n => n.note_id >= 200);
+				top.Find("ReloadAnchor").position = Vector3.zero;              // pulled down past the top: reload
+				top.Find("TopScrollView").GetComponent<UIScrollView>().onDragFinished();
+				Do(run, "wait 3");
+				Assert.Equal(1, shown());
 			}
 		}
 
