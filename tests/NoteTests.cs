@@ -282,9 +282,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void PostRoomScreenshotUploadsItsImage()
+		{
+			const string Input = "Note_Panel_Object/View_Note_Input(Clone)/";
+			var shot = new Texture2D(1136, 1136);
+			Common.StaticManager.roomNoteScreenShot = shot;     // as the Room scene sets both before loading Note
+			using (var run = Open(new NoteParamRoom(shot)))
+			{
+				Assert.Contains("お部屋", run.Screen(Input + "ImageCategoryLabel"));
+				Do(run, "type " + Input + "ImageInputFrame お部屋です", "tap " + Input + "ImageCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 3", Ok, "wait 3");
+				NoteRecord note = run.Player.Server.Store.notes.Last();
+				Assert.Equal(new object[] { "お部屋です", 3 }, new object[] { note.note_description, note.category_id });
+				Assert.EndsWith("note/" + note.note_id + ".png", note.attached_image_url);
+				Assert.Contains("ImageSprite [UI2DSprite]", run.Screen(Top + "NoteTable/ListItem_Note_Normal_Self(Clone)"));
+				Assert.Null(Common.StaticManager.roomNoteScreenShot);
+			}
+		}
+
+		[Fact]
 		public void Explore()
 		{
-			using (var run = Open(Environment.GetEnvironmentVariable("NOTE_OMIKUJI") != null ? (INoteParam)new NoteParamOmikuji(new OmikujiData { result_id = 2, date_id = "20261218" }) : new NoteParamUser(uint.Parse(Environment.GetEnvironmentVariable("NOTE_USER") ?? "0"), NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
+			using (var run = Open(Environment.GetEnvironmentVariable("NOTE_ROOM") != null ? new NoteParamRoom(new Texture2D(1136, 1136)) : Environment.GetEnvironmentVariable("NOTE_OMIKUJI") != null ? (INoteParam)new NoteParamOmikuji(new OmikujiData { result_id = 2, date_id = "20261218" }) : new NoteParamUser(uint.Parse(Environment.GetEnvironmentVariable("NOTE_USER") ?? "0"), NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
 			{
 				var cmds = Environment.GetEnvironmentVariable("NOTE_CMDS");
 				if (cmds != null) Do(run, cmds);
