@@ -210,12 +210,23 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AgreeListVisitsRoomAndOpensProfile()
+		public void AgreeListVisitsRoomAndOpensProfileAndNpcGoesToItsIsland()
 		{
 			const string Agree = "Note_Panel_Object/View_Note_Agree(Clone)/AgreeGrid/ListItem_Note_Agree(Clone)/";
-			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline)))
+			Action<Store> npcComment = store =>
 			{
-				Do(run, "tap " + Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/CommentIcon", "wait 2", "tap " + Detail + "DetailTable/Bar_Detail_Agree(Clone)/AgreeLabel", "wait 2");
+				store.users.Add(new User { user_id = 1, name = "ミケオ", profile = new UserData { npc_flag = 1 } });
+				store.notes.Single(n => n.note_id == 1).comments.Insert(0, new NoteCommentRecord { comment_id = 50, user_id = 1, comment = "にゃ", created = 1767228000 });
+			};
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline), false, npcComment))
+			{
+				Do(run, "tap " + Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/CommentIcon", "wait 2");
+				Do(run, "tap " + Detail + "DetailTable/ListItem_Note_Comment_Other(Clone)/CommentAvatarButton", "wait 1");
+				Assert.Contains("ミケオの島に行きますか？", run.Screen("Popup(Clone)"));
+				Do(run, Ok, "wait 3");
+				Assert.Equal(Garden.BootMode.Mikeo, Common.StaticManager.gardenBoot);
+				Assert.Contains("Scene 'Garden'", run.Output.ToString());
+				Do(run, "tap " + Detail + "DetailTable/Bar_Detail_Agree(Clone)/AgreeLabel", "wait 2");
 				Assert.Contains("さくら", run.Screen(Agree + "NameLabel"));
 				Do(run, "tap " + Agree + "AvatarButton", "wait 2");
 				Assert.Contains("\"さくら\"", run.Screen("Note_Panel_Object/View_Note_Popup/ProfileAvatar(Clone)"));

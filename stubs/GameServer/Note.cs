@@ -247,7 +247,7 @@ namespace GameServer
 					note_description = send.note_description, omikuji_date_id = send.omikuji_date_id, diet_memo_id = (int)send.diet_memo_id,
 					pedometer_date_id = string.IsNullOrEmpty(send.pedometer_date_id) ? null : send.pedometer_date_id, created = Now, modified = Now,
 				};
-				if (note.omikuji_date_id != null) note.omikuji_result_id = 1;
+				if (note.omikuji_date_id != null) note.omikuji_result_id = 1;     // no omikuji draws are kept yet (Omikuji is not in the build): 大吉
 				Store.notes.Add(note);
 				Store.Save();
 				return new NoteAddExecuteReceive { note_id = (uint)note.note_id };
