@@ -311,9 +311,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void PostStepCountShowsThatDaysSteps()
+		{
+			Action<Store> walked = store => store.step_days.Add(new StepDay { user_id = 1001, date_id = "20261217", step_count = 8000, coin_count = 80 });
+			using (var run = Open(new NoteParamStepCount(new Valralix.StepCount.DateAndStepCount { date = new DateTime(2026, 12, 17), step = 8000, coin = 80 }), false, walked))
+			{
+				const string Input = "Note_Panel_Object/View_Note_Input(Clone)/";
+				Assert.Contains("8,000 歩", run.Screen(Input + "Input_StepCount"));
+				Do(run, "type " + Input + "ImageInputFrame 歩きました", "tap " + Input + "ImageCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 3", Ok, "wait 3");
+				Assert.Equal("20261217", run.Player.Server.Store.notes.Last().pedometer_date_id);
+				Assert.Contains("8,000 歩", run.Screen(Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/View_StepCount_Note"));
+			}
+		}
+
+		[Fact]
 		public void Explore()
 		{
-			using (var run = Open(Environment.GetEnvironmentVariable("NOTE_ROOM") != null ? new NoteParamRoom(new Texture2D(1136, 1136)) : Environment.GetEnvironmentVariable("NOTE_OMIKUJI") != null ? (INoteParam)new NoteParamOmikuji(new OmikujiData { result_id = 2, date_id = "20261218" }) : new NoteParamUser(uint.Parse(Environment.GetEnvironmentVariable("NOTE_USER") ?? "0"), NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
+			using (var run = Open(Environment.GetEnvironmentVariable("NOTE_STEP") != null ? new NoteParamStepCount(new Valralix.StepCount.DateAndStepCount { date = new DateTime(2026, 12, 17), step = 8000, coin = 8 }) : Environment.GetEnvironmentVariable("NOTE_CLOSET") != null ? new NoteParamCloset(true, 1) : Environment.GetEnvironmentVariable("NOTE_ROOM") != null ? new NoteParamRoom(new Texture2D(1136, 1136)) : Environment.GetEnvironmentVariable("NOTE_OMIKUJI") != null ? (INoteParam)new NoteParamOmikuji(new OmikujiData { result_id = 2, date_id = "20261218" }) : new NoteParamUser(uint.Parse(Environment.GetEnvironmentVariable("NOTE_USER") ?? "0"), NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
 			{
 				var cmds = Environment.GetEnvironmentVariable("NOTE_CMDS");
 				if (cmds != null) Do(run, cmds);

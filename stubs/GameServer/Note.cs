@@ -118,7 +118,11 @@ namespace GameServer
 			}
 			if (note.omikuji_date_id != null) data.omikuji_data = new OmikujiData { date_id = note.omikuji_date_id, result_id = (uint)note.omikuji_result_id };
 			if (note.diet_memo_id != 0) data.diet_memo_data = new DietMemoData { diet_memo_id = (uint)note.diet_memo_id };
-			if (note.pedometer_date_id != null) data.pedometer_daily_data = new DailyData { date_id = note.pedometer_date_id };
+			if (note.pedometer_date_id != null)
+			{
+				StepDay day = Store.step_days.Find(d => d.user_id == note.user_id && d.date_id == note.pedometer_date_id);
+				data.pedometer_daily_data = new DailyData { date_id = note.pedometer_date_id, step_count = day != null ? (uint)day.step_count : 0, coin_count = day != null ? (uint)day.coin_count : 0 };
+			}
 			return data;
 		}
 
