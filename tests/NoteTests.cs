@@ -32,7 +32,9 @@ namespace Tests
 			// Home makes the currency bar; until Home is in the build the test makes it as Home would
 			if (CurrencyBar.SharedInstance == null) CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			ToNoteSceneParam.data = param;
-			Do(run, "scene Note", "wait 5");
+			// as the callers do: fade in, then load the scene
+			Common.LoadingManager.Instance.FadeIn(() => Common.CLifeSceneManager.LoadScene("Note"));
+			run.Do("wait 5");
 			return run;
 		}
 
@@ -321,6 +323,21 @@ namespace Tests
 				Do(run, "type " + Input + "ImageInputFrame 歩きました", "tap " + Input + "ImageCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 3", Ok, "wait 3");
 				Assert.Equal("20261217", run.Player.Server.Store.notes.Last().pedometer_date_id);
 				Assert.Contains("8,000 歩", run.Screen(Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/View_StepCount_Note"));
+			}
+		}
+
+		[Fact]
+		public void PostClosetOutfitAfterTheTutorialUploadsItsThumbnail()
+		{
+			const string Input = "Note_Panel_Object/View_Note_Input(Clone)/";
+			using (var run = Open(new NoteParamCloset(true, 1)))
+			{
+				Assert.Contains("コーデ", run.Screen(Input + "ImageCategoryLabel"));
+				// the thumbnail is made when the fade-out ends, after the first-time tutorial is closed
+				Do(run, "call LoadingManager CloseTutorial", "wait 3", "type " + Input + "ImageInputFrame コーデです", "tap " + Input + "ImageCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 3", Ok, "wait 3");
+				NoteRecord note = run.Player.Server.Store.notes.Last();
+				Assert.Equal(new object[] { "コーデです", 2 }, new object[] { note.note_description, note.category_id });
+				Assert.EndsWith("note/" + note.note_id + ".png", note.attached_image_url);
 			}
 		}
 
