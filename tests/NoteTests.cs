@@ -161,7 +161,7 @@ namespace Tests
 				Do(run, "tap " + Other + "GreetingPosting/InputButton", "wait 2",
 					"type " + Input + "GreetingInputFrame こんにちは", "tap " + Input + "GreetingCheckButton", "wait 1", "tap " + Input + "GreetingPostButton", "wait 2", Ok, "wait 3");
 				Assert.Contains("さくらさんへ", run.Screen(Other + "NoteTable/ListItem_Note_Greeting_Self(Clone)/CounterPartNameLabel"));
-				run.Player.Server.Store.NoteOptionOf(1002).allow_note_post_flag = 0;
+				run.Player.Server.Store.OptionsOf(1002).flags["note.allow_note_post_flag"] = 0;
 				Do(run, "tap " + Other + "GreetingPosting/InputButton", "wait 2",
 					"type " + Input + "GreetingInputFrame もう一度", "tap " + Input + "GreetingCheckButton", "wait 1", "tap " + Input + "GreetingPostButton", "wait 2");
 				Assert.Contains("この伝言板には投稿できません。", run.Screen(PanelPopup));
@@ -189,8 +189,8 @@ namespace Tests
 			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline)))
 			{
 				Do(run, "tap " + Top + "NoteOptionButton", "wait 2", "tap " + Option + "ToPermitButton", "tap " + Option + "GreetingOffButton", "wait 1", "tap " + Option + "CommentOffButton", "wait 1");
-				NoteOptionData option = run.Player.Server.Store.NoteOptionOf(1001);
-				Assert.Equal(new uint[] { 0, 0 }, new[] { option.allow_note_post_flag, option.allow_comment_post_flag });
+				var flags = run.Player.Server.Store.OptionsOf(1001).flags;
+				Assert.Equal(new[] { 0, 0 }, new[] { flags["note.allow_note_post_flag"], flags["note.allow_comment_post_flag"] });
 				Do(run, "tap " + Option + "BackButton", "tap " + Option + "ToAccessTypeButton", "tap " + Option + "AccessTypeButton3", "wait 1");
 				Assert.Contains("非公開", run.Screen(PanelPopup));
 				Do(run, Ok.Replace("Popup(Clone)", PanelPopup), "wait 2");
@@ -258,17 +258,16 @@ namespace Tests
 			using (var run = Open(new NoteParamOmikuji(new OmikujiData { result_id = 1, date_id = "20261218" })))
 			{
 				Assert.Contains("占い", run.Screen(Input + "ImageCategoryLabel"));
-				Assert.Contains("img_omikuji_result01", run.Screen(Input + "Input_Omikuji_Result"));
+				Assert.Contains("omikuji_result_1", run.Screen(Input + "Input_Omikuji_Result"));
 				Do(run, "type " + Input + "ImageInputFrame 大吉でした", "tap " + Input + "ImageCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 2", Ok, "wait 3");
-				Assert.Contains("img_omikuji_result01", run.Screen(Posted + "View_Omikuji_Result"));
+				Assert.Contains("omikuji_result_1", run.Screen(Posted + "View_Omikuji_Result"));
 				Assert.Equal("20261218", run.Player.Server.Store.notes.Last().omikuji_date_id);
 				Do(run, "tap " + Posted + "SNS", "wait 3");
 				Assert.Contains("画像をSNSへ投稿しますか？", run.Screen("Popup(Clone)"));
 				Do(run, Ok, "wait 2");
 				Assert.Contains(".png", SocialConnector.SocialConnector.LastShare);
-				int homes = run.Output.ToString().Split(new[] { "Scene 'Home'" }, StringSplitOptions.None).Length;
 				Do(run, "tap " + Top + "TopExitButton", "wait 3");
-				Assert.Equal(homes + 1, run.Output.ToString().Split(new[] { "Scene 'Home'" }, StringSplitOptions.None).Length);
+				Assert.Equal("Home", run.Scene);
 			}
 		}
 

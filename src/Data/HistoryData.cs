@@ -1,7 +1,8 @@
 namespace Data
 {
 	/// <summary>
-	/// A notification of the note: someone agreed, commented, replied or wrote on the greeting board.
+	/// A history entry: a notification of the note (someone agreed, commented, replied or wrote on
+	/// the greeting board), or a passbook entry (when, what, how many gems or tickets, the price paid).
 	/// </summary>
 	public class HistoryData
 	{
@@ -14,5 +15,8 @@ namespace Data
 		public UserData user_data;
 		public uint created;
 		public uint elapsed;
+		public string name;
+		public uint amount;
+		public uint price;
 	}
 }

@@ -12,5 +12,7 @@ namespace Data
 		public uint pn_note_birthday_flag;
 		public uint allow_note_post_flag;
 		public uint allow_comment_post_flag;
+		public uint pn_note_crop_share_flag;
+		public uint pn_note_themetalk_flag;
 	}
 }

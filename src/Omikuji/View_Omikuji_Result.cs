@@ -3,13 +3,14 @@ using Data;
 
 namespace Omikuji {
 /// <summary>
-/// おみくじ結果 (the drawn result: its sprite by result_id).
+/// おみくじの結果 (also captured for a Note post)
 /// </summary>
-public class View_Omikuji_Result : ViewBase {
+public class View_Omikuji_Result : ViewBase
+{
 
-    public void Init( OmikujiData omikujiData )
+    public void Init( OmikujiData data )
     {
-        GetScript<UISprite>( "ResultSprite" ).spriteName = "img_omikuji_result0" + omikujiData.result_id;
+        GetScript<UISprite>( "ResultSprite" ).spriteName = "omikuji_result_" + data.result_id;
     }
 }
 }

@@ -1,7 +1,8 @@
 /*
  * Part of the game-server stand-in: the notes (note_type 1 normal, 3 birthday, 4 greeting on
  * another user's board), their agrees and comments, the timelines and notifications computed from
- * them, and each player's note settings. NoteSquare reads the same notes.
+ * them. NoteSquare reads the same notes; the note settings (who may post greetings and comments)
+ * are Option's (NoteOptionOf).
  */
 using System;
 using System.Collections.Generic;
@@ -21,7 +22,7 @@ namespace GameServer
 		public string attached_image_url = "";
 		public string omikuji_date_id;
 		public int omikuji_result_id;
-		public int diet_memo_id;
+		public string diet_memo_id;
 		public string pedometer_date_id;
 		public uint created, modified;
 		public List<NoteAgreeRecord> agrees = new List<NoteAgreeRecord>();
@@ -41,29 +42,11 @@ namespace GameServer
 		public uint created;
 	}
 
-	public class NoteOptionRecord
-	{
-		public int user_id;
-		public NoteOptionData option = new NoteOptionData { allow_note_post_flag = 1, allow_comment_post_flag = 1 };
-	}
-
 	public partial class Store
 	{
 		public int next_note_id = 100, next_comment_id = 100;
 		public List<NoteRecord> notes = new List<NoteRecord>();
 		public List<CategoryData> note_categories = new List<CategoryData>();
-		public List<NoteOptionRecord> note_options = new List<NoteOptionRecord>();
-
-		public NoteOptionData NoteOptionOf(int userId)
-		{
-			NoteOptionRecord record = note_options.Find(r => r.user_id == userId);
-			if (record == null)
-			{
-				record = new NoteOptionRecord { user_id = userId };
-				note_options.Add(record);
-			}
-			return record.option;
-		}
 	}
 
 	public partial class Server
@@ -75,6 +58,11 @@ namespace GameServer
 		/// Whether the viewer may see the note: the writer and a greeting's board owner always;
 		/// others by access_type (1 everyone and the square, 2 everyone, 3 friends, 4 only the writer).
 		/// </summary>
+		NoteOptionData NoteOptionOf(int userId)
+		{
+			return OptionData<NoteOptionData>(Store.FindUser(userId), "note.");
+		}
+
 		bool CanSee(NoteRecord note, int viewer)
 		{
 			if (note.user_id == viewer || note.counterpart_user_id == viewer) return true;
@@ -117,7 +105,7 @@ namespace GameServer
 				data.latest_comment_user_data = UserDataOf(latest.user_id, viewer);
 			}
 			if (note.omikuji_date_id != null) data.omikuji_data = new OmikujiData { date_id = note.omikuji_date_id, result_id = (uint)note.omikuji_result_id };
-			if (note.diet_memo_id != 0) data.diet_memo_data = new DietMemoData { diet_memo_id = (uint)note.diet_memo_id };
+			if (note.diet_memo_id != null) data.diet_memo_data = new DietMemoData { diet_memo_id = note.diet_memo_id };
 			if (note.pedometer_date_id != null)
 			{
 				StepDay day = Store.step_days.Find(d => d.user_id == note.user_id && d.date_id == note.pedometer_date_id);
@@ -242,13 +230,13 @@ namespace GameServer
 				{
 					board = (int)send.user_id;
 					if (Store.FindUser(board) == null) return Fail(STATUS_NO_USER, "ユーザーが見つかりません。");
-					if (Store.NoteOptionOf(board).allow_note_post_flag == 0) return Fail(STATUS_NOT_ALLOWED, "この伝言板には投稿できません。");
+					if (NoteOptionOf(board).allow_note_post_flag == 0) return Fail(STATUS_NOT_ALLOWED, "この伝言板には投稿できません。");
 				}
 				var note = new NoteRecord
 				{
 					note_id = Store.next_note_id++, note_type = type, user_id = context.User.user_id, counterpart_user_id = board,
 					category_id = (int)send.category_id, access_type = type == NOTE_GREETING ? 2 : (int)send.access_type, comment_flag = (int)send.comment_flag,
-					note_description = send.note_description, omikuji_date_id = send.omikuji_date_id, diet_memo_id = (int)send.diet_memo_id,
+					note_description = send.note_description, omikuji_date_id = send.omikuji_date_id, diet_memo_id = string.IsNullOrEmpty(send.diet_memo_id) ? null : send.diet_memo_id,
 					pedometer_date_id = string.IsNullOrEmpty(send.pedometer_date_id) ? null : send.pedometer_date_id, created = Now, modified = Now,
 				};
 				if (note.omikuji_date_id != null) note.omikuji_result_id = 1;     // no omikuji draws are kept yet (Omikuji is not in the build): 大吉
@@ -322,7 +310,7 @@ namespace GameServer
 				object bad = CheckNoteText(send.note_comment, NOTE_GREETING);
 				if (bad != null) return bad;
 				bool own = note.user_id == context.User.user_id;
-				if (!own && (note.comment_flag == 0 || Store.NoteOptionOf(note.user_id).allow_comment_post_flag == 0)) return Fail(STATUS_NOT_ALLOWED, "このノートにはコメントできません。");
+				if (!own && (note.comment_flag == 0 || NoteOptionOf(note.user_id).allow_comment_post_flag == 0)) return Fail(STATUS_NOT_ALLOWED, "このノートにはコメントできません。");
 				note.comments.Add(new NoteCommentRecord { comment_id = Store.next_comment_id++, user_id = context.User.user_id, parent_comment_id = (int)send.parent_comment_id, comment = send.note_comment, created = Now });
 				Store.Save();
 				return new NoteCommentAddExecuteReceive();
@@ -347,23 +335,6 @@ namespace GameServer
 					return Fail(STATUS_NO_COMMENT, "このコメントは削除されました。");
 				Store.Save();
 				return new NoteCommentDeleteExecuteReceive();
-			});
-
-			On<NoteGetUserOptionSend>("note/get_user_option", (context, send) => new NoteGetUserOptionReceive { note_option_data = Store.NoteOptionOf(context.User.user_id) });
-
-			On<NoteUserOptionUpdateExecuteSend>("note_user_option_update/execute", (context, send) =>
-			{
-				NoteOptionData option = Store.NoteOptionOf(context.User.user_id);
-				UpdateList list = send.update_list;
-				option.pn_note_comment_flag = list.pn_note_comment_flag;
-				option.pn_note_agree_flag = list.pn_note_agree_flag;
-				option.pn_note_short_note_comment_flag = list.pn_note_short_note_comment_flag;
-				option.pn_note_short_note_reply_flag = list.pn_note_short_note_reply_flag;
-				option.pn_note_birthday_flag = list.pn_note_birthday_flag;
-				option.allow_note_post_flag = list.allow_note_post_flag;
-				option.allow_comment_post_flag = list.allow_comment_post_flag;
-				Store.Save();
-				return new NoteUserOptionUpdateExecuteReceive();
 			});
 
 			On<NoteBatchUpdateExecuteSend>("note_batch_update/execute", (context, send) =>

@@ -19,19 +19,30 @@ namespace Player
 	public class Player
 	{
 		/// <summary>
-		/// Scene name -> root controllers. LoadingManager, StepCountManager and ShareSpriteSNS live in the first scene and stay.
+		/// Scene name -> root controllers. LoadingManager, StepCountManager, AssetBundleLoader and ShareSpriteSNS live in the first scene and stay.
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
-			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager), typeof(Common.ShareSpriteSNS) } },
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager), typeof(Common.AssetBundleLoader), typeof(Common.ShareSpriteSNS) } },
 			{ "Title", new[] { typeof(Title.Title) } },
+			{ "Home", new[] { typeof(Home.HomeBootController) } },
 			{ "Error", new[] { typeof(Error.Error) } },
 			{ "EventDig", new[] { typeof(EventDig.EventDig), typeof(EventDigSceneData) } },
 			{ "Regist", new[] { typeof(Regist.RegistControlScript), typeof(RegistSceneData) } },
+			{ "Notice", new[] { typeof(Notice.NoticeControlScript) } },
+			{ "Option", new[] { typeof(Option.OptionMenuHelper) } },
 			{ "ShopPortal", new[] { typeof(ShopPortal.ShopPortal), typeof(Common.MovieRewardButton), typeof(AdfurikunMovieRewardUtility) } },
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
+			{ "Shop", new[] { typeof(Shop.Shop), typeof(ShopSceneData) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 			{ "Note", new[] { typeof(Note.Note_Panel_Object), typeof(Note.Note_RequestHelper), typeof(Note.Screen_Note) } },
+			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
+			{ "Diet", new[] { typeof(Diet.DietBootController) } },
+			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
+			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
+			{ "Quest", new[] { typeof(Quest.Quest), typeof(QuestSceneData) } },
+			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
+			{ "SystemTrade", new[] { typeof(SystemTrade.SceneSystemTrade), typeof(SystemTradeSceneData) } },
 		};
 
 		/// <summary>
@@ -58,6 +69,13 @@ namespace Player
 			{ "View_Note_Popup_Timeline", new[] { typeof(Note.View_Note_Popup_Timeline) } },
 			{ "View_Note_Popup_Report", new[] { typeof(Note.View_Note_Popup_Report) } },
 			{ "Note_ContentCapture", new[] { typeof(NotePrefabData), typeof(UIRoot), typeof(Note.Note_ContentCapture) } },
+			{ "Screen_Home", new[] { typeof(UIRoot) } },
+			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
+			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
+			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
+			{ "TradeItemToStarPiecePopup", new[] { typeof(SystemTradePrefabData) } },
+			{ "View_Option_Push", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_RandomVisit", new[] { typeof(OptionPrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;
@@ -76,6 +94,9 @@ namespace Player
 			Plugins.AndroidStep.Register();
 			Server = new GameServer.Server(dataFolder) { Mode = serverMode ?? "" };
 			Engine.Web = Answer;
+			// the phone's clipboard (the Java side of UniClipboard) is the engine's copy buffer
+			Engine.JavaClasses["jp.ne.donuts.uniclipboard.Clipboard"] = (method, args) =>
+				method == "setText" ? GUIUtility.systemCopyBuffer = (string)args[0] : GUIUtility.systemCopyBuffer;
 		}
 
 		Engine.WebResponse Answer(Engine.WebRequest request)
@@ -112,7 +133,7 @@ namespace Player
 						if (words.Length == 1) _out.WriteLine(SceneManager.GetActiveScene().name);
 						else Common.CLifeSceneManager.LoadScene(words[1]);
 						break;
-					case "tap": Tap(Find(words[1])); break;
+					case "tap": Tap(Find(line.Trim().Substring(4).Trim())); break;
 					case "touch": Engine.Touch(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
 					case "type": Type(Find(words[1]), words.Length > 2 ? words[2] : ""); break;
 					case "call":
@@ -154,6 +175,12 @@ namespace Player
 		static void Type(GameObject go, string text)
 		{
 			UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
+			UIPopupList list = go.GetComponents<UIPopupList>().FirstOrDefault();
+			if (input == null && list != null)
+			{
+				list.value = text;
+				return;
+			}
 			if (input == null) throw new PlayerException(go.name + " has no UIInput");
 			input.value = text;
 			input.Submit();
@@ -174,7 +201,7 @@ namespace Player
 
 		/// <summary>
 		/// call PATH METHOD [ARGS]: the first component on the object with that method gets it,
-		/// with the arguments (split on spaces) converted to its parameter types.
+		/// with the arguments (split on spaces) converted to its parameter types ("null" is null).
 		/// </summary>
 		void Call(GameObject go, string rest)
 		{
@@ -200,7 +227,7 @@ namespace Player
 		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = parameters.Select((p, i) => i + 1 < words.Length
-				? (p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
 			try
 			{
 				method.Invoke(target, args);
