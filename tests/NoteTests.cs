@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Common.Purchase;
 using Data;
 using GameServer;
 using Note;
@@ -29,8 +28,6 @@ namespace Tests
 				sakura.birth_day = (uint)GameTime.SharedInstance.Now.Day;
 			}
 			if (setup != null) setup(store);
-			// Home makes the currency bar; until Home is in the build the test makes it as Home would
-			if (CurrencyBar.SharedInstance == null) CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			ToNoteSceneParam.data = param;
 			// as the callers do: fade in, then load the scene
 			Common.LoadingManager.Instance.FadeIn(() => Common.CLifeSceneManager.LoadScene("Note"));
@@ -337,18 +334,6 @@ namespace Tests
 				NoteRecord note = run.Player.Server.Store.notes.Last();
 				Assert.Equal(new object[] { "コーデです", 2 }, new object[] { note.note_description, note.category_id });
 				Assert.EndsWith("note/" + note.note_id + ".png", note.attached_image_url);
-			}
-		}
-
-		[Fact]
-		public void Explore()
-		{
-			using (var run = Open(Environment.GetEnvironmentVariable("NOTE_STEP") != null ? new NoteParamStepCount(new Valralix.StepCount.DateAndStepCount { date = new DateTime(2026, 12, 17), step = 8000, coin = 8 }) : Environment.GetEnvironmentVariable("NOTE_CLOSET") != null ? new NoteParamCloset(true, 1) : Environment.GetEnvironmentVariable("NOTE_ROOM") != null ? new NoteParamRoom(new Texture2D(1136, 1136)) : Environment.GetEnvironmentVariable("NOTE_OMIKUJI") != null ? (INoteParam)new NoteParamOmikuji(new OmikujiData { result_id = 2, date_id = "20261218" }) : new NoteParamUser(uint.Parse(Environment.GetEnvironmentVariable("NOTE_USER") ?? "0"), NoteTabType.Timeline), Environment.GetEnvironmentVariable("NOTE_FRIEND") != null))
-			{
-				var cmds = Environment.GetEnvironmentVariable("NOTE_CMDS");
-				if (cmds != null) Do(run, cmds);
-				var show = Environment.GetEnvironmentVariable("NOTE_SHOW"); Console.Error.WriteLine(run.Screen(string.IsNullOrEmpty(show) ? null : show));
-				Console.Error.WriteLine(run.Output.ToString().Substring(Math.Max(0, run.Output.ToString().Length - 6000)));
 			}
 		}
 	}
