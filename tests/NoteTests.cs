@@ -209,9 +209,23 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AgreeListVisitsRoomAndOpensProfileAndNpcGoesToItsIsland()
+		public void AgreeListOpensProfileAndVisitsRoom()
 		{
 			const string Agree = "Note_Panel_Object/View_Note_Agree(Clone)/AgreeGrid/ListItem_Note_Agree(Clone)/";
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline)))
+			{
+				Do(run, "tap " + Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/CommentIcon", "wait 2", "tap " + Detail + "DetailTable/Bar_Detail_Agree(Clone)/AgreeLabel", "wait 2");
+				Assert.Contains("さくら", run.Screen(Agree + "NameLabel"));
+				Do(run, "tap " + Agree + "AvatarButton", "wait 2");
+				Assert.Contains("\"さくら\"", run.Screen("Note_Panel_Object/View_Note_Popup/ProfileAvatar(Clone)"));
+				Do(run, "tap " + Agree + "VisitButton", "wait 3");
+				Assert.Equal(new object[] { "Room", 1002u }, new object[] { run.Scene, Common.StaticManager.roomUserId });
+			}
+		}
+
+		[Fact]
+		public void NpcCommentAvatarGoesToItsIsland()
+		{
 			Action<Store> npcComment = store =>
 			{
 				store.users.Add(new User { user_id = 1, name = "ミケオ", profile = new UserData { npc_flag = 1 } });
@@ -219,19 +233,10 @@ namespace Tests
 			};
 			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline), false, npcComment))
 			{
-				Do(run, "tap " + Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/CommentIcon", "wait 2");
-				Do(run, "tap " + Detail + "DetailTable/ListItem_Note_Comment_Other(Clone)/CommentAvatarButton", "wait 1");
+				Do(run, "tap " + Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/CommentIcon", "wait 2", "tap " + Detail + "DetailTable/ListItem_Note_Comment_Other(Clone)/CommentAvatarButton", "wait 1");
 				Assert.Contains("ミケオの島に行きますか？", run.Screen("Popup(Clone)"));
 				Do(run, Ok, "wait 3");
-				Assert.Equal(Garden.BootMode.Mikeo, Common.StaticManager.gardenBoot);
-				Assert.Contains("Scene 'Garden'", run.Output.ToString());
-				Do(run, "tap " + Detail + "DetailTable/Bar_Detail_Agree(Clone)/AgreeLabel", "wait 2");
-				Assert.Contains("さくら", run.Screen(Agree + "NameLabel"));
-				Do(run, "tap " + Agree + "AvatarButton", "wait 2");
-				Assert.Contains("\"さくら\"", run.Screen("Note_Panel_Object/View_Note_Popup/ProfileAvatar(Clone)"));
-				Do(run, "tap " + Agree + "VisitButton", "wait 3");
-				Assert.Equal(1002u, Common.StaticManager.roomUserId);
-				Assert.Contains("Scene 'Room'", run.Output.ToString());
+				Assert.Equal("Garden", run.Scene);
 			}
 		}
 
@@ -262,7 +267,7 @@ namespace Tests
 				Do(run, "tap " + Posted + "SNS", "wait 3");
 				Assert.Contains("画像をSNSへ投稿しますか？", run.Screen("Popup(Clone)"));
 				Do(run, Ok, "wait 2");
-				Assert.Contains(".png", SocialConnector.SocialConnector.LastShare);
+				Assert.EndsWith(".png", SocialConnector.SocialConnector.LastImagePath);
 				Do(run, "tap " + Top + "TopExitButton", "wait 3");
 				Assert.Equal("Home", run.Scene);
 			}

@@ -345,7 +345,6 @@ namespace GameServer
 				return new NoteBatchUpdateExecuteReceive();
 			});
 
-			On<SnsPostExecuteSend>("sns_post/execute", (context, send) => new SnsPostExecuteReceive());
 		}
 	}
 }

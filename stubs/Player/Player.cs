@@ -41,8 +41,11 @@ namespace Player
 			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
 			{ "Gacha", new[] { typeof(Gacha.Gacha), typeof(GachaSceneData) } },
 			{ "Quest", new[] { typeof(Quest.Quest), typeof(QuestSceneData) } },
+			{ "Room", new[] { typeof(Room.SceneRoom), typeof(RoomSceneData) } },
 			{ "RoomLayout", new[] { typeof(RoomLayout.SceneRoomLayout), typeof(RoomLayoutSceneData) } },
 			{ "SystemTrade", new[] { typeof(SystemTrade.SceneSystemTrade), typeof(SystemTradeSceneData) } },
+			{ "Garden", new[] { typeof(Garden.GardenBootController) } },
+			{ "WaterHistory", new[] { typeof(WaterHistory.WaterHistory) } },
 		};
 
 		/// <summary>
@@ -70,12 +73,15 @@ namespace Player
 			{ "View_Note_Popup_Report", new[] { typeof(Note.View_Note_Popup_Report) } },
 			{ "Note_ContentCapture", new[] { typeof(NotePrefabData), typeof(UIRoot), typeof(Note.Note_ContentCapture) } },
 			{ "Screen_Home", new[] { typeof(UIRoot) } },
+			{ "Screen_Garden", new[] { typeof(UIRoot) } },
 			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
 			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
 			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
 			{ "TradeItemToStarPiecePopup", new[] { typeof(SystemTradePrefabData) } },
 			{ "View_Option_Push", new[] { typeof(OptionPrefabData) } },
 			{ "View_Option_RandomVisit", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_PassbookGem", new[] { typeof(OptionPrefabData) } },
+			{ "View_Option_PassbookTicket", new[] { typeof(OptionPrefabData) } },
 		};
 
 		public readonly GameServer.Server Server;

@@ -1,18 +1,19 @@
 /*
- * Stand-in for the SocialConnector plugin (the phone's share sheet): there is no phone here, so a
- * share only records and prints what would have been shared.
+ * Stand-in for the share-sheet plugin: instead of opening the phone's share sheet it prints what
+ * would be shared and keeps the last share.
  */
 namespace SocialConnector
 {
 	public static class SocialConnector
 	{
-		/// <summary>The last share: text, url and image path.</summary>
-		public static string LastShare { get; private set; }
+		public static string LastText, LastUrl, LastImagePath;
 
-		public static void Share(string text, string url, string textureUrl)
+		public static void Share(string text, string url, string imagePath)
 		{
-			LastShare = text + " " + url + " " + textureUrl;
-			UnityEngine.Debug.Log("[SocialConnector] share: " + LastShare);
+			LastText = text;
+			LastUrl = url;
+			LastImagePath = imagePath;
+			System.Console.WriteLine("[share sheet] " + text + " " + imagePath);
 		}
 	}
 }
