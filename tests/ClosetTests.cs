@@ -126,10 +126,10 @@ namespace Tests
 				Assert.Contains("BtnMoveNote", run.Screen("Closet/ContainerBottom2"));
 				run.Do("call Closet/ContainerBottom2/BtnPostBack OnClickEvent", "wait 1");
 				Assert.Contains("BtnBack", run.Screen("Closet/ContainerTop"));
-				// Note and Room are other issues' scenes: the closet asks for them
-				run.Do("call Closet ShowCodePostArea", "call Closet/ContainerBottom2/BtnPostClose OnClickEvent", "wait 3", "call Closet/ContainerBottom2/BtnMoveNote OnClickEvent", "wait 3");
-				Assert.Contains("Scene 'Room' is not in the build", run.Output.ToString());
-				Assert.Contains("Scene 'Note' is not in the build", run.Output.ToString());
+				run.Do("call Closet ShowCodePostArea", "call Closet/ContainerBottom2/BtnMoveNote OnClickEvent", "wait 3");
+				Assert.Equal("Note", run.Scene);
+				run.Do("scene Closet", "wait 5", "call Closet ShowCodePostArea", "call Closet/ContainerBottom2/BtnPostClose OnClickEvent", "wait 3");
+				Assert.Equal("Room", run.Scene);
 			}
 		}
 	

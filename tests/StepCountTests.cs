@@ -70,7 +70,7 @@ namespace Tests
 				Assert.Equal(2500 + gain + 300, store.WalletOf(1001).coin_count);
 				run.Do("call View_WalkRewardPopup(Clone) DidTapClose", "wait 3");
 				Assert.Equal(5200, ((Note.NoteParamStepCount)Note.ToNoteSceneParam.data).Data.step);
-				Assert.Contains("Scene 'Note' is not in the build", run.Output.ToString());
+				Assert.Equal("Note", run.Scene);
 			}
 		}
 	}

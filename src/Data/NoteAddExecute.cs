@@ -22,7 +22,7 @@ namespace Data
 		public uint access_type;
 		public uint comment_flag;
 		public string omikuji_date_id;
-		public uint diet_memo_id;
+		public string diet_memo_id;
 		public string pedometer_date_id;
 	}
 }

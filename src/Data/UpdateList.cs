@@ -5,6 +5,11 @@ namespace Data
 	/// </summary>
 	public class UpdateList
 	{
+		public uint category_id;
+		public string note_description;
+		public uint access_type;
+		public uint comment_flag;
+		public string note_comment;
 		public uint pn_note_comment_flag;
 		public uint pn_note_agree_flag;
 		public uint pn_note_short_note_comment_flag;
