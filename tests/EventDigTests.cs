@@ -16,7 +16,6 @@ namespace Tests
 		{
 			var run = new GameRun();
 			run.LogIn();
-			CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			StaticManager.eventDigId = eventId;
 			run.Do("wait 1", "scene EventDig", "wait 3");
 			return run;

@@ -15,8 +15,6 @@ namespace Tests
 				Wallet(run).free_gem_count = gems;
 				Wallet(run).paid_gem_count = 0;
 			}
-			// Home makes the currency bar; until Home is in the build the test makes it as Home would
-			if (CurrencyBar.SharedInstance == null) CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			run.Do("scene Gacha", "wait 5");
 		}
 

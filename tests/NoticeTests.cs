@@ -14,7 +14,7 @@ namespace Tests
 		{
 			var run = new GameRun();
 			run.LogIn();
-			run.Do("call Common.Purchase.CurrencyBar Create Hide CenterTop null", "wait 1", "scene Notice", "wait 2");
+			run.Do("scene Notice", "wait 2");
 			return run;
 		}
 

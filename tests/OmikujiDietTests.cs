@@ -17,7 +17,6 @@ namespace Tests
 		{
 			var run = new GameRun();
 			run.LogIn();
-			CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			run.Do("wait 1", "call Common.CLifeSceneManager LoadScene Garden", "call Common.CLifeSceneManager LoadScene " + scene, "wait 3");
 			return run;
 		}

@@ -18,7 +18,6 @@ namespace Tests
 			var run = new GameRun();
 			Plugins.AndroidStep.StepsPerDay = stepsPerDay;
 			run.LogIn();
-			CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			run.Do("wait 1", "scene Quest", "wait 3");
 			return run;
 		}

@@ -17,7 +17,6 @@ namespace Tests
 		{
 			var run = new GameRun();
 			run.LogIn();
-			CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, null);
 			run.Do("scene " + scene, "wait 3");
 			return run;
 		}

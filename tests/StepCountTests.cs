@@ -24,7 +24,6 @@ namespace Tests
 			DateTime lastMonth = DateTime.Today.AddDays(1 - DateTime.Today.Day).AddMonths(-1);
 			run.Player.Server.Store.step_days.Add(new GameServer.StepDay { user_id = 1001, date_id = lastMonth.ToString("yyyyMMdd"), step_count = 8100, coin_count = 80 });
 			StepCountRequest.Create(ok => { });
-			CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			run.Do("wait 1", "call Common.CLifeSceneManager LoadScene StepCount", "wait 3");
 			return run;
 		}
