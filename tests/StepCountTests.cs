@@ -24,7 +24,6 @@ namespace Tests
 			DateTime lastMonth = DateTime.Today.AddDays(1 - DateTime.Today.Day).AddMonths(-1);
 			run.Player.Server.Store.step_days.Add(new GameServer.StepDay { user_id = 1001, date_id = lastMonth.ToString("yyyyMMdd"), step_count = 8100, coin_count = 80 });
 			StepCountRequest.Create(ok => { });
-			CurrencyBar.Create(BarViewMode.Default, BarViewAnchorType.CenterTop, ok => { });
 			run.Do("wait 1", "call Common.CLifeSceneManager LoadScene StepCount", "wait 3");
 			return run;
 		}
@@ -70,7 +69,7 @@ namespace Tests
 				Assert.Equal(2500 + gain + 300, store.WalletOf(1001).coin_count);
 				run.Do("call View_WalkRewardPopup(Clone) DidTapClose", "wait 3");
 				Assert.Equal(5200, ((Note.NoteParamStepCount)Note.ToNoteSceneParam.data).Data.step);
-				Assert.Contains("Scene 'Note' is not in the build", run.Output.ToString());
+				Assert.Equal("Note", run.Scene);
 			}
 		}
 	}

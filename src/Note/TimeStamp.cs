@@ -22,5 +22,21 @@ namespace Note
 		{
 			return unixTime.UnixToDateTime().ToString("yyyy.MM.dd HH:mm");
 		}
+
+		public static string BirthdayTimeStampSet(uint unixTime)
+		{
+			return unixTime.UnixToDateTime().ToString("M月d日");
+		}
+
+		/// <summary>
+		/// A notice's date: how long ago (elapsed seconds) within a day, else the date.
+		/// </summary>
+		public static string NoteNoticeTimeStampSet(uint unixTime, uint elapsed)
+		{
+			if (elapsed < 60) return "たった今";
+			if (elapsed < 3600) return (elapsed / 60) + "分前";
+			if (elapsed < 86400) return (elapsed / 3600) + "時間前";
+			return TimeStampSet(unixTime);
+		}
 	}
 }

@@ -132,7 +132,8 @@ public class iTween : MonoBehaviour
         foreach (DictionaryEntry item in args)
         {
             object v = item.Value;
-            if (v is int) v = (float)(int)v;
+            // a callback's params go to it as given (the closet carousel's CompleteTween takes an int)
+            if (v is int && !item.Key.ToString().ToLower().EndsWith("params")) v = (float)(int)v;
             else if (v is double) v = (float)(double)v;
             clean[item.Key.ToString().ToLower()] = v;
         }

@@ -19,11 +19,11 @@ namespace Player
 	public class Player
 	{
 		/// <summary>
-		/// Scene name -> root controllers. LoadingManager, StepCountManager and AssetBundleLoader live in the first scene and stay.
+		/// Scene name -> root controllers. LoadingManager, StepCountManager, AssetBundleLoader and ShareSpriteSNS live in the first scene and stay.
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>
 		{
-			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager), typeof(Common.AssetBundleLoader) } },
+			{ "TitleCaution", new[] { typeof(TitleCaution.TitleCaution), typeof(Common.LoadingManager), typeof(Valralix.StepCount.StepCountManager), typeof(Common.AssetBundleLoader), typeof(Common.ShareSpriteSNS) } },
 			{ "Title", new[] { typeof(Title.Title) } },
 			{ "Home", new[] { typeof(Home.HomeBootController) } },
 			{ "Error", new[] { typeof(Error.Error) } },
@@ -35,6 +35,9 @@ namespace Player
 			{ "CoinShop", new[] { typeof(CoinShop.SceneCoinShop) } },
 			{ "Shop", new[] { typeof(Shop.Shop), typeof(ShopSceneData) } },
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
+			{ "FriendList", new[] { typeof(FriendList.FriendList), typeof(FriendListSceneData) } },
+			{ "InviteFriend", new[] { typeof(InviteFriend.InviteFriendControlScript) } },
+			{ "Note", new[] { typeof(Note.Note_Panel_Object), typeof(Note.Note_RequestHelper), typeof(Note.Screen_Note) } },
 			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
 			{ "Diet", new[] { typeof(Diet.DietBootController) } },
 			{ "StepCount", new[] { typeof(StepCount.Screen_StepCount), typeof(StepCountSceneData) } },
@@ -59,6 +62,18 @@ namespace Player
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
 			{ "Report", new[] { typeof(ProfilePrefabData) } },
 			{ "MovieRewardButton", new[] { typeof(UIRoot) } },
+			{ "ListItem_Note_Normal_Self", new[] { typeof(Note.ListItem_Note_Normal) } },
+			{ "ListItem_Note_Normal_Other", new[] { typeof(Note.ListItem_Note_Normal) } },
+			{ "ListItem_Note_Birthday_Self", new[] { typeof(Note.ListItem_Note_Birthday) } },
+			{ "ListItem_Note_Birthday_Other", new[] { typeof(Note.ListItem_Note_Birthday) } },
+			{ "ListItem_Note_Birthday_New", new[] { typeof(Note.ListItem_Note_Birthday) } },
+			{ "ListItem_Note_Greeting_Self", new[] { typeof(Note.ListItem_Note_Greeting) } },
+			{ "ListItem_Note_Greeting_Other", new[] { typeof(Note.ListItem_Note_Greeting) } },
+			{ "ListItem_Note_Notice", new[] { typeof(Note.ListItem_Note_Notice) } },
+			{ "View_Note_Option", new[] { typeof(Note.View_Note_Option) } },
+			{ "View_Note_Popup_Timeline", new[] { typeof(Note.View_Note_Popup_Timeline) } },
+			{ "View_Note_Popup_Report", new[] { typeof(Note.View_Note_Popup_Report) } },
+			{ "Note_ContentCapture", new[] { typeof(NotePrefabData), typeof(UIRoot), typeof(Note.Note_ContentCapture) } },
 			{ "Screen_Home", new[] { typeof(UIRoot) } },
 			{ "Screen_Garden", new[] { typeof(UIRoot) } },
 			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
@@ -216,11 +231,20 @@ namespace Player
 			throw new PlayerException(go.name + " has no method " + words[0]);
 		}
 
+		/// <summary>
+		/// A Vector2 argument written "x,y" (a drag's delta).
+		/// </summary>
+		static object Vector(string word)
+		{
+			float[] xy = word.Split(',').Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+			return new Vector2(xy[0], xy[1]);
+		}
+
 		void Invoke(MethodInfo method, object target, string[] words)
 		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = parameters.Select((p, i) => i + 1 < words.Length
-				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : p.ParameterType == typeof(Vector2) ? Vector(words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
 			try
 			{
 				method.Invoke(target, args);
