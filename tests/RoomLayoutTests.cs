@@ -17,7 +17,7 @@ namespace Tests
 		{
 			var run = new GameRun();
 			run.LogIn();
-			run.Do("scene RoomLayout", "wait 5");
+			run.Do("scene RoomLayout", "wait 5", "call LoadingManager CloseTutorial");
 			return run;
 		}
 
@@ -64,6 +64,63 @@ namespace Tests
 				Assert.Contains("変更がありません。", run.Screen("Popup(Clone)"));
 				run.Do("call Popup(Clone) UIButton_OnClickOk", "wait 3", "call SceneRoomLayout OnClickClearButton", "wait 1");
 				Assert.Contains("部屋を空にしますか？", run.Screen());
+			}
+		}
+
+		[Fact]
+		public void WallpaperSwapsAndABoughtItemShows()
+		{
+			using (var run = new GameRun())
+			{
+				run.LogIn();
+				Store store = run.Player.Server.Store;
+				store.GiveItem(1001, store.room_items.Find(i => i.item_id == "050201"));
+				run.Do("scene RoomLayout", "wait 5", "call LoadingManager CloseTutorial", "tap " + Tabs + "Category6", "wait 1");
+				Assert.Contains("\"2 / 2\"", run.Screen(Buttons + "Item050201"));
+				run.Do("tap " + Tabs + "Category2", "wait 1", "tap " + Buttons + "Item010102/button", "wait 1");
+				Assert.Contains("\"0 / 1\"", run.Screen(Buttons + "Item010102"));
+				Assert.Contains("\"1 / 1\"", run.Screen(Buttons + "Item010101"));
+			}
+		}
+
+		[Fact]
+		public void MovedRotatedItemSavesAndAnOverlapIsRefusedThenUndone()
+		{
+			using (var run = Open())
+			{
+				run.Do("tap " + Tabs + "Category6", "wait 1", "tap " + Buttons + "Item050101/button", "wait 1",
+					"call SceneRoomLayout/gridObjectController OnClickRotateButton", "call RoomLayoutSceneData DragTo 3 3", "wait 1");
+				Assert.Contains("(green)", run.Screen("SceneRoomLayout/interiorGrid_Floor"));
+				run.Do("call " + Footer + " OnClickSaveButton", "wait 1");
+				Assert.Contains("配置できない組み合わせがあります。", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "wait 1", "call Popup(Clone) OnFinishedFade",
+					"call RoomLayoutSceneData DragTo 7 2", "call " + Footer + " OnClickSaveButton", "wait 1");
+				Assert.Contains("保存しました。", run.Screen("Popup(Clone)"));
+				Assert.Equal("3,3,0 7,2,1", string.Join(" ", run.Player.Server.Store.RoomOf(1001).items.Where(i => i.item_id == "050101").Select(i => i.position_x + "," + i.position_y + "," + i.direction)));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "wait 1", "call Popup(Clone) OnFinishedFade",
+					"call RoomLayoutSceneData DragTo 3 3", "touch 5 5", "wait 1");
+				Assert.DoesNotContain("(green)", run.Screen("SceneRoomLayout/interiorGrid_Floor"));
+				run.Do("call " + Footer + " OnClickSaveButton", "wait 1");
+				Assert.Contains("保存しました。", run.Screen("Popup(Clone)"));
+				Assert.Equal("3,3,0 0,0,0", string.Join(" ", run.Player.Server.Store.RoomOf(1001).items.Where(i => i.item_id == "050101").Select(i => i.position_x + "," + i.position_y + "," + i.direction)));
+			}
+		}
+
+		[Fact]
+		public void ClearedRoomIsRefusedWithoutADoorAndTheAvatarIsPlacedAgain()
+		{
+			using (var run = Open())
+			{
+				run.Do("call SceneRoomLayout OnClickClearButton", "wait 1", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk",
+					"wait 1", "call Popup(Clone) OnFinishedFade", "wait 1");
+				Assert.DoesNotContain("spriteRedFrame", run.Screen(Buttons + "Avatar1"));
+				run.Do("call " + Footer + " OnClickSaveButton", "wait 1");
+				Assert.Contains("ドアがないため保存できません。", run.Screen("Popup(Clone)"));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "wait 1", "call Popup(Clone) OnFinishedFade",
+					"tap " + Buttons + "Avatar1/button", "wait 1");
+				Assert.Contains("spriteRedFrame", run.Screen(Buttons + "Avatar1"));
+				run.Do("call SceneRoomLayout OnClickBackButton", "wait 1");
+				Assert.Contains("変更内容が保存されていません。", run.Screen("Popup(Clone)"));
 			}
 		}
 	}

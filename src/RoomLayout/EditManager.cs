@@ -120,6 +120,7 @@ namespace RoomLayout
                 Debug.LogError("EditManagerの初期化に必要なパラメータがまだセットされていない\n");
                 return;
             }
+            this.IsChanged = false;
 
             // 最後にチェックした日付を参照として持っておく
             var lastCheck = _LoadLastCheckDate();

@@ -67,7 +67,7 @@ namespace GameServer
 			{
 				if (context.User == null) return Fail(STATUS_NO_SESSION, "ログインしてください。");
 				RoomRecord room = Store.RoomOf(context.User.user_id);
-				IEnumerable<ItemData> owned = Store.room_owned_items.Where(o => o.user_id == context.User.user_id && o.count > 0).Select(o =>
+				IEnumerable<ItemData> owned = _RoomOwned(context.User.user_id).Where(o => o.count > 0).Select(o =>
 				{
 					ItemData item = _CopyItem(Store.room_items.Find(i => i.item_id == o.item_id));
 					item.total_count = (uint)o.count;
@@ -98,7 +98,7 @@ namespace GameServer
 				AvatarData[] avatars = send.avatar_list ?? new AvatarData[0];
 				foreach (IGrouping<string, ItemData> same in items.GroupBy(i => i.item_id))
 				{
-					RoomOwnedItem owned = Store.room_owned_items.Find(o => o.user_id == userId && o.item_id == same.Key);
+					RoomOwnedItem owned = _RoomOwned(userId).FirstOrDefault(o => o.item_id == same.Key);
 					if (owned == null || owned.count < same.Count()) return Fail(STATUS_BAD_LAYOUT, "持っていない家具が含まれています。");
 				}
 				if (avatars.Any(a => Store.FindAvatar(userId, (int)a.avatar_id) == null) || avatars.GroupBy(a => a.avatar_id).Any(g => g.Count() > 1))
@@ -111,6 +111,18 @@ namespace GameServer
 				Store.Save();
 				return new RoomItemSaveExecuteReceive();
 			});
+		}
+
+		/// <summary>
+		/// The room items a user owns: the seeded room items joined with the room items bought in the
+		/// shops (Store.owned_items, counted together; those carry no purchase time).
+		/// </summary>
+		IEnumerable<RoomOwnedItem> _RoomOwned(int userId)
+		{
+			IEnumerable<RoomOwnedItem> bought = Store.owned_items.Where(o => o.user_id == userId && Store.room_items.Any(i => i.item_id == o.item_id))
+				.Select(o => new RoomOwnedItem { user_id = userId, item_id = o.item_id, count = o.count });
+			return Store.room_owned_items.Where(o => o.user_id == userId).Concat(bought).GroupBy(o => o.item_id)
+				.Select(g => new RoomOwnedItem { user_id = userId, item_id = g.Key, count = g.Sum(o => o.count), created = g.Max(o => o.created) });
 		}
 
 		/// <summary>

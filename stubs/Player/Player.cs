@@ -257,6 +257,7 @@ namespace Player
 				if (c is UIInput) text.Append(" value=\"").Append(((UIInput)c).value).Append('"');
 				if (c is UIToggle) text.Append(((UIToggle)c).value ? " (on)" : " (off)");
 				if (c is UIButton && !((UIButton)c).isEnabled) text.Append(" (disabled)");
+				if (c is RoomLayout.GridFill && ((RoomLayout.GridFill)c).Color != Color.clear) text.Append(((RoomLayout.GridFill)c).Color == Color.red ? " (red)" : " (green)");
 			}
 			text.Append('\n');
 			foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, text);

@@ -3,7 +3,8 @@
  * avatar slots (_avatarGridObjectList), the category tab buttons (Category1.., tab 0 = avatars,
  * tab n = category "n00"), the wall and floor and the footer's content shown only once loaded,
  * and the gem bar that Home leaves over every scene (made here when the Player jumps in straight
- * after login), and the avatar child the blank avatar prefab lacks. Button wiring is left to the Player's `call` command.
+ * after login), and the avatar child the blank avatar prefab lacks. Button wiring is left to the Player's `call` command;
+ * DragTo stands in for dragging the selection over the floor or wall colliders (no drag by `touch`).
  */
 using System.Collections.Generic;
 using System.Reflection;
@@ -60,6 +61,22 @@ namespace Player
 				o.GetComponent<Common.CommonButton>().normalSprite = "bt_category_" + i.ToString("D2") + "_1";
 				buttons.Add(button);
 			}
+		}
+
+		/// <summary>
+		/// What the scene's touch-moved handler does when the drag reaches the floor tile (x, y), or the
+		/// wall tile (x, y) on wall side `wallDirection`.
+		/// </summary>
+		public void DragTo(int x, int y, int wallDirection = -1)
+		{
+			EditData edit = Common.Singleton<EditManager>.Instance.CurrentEditData;
+			if (edit == null || edit.IsLocked) return;
+			if (0 <= wallDirection && edit.Direction != wallDirection)
+			{
+				edit.Direction = wallDirection;
+				edit.NotifyUpdateDisplay();
+			}
+			if (edit.ChangeGridPosition(x, y)) edit.NotifyUpdateDisplay();
 		}
 
 		static object Get(object obj, string name)
