@@ -9,14 +9,21 @@ namespace Tests
 	public class RoomTests
 	{
 		const string Footer = "Screen_Home(Clone)/Menu(Clone)/containerCB/FooterMenu(Clone)";
+		const string Avatar = "SceneRoom/rootAvatar/AvatarController(Clone)";
+
+		static GameRun OwnRoom()
+		{
+			var run = new GameRun();
+			run.LogIn();
+			run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton0", "wait 5");
+			return run;
+		}
 
 		[Fact]
 		public void OwnRoomLoadsItsItemsAndAvatarThenVisitSeatsEveryone()
 		{
-			using (var run = new GameRun())
+			using (var run = OwnRoom())
 			{
-				run.LogIn();
-				run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton0", "wait 5");
 				Assert.Equal("Room", run.Scene);
 				string room = run.Screen("SceneRoom");
 				Assert.Contains("userNameLabel [UILabel] \"みほん\"", room);
@@ -32,6 +39,22 @@ namespace Tests
 				room = run.Screen("SceneRoom");
 				Assert.Contains("\"さくら\"", room);
 				Assert.Equal(1 + run.Player.Server.Store.RoomOf(1002).avatars.Count, room.Split('\n').Count(l => l.Contains("AvatarController(Clone)")));
+			}
+		}
+
+		[Fact]
+		public void UsingTheBedPlaysItsMotionWithGoldShowerAndPaysCoinsOnceADay()
+		{
+			using (var run = OwnRoom())
+			{
+				int coins = run.Player.Server.Store.WalletOf(1001).coin_count;
+				run.Do("tap SceneRoom/rootInterior/Interior_060101", "wait 10");
+				Assert.Contains("ItemSprite [UI2DSprite] sprite=ef_05", run.Screen(Avatar + "/container/SmileAvatar(Clone)/Avatar/effect03"));
+				Assert.Contains("_effectGoldShowerPrefab(Clone)", run.Screen(Avatar));
+				Assert.Equal(coins + 10, run.Player.Server.Store.WalletOf(1001).coin_count);
+				Assert.Contains(string.Format("\"{0:N0}\"", coins + 10), run.Screen("CurrencyBar(Clone)/Coin"));
+				run.Do("tap SceneRoom/rootInterior/Interior_060101", "wait 10");
+				Assert.Equal(coins + 10, run.Player.Server.Store.WalletOf(1001).coin_count);
 			}
 		}
 	}

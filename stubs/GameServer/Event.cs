@@ -79,12 +79,16 @@ namespace GameServer
 		const uint ITEM_TYPE_STAR = 17;
 
 		/// <summary>
-		/// Bundles whose asset names the code lists: the event sound effects.
+		/// Bundles whose asset names the code lists: the event sound effects, the avatar's effects, emoticons and motion props.
 		/// </summary>
 		public static readonly Dictionary<string, string[]> BundleAssets = new Dictionary<string, string[]>
 		{
 			{ "assetbundle/ja/android/event/v1/eventse", new[] { "eventse_1.wav", "eventse_2.wav", "eventse_3.wav", "eventse_4.wav" } },
 			{ "assetbundle/ja/android/avatar/v1/avatar_effect", Enumerable.Range(1, 11).Select(i => "ef_" + i.ToString("00") + ".pvr").ToArray() },
+			{ "assetbundle/ja/android/avatar/v1/avatar_emoticon", Enumerable.Range(1, 5).Select(i => "em_" + i.ToString("00") + ".pvr").ToArray() },
+			// the props some motions hold ("ANGLE_PART_FRAME": angle 0 front, 1 side; the bath's g08d has no side)
+			{ "assetbundle/ja/android/avatar/v1/avatar_motion_item", new[] { "d08d_015", "d09d_026", "d09d_030", "d09d_035", "n08d_015", "n09d_025" }
+				.SelectMany(n => new[] { "0_" + n + ".pvr", "1_" + n + ".pvr" }).Concat(new[] { "0_g08d_024.pvr" }).ToArray() },
 		};
 
 		void AddEventRoutes()

@@ -1,7 +1,7 @@
 /*
  * Part of the game-server stand-in: what happens in a room — using furniture (system_event_report/execute:
  * the coins of an event, once a day each), the first dance (avatar_dance/execute) and a post of a
- * screenshot to an outside SNS (sns_post/execute); the avatar effect bundle those motions show.
+ * screenshot to an outside SNS (sns_post/execute).
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -28,8 +28,6 @@ namespace GameServer
 	{
 		void AddRoomActionRoutes()
 		{
-			// the avatar's effect sprites the furniture and dance motions show
-			BundleAssets["assetbundle/ja/android/avatar/v1/avatar_effect"] = Enumerable.Range(1, 11).Select(i => "ef_" + i.ToString("D2")).ToArray();
 			On<SystemEventReportExecuteSend>("system_event_report/execute", (context, send) =>
 			{
 				if (context.User == null) return Fail(STATUS_NO_SESSION, "ログインしてください。");

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Room scene file's inspector data, which is not part of the source: the UI under
- * its UIRoot, what starts hidden, the lists the scene holds (avatarList, gridObjectList), the avatar child the blank avatar prefab lacks, and
+ * its UIRoot, what starts hidden, the lists the scene holds (avatarList, gridObjectList) and
  * the share component that lives in the scene. Button wiring is left to the Player's `call` command.
  */
 using System.Collections.Generic;
@@ -16,11 +16,6 @@ namespace Player
 
 		void Awake()
 		{
-			GameObject avatarPrefab = Common.StaticManager.smileAvatarPrefab;
-			if (avatarPrefab.transform.childCount == 0)
-			{
-				Instantiate(Resources.Load<SmileAvatar.SmileAvatarManager>("SmileAvatar/Avatar")).transform.SetParent(avatarPrefab.transform, false);
-			}
 			if (Common.ShareSpriteSNS.SharedInstance == null)
 			{
 				new GameObject("ShareSpriteSNS").AddComponent<Common.ShareSpriteSNS>();
