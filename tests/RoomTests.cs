@@ -1,4 +1,6 @@
 using System.Linq;
+using Room;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -10,6 +12,7 @@ namespace Tests
 	{
 		const string Footer = "Screen_Home(Clone)/Menu(Clone)/containerCB/FooterMenu(Clone)";
 		const string Avatar = "SceneRoom/rootAvatar/AvatarController(Clone)";
+		const string RightBottom = "SceneRoom/uiRoot/rootMain/Menu(Clone)/containerRB/RightBottomMenu(Clone)";
 
 		static GameRun OwnRoom()
 		{
@@ -55,6 +58,43 @@ namespace Tests
 				Assert.Contains(string.Format("\"{0:N0}\"", coins + 10), run.Screen("CurrencyBar(Clone)/Coin"));
 				run.Do("tap SceneRoom/rootInterior/Interior_060101", "wait 10");
 				Assert.Equal(coins + 10, run.Player.Server.Store.WalletOf(1001).coin_count);
+			}
+		}
+
+		[Fact]
+		public void TouchOnAFloorTileWalksThereAndTheDoorLeadsToTheGarden()
+		{
+			using (var run = OwnRoom())
+			{
+				// tile (x, y) is at screen (320 + (x - y) * 90, 532 - (x + y) * 36): (4, 4)
+				run.Do("touch 320 244", "wait 8");
+				var avatar = Object.FindObjectOfType<AvatarController>();
+				Assert.Equal(new[] { 4, 4 }, new[] { avatar.PositionX, avatar.PositionY });
+				Assert.Equal(new Vector3(0, -288, 0), avatar.transform.localPosition);
+				run.Do("tap SceneRoom/rootInterior/Interior_020101", "wait 3");
+				Assert.Equal("Garden", run.Scene);
+			}
+		}
+
+		[Fact]
+		public void HideAndShowTheUiThenScreenshotSavesAndShares()
+		{
+			using (var run = OwnRoom())
+			{
+				run.Do("tap " + RightBottom + "/button3", "wait 1");
+				Assert.Null(GameObject.Find("SceneRoom/uiRoot/rootMain"));
+				Assert.DoesNotContain("Coin", run.Screen("CurrencyBar(Clone)"));
+				run.Do("call SceneRoom/roomMenuHide OnClickShowButton", "wait 1");
+				Assert.Contains("button3", run.Screen(RightBottom));
+				Assert.Contains("Coin", run.Screen("CurrencyBar(Clone)"));
+
+				run.Do("tap " + RightBottom + "/button2", "wait 1", "call SceneRoom OnClickSSCameraButton", "wait 3",
+					"tap SceneRoom/uiRoot/ScreenShotResultPopup(Clone)/saveButton", "wait 2");
+				Assert.Contains("保存しました。", run.Screen("SceneRoom/uiRoot/Popup(Clone)"));
+				run.Do("call SceneRoom/uiRoot/Popup(Clone) UIButton_OnClickOk", "wait 1");
+				Assert.StartsWith("模様替えしてみたよ", SocialConnector.SocialConnector.LastText);
+				Assert.True(System.IO.File.Exists(SocialConnector.SocialConnector.LastImagePath));
+				Assert.Single(run.Player.Server.Store.sns_posts);
 			}
 		}
 	}

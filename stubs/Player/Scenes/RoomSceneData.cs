@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Room scene file's inspector data, which is not part of the source: the UI under
- * its UIRoot, what starts hidden, the lists the scene holds (avatarList, gridObjectList) and
+ * its UIRoot, what starts hidden, the lists the scene holds (avatarList, gridObjectList), where the avatars stand, and
  * the share component that lives in the scene. Button wiring is left to the Player's `call` command.
  */
 using System.Collections.Generic;
@@ -28,6 +28,8 @@ namespace Player
 			foreach (string name in new[] { "bgMorning", "bgNight" }) ((Component)Get(main, name)).gameObject.SetActive(false);
 			foreach (string name in new[] { "rootScreenShot", "rootDance" }) ((GameObject)Get(ui, name)).SetActive(false);
 			foreach (string name in new[] { "danceFinishButton", "roomMenuHide" }) ((Component)Get(ui, name)).gameObject.SetActive(false);
+			// avatars stand at their tiles' centres, like the floor colliders (half a tile, 36, down)
+			((GameObject)Get(main, "rootAvatar")).transform.localPosition = new Vector3(0, -36, 0);
 			Set(main, "avatarList", new List<AvatarController>());
 			Set(main, "gridObjectList", new List<GridObject>());
 		}
