@@ -42,6 +42,10 @@ namespace Tests
 				room = run.Screen("SceneRoom");
 				Assert.Contains("\"さくら\"", room);
 				Assert.Equal(1 + run.Player.Server.Store.RoomOf(1002).avatars.Count, room.Split('\n').Count(l => l.Contains("AvatarController(Clone)")));
+				run.Do("tap " + RightBottom + "/button2", "wait 2");
+				Assert.Contains("お庭の木に水やりをしました。", run.Screen("Popup(Clone)/label"));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "wait 1", "tap " + RightBottom + "/button2", "wait 2");
+				Assert.Contains("既に水やり済みです", run.Screen("Popup(Clone)/label"));
 			}
 		}
 
