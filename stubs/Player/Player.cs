@@ -76,6 +76,9 @@ namespace Player
 			{ "Note_ContentCapture", new[] { typeof(NotePrefabData), typeof(UIRoot), typeof(Note.Note_ContentCapture) } },
 			{ "Screen_Home", new[] { typeof(UIRoot) } },
 			{ "Screen_Garden", new[] { typeof(UIRoot) } },
+			{ "Screen_Garden/SmileAvatar/View", new[] { typeof(SmileAvatarBones) } },
+			{ "SmileAvatar", new[] { typeof(SmileAvatarPrefabData) } },
+			{ "SmileAvatar/Avatar", new[] { typeof(SmileAvatarBones) } },
 			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
 			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
 			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
@@ -281,6 +284,7 @@ namespace Player
 				if (c is UIInput) text.Append(" value=\"").Append(((UIInput)c).value).Append('"');
 				if (c is UIToggle) text.Append(((UIToggle)c).value ? " (on)" : " (off)");
 				if (c is UIButton && !((UIButton)c).isEnabled) text.Append(" (disabled)");
+				if (c is RoomLayout.GridFill && ((RoomLayout.GridFill)c).Color != Color.clear) text.Append(((RoomLayout.GridFill)c).Color == Color.red ? " (red)" : " (green)");
 			}
 			text.Append('\n');
 			foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, text);
