@@ -70,6 +70,45 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WaterTheTreeOnceADay()
+		{
+			using (var run = new GameRun())
+			{
+				OpenOwnGarden(run);
+				run.Do("tap " + Garden + "/BtnWater", "wait 8");
+				Assert.DoesNotContain("BtnWater", run.Screen(Garden));
+				Assert.Single(run.Player.Server.Store.waters, r => r.user_id == 1001 && r.target_user_id == 1001);
+				run.Do("scene Garden", "wait 5");
+				Assert.DoesNotContain("BtnWater", run.Screen(Garden));
+			}
+		}
+
+		[Fact]
+		public void HarvestFreeThenPaidAndAFailedHarvestUnlocksItsErrorPopup()
+		{
+			using (var run = new GameRun())
+			{
+				OpenOwnGarden(run);
+				const string pops = Garden + "/UI Root/";
+				run.Do("tap " + Garden + "/PanelCropEffect/SpriteDig", "wait 10");
+				Assert.Contains("LabelCount [UILabel] \"×1\"", run.Screen(pops + "View_GardenHarvestPop(Clone)"));
+				run.Do("tap " + pops + "View_GardenHarvestPop(Clone)/BtnClose", "wait 3", "tap " + Garden + "/BtnPurchase", "wait 2");
+				Assert.Contains("label_cost [UILabel] \"1230 → 1200\"", run.Screen(pops + "View_GardenHarvestPurchasePop(Clone)"));
+				run.Do("tap " + pops + "View_GardenHarvestPurchasePop(Clone)/ok", "wait 12");
+				string harvest = run.Screen(pops + "View_GardenHarvestPop(Clone)");
+				Assert.Contains("LabelCount [UILabel] \"×3\"", harvest);
+				Assert.Contains("StarLabel [UILabel] \"+星のつぶ5個ボーナスGET！\"", harvest);
+				Assert.Contains("label [UILabel] \"1,200\"", run.Screen(Garden + "/GemBar"));
+				// a harvest that fails: its error popup must take taps (the harvest held the input lock)
+				run.Player.Server.Store.garden_event_states.Clear();
+				run.Player.Server.Mode = "fail:event_crop_harvest/execute";
+				run.Do("scene Garden", "wait 5", "tap " + Garden + "/PanelCropEffect/SpriteDig", "wait 10");
+				Assert.Contains("[error_code=1]", run.Screen("Popup(Clone)"));
+				Assert.False(LockInputManager.SharedInstance.IsLock);
+			}
+		}
+
+		[Fact]
 		public void InstantHarvestWithTooFewGemsGoesToTheGemShop()
 		{
 			using (var run = new GameRun())

@@ -1107,6 +1107,7 @@ namespace Garden
             }
 
             LoadingManager.Instance.FadeOut(null);
+            LockInputManager.SharedInstance.ForceUnlockInput(); // a harvest holds the lock while its request runs
             Common.Popup popup = Common.Popup.Show(message + "\n\n[error_code=" + result.ToString() + "]", Common.PopupType.OK);
             popup.OnClickOk += delegate() {
                 LoadingManager.Instance.FadeIn(delegate() {
