@@ -1,3 +1,4 @@
+using System.Linq;
 using GameServer;
 using Xunit;
 
@@ -78,6 +79,61 @@ namespace Tests
 				Assert.Contains("labelName0 [UILabel] \"ゆうき\"", run.Screen("FriendList/grid/0"));
 				run.Do("call FriendList/panelNameId btnClick1", "type FriendList/panelNameId/targetInput HARU2001", "call FriendList SearchExec", "wait 2");
 				Assert.Contains("labelName [UILabel] \"はるか\"", run.Screen("FriendList/ProfileAvatar(Clone)"));
+			}
+		}
+
+		const string Talk = "TalkControlScript";
+		static readonly string[] ClosePopup = { "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) OnFinishedFade" };
+
+		static GameRun OpenTalk()
+		{
+			GameRun run = Open("Talk");
+			run.Do("call LoadingManager CloseTutorial");
+			return run;
+		}
+
+		[Fact]
+		public void TalkHistoryFriendsAndSearch()
+		{
+			using (GameRun run = OpenTalk())
+			{
+				run.Do("call " + Talk + " FirstCautionAgreeButtonOnClick");
+				Assert.DoesNotContain("firstCautionPanel", run.Screen(Talk));
+				string row = run.Screen(Talk + "/talkHistoryGrid/TalkHistory0");
+				Assert.Contains("latestCommentLabel [UILabel] \"お庭見に行くね\"", row);
+				Assert.Contains("commentCount [UILabel] \"1\"", row);
+				run.Do("call " + Talk + " ListTabFriend", "wait 2", "call " + Talk + " FriendSortButtonAsc", "wait 2");
+				Assert.Contains("tweetLabel [UILabel] \"はじめました\"", run.Screen(Talk + "/talkFriendGrid/TalkFriend0"));
+				run.Do("type " + Talk + "/searchInput はるか", "wait 2");
+				Assert.Contains("noSearchTips", run.Screen(Talk));
+			}
+		}
+
+		[Fact]
+		public void TalkOpensFromListAndProfileAndSends()
+		{
+			using (GameRun run = OpenTalk())
+			{
+				Store store = run.Player.Server.Store;
+				run.Do("call " + Talk + "/talkHistoryGrid/TalkHistory0 TalkButtonOnClick", "wait 3");
+				Assert.Contains("friendCommentLabel [UILabel] \"こんにちは！\"", run.Screen(Talk + "/TalkDragScrollViewObject/TalkComment2"));
+				Assert.True(store.talk_messages.TrueForAll(m => m.read));
+				run.Do("type " + Talk + "/sendCommentInput");
+				Assert.Contains("メッセージが入力されていません。", run.Screen("Popup(Clone)"));
+				run.Do(ClosePopup);
+				run.Do("type " + Talk + "/sendCommentInput LINEおしえて", "wait 2");
+				Assert.Contains("禁止行為の可能性があります", run.Screen("Popup(Clone)"));
+				run.Do(ClosePopup);
+				run.Do("wait 2", "type " + Talk + "/sendCommentInput またね", "wait 3", "call " + Talk + " StampClick03", "wait 3");
+				Assert.Equal(new[] { "LINEおしえて", "またね", "000001-03" }, store.talk_messages.Skip(3).Select(m => m.comment));
+				Assert.Equal(1u, store.talk_messages.Last().stamp_flag);
+				Assert.Contains("myCommentLabel [UILabel] \"またね\"", run.Screen(Talk + "/TalkDragScrollViewObject/TalkComment1"));
+				global::Talk.TalkFlag.talkFlag = 1;
+				global::Talk.TalkFlag.userId = 2002;
+				run.Do("scene Talk", "wait 3");
+				Assert.Contains("talkHeaderLabel [UILabel] \"ゆうき\"", run.Screen(Talk));
+				Assert.Contains("myCommentLabel [UILabel] \"またね\"", run.Screen(Talk + "/TalkDragScrollViewObject/TalkComment1"));
+				global::Talk.TalkFlag.ReSet();
 			}
 		}
 	}

@@ -8,5 +8,6 @@ namespace Common
 		public int noticeContainer;
 		public int blocklist;
 		public int receiveList;
+		public int talkHistory, friendList, talkEdit, talkComment, talkDate;
 	}
 }

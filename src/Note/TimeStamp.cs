@@ -4,7 +4,7 @@ using Common;
 namespace Note
 {
 	/// <summary>
-	/// Unix times (as the server sends them) for posts and their shown dates.
+	/// Unix times (as the server sends them) for posts and their shown dates (Note, Notice and Talk).
 	/// </summary>
 	public static class TimeStamp
 	{
@@ -37,6 +37,29 @@ namespace Note
 			if (elapsed < 3600) return (elapsed / 60) + "分前";
 			if (elapsed < 86400) return (elapsed / 3600) + "時間前";
 			return TimeStampSet(unixTime);
+		}
+
+		public static string TimeStampMMDDHHMMSet(uint unixTime)
+		{
+			return unixTime.UnixToDateTime().ToString("MM/dd HH:mm");
+		}
+
+		public static string TimeStampHHMMSet(uint unixTime)
+		{
+			return unixTime.UnixToDateTime().ToString("HH:mm");
+		}
+
+		public static string TimeStampMMDDSet(uint unixTime)
+		{
+			return unixTime.UnixToDateTime().ToString("M月d日");
+		}
+
+		/// <summary>
+		/// The day as yyyyMMdd, to tell where a new day begins among the messages.
+		/// </summary>
+		public static int TimeStampDateNumSetUint(uint unixTime)
+		{
+			return int.Parse(unixTime.UnixToDateTime().ToString("yyyyMMdd"));
 		}
 	}
 }

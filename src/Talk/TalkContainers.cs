@@ -3,14 +3,6 @@ using UnityEngine;
 namespace Talk
 {
 	/// <summary>
-	/// How many rows of each kind have been made (receiptCount) or are in use (takeOutCount).
-	/// </summary>
-	public class ReceiptCount
-	{
-		public int talkHistory, friendList, talkEdit, talkComment, talkDate;
-	}
-
-	/// <summary>
 	/// Names a pooled row by its kind (1 history, 2 friend, 3 comment, 4 edit, 5 date) and index,
 	/// and keeps its script.
 	/// </summary>

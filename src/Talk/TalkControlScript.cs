@@ -1,3 +1,4 @@
+using ReceiptCount = Common.ReceiptCount;
 using UnityEngine;
 using System;
 using System.Collections;
@@ -290,6 +291,7 @@ namespace Talk {
 			talkUIScrollView.onDragFinished = () => {ScrollViewOnDrag();};
 			sceneFirstFlag = true;
 			ListNew();
+			StartCoroutine(GetNGWord());
 			RequestUserGet();
 			SavedEditDataLoad();
 		}

@@ -1,3 +1,4 @@
+using TimeStamp = Note.TimeStamp;
 using UnityEngine;
 
 namespace Talk

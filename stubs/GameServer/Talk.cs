@@ -1,7 +1,7 @@
 /*
  * Part of the game-server stand-in: one-to-one talk. Messages between two users, the talk list
  * built from them (latest message, unread count) and each conversation's push switch (the
- * player's own talk settings are Option.cs's). talk/get answers once the client's CommentData exists (issue 11).
+ * player's own talk settings are Option.cs's).
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -42,25 +42,60 @@ namespace GameServer
 
 	public partial class Server
 	{
+		IEnumerable<TalkMessageRecord> Conversation(int userId, int partnerId)
+		{
+			return Store.talk_messages.Where(m => m.user_id == userId && m.target_user_id == partnerId || m.user_id == partnerId && m.target_user_id == userId);
+		}
+
+		/// <summary>
+		/// A conversation as the talk list shows it: the partner, the latest message (if any) and the unread count.
+		/// </summary>
+		TalkData TalkDataFor(User me, User partner)
+		{
+			TalkMessageRecord latest = Conversation(me.user_id, partner.user_id).OrderByDescending(m => m.comment_id).FirstOrDefault() ?? new TalkMessageRecord();
+			return new TalkData
+			{
+				user_id = (uint)partner.user_id, user_data = UserDataFor(partner, me),
+				latest_comment = latest.comment, latest_comment_stamp_flag = latest.stamp_flag, latest_comment_user_id = (uint)latest.user_id,
+				latest_comment_created = latest.created, latest_comment_id = latest.comment_id,
+				new_count = (uint)Conversation(me.user_id, partner.user_id).Count(m => m.target_user_id == me.user_id && !m.read),
+				pn_talk_comment_flag = Store.TalkOption(me.user_id, partner.user_id).pn_talk_comment_flag,
+			};
+		}
+
 		const int STATUS_TALK_DENIED = 301;
 
 		void AddTalkRoutes()
 		{
+			// the words the talk input warns about (one a line)
+			BundleAssets["resource/checkword_talk.txt"] = new[] { "LINE", "メアド", "電話番号", "会いませんか" };
 			On<TalkGetListSend>("talk/get_list", (context, send) =>
 			{
 				int me = context.User.user_id;
-				var talks = Store.talk_messages.Where(m => m.user_id == me || m.target_user_id == me)
-					.GroupBy(m => m.user_id == me ? m.target_user_id : m.user_id)
-					.Select(g => new { partner = Store.FindUser(g.Key), latest = g.OrderByDescending(m => m.comment_id).First(), unread = g.Count(m => m.target_user_id == me && !m.read) })
-					.Where(t => t.partner != null).OrderByDescending(t => t.latest.comment_id)
-					.Select(t => new TalkData
-					{
-						user_id = (uint)t.partner.user_id, user_data = UserDataFor(t.partner, context.User),
-						latest_comment = t.latest.comment, latest_comment_stamp_flag = t.latest.stamp_flag, latest_comment_user_id = (uint)t.latest.user_id,
-						latest_comment_created = t.latest.created, latest_comment_id = t.latest.comment_id, new_count = (uint)t.unread,
-						pn_talk_comment_flag = Store.TalkOption(me, t.partner.user_id).pn_talk_comment_flag,
-					}).ToArray();
+				TalkData[] talks = Store.talk_messages.Where(m => m.user_id == me || m.target_user_id == me)
+					.Select(m => Store.FindUser(m.user_id == me ? m.target_user_id : m.user_id)).Where(u => u != null).Distinct()
+					.Select(u => TalkDataFor(context.User, u)).OrderByDescending(t => t.latest_comment_id).ToArray();
 				return new TalkGetListReceive { talk_list = talks.Skip((int)send.from).Take((int)send.count).ToArray(), talk_count = (uint)talks.Length };
+			});
+
+			On<TalkGetSend>("talk/get", (context, send) =>
+			{
+				int me = context.User.user_id;
+				User partner = Store.FindUser((int)send.user_id);
+				if (partner == null) return Fail(STATUS_NO_USER, "ユーザーが見つかりません。");
+				List<TalkMessageRecord> messages = Conversation(me, partner.user_id).Where(m => m.comment_id > send.border_comment_id).OrderByDescending(m => m.comment_id).ToList();
+				TalkData talk = TalkDataFor(context.User, partner);
+				messages.ForEach(m => m.read |= m.target_user_id == me);
+				Store.Save();
+				return new TalkGetReceive
+				{
+					min_reload_interval = 30, talk_data = talk, comment_count = (uint)messages.Count, border_comment_id = send.border_comment_id,
+					comment_list = messages.Skip((int)send.from).Take((int)send.count).Select(m => new CommentData
+					{
+						comment_id = m.comment_id, user_id = (uint)m.user_id, comment = m.comment, stamp_flag = m.stamp_flag, created = m.created,
+						read_count = m.user_id == me && m.read ? 1u : 0u, user_data = UserDataFor(m.user_id == me ? context.User : partner, context.User),
+					}).ToArray(),
+				};
 			});
 
 			On<ItemStampGetListSend>("item_stamp/get_list", (context, send) => new ItemStampGetListReceive());

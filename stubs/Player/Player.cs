@@ -37,6 +37,7 @@ namespace Player
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 			{ "FriendList", new[] { typeof(FriendList.FriendList), typeof(FriendListSceneData) } },
 			{ "InviteFriend", new[] { typeof(InviteFriend.InviteFriendControlScript) } },
+			{ "Talk", new[] { typeof(Talk.TalkControlScript), typeof(TalkSceneData) } },
 			{ "Note", new[] { typeof(Note.Note_Panel_Object), typeof(Note.Note_RequestHelper), typeof(Note.Screen_Note) } },
 			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
 			{ "Diet", new[] { typeof(Diet.DietBootController) } },
@@ -244,7 +245,7 @@ namespace Player
 		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = parameters.Select((p, i) => i + 1 < words.Length
-				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : p.ParameterType == typeof(Vector2) ? Vector(words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : p.ParameterType == typeof(Vector2) ? Vector(words[i + 1]) : p.ParameterType == typeof(GameObject) ? Find(words[i + 1]) : typeof(Component).IsAssignableFrom(p.ParameterType) ? Find(words[i + 1]).GetComponent(p.ParameterType) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
 			try
 			{
 				method.Invoke(target, args);

@@ -1,0 +1,22 @@
+/*
+ * Stand-in for the Talk scene file's inspector wiring, which is not part of the source: the friend
+ * search input submits to FriendSearchSubmit, the message input (the scene's TalkInput, whose send
+ * button calls NewSubmit) submits to TalkCommentOnSubmit and reports its changes to TalkInputOnChange.
+ * Button On Click wiring is left to the Player's `call` command.
+ */
+using Talk;
+using UnityEngine;
+
+namespace Player
+{
+	public class TalkSceneData : MonoBehaviour
+	{
+		void Awake()
+		{
+			var talk = FindObjectOfType<TalkControlScript>();
+			EventDelegate.Add(talk.searchInput.onSubmit, () => talk.FriendSearchSubmit(talk.searchInput));
+			EventDelegate.Add(talk.sendCommentInput.onSubmit, () => talk.TalkCommentOnSubmit(talk.sendCommentInput));
+			EventDelegate.Add(talk.sendCommentInput.onChange, () => talk.TalkInputOnChange(talk.sendCommentInput));
+		}
+	}
+}
