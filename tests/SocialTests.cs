@@ -136,5 +136,46 @@ namespace Tests
 				global::Talk.TalkFlag.ReSet();
 			}
 		}
+
+		[Fact]
+		public void TalkMessageCopyDeleteAndReport()
+		{
+			using (GameRun run = OpenTalk())
+			{
+				const string Row = Talk + "/TalkDragScrollViewObject/TalkComment0";
+				run.Do("call " + Talk + "/talkHistoryGrid/TalkHistory0 TalkButtonOnClick", "wait 3", "type " + Talk + "/sendCommentInput またね", "wait 3",
+					"call " + Row + " MyTalkBaloonOnClick", "call " + Talk + " CopyMessageButtonOnClick");
+				Assert.Equal("またね", UniClipboard.GetText());
+				run.Do(ClosePopup);
+				run.Do("call " + Row + " MyTalkBaloonOnClick", "call " + Talk + " TalkDeleteButtonOnClick");
+				run.Do(ClosePopup);
+				run.Do("wait 3");
+				Assert.DoesNotContain(run.Player.Server.Store.talk_messages, m => m.comment == "またね");
+				run.Do("call " + Row + " FriendTalkBaloonOnClick", "call " + Talk + " ReportButtonOnClick", "wait 2");
+				Assert.Contains("reportSceneLabel [UILabel] \"１：１トーク\"", run.Screen("Report(Clone)"));
+			}
+		}
+
+		[Fact]
+		public void TalkPushDeleteOnDeviceAndSettings()
+		{
+			using (GameRun run = OpenTalk())
+			{
+				Store store = run.Player.Server.Store;
+				run.Do("call " + Talk + "/talkHistoryGrid/TalkHistory0 TalkButtonOnClick", "wait 3", "call " + Talk + " PostTalkMemberOptionUpdateExecute", "wait 2");
+				Assert.Equal(0u, store.TalkOption(1001, 2002).pn_talk_comment_flag);
+				run.Do("call " + Talk + " TalkDeleteOptionButtonOnClick");
+				run.Do(ClosePopup);
+				run.Do(ClosePopup);
+				run.Do("wait 3");
+				Assert.Equal("2002:3,0/", UnityEngine.PlayerPrefs.GetString("TalkEditData"));
+				Assert.DoesNotContain("TalkHistory0", run.Screen(Talk + "/talkHistoryGrid"));
+				run.Do("call " + Talk + " OptionButtonOnClick", "wait 2", "call " + Talk + " ToPermitButtonOnClick", "call " + Talk + " TalkPermitOffButtonOnClick", "wait 2");
+				Assert.Equal(0, store.OptionsOf(1001).flags["talk.allow_comment_post_flag"]);
+				run.Do("call " + Talk + " ToEditListButtonOnClick", "wait 2");
+				// the conversation deleted on this device stays out of the edit list too
+				Assert.Contains("noEditTips", run.Screen(Talk));
+			}
+		}
 	}
 }
