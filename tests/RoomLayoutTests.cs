@@ -123,5 +123,26 @@ namespace Tests
 				Assert.Contains("変更内容が保存されていません。", run.Screen("Popup(Clone)"));
 			}
 		}
+
+		[Fact]
+		public void ComboSaveCapturesAndTheListShowsThumbnailsToChoose()
+		{
+			using (var run = Open())
+			{
+				const string Combo = Footer + "/_comboView/_scrollView/Page/ComboButton(Clone)";
+				run.Do("call " + Footer + " OnClickComboSaveButton", "wait 1");
+				string root = run.Screen("SceneRoomLayout/root");
+				Assert.Contains("スクショ結果 [UI2DSprite] sprite=(270x120)", root);
+				Assert.Contains("\"おわりました\"", root);
+				run.Do("call " + Footer + " OnClickComboLoadButton", "wait 1", "call " + Combo + " _OnClickButton", "call " + Combo + " _OnClickButton");
+				string list = run.Screen(Footer + "/_comboView");
+				Assert.Equal(2, list.Split('\n').Count(l => l.Contains("_dispSprite [UI2DSprite] sprite=(8x8)")));
+				Assert.Contains("_redFrameSprite", run.Screen(Combo));
+				run.Do("call " + Footer + "/_comboView _OnClickCloseButton", "call " + Footer + " OnClickComboDeleteButton", "wait 1",
+					"call " + Combo + " _OnClickButton", "call " + Combo + " _OnClickButton");
+				Assert.Contains("sprite=txt_title_layoutd", run.Screen(Footer + "/_comboView"));
+				Assert.DoesNotContain("_redFrameSprite", run.Screen(Combo));
+			}
+		}
 	}
 }

@@ -280,7 +280,8 @@ namespace Player
 			{
 				if (c is UILabel && !string.IsNullOrEmpty(((UILabel)c).text)) text.Append(" \"").Append(((UILabel)c).text.Replace("\n", "\\n")).Append('"');
 				if (c is UISprite && !string.IsNullOrEmpty(((UISprite)c).spriteName)) text.Append(" sprite=").Append(((UISprite)c).spriteName);
-				if (c is UI2DSprite && ((UI2DSprite)c).sprite2D != null) text.Append(" sprite=").Append(((UI2DSprite)c).sprite2D.name);
+				Sprite drawn = c is UI2DSprite ? ((UI2DSprite)c).sprite2D : null;
+				if (drawn != null) text.Append(" sprite=").Append(drawn.name != "" ? drawn.name : "(" + drawn.rect.width + "x" + drawn.rect.height + ")");
 				if (c is UIInput) text.Append(" value=\"").Append(((UIInput)c).value).Append('"');
 				if (c is UIToggle) text.Append(((UIToggle)c).value ? " (on)" : " (off)");
 				if (c is UIButton && !((UIButton)c).isEnabled) text.Append(" (disabled)");

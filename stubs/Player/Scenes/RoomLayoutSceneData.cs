@@ -3,7 +3,8 @@
  * avatar slots (_avatarGridObjectList), the category tab buttons (Category1.., tab 0 = avatars,
  * tab n = category "n00"), the wall and floor and the footer's content shown only once loaded,
  * and the gem bar that Home leaves over every scene (made here when the Player jumps in straight
- * after login), and the avatar child the blank avatar prefab lacks. Button wiring is left to the Player's `call` command;
+ * after login), the avatar child the blank avatar prefab lacks, and the combo button prefab's red
+ * (selected) frame, hidden until chosen. Button wiring is left to the Player's `call` command;
  * DragTo stands in for dragging the selection over the floor or wall colliders (no drag by `touch`).
  */
 using System.Collections.Generic;
@@ -31,6 +32,7 @@ namespace Player
 			{
 				Instantiate(Resources.Load<SmileAvatar.SmileAvatarManager>("SmileAvatar/Avatar")).transform.SetParent(avatarPrefab.transform, false);
 			}
+			((Component)Get(Resources.Load<ComboButton>("Prefabs/RoomLayout/ComboButton"), "_redFrameSprite")).gameObject.SetActive(false);
 			var scene = FindObjectOfType<SceneRoomLayout>();
 			object main = Get(scene, "_main"), ui = Get(scene, "_ui");
 			((Component)Get(main, "interiorWall")).gameObject.SetActive(false);
