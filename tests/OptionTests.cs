@@ -16,7 +16,7 @@ namespace Tests
 		{
 			var run = new GameRun();
 			run.LogIn();
-			run.Do("scene Option", "wait 2", "tap " + R + "MenuWidget/" + view + "Button", "wait 2");
+			run.Do("tap Screen_Home(Clone)/Menu(Clone)/containerCT/RightTopMenu(Clone)/_settingsButton", "wait 2", "tap " + R + "MenuWidget/" + view + "Button", "wait 2");
 			return run;
 		}
 
@@ -27,14 +27,20 @@ namespace Tests
 			{
 				const string V = R + "View_Option_Sound(Clone)/";
 				AudioSource bgm = BgmManager.Instance.GetComponent<AudioSource>();
-				run.Do("touch 25 0", "tap " + V + "Button_BGM", "tap " + V + "SaveButton", "wait 1");
+				UIPlaySound se = GameObject.Find(V + "SaveButton").GetComponent<UIPlaySound>();
+				run.Do("touch 25 0", "tap " + V + "Button_BGM", "touch -30 0", "tap " + V + "Button_SE", "tap " + V + "SaveButton", "wait 1");
 				Assert.Equal(0.75f, bgm.volume);
+				Assert.Equal(0.2f, se.volume, 3);
 				Assert.Equal(0.75f, PlayerPrefs.GetFloat("BGMVolume"));
-				run.Do("call Popup(Clone) UIButton_OnClickOk", "touch -50 0", "tap " + V + "Button_BGM");
+				Assert.Equal(0.2f, PlayerPrefs.GetFloat("SEVolume"), 3);
+				run.Do("call Popup(Clone) UIButton_OnClickOk", "touch -50 0", "tap " + V + "Button_BGM", "tap " + V + "Button_SE");
 				Assert.Equal(0f, bgm.volume);
+				Assert.Equal(0f, se.volume);
 				run.Do("tap " + V + "BackButton", "wait 1");
 				Assert.Equal(0.75f, bgm.volume);
-				Assert.Contains("SoundButton", run.Screen(R + "MenuWidget"));
+				Assert.Equal(0.2f, se.volume, 3);
+				run.Do("tap " + R + "MenuWidget/ExitButton", "wait 3");
+				Assert.Equal("Home", run.Scene);
 			}
 		}
 
@@ -53,11 +59,12 @@ namespace Tests
 				run.Do("tap " + R + "View_Option_Push(Clone)/BackButton", "wait 1", "tap " + R + "MenuWidget/PushButton", "wait 2");
 				Assert.Contains("MyNoteAgree\n    OnToggle [UIToggle] (off)", run.Screen(V.TrimEnd('/')).Replace("\r", ""));
 				Assert.Contains("Water\n    OnToggle [UIToggle] (on)", run.Screen(V.TrimEnd('/')).Replace("\r", ""));
+				Assert.Contains("AllTalk\n    OnToggle [UIToggle] (off)", run.Screen(V.TrimEnd('/')).Replace("\r", ""));
 
 				run.Do("tap " + R + "View_Option_Push(Clone)/BackButton", "wait 1", "tap " + R + "MenuWidget/RandomVisitButton", "wait 2");
 				const string W = R + "View_Option_RandomVisit(Clone)/RandomWidget/";
-				run.Do("tap " + W + "Permit/OffToggle", "tap " + W + "Same/OnToggle", "wait 1");
-				Assert.Equal(0, flags["allow_random_visit_flag"]);
+				run.Do("tap " + W + "Permit/OnToggle", "tap " + W + "Same/OnToggle", "wait 1");
+				Assert.Equal(1, flags["allow_random_visit_flag"]);
 				Assert.Equal(1, flags["prefer_close_start_flag"]);
 				Assert.Equal(1, flags["pn_garden_water_flag"]);   // the other options are sent as they were
 			}
@@ -121,6 +128,8 @@ namespace Tests
 				store.users.Find(u => u.user_id == 1001).profile.created = (uint)new System.DateTimeOffset(first).ToUnixTimeSeconds();
 				// a purchase the shop recorded after its receipt was verified
 				store.payments.Add(new GameServer.Payment { user_id = 1001, product_id = "gem_pack_120", price = 120, date = System.DateTimeOffset.Now.ToUnixTimeSeconds() });
+				System.DateTime gift = System.DateTime.Now.AddDays(-40);
+				store.passbook.Add(new GameServer.PassbookRecord { user_id = 1001, book = "ticket", list = "in", date = new System.DateTimeOffset(gift).ToUnixTimeSeconds(), name = "イベント報酬", amount = 2 });
 				run.LogIn();
 				run.Do("scene Option", "wait 2", "tap " + R + "MenuWidget/PassbookGemButton", "wait 2");
 				const string V = R + "View_Option_PassbookGem(Clone)";
@@ -132,26 +141,36 @@ namespace Tests
 				Assert.Contains("Label_Gem [UILabel] \"消費ジェム\"", run.Screen(V));
 				Assert.Contains("NoHistoryPanel", run.Screen(V + "/NoHistoryPanel"));
 				// the seeded gift of 40 days ago shows under its month
-				System.DateTime gift = System.DateTime.Now.AddDays(-40);
 				int back = (System.DateTime.Now.Year - gift.Year) * 12 + System.DateTime.Now.Month - gift.Month;
 				run.Do("tap " + V + "/DateFilterButton", "wait 1", "tap " + R + "PopupRootObject/MenuPopup(Clone)/grid/MenuPopupButton" + back + "/button", "wait 1", "tap " + V + "/Tab/Gift");
 				Assert.Contains("Label_Date [UILabel] \"" + gift.Year + "年 " + gift.Month + "月\"", run.Screen(V));
 				Assert.Contains("nameLabel [UILabel] \"ログインボーナス\"", run.Screen(V + "/table"));
 
 				run.Do("tap " + V + "/BackButton", "tap " + R + "MenuWidget/PassbookTicketButton", "wait 2");
-				Assert.Contains("nameLabel [UILabel] \"ガチャチケット10枚セット\"", run.Screen(R + "View_Option_PassbookTicket(Clone)/table"));
+				const string T = R + "View_Option_PassbookTicket(Clone)";
+				Assert.Contains("nameLabel [UILabel] \"ガチャチケット10枚セット\"", run.Screen(T + "/table"));
+				run.Do("tap " + T + "/Tab/Use");
+				Assert.Contains("NoHistoryPanel", run.Screen(T + "/NoHistoryPanel"));
+				run.Do("tap " + T + "/DateFilterButton", "wait 1", "tap " + R + "PopupRootObject/MenuPopup(Clone)/grid/MenuPopupButton" + back + "/button", "wait 1", "tap " + T + "/Tab/Gift");
+				Assert.Contains("nameLabel [UILabel] \"イベント報酬\"", run.Screen(T + "/table"));
 
-				run.Do("tap " + R + "View_Option_PassbookTicket(Clone)/BackButton", "tap " + R + "MenuWidget/LoginInfoButton", "wait 2");
+				run.Do("tap " + T + "/BackButton", "tap " + R + "MenuWidget/LoginInfoButton", "wait 2");
 				string info = run.Screen(R + "View_Option_LoginInfo(Clone)");
 				Assert.Contains("FirstDayLabel [UILabel] \"" + first.Year + "年" + first.Month + "月" + first.Day + "日\"", info);
 				Assert.Contains("LoginDayCountLabel [UILabel] \"1日\"", info);
 				Assert.Contains("AllDayCountLabel [UILabel] \"10日\"", info);
 				Assert.Contains("LoginInfoAvatarSprite [UI2DSprite] sprite=", info);
 
-				run.Do("tap " + R + "View_Option_LoginInfo(Clone)/BackButton", "tap " + R + "MenuWidget/InquiryButton", "tap " + R + "View_Option_Inquiry(Clone)/BugReport", "wait 1");
-				Assert.Contains("OpenURL: mailto:support@mail.example?subject=%E4%B8%8D%E5%85%B7%E5%90%88%E5%A0%B1%E5%91%8A", run.Output.ToString());
-				run.Do("tap " + R + "View_Option_Inquiry(Clone)/BackButton", "tap " + R + "MenuWidget/RuleButton", "wait 1");
+				const string Q = R + "View_Option_Inquiry(Clone)/";
+				run.Do("tap " + R + "View_Option_LoginInfo(Clone)/BackButton", "tap " + R + "MenuWidget/InquiryButton", "tap " + Q + "Opinion", "wait 1", "tap " + Q + "BugReport", "wait 1", "tap " + Q + "Inquiry", "wait 1");
+				string mails = System.Uri.UnescapeDataString(run.Output.ToString());
+				foreach (string subject in new[] { "ご要望について", "不具合報告", "お問い合わせ" })
+					Assert.Contains("OpenURL: mailto:support@mail.example?subject=" + subject + "&body=", mails);
+				Assert.Equal(3, mails.Split(new[] { "お客様ID：SEED1001\nニックネーム:みほん\nアプリバージョン:" + StaticManager.versionName + "\nUserAgent:" + StaticManager.userAgent }, System.StringSplitOptions.None).Length - 1);
+				run.Do("tap " + Q + "BackButton", "tap " + R + "MenuWidget/RuleButton", "wait 1");
 				Assert.Contains("＜チョコッとライフのマナーガイド＞", run.Screen(R + "View_Option_Text(Clone)/TextWidget2"));
+				run.Do("tap " + R + "View_Option_Text(Clone)/TextWidget2/ExitButton", "wait 3");
+				Assert.Equal("Home", run.Scene);
 			}
 		}
 	}

@@ -283,6 +283,7 @@ namespace Player
 				if (c is UI2DSprite && ((UI2DSprite)c).sprite2D != null) text.Append(" sprite=").Append(((UI2DSprite)c).sprite2D.name);
 				if (c is UIInput) text.Append(" value=\"").Append(((UIInput)c).value).Append('"');
 				if (c is UIToggle) text.Append(((UIToggle)c).value ? " (on)" : " (off)");
+				if (c is UISlider && !(c is UIScrollBar)) text.Append(" value=").Append(((UISlider)c).value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 				if (c is UIButton && !((UIButton)c).isEnabled) text.Append(" (disabled)");
 				if (c is RoomLayout.GridFill && ((RoomLayout.GridFill)c).Color != Color.clear) text.Append(((RoomLayout.GridFill)c).Color == Color.red ? " (red)" : " (green)");
 			}
