@@ -137,6 +137,8 @@ namespace Tests
 				Assert.Contains("nameLabel [UILabel] \"ジェム120個\"", buy);
 				Assert.Contains("priceLabel [UILabel] \"¥120\"", buy);
 				Assert.Contains("nameLabel [UILabel] \"ジェム100個\"", buy);
+				GameServer.Wallet wallet = store.WalletOf(1001);
+				Assert.Contains("TotalGemLabel [UILabel] \"" + (wallet.paid_gem_count + wallet.free_gem_count).ToString("N0") + "\"\n  PaidGemLabel [UILabel] \"" + wallet.paid_gem_count.ToString("N0") + "\"", run.Screen(V).Replace("\r", ""));
 				run.Do("tap " + V + "/Tab/Use");
 				Assert.Contains("Label_Gem [UILabel] \"消費ジェム\"", run.Screen(V));
 				Assert.Contains("NoHistoryPanel", run.Screen(V + "/NoHistoryPanel"));
