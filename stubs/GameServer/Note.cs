@@ -242,7 +242,9 @@ namespace GameServer
 				if (note.omikuji_date_id != null) note.omikuji_result_id = 1;     // no omikuji draws are kept yet (Omikuji is not in the build): 大吉
 				Store.notes.Add(note);
 				Store.Save();
-				return new NoteAddExecuteReceive { note_id = (uint)note.note_id };
+				CoinGainData coins = EventCoins(context.User, note);
+				Store.Save();
+				return new NoteAddExecuteReceive { note_id = (uint)note.note_id, coin_gain_data = coins };
 			});
 
 			OnForm("note_image_upload/execute", context =>

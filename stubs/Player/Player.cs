@@ -37,6 +37,7 @@ namespace Player
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 			{ "FriendList", new[] { typeof(FriendList.FriendList), typeof(FriendListSceneData) } },
 			{ "InviteFriend", new[] { typeof(InviteFriend.InviteFriendControlScript) } },
+			{ "NoteSquare", new[] { typeof(NoteSquare.NoteSQControlScript), typeof(NoteSquareSceneData) } },
 			{ "Note", new[] { typeof(Note.Note_Panel_Object), typeof(Note.Note_RequestHelper), typeof(Note.Screen_Note) } },
 			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
 			{ "Diet", new[] { typeof(Diet.DietBootController) } },

@@ -1,0 +1,44 @@
+/*
+ * Stand-in for the NoteSquare scene file's inspector data, which is not part of the source: the
+ * panels other than the top start hidden (the receipt panel keeps the unused rows out of sight),
+ * the top's mini category tiles (topNoteCategoryList) and the four access-type choices of the input
+ * panel are there with their numbers. Taps are left to the Player's `call` command.
+ */
+using UnityEngine;
+using NoteSquare;
+
+namespace Player
+{
+	public class NoteSquareSceneData : MonoBehaviour
+	{
+		static readonly uint[] MiniCategories = { 1, 2, 3, 6 };
+
+		void Awake()
+		{
+			var square = FindObjectOfType<NoteSQControlScript>();
+			GameObject[] hidden = { square.categoryPanel, square.listPanel, square.detailPanel, square.agreePanel, square.inputPanel, square.previewPanel,
+				square.receiptPanel, square.loadingPanel, square.accessTypePopupPanel, square.otherNotePopupPanel, square.myCommentPopupPanel,
+				square.otherCommentPopupPanel, square.sortMenuPopup };
+			foreach (GameObject panel in hidden) panel.SetActive(false);
+			square.topNoteCategoryList = new NoteSQCategoryPrefabScript[MiniCategories.Length];
+			for (int i = 0; i < MiniCategories.Length; i++)
+			{
+				var tile = new GameObject("miniCategory[" + i + "]").AddComponent<NoteSQCategoryPrefabScript>();
+				tile.transform.SetParent(square.topPanel.transform, false);
+				tile.nSQCS = square;
+				tile.categoryId = MiniCategories[i];
+				square.topNoteCategoryList[i] = tile;
+			}
+			for (uint type = 1; type <= 4; type++)
+			{
+				var choice = new GameObject("accessType[" + type + "]").AddComponent<NoteSQAccessTypePrefabScript>();
+				choice.transform.SetParent(square.accessTypePopupPanel.transform, false);
+				choice.accessTypeLabel = new GameObject("accessTypeLabel").AddComponent<UILabel>();
+				choice.accessTypeLabel.transform.SetParent(choice.transform, false);
+				choice.accessTypeLabel.text = square.SetAccessTypeText(type);
+				choice.nSQCS = square;
+				choice.accessType = type;
+			}
+		}
+	}
+}
