@@ -2,7 +2,8 @@
  * Stand-in for the NoteSquare scene file's inspector data, which is not part of the source: the
  * panels other than the top start hidden (the receipt panel keeps the unused rows out of sight),
  * the top's mini category tiles (topNoteCategoryList) and the four access-type choices of the input
- * panel are there with their numbers. Taps are left to the Player's `call` command.
+ * panel are there with their numbers, and both search inputs submit to SearchInputOnSubmit. Taps are
+ * left to the Player's `call` command.
  */
 using UnityEngine;
 using NoteSquare;
@@ -28,6 +29,12 @@ namespace Player
 				tile.nSQCS = square;
 				tile.categoryId = MiniCategories[i];
 				square.topNoteCategoryList[i] = tile;
+			}
+			foreach (UIInput input in new[] { square.topSearchInput, square.listSearchInput })
+			{
+				var submit = new EventDelegate(square, "SearchInputOnSubmit");
+				submit.parameters[0].obj = input;
+				EventDelegate.Add(input.onSubmit, submit);
 			}
 			for (uint type = 1; type <= 4; type++)
 			{
