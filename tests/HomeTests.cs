@@ -109,7 +109,7 @@ namespace Tests
 					BackHome(run);
 				}
 				Assert.Equal(1001u, StaticManager.roomUserId);
-				Assert.Equal(2, StaticManager.menuNoteSquareParam);
+				Assert.Equal(0, StaticManager.menuNoteSquareParam);     // NoteSquare opened its list and cleared it
 				Assert.Equal(Note.NoteTabType.Greeting, Note.ToNoteSceneParam.data.Tab);
 			}
 		}

@@ -11,7 +11,7 @@ namespace Tests
 	{
 		const string C = "NoteSQControlScript", Footer = "Screen_Home(Clone)/Menu(Clone)/containerCB/FooterMenu(Clone)";
 		const string Pop = C + "/popupPanel/Popup(Clone)", Ok = "call " + Pop + " OnFinishedFade|call " + Pop + " UIButton_OnClickOk|call " + Pop + " OnFinishedFade";
-		const string Pancake = C + "/newNoteListWidget/listGrid/NoteHeading[3]";     // さくら's note with an NPC's comment
+		const string Pancake = C + "/newNoteListWidget/listGrid/NoteHeading[3]";     // あおい's note with an NPC's comment
 
 		static GameRun Open(int sub = 0)
 		{
@@ -75,7 +75,7 @@ namespace Tests
 			using (var run = Open())
 			{
 				Do(run, "call " + Pancake + " HeadingOnClick", "wait 3");
-				Assert.Contains("さくらさんのノート", run.Screen(C + "/detailHeaderLabel"));
+				Assert.Contains("あおいさんのノート", run.Screen(C + "/detailHeaderLabel"));
 				string columns = run.Screen(C + "/columnGridDetail");
 				Assert.Contains("おいしそうだね！", columns);
 				Assert.Contains("[u]1人が共感しています", columns);
@@ -99,6 +99,88 @@ namespace Tests
 				Do(run, "call " + Pancake + " HeadingOnClick", "wait 3", "call " + C + "/agreeGrid/Agree[0] VisitButtonOnClick", "wait 3");
 				Assert.Equal("Room", run.Scene);
 				Assert.Equal(1002u, StaticManager.roomUserId);
+			}
+		}
+			[Fact]
+		public void PostToWeeklyEventGivesCoinsThenOpensNote()
+		{
+			using (var run = Open())
+			{
+				Do(run, "call " + C + "/weeklyNoteEventBanner WeeklyBannerOnClick", "call " + C + " AccessTypeButtonOnClick",
+					"call " + C + "/accessTypePopupPanel/accessType[3] AccessTypeOnCLick", "call " + C + " CommentFlagOffButtonOnClick");
+				Assert.Contains("\"友だちのみ\"", run.Screen(C + "/inputAccessTypeLabel"));
+				Do(run, "call " + C + " CheckNoteButtonOnClick", "type " + C + "/noteInput 公園に行きました", "call " + C + " CheckNoteButtonOnClick");
+				Assert.Contains("noteLabel [UILabel] \"公園に行きました\"", run.Screen(C + "/notePreview"));
+				Do(run, "call " + C + " PostNoteButtonOnClick", "wait 2", Ok, "wait 3");
+				GameServer.NoteRecord note = run.Player.Server.Store.notes.Last();
+				Assert.Equal(new[] { 19, 3, 0 }, new[] { note.category_id, note.access_type, note.comment_flag });
+				Assert.Contains("コイン\\n×30", run.Screen("View_GainCoinPopup(Clone)"));
+				Assert.Equal(2530, run.Player.Server.Store.WalletOf(1001).coin_count);
+				Do(run, "call View_GainCoinPopup(Clone) DidTapClose", "wait 5");
+				Assert.Equal("Note", run.Scene);
+			}
+			using (var run = Open())
+			{
+				// the daily theme earns no coins: "投稿しました" leads straight to the Note scene
+				Do(run, "call " + C + "/dailyNoteEventBanner DailyBannerOnClick", "type " + C + "/noteInput カレー", "call " + C + " CheckNoteButtonOnClick", "call " + C + " PostNoteButtonOnClick", "wait 2", Ok, "wait 5");
+				Assert.Equal(24, run.Player.Server.Store.notes.Last().category_id);
+				Assert.Equal("Note", run.Scene);
+				Assert.Equal(0, run.Count("View_GainCoinPopup(Clone)"));
+			}
+		}
+
+		[Fact]
+		public void CommentReplyEditDeleteAndReport()
+		{
+			const string Grid = C + "/columnGridDetail/thisGrid/";
+			using (var run = Open())
+			{
+				Do(run, "call " + Pancake + " HeadingOnClick", "wait 3", "type " + C + "/commentInput いいね", "call " + C + " PostCommentButtonOnClick", "wait 3");
+				Assert.Contains("コメントを投稿しました", run.Screen(Pop));
+				Do(run, Ok, "call " + Grid + "Comment[1] ReplyButtonOnClick");
+				Assert.Contains("value=\"to:あおいさん", run.Screen(C + "/replyInput"));
+				Do(run, "type " + C + "/replyInput ありがとう！", "call " + C + " CheckCommentButtonOnClick", "call " + C + " PostCommentButtonOnClick", "wait 3", Ok);
+				var comments = run.Player.Server.Store.notes.Find(n => n.note_id == 34).comments;
+				Assert.Equal(new[] { "いいね", "ありがとう！" }, comments.Skip(2).Select(c => c.comment));
+				Assert.Equal(comments[1].comment_id, comments[3].parent_comment_id);
+				Assert.Contains("ありがとう！", run.Screen(Grid + "Comment[3]"));
+				Do(run, "call " + Grid + "Comment[2] MenuButtonOnClick", "call " + C + " CommentEditButtonOnClick", "type " + C + "/replyInput すてき",
+					"call " + C + " CheckCommentButtonOnClick", "call " + C + " PostCommentButtonOnClick", "wait 3");
+				Assert.Contains("コメントを編集しました", run.Screen(Pop));
+				Do(run, Ok);
+				Assert.Equal("すてき", comments[2].comment);
+				Do(run, "call " + Grid + "Comment[3] MenuButtonOnClick", "call " + C + " CommentDeleteButtonOnClick", Ok, "wait 3", Ok);
+				Assert.Equal(3, comments.Count);
+				Assert.DoesNotContain("ありがとう！", run.Screen(C + "/columnGridDetail"));
+
+				const string Report = C + "/popupPanel/Report(Clone)";
+				Do(run, "call " + Grid + "Comment[1] MenuButtonOnClick", "call " + C + " CommentReportButtonOnCLick", "wait 2",
+					"call " + Report + " UIButton_OnClickReason", "wait 2", "tap " + Report + "/reasonGrid/Reason1", "wait 2", "call " + Report + " UIButton_OnClickOk", "wait 2");
+				Do(run, "call " + C + "/noteDetail MenuButtonOnClick", "call " + C + " NoteReportButtonOnCLick", "wait 2",
+					"call " + Report + " UIButton_OnClickReason", "wait 2", "tap " + Report + "/reasonGrid/Reason1", "wait 2", "call " + Report + " UIButton_OnClickOk", "wait 2");
+				var reports = run.Player.Server.Store.reports;
+				Assert.Equal(2, reports.Count);
+				Assert.Equal(new uint[] { 1901, 1, 34, (uint)comments[1].comment_id }, new[] { reports[0].target_user_id, reports[0].primary_id, reports[0].secondary_id, reports[0].tertiary_id });
+				Assert.Equal(new uint[] { 1, 34, 0 }, new[] { reports[1].primary_id, reports[1].secondary_id, reports[1].tertiary_id });
+			}
+		}
+
+		[Fact]
+		public void BackThroughPanelsThenExit()
+		{
+			using (var run = Open())
+			{
+				var square = UnityEngine.Object.FindObjectOfType<NoteSquare.NoteSQControlScript>();
+				Do(run, "call " + C + " ViewAllCategoryButtonOnClick", "call " + C + "/categoryGrid/category[1] viewButtonOnClick", "wait 2",
+					"call " + C + "/listGrid/NoteHeading[0] HeadingOnClick", "wait 3", "call " + C + "/columnGridDetail/agreeColumn AgreeListOpenButtonOnClick");
+				foreach (var status in new[] { NoteSquare.NoteSQStatus.Detail, NoteSquare.NoteSQStatus.List, NoteSquare.NoteSQStatus.Category, NoteSquare.NoteSQStatus.Top })
+				{
+					Do(run, "call " + C + " HeaderBackButtonOnClick");
+					Assert.Equal(status, square.nowStatus);
+				}
+				Assert.DoesNotContain("listPanel", run.Screen(C));
+				Do(run, "call " + C + " HeaderExitButtonOnClick", "wait 3");
+				Assert.Equal("Home", run.Scene);
 			}
 		}
 	}

@@ -1,6 +1,7 @@
 /*
  * One note heading in a list or a top strip: the writer's avatar, name, date and the start of the
- * note. A click opens the note's detail, remembering the panel it came from.
+ * note. A click opens the note's detail; from the top it records the top as the panel to go back
+ * to (from a list, preStatus keeps the list's own origin, which the back buttons read).
  */
 using UnityEngine;
 using Data;
@@ -32,7 +33,10 @@ namespace NoteSquare
 
         public void HeadingOnClick()
         {
-            nSQCS.preStatus = nSQCS.nowStatus;
+            if (nSQCS.nowStatus == NoteSQStatus.Top)
+            {
+                nSQCS.preStatus = NoteSQStatus.Top;
+            }
             nSQCS.RequestNoteDetail(noteData.note_type, noteData.note_id);
         }
     }

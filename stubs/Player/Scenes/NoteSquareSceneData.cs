@@ -3,7 +3,8 @@
  * panels other than the top start hidden (the receipt panel keeps the unused rows out of sight),
  * the top's mini category tiles (topNoteCategoryList) and the four access-type choices of the input
  * panel are there with their numbers, and both search inputs submit to SearchInputOnSubmit. Taps are
- * left to the Player's `call` command.
+ * left to the Player's `call` command. The reply frame sits in the input panel's form widget, which
+ * the edit anchors it to.
  */
 using UnityEngine;
 using NoteSquare;
@@ -30,6 +31,9 @@ namespace Player
 				tile.categoryId = MiniCategories[i];
 				square.topNoteCategoryList[i] = tile;
 			}
+			var form = new GameObject("inputForm").AddComponent<UIWidget>();
+			form.transform.SetParent(square.inputPanel.transform, false);
+			square.replyInputFrame.transform.SetParent(form.transform, false);
 			foreach (UIInput input in new[] { square.topSearchInput, square.listSearchInput })
 			{
 				var submit = new EventDelegate(square, "SearchInputOnSubmit");
