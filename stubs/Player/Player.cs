@@ -38,6 +38,7 @@ namespace Player
 			{ "FriendList", new[] { typeof(FriendList.FriendList), typeof(FriendListSceneData) } },
 			{ "InviteFriend", new[] { typeof(InviteFriend.InviteFriendControlScript) } },
 			{ "Talk", new[] { typeof(Talk.TalkControlScript), typeof(TalkSceneData) } },
+			{ "NoteSquare", new[] { typeof(NoteSquare.NoteSQControlScript), typeof(NoteSquareSceneData) } },
 			{ "Note", new[] { typeof(Note.Note_Panel_Object), typeof(Note.Note_RequestHelper), typeof(Note.Screen_Note) } },
 			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
 			{ "Diet", new[] { typeof(Diet.DietBootController) } },
