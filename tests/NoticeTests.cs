@@ -40,6 +40,11 @@ namespace Tests
 				Assert.Contains("imageWidget", run.Screen("Notice(Clone)"));
 				Assert.DoesNotContain("textWidget", run.Screen("Notice(Clone)"));
 				Assert.Equal(3, Count(run.Screen(Grid), "[NoticeScript]"));
+				// back goes one scene back, exit to the top (Home)
+				run.Do("call NoticeControlScript BackButtonOnClick", "wait 4", "scene Option", "wait 3", "scene Notice", "wait 3", "call NoticeControlScript BackButtonOnClick", "wait 4");
+				Assert.Equal("Option", run.Scene);
+				run.Do("scene Notice", "wait 3", "call NoticeControlScript ExitButtonOnClick", "wait 4");
+				Assert.Equal("Home", run.Scene);
 			}
 		}
 

@@ -42,6 +42,32 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ButtonsLeadToRoomGardenFriendsTalkAndNote()
+		{
+			const string Friend = "FriendList/ProfileAvatar(Clone)";
+			using (var run = new GameRun())
+			{
+				run.LogIn();
+				run.Do("tap Screen_Home(Clone)/ProfileButton", "wait 2", "call " + Sakura + " OnClickBtn1", "wait 5");
+				Assert.Equal("FriendList", run.Scene);
+				// a friend whose profile never set a hobby or introduction
+				run.Do("call FriendList/grid/0 ProfileOpen", "wait 2", "call " + Friend + " OnClickBtn1", "wait 5");
+				Assert.Equal(new uint[] { 1, 2002 }, new[] { (uint)Talk.TalkFlag.talkFlag, Talk.TalkFlag.userId });
+				Assert.DoesNotContain("Exception", run.Output.ToString());
+				run.Do("call FriendList/grid/0 ProfileOpen", "wait 2", "call " + Friend + " OnClickBtn3", "wait 5");
+				Assert.Equal("Note", run.Scene);
+				Assert.Equal(new[] { 2002, 1 }, new[] { (int)Note.LoadOtherUserID.otherUserID, Note.LoadOtherUserID.otherUserTab });   // its greeting board
+				run.Do("call Profile.ProfileAvatar Show 2002", "wait 2", "call " + Sakura + " OnClickBtn0", "wait 5");
+				Assert.Equal("Room", run.Scene);
+				Assert.Equal(2002, (int)Common.StaticManager.roomUserId);
+				run.Do("call Profile.ProfileAvatar Show 2002", "wait 2");
+				Assert.Contains("labelBtn0 [UILabel] \"お庭へ\"", run.Screen(Sakura));
+				run.Do("call " + Sakura + " OnClickBtn0", "wait 5");
+				Assert.Equal("Garden", run.Scene);
+			}
+		}
+
+		[Fact]
 		public void WaterOncePerDayAndBlockLimit()
 		{
 			using (var run = Open(1002))
@@ -141,7 +167,9 @@ namespace Tests
 				run.Do("call " + Robo + " Close", "wait 2", "call Profile.ProfileRobo Show 1002 2", "wait 2", "call " + Robo + " Squeal", "wait 2");
 				Assert.Contains("btnSqueal", run.Screen(Robo));
 				Assert.Contains("さくらロボ", run.Screen(Robo));
-				Assert.NotNull(UnityEngine.GameObject.Find("Report(Clone)"));
+				run.Do("call Report(Clone) UIButton_OnClickCancel", "wait 2");
+				Assert.Equal(0, run.Count("Report(Clone)"));
+				Assert.Empty(run.Player.Server.Store.reports);
 			}
 		}
 

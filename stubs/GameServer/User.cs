@@ -29,6 +29,9 @@ namespace GameServer
 			data.user_id = (uint)user.user_id;
 			data.name = user.name;
 			data.self_flag = viewer != null && viewer.user_id == user.user_id ? 1u : 0u;
+			// a field never set goes out as an empty string, as the client reads it (hobby.Split, introduction == "")
+			foreach (var field in typeof(UserData).GetFields())
+				if (field.FieldType == typeof(string) && field.GetValue(data) == null) field.SetValue(data, "");
 			// the options user_option_update/execute keeps that are profile fields (open types, seek friend)
 			UserOptions options = Store.user_options.Find(o => o.user_id == user.user_id);
 			if (options != null)
