@@ -6,7 +6,7 @@ namespace Tests
 {
 	/// <summary>
 	/// Omikuji (one draw a day, its coins, help, back to the Garden's fox) and Diet (the calorie
-	/// search, memos by pages, delete).
+	/// search, memos by pages, delete, a memo posted to the Note).
 	/// </summary>
 	public class OmikujiDietTests
 	{
@@ -104,6 +104,11 @@ namespace Tests
 				Assert.Equal(11, store.diet_records.FindAll(r => r.memo).Count);
 				run.Do("call Screen_Diet(Clone)/View_Diet_Memo(Clone)/ScrollView_Diet_Memo/Table0/ListItem_Diet_Memo(Clone) DidTapNote", "wait 2");
 				Assert.Equal("00000012", ((Note.NoteParamDiet)Note.ToNoteSceneParam.data).Data.diet_memo_id);
+				const string Input = "Note_Panel_Object/View_Note_Input(Clone)/";
+				run.Do("wait 3", "type " + Input + "ImageInputFrame 食べました", "tap " + Input + "ImageCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 3",
+					"call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "wait 3");
+				Assert.Equal("00000012", store.notes[store.notes.Count - 1].diet_memo_id);
+				Assert.Contains("\"ごはん12\"", run.Screen("Note_Panel_Object/View_Note_Top_Self(Clone)/NoteTable/ListItem_Note_Normal_Self(Clone)/ListItem_Diet_Memo"));
 			}
 		}
 	}

@@ -105,7 +105,11 @@ namespace GameServer
 				data.latest_comment_user_data = UserDataOf(latest.user_id, viewer);
 			}
 			if (note.omikuji_date_id != null) data.omikuji_data = new OmikujiData { date_id = note.omikuji_date_id, result_id = (uint)note.omikuji_result_id };
-			if (note.diet_memo_id != null) data.diet_memo_data = new DietMemoData { diet_memo_id = note.diet_memo_id };
+			if (note.diet_memo_id != null)
+			{
+				DietRecord memo = Store.diet_records.Find(r => r.user_id == note.user_id && r.id == note.diet_memo_id) ?? new DietRecord { id = note.diet_memo_id };
+				data.diet_memo_data = new DietMemoData { diet_memo_id = memo.id, calorie = memo.calorie, diet_name = memo.diet_name, text = memo.text, created = memo.created };
+			}
 			if (note.pedometer_date_id != null)
 			{
 				StepDay day = Store.step_days.Find(d => d.user_id == note.user_id && d.date_id == note.pedometer_date_id);
