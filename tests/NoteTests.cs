@@ -74,7 +74,7 @@ namespace Tests
 			{
 				Do(run, "tap " + Top + "NotePosting/InputButton", "wait 2", "tap " + Input + "NoteCheckButton", "wait 1");
 				Assert.Contains("文字を入力してください。", run.Screen("Popup(Clone)"));
-				Do(run, Ok, "wait 1", "type " + Input + "NoteInputFrame 新しいノートです",
+				Do(run, Ok, "wait 1", "type " + Input + "NoteInputFrame 新しいノートです。" + string.Concat(Enumerable.Repeat("今日はいい天気でした。", 6)),
 					"tap " + Input + "NoteCommentOff", "tap " + Input + "NoteCheckButton", "wait 1");
 				Assert.Contains("新しいノートです", run.Screen(Input + "NormalPreview"));
 				Do(run, "tap " + Input + "NormalPostButton", "wait 2");
@@ -83,6 +83,16 @@ namespace Tests
 				Assert.Contains("新しいノートです", Table(run));
 				NoteRecord note = run.Player.Server.Store.notes.Last();
 				Assert.Equal(new[] { 1, 0 }, new[] { note.note_type, note.comment_flag });
+				// five lines: cut at three with "read more", which opens it all; the detail shows it all
+				Transform posted = Engine.RootObjects().First(g => g.name == "Note_Panel_Object").transform.Find("View_Note_Top_Self(Clone)/NoteTable/ListItem_Note_Normal_Self(Clone)");
+				UILabel description = posted.Find("DescriptionLabel").GetComponent<UILabel>();
+				Assert.Equal(new object[] { "[u]…続きを読む", 100 }, new object[] { posted.Find("ReadAll").GetComponent<UILabel>().text, description.height });
+				Do(run, "tap " + Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/ReadAll", "wait 1");
+				Assert.Equal(new object[] { "[u]閉じる", 170 }, new object[] { posted.Find("ReadAll").GetComponent<UILabel>().text, description.height });
+				Do(run, "tap " + Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/CommentIcon", "wait 2");
+				string detail = run.Screen(Detail + "DetailTable");
+				Assert.Contains("今日はいい天気でした。", detail);
+				Assert.DoesNotContain("続きを読む", detail);
 			}
 		}
 

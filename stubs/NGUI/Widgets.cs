@@ -659,15 +659,15 @@ public class UILabel : UIWidget
         }
     }
 
-    public int fontSize { get { return mFontSize; } set { mFontSize = Mathf.Clamp(value, 0, 256); } }
+    public int fontSize { get { return mFontSize; } set { mFontSize = Mathf.Clamp(value, 0, 256); MarkAsChanged(); } }
     public int defaultFontSize { get { return mFont != null ? mFont.defaultSize : mFontSize; } }
     public FontStyle fontStyle { get { return mFontStyle; } set { mFontStyle = value; } }
     public NGUIText.Alignment alignment { get { return mAlignment; } set { mAlignment = value; } }
     public bool supportEncoding { get { return mEncoding; } set { mEncoding = value; } }
     public NGUIText.SymbolStyle symbolStyle { get { return mSymbols; } set { mSymbols = value; } }
-    public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; } }
+    public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; MarkAsChanged(); } }
     public bool overflowEllipsis { get { return mOverflowEllipsis; } set { mOverflowEllipsis = value; } }
-    public int maxLineCount { get { return mMaxLineCount; } set { mMaxLineCount = Mathf.Max(value, 0); } }
+    public int maxLineCount { get { return mMaxLineCount; } set { mMaxLineCount = Mathf.Max(value, 0); MarkAsChanged(); } }
     public bool multiLine { get { return mMaxLineCount != 1; } set { mMaxLineCount = value ? 0 : 1; } }
     public Effect effectStyle { get { return mEffectStyle; } set { mEffectStyle = value; } }
     public Color effectColor { get { return mEffectColor; } set { mEffectColor = value; } }
@@ -698,18 +698,41 @@ public class UILabel : UIWidget
         }
     }
 
-    // A rough printed size: fontSize per character and per line, since nothing is drawn.
+    // The text broken into lines: at line breaks and, unless the label grows freely, where the next
+    // glyph would pass its width; every glyph is fontSize wide since no font is drawn.
+    List<string> WrappedLines()
+    {
+        var lines = new List<string>();
+        string s = processedText;
+        if (s.Length == 0) return lines;
+        int perLine = mOverflow == Overflow.ResizeFreely ? int.MaxValue : Math.Max(1, (mWidth + mSpacingX) / Math.Max(1, mFontSize + mSpacingX));
+        foreach (var l in s.Split('\n'))
+            for (int i = 0; i == 0 || i < l.Length; i += perLine) lines.Add(l.Substring(i, Math.Min(perLine, l.Length - i)));
+        return lines;
+    }
+
+    // The size of the laid-out text, at most maxLineCount lines.
     public Vector2 printedSize
     {
         get
         {
-            var lines = processedText.Split('\n');
+            var lines = WrappedLines();
             int longest = 0;
             foreach (var l in lines) longest = Math.Max(longest, l.Length);
-            int n = lines.Length;
+            int n = lines.Count;
             if (mMaxLineCount > 0 && n > mMaxLineCount) n = mMaxLineCount;
-            return new Vector2(longest * (mFontSize + mSpacingX), n * mFontSize + (n - 1) * mSpacingY);
+            return new Vector2(longest * (mFontSize + mSpacingX) - (longest > 0 ? mSpacingX : 0), n > 0 ? n * mFontSize + (n - 1) * mSpacingY : 0);
         }
+    }
+
+    // As NGUI does on a change: a ResizeHeight label takes the printed height, a ResizeFreely one both sizes.
+    public override void MarkAsChanged()
+    {
+        base.MarkAsChanged();
+        if (mOverflow != Overflow.ResizeHeight && mOverflow != Overflow.ResizeFreely) return;
+        Vector2 size = printedSize;
+        if (mOverflow == Overflow.ResizeFreely) mWidth = Math.Max(minWidth, Mathf.CeilToInt(size.x));
+        mHeight = Math.Max(minHeight, Mathf.CeilToInt(size.y));
     }
 
     public void ProcessText() { }
