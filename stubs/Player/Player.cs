@@ -37,6 +37,7 @@ namespace Player
 			{ "Closet", new[] { typeof(Closet.Closet), typeof(ClosetSceneData) } },
 			{ "FriendList", new[] { typeof(FriendList.FriendList), typeof(FriendListSceneData) } },
 			{ "InviteFriend", new[] { typeof(InviteFriend.InviteFriendControlScript) } },
+			{ "Talk", new[] { typeof(Talk.TalkControlScript), typeof(TalkSceneData) } },
 			{ "Note", new[] { typeof(Note.Note_Panel_Object), typeof(Note.Note_RequestHelper), typeof(Note.Screen_Note) } },
 			{ "Omikuji", new[] { typeof(Omikuji.Screen_Omikuji), typeof(OmikujiSceneData) } },
 			{ "Diet", new[] { typeof(Diet.DietBootController) } },
@@ -247,7 +248,7 @@ namespace Player
 		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = parameters.Select((p, i) => i + 1 < words.Length
-				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : p.ParameterType == typeof(Vector2) ? Vector(words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
+				? (words[i + 1] == "null" ? null : p.ParameterType.IsEnum ? System.Enum.Parse(p.ParameterType, words[i + 1]) : p.ParameterType == typeof(Vector2) ? Vector(words[i + 1]) : p.ParameterType == typeof(GameObject) ? Find(words[i + 1]) : typeof(Component).IsAssignableFrom(p.ParameterType) ? Find(words[i + 1]).GetComponent(p.ParameterType) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)) : p.DefaultValue).ToArray();
 			try
 			{
 				method.Invoke(target, args);
@@ -280,9 +281,11 @@ namespace Player
 			{
 				if (c is UILabel && !string.IsNullOrEmpty(((UILabel)c).text)) text.Append(" \"").Append(((UILabel)c).text.Replace("\n", "\\n")).Append('"');
 				if (c is UISprite && !string.IsNullOrEmpty(((UISprite)c).spriteName)) text.Append(" sprite=").Append(((UISprite)c).spriteName);
-				if (c is UI2DSprite && ((UI2DSprite)c).sprite2D != null) text.Append(" sprite=").Append(((UI2DSprite)c).sprite2D.name);
+				Sprite drawn = c is UI2DSprite ? ((UI2DSprite)c).sprite2D : null;
+				if (drawn != null) text.Append(" sprite=").Append(drawn.name != "" ? drawn.name : "(" + drawn.rect.width + "x" + drawn.rect.height + ")");
 				if (c is UIInput) text.Append(" value=\"").Append(((UIInput)c).value).Append('"');
 				if (c is UIToggle) text.Append(((UIToggle)c).value ? " (on)" : " (off)");
+				if (c is UISlider && !(c is UIScrollBar)) text.Append(" value=").Append(((UISlider)c).value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 				if (c is UIButton && !((UIButton)c).isEnabled) text.Append(" (disabled)");
 				if (c is RoomLayout.GridFill && ((RoomLayout.GridFill)c).Color != Color.clear) text.Append(((RoomLayout.GridFill)c).Color == Color.red ? " (red)" : " (green)");
 			}
