@@ -75,6 +75,8 @@ namespace Tests
 				var avatar = Object.FindObjectOfType<AvatarController>();
 				Assert.Equal(new[] { 4, 4 }, new[] { avatar.PositionX, avatar.PositionY });
 				Assert.Equal(new Vector3(0, -288, 0), avatar.transform.localPosition);
+				run.Do("touch 320 300", "wait 2");
+				Assert.Contains("ProfileAvatar", run.Screen("SceneRoom/uiRoot"));
 				run.Do("tap SceneRoom/rootInterior/Interior_020101", "wait 3");
 				Assert.Equal("Garden", run.Scene);
 			}

@@ -79,6 +79,8 @@ namespace Player
 			{ "Screen_Garden/SmileAvatar/View", new[] { typeof(SmileAvatarBones) } },
 			{ "SmileAvatar", new[] { typeof(SmileAvatarPrefabData) } },
 			{ "SmileAvatar/Avatar", new[] { typeof(SmileAvatarBones) } },
+			{ "AvatarController/container", new[] { typeof(AvatarTouchCollider) } },
+			{ "DancePopup", new[] { typeof(DancePopupPrefabData) } },
 			{ "ListItem_SlideScroll", new[] { typeof(BoxCollider) } },
 			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
 			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },

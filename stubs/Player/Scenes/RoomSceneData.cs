@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Room scene file's inspector data, which is not part of the source: the UI under
- * its UIRoot, what starts hidden, the lists the scene holds (avatarList, gridObjectList), where the avatars stand, and
+ * its UIRoot, the UI's own camera, what starts hidden, the lists the scene holds (avatarList, gridObjectList), where the avatars stand, and
  * the share component that lives in the scene. Button wiring is left to the Player's `call` command.
  */
 using System.Collections.Generic;
@@ -30,6 +30,10 @@ namespace Player
 			foreach (string name in new[] { "danceFinishButton", "roomMenuHide" }) ((Component)Get(ui, name)).gameObject.SetActive(false);
 			// avatars stand at their tiles' centres, like the floor colliders (half a tile, 36, down)
 			((GameObject)Get(main, "rootAvatar")).transform.localPosition = new Vector3(0, -36, 0);
+			// the UI has its own camera, apart from the room's, so a touch on the room hits no UI
+			var uiCamera = new GameObject("uiCamera").AddComponent<Camera>();
+			uiCamera.transform.position = new Vector3(0, 100000, 0);
+			Set(ui, "camera", uiCamera);
 			Set(main, "avatarList", new List<AvatarController>());
 			Set(main, "gridObjectList", new List<GridObject>());
 		}
