@@ -22,6 +22,42 @@ namespace Tests
 			return run;
 		}
 
+		static void Visit(GameRun run)
+		{
+			run.Do("scene Home", "wait 3", "tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton2", "wait 1",
+				"call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) OnFinishedFade", "wait 5", "call LoadingManager CloseTutorial");
+		}
+
+		[Fact]
+		public void VisitSeatsEveryoneThenDanceAndTheMessageBoard()
+		{
+			using (var run = OwnRoom())
+			{
+				Visit(run);
+				var avatars = Object.FindObjectsOfType<AvatarController>();
+				Assert.All(avatars, a => Assert.Equal(32, a.MotionId));
+				run.Do("tap " + RightBottom + "/button1", "wait 2", "tap SceneRoom/uiRoot/DancePopup(Clone)/danceButton1", "tap SceneRoom/uiRoot/DancePopup(Clone)/_okButton", "wait 3");
+				Assert.All(avatars, a => Assert.Equal(144, a.MotionId));
+				Assert.Contains(1001, run.Player.Server.Store.dancers);
+				Assert.Null(GameObject.Find("SceneRoom/uiRoot/rootMain"));
+				run.Do("call SceneRoom OnClickDanceFinishButton", "wait 1");
+				Assert.Contains("button3", run.Screen(RightBottom));
+
+				// the message board: empty, then too long, get the code's popups; then a post lands on their board
+				const string Board = "SceneRoom/uiRoot/rootMain/Menu(Clone)/PopupMessageBoard(Clone)";
+				const string ClosePopup = "call Popup(Clone) OnFinishedFade\ncall Popup(Clone) UIButton_OnClickOk\ncall Popup(Clone) OnFinishedFade";
+				run.Do("tap " + RightBottom + "/button3", "wait 2", "call " + Board + " OnFinishedFade", "call " + Board + " OnclickPost", "wait 1");
+				Assert.Contains("文字を入力してください。", run.Screen("Popup(Clone)/label"));
+				run.Do(ClosePopup.Split('\n'));
+				run.Do("type " + Board + "/uiInput " + new string('あ', 161), "call " + Board + " OnclickPost", "wait 1");
+				Assert.Contains("コメントは10行以内で投稿してください。", run.Screen("Popup(Clone)/label"));
+				run.Do(ClosePopup.Split('\n'));
+				run.Do("type " + Board + "/uiInput またね", "call " + Board + " OnclickPost", "wait 1", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "wait 2");
+				Assert.Contains("投稿しました。", run.Screen("Popup(Clone)/label"));
+				Assert.Contains(run.Player.Server.Store.notes, n => n.note_type == 4 && n.user_id == 1001 && n.counterpart_user_id == 1002 && n.note_description == "またね");
+			}
+		}
+
 		[Fact]
 		public void OwnRoomLoadsItsItemsAndAvatarThenVisitSeatsEveryone()
 		{
@@ -37,8 +73,7 @@ namespace Tests
 				Assert.Contains("FooterMenu(Clone)", room);
 				Assert.Equal(1, room.Split('\n').Count(l => l.Contains("AvatarController(Clone)")));
 
-				run.Do("scene Home", "wait 3", "tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton2", "wait 1",
-					"call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) OnFinishedFade", "wait 5");
+				Visit(run);
 				room = run.Screen("SceneRoom");
 				Assert.Contains("\"さくら\"", room);
 				Assert.Equal(1 + run.Player.Server.Store.RoomOf(1002).avatars.Count, room.Split('\n').Count(l => l.Contains("AvatarController(Clone)")));
@@ -62,6 +97,8 @@ namespace Tests
 				Assert.Contains(string.Format("\"{0:N0}\"", coins + 10), run.Screen("CurrencyBar(Clone)/Coin"));
 				run.Do("tap SceneRoom/rootInterior/Interior_060101", "wait 10");
 				Assert.Equal(coins + 10, run.Player.Server.Store.WalletOf(1001).coin_count);
+				run.Do("tap SceneRoom/rootInterior/Interior_130101/New Game Object/NoteIcon", "wait 5");
+				Assert.Equal("Note", run.Scene);
 			}
 		}
 
