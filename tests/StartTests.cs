@@ -25,7 +25,7 @@ namespace Tests
 				run.Do("wait 3");
 				Assert.Equal("Title", run.Scene);
 				Assert.Contains("\"version: 1.0.0\"", run.Screen("Title"));
-				Assert.DoesNotContain("_loadingPanel", run.Screen("LoadingManager"));
+				Assert.DoesNotContain("LoadingPanel", run.Screen("LoadingManager"));
 			}
 		}
 
@@ -36,7 +36,7 @@ namespace Tests
 			{
 				run.Do("wait 3", "call Title OnTouchScreen");
 				Assert.Contains("lb [UILabel] \"Loading\"", run.Screen("Title"));
-				Assert.Contains("_label [UILabel] \"", run.Screen("LoadingManager"));
+				Assert.Contains("LabelTipsText [UILabel] \"", run.Screen("LoadingManager"));
 				run.Do("wait 3");
 				Assert.Equal("Regist", run.Scene);
 			}

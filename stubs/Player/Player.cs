@@ -54,11 +54,10 @@ namespace Player
 
 		/// <summary>
 		/// Components a placeholder holds that the code can't name (path inside the placeholder ->
-		/// types). LoadingManager's label finds its panel through its parent.
+		/// types).
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> PrefabComponents = new Dictionary<string, Type[]>
 		{
-			{ "LoadingManager", new[] { typeof(UIPanel) } },
 			{ "ProfileAvatar", new[] { typeof(ProfilePrefabData) } },
 			{ "PanelEdit", new[] { typeof(ProfilePrefabData) } },
 			{ "ProfileRobo", new[] { typeof(ProfilePrefabData) } },
@@ -128,6 +127,9 @@ namespace Player
 		{
 			Engine.LoadScene("TitleCaution");
 			Engine.Frame();
+			// The loading overlay's prefab was wired in the editor by LoadingManager.Reset, by its
+			// children's names (LoadingPanel with LabelTipsText, the two colliders).
+			UnityEngine.Object.FindObjectOfType<Common.LoadingManager>().SendMessage("Reset");
 		}
 
 		/// <summary>
