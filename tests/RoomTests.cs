@@ -120,7 +120,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void HideAndShowTheUiThenScreenshotSavesAndShares()
+		public void HideAndShowTheUiThenScreenshotSavesSharesAndPostsToNote()
 		{
 			using (var run = OwnRoom())
 			{
@@ -138,6 +138,19 @@ namespace Tests
 				Assert.StartsWith("模様替えしてみたよ", SocialConnector.SocialConnector.LastText);
 				Assert.True(System.IO.File.Exists(SocialConnector.SocialConnector.LastImagePath));
 				Assert.Single(run.Player.Server.Store.sns_posts);
+
+				// post the room to Note: the footer's avatar post hands the capture to Note, posted with its picture
+				const string RoomFooter = "SceneRoom/uiRoot/rootMain/Menu(Clone)/containerCB/FooterMenu(Clone)";
+				const string Input = "Note_Panel_Object/View_Note_Input(Clone)/";
+				run.Do("call SceneRoom OnClickSSBackButton", "tap " + RoomFooter + "/MainButton1", "tap " + RoomFooter + "/SubMenu1/SubButton5", "wait 5", "call LoadingManager CloseTutorial",
+					"type " + Input + "ImageInputFrame 模様替えしました", "tap " + Input + "ImageCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 3");
+				Assert.IsType<Note.NoteParamRoom>(Note.ToNoteSceneParam.data);
+				Assert.Contains("投稿しました。", run.Screen("Popup(Clone)/label"));
+				var note = run.Player.Server.Store.notes.Last();
+				Assert.Equal(new object[] { 1001, Note.NoteDefine.ID_CATEGORY_ROOM, "模様替えしました" }, new object[] { note.user_id, (uint)note.category_id, note.note_description });
+				Assert.EndsWith("note/" + note.note_id + ".png", note.attached_image_url);
+				run.Do("call Popup(Clone) UIButton_OnClickOk", "wait 3");
+				Assert.Contains("ImageSprite [UI2DSprite] sprite=(512x400)", run.Screen("Note_Panel_Object/View_Note_Top_Self(Clone)/NoteTable"));
 			}
 		}
 	}
