@@ -81,6 +81,14 @@ namespace Tests
 				Assert.Contains("お庭の木に水やりをしました。", run.Screen("Popup(Clone)/label"));
 				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "wait 1", "tap " + RightBottom + "/button2", "wait 2");
 				Assert.Contains("既に水やり済みです", run.Screen("Popup(Clone)/label"));
+
+				// every avatar loaded (the visitor and theirs); their note box opens their Note
+				Assert.Equal(new[] { "1001/1", "1002/2" }, Object.FindObjectsOfType<AvatarController>().Select(a => a.UserId + "/" + a.AvatarId).OrderBy(x => x));
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "wait 1",
+					"tap SceneRoom/rootInterior/Interior_130101/New Game Object/NoteIcon", "wait 5");
+				Assert.Equal("Note", run.Scene);
+				Assert.Equal(new[] { 1002u, 1u }, new[] { Note.LoadOtherUserID.otherUserID, (uint)Note.LoadOtherUserID.otherUserFlag });
+				Assert.Equal(1002u, Note.ToNoteSceneParam.data.UserId);
 			}
 		}
 
@@ -120,7 +128,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void HideAndShowTheUiThenScreenshotSavesAndShares()
+		public void HideAndShowTheUiThenScreenshotSavesSharesAndPostsToNote()
 		{
 			using (var run = OwnRoom())
 			{
@@ -138,6 +146,19 @@ namespace Tests
 				Assert.StartsWith("模様替えしてみたよ", SocialConnector.SocialConnector.LastText);
 				Assert.True(System.IO.File.Exists(SocialConnector.SocialConnector.LastImagePath));
 				Assert.Single(run.Player.Server.Store.sns_posts);
+
+				// post the room to Note: the footer's avatar post hands the capture to Note, posted with its picture
+				const string RoomFooter = "SceneRoom/uiRoot/rootMain/Menu(Clone)/containerCB/FooterMenu(Clone)";
+				const string Input = "Note_Panel_Object/View_Note_Input(Clone)/";
+				run.Do("call SceneRoom OnClickSSBackButton", "tap " + RoomFooter + "/MainButton1", "tap " + RoomFooter + "/SubMenu1/SubButton5", "wait 5", "call LoadingManager CloseTutorial",
+					"type " + Input + "ImageInputFrame 模様替えしました", "tap " + Input + "ImageCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 3");
+				Assert.IsType<Note.NoteParamRoom>(Note.ToNoteSceneParam.data);
+				Assert.Contains("投稿しました。", run.Screen("Popup(Clone)/label"));
+				var note = run.Player.Server.Store.notes.Last();
+				Assert.Equal(new object[] { 1001, Note.NoteDefine.ID_CATEGORY_ROOM, "模様替えしました" }, new object[] { note.user_id, (uint)note.category_id, note.note_description });
+				Assert.EndsWith("note/" + note.note_id + ".png", note.attached_image_url);
+				run.Do("call Popup(Clone) UIButton_OnClickOk", "wait 3");
+				Assert.Contains("ImageSprite [UI2DSprite] sprite=(512x400)", run.Screen("Note_Panel_Object/View_Note_Top_Self(Clone)/NoteTable"));
 			}
 		}
 	}
