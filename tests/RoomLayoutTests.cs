@@ -1,5 +1,6 @@
 using System.Linq;
 using GameServer;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -103,6 +104,13 @@ namespace Tests
 				run.Do("call " + Footer + " OnClickSaveButton", "wait 1");
 				Assert.Contains("保存しました。", run.Screen("Popup(Clone)"));
 				Assert.Equal("3,3,0 0,0,0", string.Join(" ", run.Player.Server.Store.RoomOf(1001).items.Where(i => i.item_id == "050101").Select(i => i.position_x + "," + i.position_y + "," + i.direction)));
+
+				// back to Home, then its footer's room button: the Room shows the saved chairs
+				const string HomeFooter = "Screen_Home(Clone)/Menu(Clone)/containerCB/FooterMenu(Clone)";
+				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "wait 1", "call Popup(Clone) OnFinishedFade",
+					"call SceneRoomLayout OnClickBackButton", "wait 5", "tap " + HomeFooter + "/MainButton0", "tap " + HomeFooter + "/SubMenu0/SubButton0", "wait 5");
+				Assert.Equal("0,0,0 3,3,0", string.Join(" ", GameObject.Find("SceneRoom/rootInterior").GetComponentsInChildren<Room.GridObject>().Where(g => g.name == "Interior_050101")
+					.Select(g => g.PositionX + "," + g.PositionY + "," + g.Direction).OrderBy(p => p)));
 			}
 		}
 
