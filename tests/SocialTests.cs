@@ -115,9 +115,14 @@ namespace Tests
 			using (GameRun run = OpenTalk())
 			{
 				Store store = run.Player.Server.Store;
+				// twenty newer messages fill the first page: the seeded ones come with the scroll
+				store.talk_messages.AddRange(Enumerable.Range(4, 20).Select(i => new TalkMessageRecord { comment_id = (uint)i, user_id = 2002, target_user_id = 1001, comment = "#" + i, created = 1700090000 }));
 				run.Do("call " + Talk + "/talkHistoryGrid/TalkHistory0 TalkButtonOnClick", "wait 3");
-				Assert.Contains("friendCommentLabel [UILabel] \"こんにちは！\"", run.Screen(Talk + "/TalkDragScrollViewObject/TalkComment2"));
+				Assert.Contains("friendCommentLabel [UILabel] \"#23\"", run.Screen(Talk + "/talkUIScrollView/TalkDragScrollViewObject/TalkComment0"));
+				Assert.DoesNotContain("TalkComment20", run.Screen(Talk + "/talkUIScrollView/TalkDragScrollViewObject"));
 				Assert.True(store.talk_messages.TrueForAll(m => m.read));
+				run.Do("call " + Talk + "/talkUIScrollView Drag 0,-100", "call " + Talk + " ScrollViewOnDrag", "wait 3");
+				Assert.Contains("friendCommentLabel [UILabel] \"こんにちは！\"", run.Screen(Talk + "/talkUIScrollView/TalkDragScrollViewObject/TalkComment22"));
 				run.Do("type " + Talk + "/sendCommentInput");
 				Assert.Contains("メッセージが入力されていません。", run.Screen("Popup(Clone)"));
 				run.Do(ClosePopup);
@@ -125,14 +130,14 @@ namespace Tests
 				Assert.Contains("禁止行為の可能性があります", run.Screen("Popup(Clone)"));
 				run.Do(ClosePopup);
 				run.Do("wait 2", "type " + Talk + "/sendCommentInput またね", "wait 3", "call " + Talk + " StampClick03", "wait 3");
-				Assert.Equal(new[] { "LINEおしえて", "またね", "000001-03" }, store.talk_messages.Skip(3).Select(m => m.comment));
+				Assert.Equal(new[] { "LINEおしえて", "またね", "000001-03" }, store.talk_messages.Skip(23).Select(m => m.comment));
 				Assert.Equal(1u, store.talk_messages.Last().stamp_flag);
-				Assert.Contains("myCommentLabel [UILabel] \"またね\"", run.Screen(Talk + "/TalkDragScrollViewObject/TalkComment1"));
+				Assert.Contains("myCommentLabel [UILabel] \"またね\"", run.Screen(Talk + "/talkUIScrollView/TalkDragScrollViewObject/TalkComment1"));
 				global::Talk.TalkFlag.talkFlag = 1;
 				global::Talk.TalkFlag.userId = 2002;
 				run.Do("scene Talk", "wait 3");
 				Assert.Contains("talkHeaderLabel [UILabel] \"ゆうき\"", run.Screen(Talk));
-				Assert.Contains("myCommentLabel [UILabel] \"またね\"", run.Screen(Talk + "/TalkDragScrollViewObject/TalkComment1"));
+				Assert.Contains("myCommentLabel [UILabel] \"またね\"", run.Screen(Talk + "/talkUIScrollView/TalkDragScrollViewObject/TalkComment1"));
 				global::Talk.TalkFlag.ReSet();
 			}
 		}
@@ -142,7 +147,7 @@ namespace Tests
 		{
 			using (GameRun run = OpenTalk())
 			{
-				const string Row = Talk + "/TalkDragScrollViewObject/TalkComment0";
+				const string Row = Talk + "/talkUIScrollView/TalkDragScrollViewObject/TalkComment0";
 				run.Do("call " + Talk + "/talkHistoryGrid/TalkHistory0 TalkButtonOnClick", "wait 3", "type " + Talk + "/sendCommentInput またね", "wait 3",
 					"call " + Row + " MyTalkBaloonOnClick", "call " + Talk + " CopyMessageButtonOnClick");
 				Assert.Equal("またね", UniClipboard.GetText());

@@ -2,6 +2,7 @@
  * Stand-in for the Talk scene file's inspector wiring, which is not part of the source: the friend
  * search input submits to FriendSearchSubmit, the message input (the scene's TalkInput, whose send
  * button calls NewSubmit) submits to TalkCommentOnSubmit and reports its changes to TalkInputOnChange.
+ * The messages' parent sits in the talk scroll view, which scrolls vertically.
  * Button On Click wiring is left to the Player's `call` command.
  */
 using Talk;
@@ -17,6 +18,8 @@ namespace Player
 			EventDelegate.Add(talk.searchInput.onSubmit, () => talk.FriendSearchSubmit(talk.searchInput));
 			EventDelegate.Add(talk.sendCommentInput.onSubmit, () => talk.TalkCommentOnSubmit(talk.sendCommentInput));
 			EventDelegate.Add(talk.sendCommentInput.onChange, () => talk.TalkInputOnChange(talk.sendCommentInput));
+			talk.TalkDragScrollViewObject.transform.parent = talk.talkUIScrollView.transform;
+			talk.talkUIScrollView.movement = UIScrollView.Movement.Vertical;
 		}
 	}
 }
