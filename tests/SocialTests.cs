@@ -20,14 +20,19 @@ namespace Tests
 		[Fact]
 		public void InviteTextsCarryFriendCode()
 		{
-			using (var run = Open("InviteFriend"))
+			using (var run = Open("FriendList"))
 			{
-				run.Do("call InviteFriendControlScript OnClickTwitter", "call InviteFriendControlScript OnClickLINE", "call InviteFriendControlScript OnClickMail");
+				run.Do("scene InviteFriend", "wait 3", "call InviteFriendControlScript OnClickTwitter", "call InviteFriendControlScript OnClickLINE", "call InviteFriendControlScript OnClickMail");
 				string output = run.Output.ToString();
 				Assert.Contains("OpenURL: http://twitter.com/intent/tweet?text=", output);
 				Assert.Contains("SEED1001", output);
 				Assert.Contains("OpenURL: http://line.naver.jp/R/msg/text/?", output);
 				Assert.Contains("OpenURL: mailto:?subject=", output);
+				// back returns to the screen it came from, exit to the top
+				run.Do("call InviteFriendControlScript OnClickBack", "wait 3");
+				Assert.Equal("FriendList", run.Scene);
+				run.Do("scene InviteFriend", "wait 3", "call InviteFriendControlScript OnClickExit", "wait 3");
+				Assert.Equal("Home", run.Scene);
 			}
 		}
 
@@ -102,7 +107,10 @@ namespace Tests
 				string row = run.Screen(Talk + "/talkHistoryGrid/TalkHistory0");
 				Assert.Contains("latestCommentLabel [UILabel] \"お庭見に行くね\"", row);
 				Assert.Contains("commentCount [UILabel] \"1\"", row);
-				run.Do("call " + Talk + " ListTabFriend", "wait 2", "call " + Talk + " FriendSortButtonAsc", "wait 2");
+				run.Player.Server.Store.friends.Add(new PairRecord { user_id = 2003, target_user_id = 1001, created = 1700005000 });
+				run.Do("call " + Talk + " ListTabFriend", "wait 2");
+				Assert.Contains("tweetLabel [UILabel] \"よろしく\"", run.Screen(Talk + "/talkFriendGrid/TalkFriend0"));
+				run.Do("call " + Talk + " FriendSortButtonAsc", "wait 2");
 				Assert.Contains("tweetLabel [UILabel] \"はじめました\"", run.Screen(Talk + "/talkFriendGrid/TalkFriend0"));
 				run.Do("type " + Talk + "/searchInput はるか", "wait 2");
 				Assert.Contains("noSearchTips", run.Screen(Talk));
