@@ -55,7 +55,7 @@ namespace Tests
 				Assert.Equal(new uint[] { 1, 2002 }, new[] { (uint)Talk.TalkFlag.talkFlag, Talk.TalkFlag.userId });
 				Assert.Equal("Talk", run.Scene);
 				Assert.DoesNotContain("Exception", run.Output.ToString());
-				run.Do("scene FriendList", "wait 3", "call FriendList/grid/0 ProfileOpen", "wait 2", "call " + Friend + " OnClickBtn3", "wait 5");
+				run.Do("call TalkControlScript LoadPrevSceneButtonOnClick", "wait 3", "call FriendList/grid/0 ProfileOpen", "wait 2", "call " + Friend + " OnClickBtn3", "wait 5");
 				Assert.Equal("Note", run.Scene);
 				Assert.Equal(new[] { 2002, 1 }, new[] { (int)Note.LoadOtherUserID.otherUserID, Note.LoadOtherUserID.otherUserTab });   // its greeting board
 				run.Do("call Profile.ProfileAvatar Show 2002", "wait 2", "call " + Sakura + " OnClickBtn0", "wait 5");
