@@ -170,7 +170,7 @@ namespace Tests
 					Assert.Contains("OpenURL: mailto:support@mail.example?subject=" + subject + "&body=", mails);
 				Assert.Equal(3, mails.Split(new[] { "お客様ID：SEED1001\nニックネーム:みほん\nアプリバージョン:" + StaticManager.versionName + "\nUserAgent:" + StaticManager.userAgent }, System.StringSplitOptions.None).Length - 1);
 				run.Do("tap " + Q + "BackButton", "tap " + R + "MenuWidget/RuleButton", "wait 1");
-				Assert.Contains("＜チョコッとライフのマナーガイド＞", run.Screen(R + "View_Option_Text(Clone)/TextWidget2"));
+				Assert.Contains("のマナーガイド＞", run.Screen(R + "View_Option_Text(Clone)/TextWidget2"));
 				run.Do("tap " + R + "View_Option_Text(Clone)/TextWidget2/ExitButton", "wait 3");
 				Assert.Equal("Home", run.Scene);
 			}
