@@ -166,7 +166,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void BackWarnsOfUnsavedChangesAndTheMenuGoesToTheShop()
+		public void BackWarnsOfUnsavedChangesAndTheMenuGoesToGachaShopOrSystemTrade()
 		{
 			using (var run = OpenCloset())
 			{
@@ -178,6 +178,12 @@ namespace Tests
 				Assert.Equal("Home", run.Scene);
 				Do(run, "scene Closet|wait 5|call Closet/ContainerTop/BtnWindowOpen OnClickEvent|wait 1|call Closet/popList/BtnMenu1 OnClickEvent|wait 3");
 				Assert.Equal("Shop", run.Scene);
+				foreach (var entry in new[] { "0|Gacha", "2|SystemTrade" })
+				{
+					string[] menu = entry.Split('|');
+					Do(run, "scene Closet|wait 5|call Closet/ContainerTop/BtnWindowOpen OnClickEvent|wait 1|call Closet/popList/BtnMenu" + menu[0] + " OnClickEvent|wait 3");
+					Assert.Equal(menu[1], run.Scene);
+				}
 			}
 		}
 	}

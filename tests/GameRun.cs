@@ -40,6 +40,16 @@ namespace Tests
 			Do("wait 3", "call Title OnTouchScreen", "wait 3");
 		}
 
+		/// <summary>
+		/// Moves this process to the time zone where the clock shows the hour (callers restore TZ).
+		/// </summary>
+		public static void AtLocalHour(int hour)
+		{
+			int offset = ((hour - DateTime.UtcNow.Hour) % 24 + 36) % 24 - 12;
+			Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
+			TimeZoneInfo.ClearCachedData();
+		}
+
 		public void Do(params string[] lines)
 		{
 			foreach (string line in lines) Player.Execute(line);

@@ -11,16 +11,6 @@ namespace Tests
 		const string Garden = "Screen_Garden(Clone)";
 		const string Footer = "tap Screen_Home(Clone)/Menu(Clone)/containerCB/FooterMenu(Clone)/";
 
-		/// <summary>
-		/// The phone's clock shows that hour: the test's process moves to a time zone where it is.
-		/// </summary>
-		static void AtLocalHour(int hour)
-		{
-			int offset = ((hour - System.DateTime.UtcNow.Hour) % 24 + 36) % 24 - 12;
-			System.Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (offset > 0 ? "-" : "+") + System.Math.Abs(offset));
-			System.TimeZoneInfo.ClearCachedData();
-		}
-
 		static void OpenOwnGarden(GameRun run)
 		{
 			run.LogIn();
@@ -35,10 +25,10 @@ namespace Tests
 				string tz = System.Environment.GetEnvironmentVariable("TZ");
 				try
 				{
-					AtLocalHour(21);
+					GameRun.AtLocalHour(21);
 					OpenOwnGarden(run);
 					Assert.Contains("SpriteEventTree [UI2DSprite] sprite=tree_000002_night", run.Screen(Garden));
-					AtLocalHour(10);
+					GameRun.AtLocalHour(10);
 					run.Do("scene Garden", "wait 5");
 				}
 				finally

@@ -41,11 +41,24 @@ namespace Tests
 		{
 			using (var run = new GameRun())
 			{
-				run.LogIn();
+				string tz = Environment.GetEnvironmentVariable("TZ");
+				try
+				{
+					GameRun.AtLocalHour(21);
+					run.LogIn();
+					Assert.Contains("BG [UISprite] sprite=bg_home_night", run.Screen(Home));
+					GameRun.AtLocalHour(10);
+					BackHome(run);
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable("TZ", tz);
+					TimeZoneInfo.ClearCachedData();
+				}
 				Assert.Equal("Home", run.Scene);
 				string home = run.Screen(Home);
 				Assert.Contains("UserNameLabel [UILabel] \"みほん\"", home);
-				Assert.Contains("BG [UISprite] sprite=bg_home_" + (StaticManager.IsNight ? "night" : "day"), home);
+				Assert.Contains("BG [UISprite] sprite=bg_home_day", home);
 				Assert.Contains("View [SmileAvatarManager]", home);
 				string bar = run.Screen("CurrencyBar(Clone)");
 				Assert.Contains("LabelGem [UILabel] \"1,230\"", bar);
