@@ -9,16 +9,37 @@ namespace Tests
 	/// </summary>
 	public class EventDigTests
 	{
+		const string Banner = "Screen_Home(Clone)/Menu(Clone)/containerCT/LeftMenu(Clone)/_specialMenuContainer/SpecialMenu(Clone)/SpecialMenuButton_3_RunningEvent";
+
 		/// <summary>
-		/// Logs in, puts up the currency bar Home would have made, and opens the event.
+		/// Logs in with the event running and opens it from Home's event banner.
 		/// </summary>
 		static GameRun Open(string eventId)
 		{
 			var run = new GameRun();
+			run.Player.Server.Store.menu_state.running_event_state.event_id = eventId;
 			run.LogIn();
-			StaticManager.eventDigId = eventId;
-			run.Do("wait 1", "scene EventDig", "wait 3");
+			run.Do("wait 1", "tap " + Banner, "wait 3");
+			Assert.Equal("EventDig", run.Scene);
 			return run;
+		}
+
+		/// <summary>
+		/// Back from the portal returns to Home, close to the top scene; Gacha, Garden (one's own) and the trade button leave for theirs.
+		/// </summary>
+		[Fact]
+		public void BackCloseAndTheScenesItLeadsTo()
+		{
+			using (var run = Open("000001"))
+			{
+				foreach (var (call, scene) in new[] { ("call EventDig BackSean", "Home"), ("call EventDig CloseSean", "Home"), ("call EventDig GachaSean", "Gacha"), ("call EventDig GardenSean", "Garden"), ("tap EventDig/bt_trade", "SystemTrade") })
+				{
+					if (run.Scene != "EventDig") run.Do("scene Home", "wait 3", "tap " + Banner, "wait 3");
+					run.Do(call, "wait 3");
+					Assert.Equal(scene, run.Scene);
+				}
+				Assert.Equal(StaticManager.userID, StaticManager.roomUserId);
+			}
 		}
 
 		[Fact]

@@ -13,12 +13,18 @@ namespace Tests
 	{
 		static readonly string[] PopupOk = { "call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "wait 2" };
 
+		const string QuestButton = "Screen_Home(Clone)/Menu(Clone)/containerCT/LeftMenu(Clone)/_questButton";
+
+		/// <summary>
+		/// Logs in and opens the board from Home's quest button.
+		/// </summary>
 		static GameRun Open(int stepsPerDay = 0)
 		{
 			var run = new GameRun();
 			Plugins.AndroidStep.StepsPerDay = stepsPerDay;
 			run.LogIn();
-			run.Do("wait 1", "scene Quest", "wait 3");
+			run.Do("wait 1", "tap " + QuestButton, "wait 3");
+			Assert.Equal("Quest", run.Scene);
 			return run;
 		}
 
@@ -66,13 +72,16 @@ namespace Tests
 		}
 
 		[Fact]
-		public void JumpToTheQuestScene()
+		public void HelpBackAndJumpToTheQuestScene()
 		{
 			using (var run = Open())
 			{
 				run.Do("call Quest OnClickHelp");
 				Assert.Contains("30日間", run.Screen("Popup(Clone)"));
 				run.Do(PopupOk);
+				run.Do("call Quest BackSean", "wait 3");
+				Assert.Equal("Home", run.Scene);
+				run.Do("tap " + QuestButton, "wait 3");
 				run.Do("call Quest/btnMenu0 OnClickEvent", "wait 2", "call Quest OnClickHelp");
 				Assert.Contains("panelHelp", run.Screen("Quest"));
 				run.Do("call Quest OnClickCloseHelp", "call Quest/uiTable0/questContents(Clone) OnClickNPC");
