@@ -928,52 +928,26 @@ public class UIWrapContent : MonoBehaviour
         var center = Vector3.Lerp(corners[0], corners[2], 0.5f);
         bool allWithinRange = true;
         float ext2 = extents * 2f;
-        if (mHorizontal)
+        int axis = mHorizontal ? 0 : 1;     // the same wrap along x or y
+        float min = corners[0][axis] - itemSize, max = corners[2][axis] + itemSize;
+        for (int i = 0; i < mChildren.Count; ++i)
         {
-            float min = corners[0].x - itemSize, max = corners[2].x + itemSize;
-            for (int i = 0; i < mChildren.Count; ++i)
+            var t = mChildren[i];
+            float distance = t.localPosition[axis] - center[axis];
+            if (distance < -extents || distance > extents)
             {
-                var t = mChildren[i];
-                float distance = t.localPosition.x - center.x;
-                if (distance < -extents || distance > extents)
-                {
-                    var pos = t.localPosition;
-                    pos.x += distance < -extents ? ext2 : -ext2;
-                    distance = pos.x - center.x;
-                    int realIndex = Mathf.RoundToInt(pos.x / itemSize);
-                    if (minIndex == maxIndex || (minIndex <= realIndex && realIndex <= maxIndex)) { t.localPosition = pos; UpdateItem(t, i); }
-                    else allWithinRange = false;
-                }
-                else if (mFirstTime) UpdateItem(t, i);
-                if (cullContent)
-                {
-                    distance += mPanel.clipOffset.x - mTrans.localPosition.x;
-                    NGUITools.SetActive(t.gameObject, distance > min && distance < max, false);
-                }
+                var pos = t.localPosition;
+                pos[axis] += distance < -extents ? ext2 : -ext2;
+                distance = pos[axis] - center[axis];
+                int realIndex = Mathf.RoundToInt(pos[axis] / itemSize);
+                if (minIndex == maxIndex || (minIndex <= realIndex && realIndex <= maxIndex)) { t.localPosition = pos; UpdateItem(t, i); }
+                else allWithinRange = false;
             }
-        }
-        else
-        {
-            float min = corners[0].y - itemSize, max = corners[2].y + itemSize;
-            for (int i = 0; i < mChildren.Count; ++i)
+            else if (mFirstTime) UpdateItem(t, i);
+            if (cullContent)
             {
-                var t = mChildren[i];
-                float distance = t.localPosition.y - center.y;
-                if (distance < -extents || distance > extents)
-                {
-                    var pos = t.localPosition;
-                    pos.y += distance < -extents ? ext2 : -ext2;
-                    distance = pos.y - center.y;
-                    int realIndex = Mathf.RoundToInt(pos.y / itemSize);
-                    if (minIndex == maxIndex || (minIndex <= realIndex && realIndex <= maxIndex)) { t.localPosition = pos; UpdateItem(t, i); }
-                    else allWithinRange = false;
-                }
-                else if (mFirstTime) UpdateItem(t, i);
-                if (cullContent)
-                {
-                    distance += mPanel.clipOffset.y - mTrans.localPosition.y;
-                    NGUITools.SetActive(t.gameObject, distance > min && distance < max, false);
-                }
+                distance += mPanel.clipOffset[axis] - mTrans.localPosition[axis];
+                NGUITools.SetActive(t.gameObject, distance > min && distance < max, false);
             }
         }
         mScroll.restrictWithinPanel = !allWithinRange;

@@ -76,15 +76,7 @@ public static class NGUITools
     public static GameObject AddChild(GameObject parent, bool undo)
     {
         var go = new GameObject();
-        if (parent != null)
-        {
-            var t = go.transform;
-            t.parent = parent.transform;
-            t.localPosition = Vector3.zero;
-            t.localRotation = Quaternion.identity;
-            t.localScale = Vector3.one;
-            go.layer = parent.layer;
-        }
+        if (parent != null) PlaceUnder(go, parent);
         return go;
     }
 
@@ -93,16 +85,19 @@ public static class NGUITools
     {
         if (prefab == null) return null;
         var go = UnityEngine.Object.Instantiate(prefab) as GameObject;
-        if (go != null && parent != null)
-        {
-            var t = go.transform;
-            t.parent = parent.transform;
-            t.localPosition = Vector3.zero;
-            t.localRotation = Quaternion.identity;
-            t.localScale = Vector3.one;
-            go.layer = parent.layer;
-        }
+        if (go != null && parent != null) PlaceUnder(go, parent);
         return go;
+    }
+
+    // A new child sits at its parent's origin, unrotated, unscaled and on the parent's layer.
+    static void PlaceUnder(GameObject go, GameObject parent)
+    {
+        var t = go.transform;
+        t.parent = parent.transform;
+        t.localPosition = Vector3.zero;
+        t.localRotation = Quaternion.identity;
+        t.localScale = Vector3.one;
+        go.layer = parent.layer;
     }
 
     public static GameObject AddChild(GameObject parent, GameObject prefab, int layer)

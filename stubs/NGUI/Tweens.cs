@@ -231,6 +231,17 @@ public abstract class UITweener : MonoBehaviour
 
     protected abstract void OnUpdate(float factor, bool isFinished);
 
+    // A tween begun with no duration jumps to its end value at once.
+    protected static T FinishIfInstant<T>(T comp, float duration) where T : UITweener
+    {
+        if (duration <= 0f)
+        {
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
+
     public static T Begin<T>(GameObject go, float duration, float delay = 0f) where T : UITweener
     {
         T comp = NGUITools.Peek<T>(go);
@@ -295,12 +306,7 @@ public class TweenAlpha : UITweener
         var comp = UITweener.Begin<TweenAlpha>(go, duration, delay);
         comp.from = comp.value;
         comp.to = alpha;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        return FinishIfInstant(comp, duration);
     }
 
     public override void SetStartToCurrentValue() { from = value; }
@@ -337,12 +343,7 @@ public class TweenScale : UITweener
         var comp = UITweener.Begin<TweenScale>(go, duration);
         comp.from = comp.value;
         comp.to = scale;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        return FinishIfInstant(comp, duration);
     }
 
     public override void SetStartToCurrentValue() { from = value; }
@@ -370,12 +371,7 @@ public class TweenPosition : UITweener
         var comp = UITweener.Begin<TweenPosition>(go, duration);
         comp.from = comp.value;
         comp.to = pos;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        return FinishIfInstant(comp, duration);
     }
 
     public static TweenPosition Begin(GameObject go, float duration, Vector3 pos, bool worldSpace)
@@ -384,12 +380,7 @@ public class TweenPosition : UITweener
         comp.worldSpace = worldSpace;
         comp.from = comp.value;
         comp.to = pos;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        return FinishIfInstant(comp, duration);
     }
 
     public override void SetStartToCurrentValue() { from = value; }
@@ -426,12 +417,7 @@ public class TweenColor : UITweener
         var comp = UITweener.Begin<TweenColor>(go, duration);
         comp.from = comp.value;
         comp.to = color;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
+        return FinishIfInstant(comp, duration);
     }
 
     public override void SetStartToCurrentValue() { from = value; }
