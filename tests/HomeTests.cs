@@ -127,32 +127,49 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// A footer visit from Home: 2 random visit, 3 friend cruise, 4 watering cruise.
+		/// </summary>
+		static void Visit(GameRun run, int sub)
+		{
+			run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton" + sub, "wait 2");
+		}
+
 		[Fact]
-		public void VisitsGoToTheServersPickOrSayNobodyIsThere()
+		public void VisitsGoRoundTheUsersTheyNameOrSayNobodyIsThere()
 		{
 			using (var run = new GameRun())
 			{
+				var store = run.Player.Server.Store;
+				uint now = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				// 1002, who started nearest the player, blocks the player; the player watered 1900 today
+				store.blocks.Add(new GameServer.PairRecord { user_id = 1002, target_user_id = 1001, created = now });
+				store.waters.Add(new GameServer.PairRecord { user_id = 1001, target_user_id = 1900, created = now });
 				run.LogIn();
-				run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton2", "wait 1");
+				Visit(run, 2);
 				Assert.Contains("同時期に始めた人の家への", run.Screen("Popup(Clone)"));
 				run.Do(ClosePopup);
 				run.Do("wait 2");
-				AssertReached(run, "Room");
-				Assert.Equal(1002u, StaticManager.roomUserId);
-				Assert.Equal(1, run.Player.Server.Store.OptionsOf(1001).flags["prefer_close_start_flag"]);
-				foreach (int sub in new[] { 3, 4 })
+				Assert.Equal("Room", run.Scene);
+				Assert.Equal(1900u, StaticManager.roomUserId);
+				Assert.Equal(1, store.OptionsOf(1001).flags["prefer_close_start_flag"]);
+				// the friend cruise goes round the one friend; the watering cruise round those not watered today
+				foreach (var entry in new[] { Tuple.Create(3, 2002u), Tuple.Create(3, 2002u), Tuple.Create(4, 1901u), Tuple.Create(4, 2001u) })
 				{
-					StaticManager.roomUserId = 0;
 					BackHome(run);
-					run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton" + sub, "wait 2");
-					Assert.Equal(1002u, StaticManager.roomUserId);
+					Visit(run, entry.Item1);
+					Assert.Equal("Room", run.Scene);
+					Assert.Equal(entry.Item2, StaticManager.roomUserId);
 				}
 				BackHome(run);
-				run.Player.Server.Store.users.RemoveAll(u => u.user_id != 1001);
-				var nobody = new[] { Tuple.Create(2, "訪問できるお部屋がありません。"), Tuple.Create(3, "訪問できる友だちがいません"), Tuple.Create(4, "該当するユーザーがいません") };
+				store.friends.Clear();
+				foreach (var user in store.users) store.waters.Add(new GameServer.PairRecord { user_id = 1001, target_user_id = user.user_id, created = now });
+				var nobody = new[] { Tuple.Create(3, "訪問できる友だちがいません"), Tuple.Create(4, "該当するユーザーがいません"), Tuple.Create(2, "訪問できるお部屋がありません。") };
 				foreach (var entry in nobody)
 				{
-					run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton" + entry.Item1, "wait 2");
+					// last, the player blocks every other user
+					if (entry.Item1 == 2) foreach (var user in store.users) store.blocks.Add(new GameServer.PairRecord { user_id = 1001, target_user_id = user.user_id, created = now });
+					Visit(run, entry.Item1);
 					Assert.Contains(entry.Item2, run.Screen("Popup(Clone)"));
 					run.Do(ClosePopup);
 					Assert.Equal("Home", run.Scene);
@@ -165,17 +182,30 @@ namespace Tests
 		{
 			using (var run = new GameRun())
 			{
+				// a note another player put on the square a minute ago
+				run.Player.Server.Store.notes.Add(new GameServer.NoteRecord { note_id = 99, note_type = 1, user_id = 1901, access_type = 1, created = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60 });
 				run.LogIn();
 				string left = run.Screen(Left);
-				Assert.Contains("_questBadge [UILabel] \"1\"", left);
-				Assert.Contains("_panelQuestLabel [UILabel] \"お部屋に家具を置こう\"", left);
+				Assert.Contains("_questBadge [UILabel] \"11\"", left);
+				Assert.Contains("_panelQuestLabel [UILabel] \"クローゼットで着替えよう\"", left);
 				Assert.DoesNotContain("PastEvent", left);
 				Assert.Contains("RunningEventCountButton(Clone)", run.Screen(RightTop));
-				run.Player.Server.Store.menu_state.badge_state.talk_unread_count = 3;
+				// the seed's received friend request and unread talk message
+				run.Do("tap " + Footer + "/MainButton1");
+				string footer = run.Screen(Footer).Replace("\r", "");
+				Assert.Contains("MainButton1 [UIButton]\n    Badge [UILabel] \"2\"", footer);
+				Assert.Contains("SubButton2 [UIButton]\n      Badge [UILabel] \"1\"", footer);
+				Assert.Contains("SubButton4 [UIButton]\n      Badge [UILabel] \"1\"", footer);
+				Assert.Contains("MainButton2 [UIButton]\n    Badge [UILabel] \"1\"", footer);
+				Assert.Contains("Batchomikuji", run.Screen(Home));
+				run.Do("scene Omikuji", "wait 3", "call Screen_Omikuji OnClickOmikuji", "wait 5");
+				BackHome(run);
+				Assert.DoesNotContain("Batchomikuji", run.Screen(Home));
+				// The event banner is made when its picture has loaded: its badge comes with the next
+				// state, which counts the rewards the player's score reached (100, 300, 1000)
+				run.Player.Server.Store.event_progress.Find(p => p.user_id == 1001).score = 1000;
 				run.Do("call " + Home + "/Menu(Clone) UpdateBatch", "wait 1");
-				Assert.Contains("Badge [UILabel] \"3\"", run.Screen(Footer + "/MainButton1"));
-				// The event banner is made when its picture has loaded: its badge comes with the next state.
-				Assert.Contains("_badgeLabel [UILabel] \"2\"", run.Screen(Special + "/SpecialMenuButton_3_RunningEvent"));
+				Assert.Contains("_badgeLabel [UILabel] \"3\"", run.Screen(Special + "/SpecialMenuButton_3_RunningEvent"));
 				run.Do("tap " + Special + "/SpecialMenuButton_1_Gacha", "wait 2");
 				AssertReached(run, "Gacha");
 				BackHome(run);
