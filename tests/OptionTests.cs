@@ -56,6 +56,7 @@ namespace Tests
 				Assert.Equal(1, flags["note.pn_note_comment_flag"]);
 				Assert.Equal(0, flags["talk.pn_talk_comment_flag"]);
 				Assert.Equal(1, flags["pn_garden_water_flag"]);
+				Assert.Equal(1, flags["allow_random_visit_flag"]);   // never set: the push screen keeps random visits allowed
 				run.Do("tap " + R + "View_Option_Push(Clone)/BackButton", "wait 1", "tap " + R + "MenuWidget/PushButton", "wait 2");
 				Assert.Contains("MyNoteAgree\n    OnToggle [UIToggle] (off)", run.Screen(V.TrimEnd('/')).Replace("\r", ""));
 				Assert.Contains("Water\n    OnToggle [UIToggle] (on)", run.Screen(V.TrimEnd('/')).Replace("\r", ""));

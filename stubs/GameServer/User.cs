@@ -42,6 +42,7 @@ namespace GameServer
 					if (field != null && field.FieldType == typeof(uint)) field.SetValue(data, (uint)flag.Value);
 				}
 			}
+			data.allow_random_visit_flag = AllowsRandomVisit(user.user_id) ? 1u : 0u;
 			FillViewerFields(data, user, viewer);
 			return data;
 		}
