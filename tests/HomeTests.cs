@@ -68,6 +68,9 @@ namespace Tests
 				Assert.DoesNotContain("LabelCoin", run.Screen("CurrencyBar(Clone)"));
 				CurrencyBar.SharedInstance.ViewMode = BarViewMode.CoinOnly;
 				Assert.Contains("LabelCoin [UILabel] \"2,600\"", run.Screen("CurrencyBar(Clone)"));
+				// CoinShop turns the bar's gem button off; the next scene has it back
+				run.Do("scene CoinShop", "wait 3", "scene Home", "wait 3", "tap CurrencyBar(Clone)/BtnGem", "wait 1");
+				Assert.Equal(1, run.Count("View_GemBuyPop(Clone)"));
 				run.Do("scene Title", "wait 1");
 				Assert.Contains("LabelCoin", run.Screen("CurrencyBar(Clone)"));
 			}

@@ -188,11 +188,13 @@ namespace Common.Purchase
 		}
 
 		/// <summary>
-		/// A new scene listens afresh: the handlers of the scene before are dropped, and the wallet
-		/// is asked for again, so the new scene hears DidUpdateWalletData (Gacha waits for it).
+		/// A new scene listens afresh: the handlers of the scene before are dropped, the buttons a
+		/// scene turned off (CoinShop's) come back on, and the wallet is asked for again, so the new
+		/// scene hears DidUpdateWalletData (Gacha waits for it).
 		/// </summary>
 		private void _SceneLoaded(Scene scene, LoadSceneMode mode)
 		{
+			IsEnableButton = true;
 			SetEnabledButtonEvent = null;
 			DidUpdateWalletData = null;
 			DidBuyGem = null;
