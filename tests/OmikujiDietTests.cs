@@ -67,7 +67,7 @@ namespace Tests
 				Assert.Contains("DietNameLabel [UILabel] \"カレーライス\"", run.Screen("Screen_Diet(Clone)/ListItem_Diet_Memo"));
 				Assert.Contains("コイン\\n×10", run.Screen("View_GainCoinPopup(Clone)"));
 				Assert.Equal(2510, run.Player.Server.Store.WalletOf(1001).coin_count);
-				run.Do("call View_GainCoinPopup(Clone) DidTapClose", "wait 1", "call Screen_Diet(Clone)/ListItem_Diet_Memo DidTapMemo", "wait 2");
+				run.Do("call View_GainCoinPopup(Clone) DidTapClose", "wait 1", "tap Screen_Diet(Clone)/ListItem_Diet_Memo/MemoButton", "wait 2");
 				Assert.Contains("メモに追加しました。", run.Screen("Popup(Clone)"));
 				Assert.Contains("MemoButton [UIButton] (disabled)", run.Screen("Screen_Diet(Clone)/ListItem_Diet_Memo"));
 				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Screen_Diet(Clone) DidTapHelp", "wait 1");

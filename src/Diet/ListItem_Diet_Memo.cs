@@ -15,10 +15,12 @@ namespace Diet
 		public GameObject ListItemGameObject { get { return gameObject; } }
 		public int ListItemHeight { get { return GetComponent<UIWidget>().height; } }
 
-		//メモ追加ボタンの有効/無効
+		//メモ追加ボタンの有効/無効 (a flag of its own: Screen_Diet turns every button off while it
+		//waits and reads this to know whether the memo button comes back on)
+		private bool m_isEnableMemoButton = true;
 		public bool IsEnableMemoButton {
-			get { return GetScript<UIButton>("MemoButton").isEnabled; }
-			set { GetScript<UIButton>("MemoButton").isEnabled = value; }
+			get { return m_isEnableMemoButton; }
+			set { GetScript<UIButton>("MemoButton").isEnabled = m_isEnableMemoButton = value; }
 		}
 
 		//日付の表示
