@@ -24,11 +24,11 @@ namespace Tests
 		static readonly string[] ClosePopup = { "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call Popup(Clone) OnFinishedFade" };
 
 		/// <summary>
-		/// The load the tap asked for: the scene, or the Player's note that it is not built yet.
+		/// The load the tap asked for.
 		/// </summary>
 		static void AssertReached(GameRun run, string scene)
 		{
-			Assert.True(run.Scene == scene || run.Output.ToString().Contains("Scene '" + scene + "' is not in the build"), scene);
+			Assert.Equal(scene, run.Scene);
 		}
 
 		static void BackHome(GameRun run)

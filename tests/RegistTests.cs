@@ -2,6 +2,7 @@ using System.Linq;
 using Common;
 using GameServer;
 using Regist;
+using Room;
 using SmileAvatar;
 using UnityEngine;
 using Xunit;
@@ -13,6 +14,8 @@ namespace Tests
 	/// </summary>
 	public class RegistTests
 	{
+		const string Footer = "Screen_Home(Clone)/Menu(Clone)/containerCB/FooterMenu(Clone)";
+
 		static void StartRegist(GameRun run)
 		{
 			run.Do("wait 3", "call Title OnTouchScreen", "wait 4");
@@ -49,7 +52,7 @@ namespace Tests
 
 		static bool WentHome(GameRun run)
 		{
-			return run.Scene == "Home" || run.Output.ToString().Contains("Scene 'Home' is not in the build");
+			return run.Scene == "Home";
 		}
 
 		[Fact]
@@ -166,7 +169,7 @@ namespace Tests
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
-		public void SlidesThenWaterTheCandidatesOrGoStraightHome(bool candidates)
+		public void SlidesWaterOrGoStraightHomeThenOwnRoomLoads(bool candidates)
 		{
 			using (var run = new GameRun())
 			{
@@ -187,7 +190,16 @@ namespace Tests
 					run.Do("call RegistControlScript NextButtonOnClick", "wait 3");
 				}
 				Assert.True(WentHome(run));
-				Assert.Equal((uint)run.Player.Server.Store.users.Last().user_id, StaticManager.userID);
+				User user = run.Player.Server.Store.users.Last();
+				Assert.Equal((uint)user.user_id, StaticManager.userID);
+				// their own room loads: their avatar, the door and the note box
+				run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton0", "wait 5");
+				Assert.Equal("Room", run.Scene);
+				string room = run.Screen("SceneRoom");
+				Assert.DoesNotContain("rootLoading", room);
+				Assert.Contains("Interior_020101", room);
+				Assert.Contains("NoteIcon", room);
+				Assert.Single(Object.FindObjectsOfType<AvatarController>());
 			}
 		}
 	}

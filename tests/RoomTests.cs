@@ -83,7 +83,7 @@ namespace Tests
 				Assert.Contains("既に水やり済みです", run.Screen("Popup(Clone)/label"));
 
 				// every avatar loaded (the visitor and theirs); their note box opens their Note
-				Assert.Equal(new[] { "1001/1", "1002/2" }, Object.FindObjectsOfType<AvatarController>().Select(a => a.UserId + "/" + a.AvatarId).OrderBy(x => x));
+				Assert.Equal(new[] { "1001/1", "1002/1", "1002/2" }, Object.FindObjectsOfType<AvatarController>().Select(a => a.UserId + "/" + a.AvatarId).OrderBy(x => x));
 				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "wait 1",
 					"tap SceneRoom/rootInterior/Interior_130101/New Game Object/NoteIcon", "wait 5");
 				Assert.Equal("Note", run.Scene);

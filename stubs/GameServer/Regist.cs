@@ -1,7 +1,7 @@
 /*
  * Part of the game-server stand-in: registration (a new owner id and form key, the avatar items to
- * pick from, the new account), the avatars of each player, their pictures, and the tutorial's
- * watering of other players' gardens.
+ * pick from, the new account and its first room), the avatars of each player, their
+ * pictures, and the tutorial's watering of other players' gardens.
  */
 using System;
 using System.Collections.Generic;
@@ -110,6 +110,9 @@ namespace GameServer
 					user_id = user.user_id, avatar_id = 1, name = send.name, item_ids = send.item_id_list.ToList(),
 					color_data = send.color_data ?? new ColorData(), position_data = send.position_data ?? new PositionData(),
 				});
+				// the first room: the starter room's items, owned and placed, with avatar 1
+				Store.rooms.Add(new RoomRecord { user_id = user.user_id, items = Store.starter_room.items.ToList(), avatars = Store.starter_room.avatars.ToList() });
+				foreach (ItemData item in Store.starter_room.items) Store.room_owned_items.Add(new RoomOwnedItem { user_id = user.user_id, item_id = item.item_id, count = 1, created = Now });
 				Store.regist_forms.Remove(form);
 				Store.Save();
 				context.StartSession(user);

@@ -36,6 +36,11 @@ namespace GameServer
 		public List<RoomOwnedItem> room_owned_items = new List<RoomOwnedItem>();
 		public List<RoomRecord> rooms = new List<RoomRecord>();
 		public List<RoomComboRecord> room_combos = new List<RoomComboRecord>();
+		/// <summary>
+		/// The room a new player starts with (the items a room needs: wall, floor, a door and a note
+		/// box, and avatar 1); user_id unused.
+		/// </summary>
+		public RoomRecord starter_room = new RoomRecord();
 
 		public RoomRecord RoomOf(int userId)
 		{
