@@ -169,7 +169,7 @@ namespace Tests
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
-		public void SlidesWaterOrGoStraightHomeThenOwnRoomLoads(bool candidates)
+		public void SlidesWaterOrGoStraightHomeThenCodeAndOwnRoomShow(bool candidates)
 		{
 			using (var run = new GameRun())
 			{
@@ -192,8 +192,12 @@ namespace Tests
 				Assert.True(WentHome(run));
 				User user = run.Player.Server.Store.users.Last();
 				Assert.Equal((uint)user.user_id, StaticManager.userID);
+				// the profile shows the new player's own friend code
+				run.Do("tap Screen_Home(Clone)/ProfileButton", "wait 2");
+				Assert.Matches("^[A-Z]{4}" + user.user_id + "$", user.profile.uid);
+				Assert.Contains("labelUID [UILabel] \"友だちコード  " + user.profile.uid + "\"", run.Screen("ProfileAvatar(Clone)"));
 				// their own room loads: their avatar, the door and the note box
-				run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton0", "wait 5");
+				run.Do("call ProfileAvatar(Clone) Close", "wait 2", "tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton0", "wait 5");
 				Assert.Equal("Room", run.Scene);
 				string room = run.Screen("SceneRoom");
 				Assert.DoesNotContain("rootLoading", room);

@@ -1,7 +1,7 @@
 /*
  * Part of the game-server stand-in: registration (a new owner id and form key, the avatar items to
- * pick from, the new account and its first room), the avatars of each player, their
- * pictures, and the tutorial's watering of other players' gardens.
+ * pick from, the new account with its friend code and first room), the avatars of each player,
+ * their pictures, and the tutorial's watering of other players' gardens.
  */
 using System;
 using System.Collections.Generic;
@@ -67,6 +67,7 @@ namespace GameServer
 		const int STATUS_BAD_FORM = 4;
 		const int STATUS_NO_SESSION = 5;
 		const int TUTORIAL_WATER_CANDIDATES = 10;
+		static readonly Random _UidRandom = new Random();
 
 		/// <summary>
 		/// A route whose request carries no "crypt" (form fields only).
@@ -104,6 +105,8 @@ namespace GameServer
 				if (send.item_id_list == null || send.item_id_list.Length == 0 || send.item_id_list.Any(id => Store.FindAvatarItem(id) == null)) return Fail(STATUS_BAD_FORM, "アバターのアイテムが正しくありません。");
 				var user = new User { user_id = Store.next_user_id++, owner_id = form.owner_id, password = send.password, name = send.name };
 				user.profile.beginner_flag = 1;
+				// the friend code: four capital letters and the user id, as the seed's codes are
+				user.profile.uid = new string(Enumerable.Range(0, 4).Select(i => (char)('A' + _UidRandom.Next(26))).ToArray()) + user.user_id;
 				Store.users.Add(user);
 				Store.avatars.Add(new AvatarRecord
 				{
