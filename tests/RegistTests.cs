@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Common;
 using GameServer;
@@ -143,7 +144,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RegisteringStoresAccountAndPicturesOrAsksForAName()
+		public void RegisteringStoresAccountAndKeepsPicturesOrAsksForAName()
 		{
 			using (var run = new GameRun())
 			{
@@ -163,6 +164,20 @@ namespace Tests
 				Assert.Contains("030201", avatar.item_ids);
 				Assert.Equal(user.user_id + "_right.png", avatar.right_image_filename);
 				Assert.Contains("Balloon3", run.Screen("RegistControlScript/completePanel"));
+
+				// the download host gives back the picture the game uploaded, and a placeholder for the seed's
+				var mine = new WWW(StaticManager.GetAvatarImageURL(avatar.right_image_filename, 0));
+				var seeded = new WWW(StaticManager.GetAvatarImageURL("1001_right.png", 0));
+				run.Do("wait 1");
+				Assert.Equal(File.ReadAllBytes(Path.Combine(run.Data, avatar.right_image_filename)), mine.bytes);
+				Assert.NotEqual(mine.bytes, seeded.bytes);
+				// an upload without its pictures is refused, and the game's answer to it shows why
+				var upload = new WWWClient(Object.FindObjectOfType<RegistControlScript>(), StaticManager.URL_AVATAR_IMAGE_UPLOAD_EXECUTE);
+				upload.AddData("verify_code", WWWEncryption.EncryptSSK());
+				upload.OnDone = new RegistAvatarThumbnail().AvatarImageUploadOnDOne;
+				upload.Request();
+				run.Do("wait 1");
+				Assert.Contains("画像が送られていません。", run.Screen("Popup(Clone)"));
 			}
 		}
 

@@ -256,6 +256,9 @@ namespace GameServer
 				string id;
 				NoteRecord note = context.Fields.TryGetValue("note_id", out id) ? Store.notes.Find(n => n.note_id.ToString() == id && n.user_id == context.User.user_id) : null;
 				if (note == null) return Fail(STATUS_NO_NOTE, "このノートは削除されました。");
+				byte[] picture = Picture(context, "closet") ?? Picture(context, "room");
+				if (picture == null) return Fail(STATUS_BAD_FORM, "画像が送られていません。");
+				Keep(note.note_id + ".png", picture);
 				note.attached_image_url = Common.StaticManager.dlServerURL + "note/" + note.note_id + ".png";
 				Store.Save();
 				return new NoteImageUploadExecuteReceive();

@@ -126,8 +126,10 @@ namespace GameServer
 			{
 				AvatarRecord avatar = context.User == null ? null : Store.FindAvatar(context.User.user_id, 1);
 				if (avatar == null) return Fail(STATUS_NO_SESSION, "ログインしてください。");
-				avatar.left_image_filename = context.User.user_id + "_left.png";
-				avatar.right_image_filename = context.User.user_id + "_right.png";
+				byte[] left = Picture(context, "left"), right = Picture(context, "right");
+				if (left == null || right == null) return Fail(STATUS_BAD_FORM, "画像が送られていません。");
+				Keep(avatar.left_image_filename = context.User.user_id + "_left.png", left);
+				Keep(avatar.right_image_filename = context.User.user_id + "_right.png", right);
 				context.User.profile.left_image_filename = avatar.left_image_filename;
 				context.User.profile.right_image_filename = avatar.right_image_filename;
 				Store.Save();

@@ -37,6 +37,7 @@ namespace GameServer
 		public Session Session;
 		public User User { get { return Session != null ? Session.User : null; } }
 		public IDictionary<string, string> Fields;
+		public IDictionary<string, byte[]> Binaries;
 		public Reply Reply;
 
 		/// <summary>
@@ -64,9 +65,11 @@ namespace GameServer
 
 		readonly Dictionary<string, Func<Context, byte[], object>> _routes = new Dictionary<string, Func<Context, byte[], object>>();
 		readonly MsgPack.ObjectPacker _packer = new MsgPack.ObjectPacker();
+		readonly string _dataFolder;
 
 		public Server(string dataFolder)
 		{
+			_dataFolder = dataFolder;
 			string here = Path.GetDirectoryName(typeof(Server).Assembly.Location);
 			Store = Store.Open(dataFolder == null ? null : Path.Combine(dataFolder, "server-store.json"), Path.Combine(here, "seed.json"));
 			// Each area of the server (a partial file) adds its routes in a method named Add...Routes.
@@ -86,7 +89,7 @@ namespace GameServer
 			return url.StartsWith(StaticManager.appServerURL) || url.StartsWith(StaticManager.dlServerURL);
 		}
 
-		public Reply Handle(string url, IDictionary<string, string> fields, IDictionary<string, string> headers)
+		public Reply Handle(string url, IDictionary<string, string> fields, IDictionary<string, byte[]> binaries, IDictionary<string, string> headers)
 		{
 			var reply = new Reply();
 			if (url.StartsWith(StaticManager.dlServerURL))
@@ -107,7 +110,7 @@ namespace GameServer
 				reply.Text = "<html>Service Unavailable</html>";
 				return reply;
 			}
-			var context = new Context { Server = this, Store = Store, Fields = fields, Reply = reply, Session = FindSession(headers) };
+			var context = new Context { Server = this, Store = Store, Fields = fields, Binaries = binaries, Reply = reply, Session = FindSession(headers) };
 			object answer = StatusOfMode() ?? (Mode == "fail:" + path ? Fail(1, "エラーが発生しました。") : null) ?? route(context, fields.ContainsKey("crypt") ? Decrypt(fields["crypt"]) : null);
 			reply.Text = WWWEncryption.EncryptWWW(answer);
 			return reply;
@@ -173,13 +176,33 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The download server: images are blank PNGs, anything else a placeholder bundle listing its
-		/// assets (where BundleAssets names them, or an interior bundle's sprites).
+		/// The picture an upload sent in a binary field of its form; null when the form has none.
+		/// </summary>
+		static byte[] Picture(Context context, string field)
+		{
+			byte[] bytes;
+			return context.Binaries != null && context.Binaries.TryGetValue(field, out bytes) && bytes.Length > 0 ? bytes : null;
+		}
+
+		/// <summary>
+		/// Keeps an uploaded picture in the data folder under the name its route records, for the
+		/// download server.
+		/// </summary>
+		void Keep(string name, byte[] picture)
+		{
+			if (_dataFolder != null) File.WriteAllBytes(Path.Combine(_dataFolder, name), picture);
+		}
+
+		/// <summary>
+		/// The download server: an image is the kept upload of its name, or else a blank PNG; anything
+		/// else a placeholder bundle listing its assets (where BundleAssets names them, or an interior
+		/// bundle's sprites).
 		/// </summary>
 		Reply Download(string path, Reply reply)
 		{
 			string[] names;
-			reply.Bytes = path.EndsWith(".png") ? new UnityEngine.Texture2D(8, 8).EncodeToPNG()
+			string kept = _dataFolder == null ? null : Path.Combine(_dataFolder, Path.GetFileName(path));
+			reply.Bytes = path.EndsWith(".png") ? (File.Exists(kept) ? File.ReadAllBytes(kept) : new UnityEngine.Texture2D(8, 8).EncodeToPNG())
 				: Encoding.UTF8.GetBytes(BundleAssets.TryGetValue(path, out names) ? string.Join("\n", names) : InteriorBundleNames(path));
 			return reply;
 		}

@@ -119,7 +119,7 @@ namespace Player
 			{
 				return new Engine.WebResponse { Error = "Cannot resolve destination host" };
 			}
-			GameServer.Reply reply = Server.Handle(request.Url, request.Fields, request.Headers);
+			GameServer.Reply reply = Server.Handle(request.Url, request.Fields, request.Binaries, request.Headers);
 			return new Engine.WebResponse { Text = reply.Text, Bytes = reply.Bytes, Error = reply.Error, Headers = reply.Headers };
 		}
 
