@@ -1,7 +1,9 @@
+using System.IO;
 using System.Linq;
 using Common;
 using GameServer;
 using Regist;
+using Room;
 using SmileAvatar;
 using UnityEngine;
 using Xunit;
@@ -13,6 +15,8 @@ namespace Tests
 	/// </summary>
 	public class RegistTests
 	{
+		const string Footer = "Screen_Home(Clone)/Menu(Clone)/containerCB/FooterMenu(Clone)";
+
 		static void StartRegist(GameRun run)
 		{
 			run.Do("wait 3", "call Title OnTouchScreen", "wait 4");
@@ -49,7 +53,7 @@ namespace Tests
 
 		static bool WentHome(GameRun run)
 		{
-			return run.Scene == "Home" || run.Output.ToString().Contains("Scene 'Home' is not in the build");
+			return run.Scene == "Home";
 		}
 
 		[Fact]
@@ -140,7 +144,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RegisteringStoresAccountAndPicturesOrAsksForAName()
+		public void RegisteringStoresAccountAndKeepsPicturesOrAsksForAName()
 		{
 			using (var run = new GameRun())
 			{
@@ -160,13 +164,27 @@ namespace Tests
 				Assert.Contains("030201", avatar.item_ids);
 				Assert.Equal(user.user_id + "_right.png", avatar.right_image_filename);
 				Assert.Contains("Balloon3", run.Screen("RegistControlScript/completePanel"));
+
+				// the download host gives back the picture the game uploaded, and a placeholder for the seed's
+				var mine = new WWW(StaticManager.GetAvatarImageURL(avatar.right_image_filename, 0));
+				var seeded = new WWW(StaticManager.GetAvatarImageURL("1001_right.png", 0));
+				run.Do("wait 1");
+				Assert.Equal(File.ReadAllBytes(Path.Combine(run.Data, avatar.right_image_filename)), mine.bytes);
+				Assert.NotEqual(mine.bytes, seeded.bytes);
+				// an upload without its pictures is refused, and the game's answer to it shows why
+				var upload = new WWWClient(Object.FindObjectOfType<RegistControlScript>(), StaticManager.URL_AVATAR_IMAGE_UPLOAD_EXECUTE);
+				upload.AddData("verify_code", WWWEncryption.EncryptSSK());
+				upload.OnDone = new RegistAvatarThumbnail().AvatarImageUploadOnDOne;
+				upload.Request();
+				run.Do("wait 1");
+				Assert.Contains("画像が送られていません。", run.Screen("Popup(Clone)"));
 			}
 		}
 
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
-		public void SlidesThenWaterTheCandidatesOrGoStraightHome(bool candidates)
+		public void SlidesWaterOrGoStraightHomeThenCodeAndOwnRoomShow(bool candidates)
 		{
 			using (var run = new GameRun())
 			{
@@ -187,7 +205,20 @@ namespace Tests
 					run.Do("call RegistControlScript NextButtonOnClick", "wait 3");
 				}
 				Assert.True(WentHome(run));
-				Assert.Equal((uint)run.Player.Server.Store.users.Last().user_id, StaticManager.userID);
+				User user = run.Player.Server.Store.users.Last();
+				Assert.Equal((uint)user.user_id, StaticManager.userID);
+				// the profile shows the new player's own friend code
+				run.Do("tap Screen_Home(Clone)/ProfileButton", "wait 2");
+				Assert.Matches("^[A-Z]{4}" + user.user_id + "$", user.profile.uid);
+				Assert.Contains("labelUID [UILabel] \"友だちコード  " + user.profile.uid + "\"", run.Screen("ProfileAvatar(Clone)"));
+				// their own room loads: their avatar, the door and the note box
+				run.Do("call ProfileAvatar(Clone) Close", "wait 2", "tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton0", "wait 5");
+				Assert.Equal("Room", run.Scene);
+				string room = run.Screen("SceneRoom");
+				Assert.DoesNotContain("rootLoading", room);
+				Assert.Contains("Interior_020101", room);
+				Assert.Contains("NoteIcon", room);
+				Assert.Single(Object.FindObjectsOfType<AvatarController>());
 			}
 		}
 	}

@@ -1,7 +1,7 @@
 /*
  * Part of the game-server stand-in: registration (a new owner id and form key, the avatar items to
- * pick from, the new account), the avatars of each player, their pictures, and the tutorial's
- * watering of other players' gardens.
+ * pick from, the new account with its friend code and first room), the avatars of each player,
+ * their pictures, and the tutorial's watering of other players' gardens.
  */
 using System;
 using System.Collections.Generic;
@@ -67,6 +67,7 @@ namespace GameServer
 		const int STATUS_BAD_FORM = 4;
 		const int STATUS_NO_SESSION = 5;
 		const int TUTORIAL_WATER_CANDIDATES = 10;
+		static readonly Random _UidRandom = new Random();
 
 		/// <summary>
 		/// A route whose request carries no "crypt" (form fields only).
@@ -104,12 +105,17 @@ namespace GameServer
 				if (send.item_id_list == null || send.item_id_list.Length == 0 || send.item_id_list.Any(id => Store.FindAvatarItem(id) == null)) return Fail(STATUS_BAD_FORM, "アバターのアイテムが正しくありません。");
 				var user = new User { user_id = Store.next_user_id++, owner_id = form.owner_id, password = send.password, name = send.name };
 				user.profile.beginner_flag = 1;
+				// the friend code: four capital letters and the user id, as the seed's codes are
+				user.profile.uid = new string(Enumerable.Range(0, 4).Select(i => (char)('A' + _UidRandom.Next(26))).ToArray()) + user.user_id;
 				Store.users.Add(user);
 				Store.avatars.Add(new AvatarRecord
 				{
 					user_id = user.user_id, avatar_id = 1, name = send.name, item_ids = send.item_id_list.ToList(),
 					color_data = send.color_data ?? new ColorData(), position_data = send.position_data ?? new PositionData(),
 				});
+				// the first room: the starter room's items, owned and placed, with avatar 1
+				Store.rooms.Add(new RoomRecord { user_id = user.user_id, items = Store.starter_room.items.ToList(), avatars = Store.starter_room.avatars.ToList() });
+				foreach (ItemData item in Store.starter_room.items) Store.room_owned_items.Add(new RoomOwnedItem { user_id = user.user_id, item_id = item.item_id, count = 1, created = Now });
 				Store.regist_forms.Remove(form);
 				Store.Save();
 				context.StartSession(user);
@@ -120,8 +126,10 @@ namespace GameServer
 			{
 				AvatarRecord avatar = context.User == null ? null : Store.FindAvatar(context.User.user_id, 1);
 				if (avatar == null) return Fail(STATUS_NO_SESSION, "ログインしてください。");
-				avatar.left_image_filename = context.User.user_id + "_left.png";
-				avatar.right_image_filename = context.User.user_id + "_right.png";
+				byte[] left = Picture(context, "left"), right = Picture(context, "right");
+				if (left == null || right == null) return Fail(STATUS_BAD_FORM, "画像が送られていません。");
+				Keep(avatar.left_image_filename = context.User.user_id + "_left.png", left);
+				Keep(avatar.right_image_filename = context.User.user_id + "_right.png", right);
 				context.User.profile.left_image_filename = avatar.left_image_filename;
 				context.User.profile.right_image_filename = avatar.right_image_filename;
 				Store.Save();
