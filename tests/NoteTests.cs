@@ -264,22 +264,28 @@ namespace Tests
 		}
 
 		[Fact]
-		public void PostFromOmikujiThenShareItAsAnImage()
+		public void PostFromOmikujiCarriesThatDaysDrawThenShareItAsAnImage()
 		{
 			const string Input = "Note_Panel_Object/View_Note_Input(Clone)/", Posted = Top + "NoteTable/ListItem_Note_Normal_Self(Clone)/";
-			using (var run = Open(new NoteParamOmikuji(new OmikujiData { result_id = 1, date_id = "20261218" })))
+			const string Post = "tap " + Input + "ImageCheckButton|wait 1|tap " + Input + "NormalPostButton|wait 2";
+			// one result left (末吉, 4), so a note that does not take the draw shows another
+			using (var run = Open(new NoteParamOmikuji(new OmikujiData { result_id = 1, date_id = "20261218" }), false, store => store.omikuji_results.RemoveAll(r => r.result_id != 4)))
 			{
 				Assert.Contains("占い", run.Screen(Input + "ImageCategoryLabel"));
-				Assert.Contains("omikuji_result_1", run.Screen(Input + "Input_Omikuji_Result"));
-				Do(run, "type " + Input + "ImageInputFrame 大吉でした", "tap " + Input + "ImageCheckButton", "wait 1", "tap " + Input + "NormalPostButton", "wait 2", Ok, "wait 3");
-				Assert.Contains("omikuji_result_1", run.Screen(Posted + "View_Omikuji_Result"));
-				Assert.Equal("20261218", run.Player.Server.Store.notes.Last().omikuji_date_id);
+				Do(run, "type " + Input + "ImageInputFrame 大吉でした", Post);
+				Assert.Contains("この日のおみくじはありません。", run.Screen(PanelPopup));
+				Do(run, "call Common.CLifeSceneManager LoadScene Garden", "call Common.CLifeSceneManager LoadScene Omikuji", "wait 3", "call Screen_Omikuji OnClickOmikuji", "wait 5", "tap Screen_Omikuji/NoteButton", "wait 5");
+				Assert.Contains("omikuji_result_4", run.Screen(Input + "Input_Omikuji_Result"));
+				Do(run, "type " + Input + "ImageInputFrame 末吉でした", Post, Ok, "wait 3");
+				Assert.Contains("omikuji_result_4", run.Screen(Posted + "View_Omikuji_Result"));
+				NoteRecord note = run.Player.Server.Store.notes.Single(n => n.omikuji_date_id != null);
+				Assert.Equal(new object[] { DateTime.Today.ToString("yyyyMMdd"), 4 }, new object[] { note.omikuji_date_id, note.omikuji_result_id });
 				Do(run, "tap " + Posted + "SNS", "wait 3");
 				Assert.Contains("画像をSNSへ投稿しますか？", run.Screen("Popup(Clone)"));
 				Do(run, Ok, "wait 2");
 				Assert.EndsWith(".png", SocialConnector.SocialConnector.LastImagePath);
 				Do(run, "tap " + Top + "TopExitButton", "wait 3");
-				Assert.Equal("Home", run.Scene);
+				Assert.Equal("Garden", run.Scene);     // the Omikuji was opened from the Garden
 			}
 		}
 

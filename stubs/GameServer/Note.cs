@@ -236,6 +236,9 @@ namespace GameServer
 					if (Store.FindUser(board) == null) return Fail(STATUS_NO_USER, "ユーザーが見つかりません。");
 					if (NoteOptionOf(board).allow_note_post_flag == 0) return Fail(STATUS_NOT_ALLOWED, "この伝言板には投稿できません。");
 				}
+				// an omikuji note carries the writer's draw of that day
+				OmikujiDraw draw = send.omikuji_date_id == null ? null : Store.omikuji_draws.Find(d => d.user_id == context.User.user_id && d.date_id == send.omikuji_date_id);
+				if (send.omikuji_date_id != null && draw == null) return Fail(STATUS_NOT_FOUND, "この日のおみくじはありません。");
 				var note = new NoteRecord
 				{
 					note_id = Store.next_note_id++, note_type = type, user_id = context.User.user_id, counterpart_user_id = board,
@@ -243,7 +246,7 @@ namespace GameServer
 					note_description = send.note_description, omikuji_date_id = send.omikuji_date_id, diet_memo_id = string.IsNullOrEmpty(send.diet_memo_id) ? null : send.diet_memo_id,
 					pedometer_date_id = string.IsNullOrEmpty(send.pedometer_date_id) ? null : send.pedometer_date_id, created = Now, modified = Now,
 				};
-				if (note.omikuji_date_id != null) note.omikuji_result_id = 1;     // no omikuji draws are kept yet (Omikuji is not in the build): 大吉
+				if (draw != null) note.omikuji_result_id = (int)draw.result_id;
 				Store.notes.Add(note);
 				Store.Save();
 				CoinGainData coins = EventCoins(context.User, note);

@@ -63,7 +63,7 @@ namespace GameServer
 			On<OmikujiGetSend>("omikuji/get", (context, send) =>
 			{
 				OmikujiDraw draw = TodaysDraw(context.User.user_id);
-				return new OmikujiGetReceive { npc_data = Store.omikuji_npc, omikuji_data = new OmikujiData { result_id = draw != null ? draw.result_id : 0 }, speech = "" };
+				return new OmikujiGetReceive { npc_data = Store.omikuji_npc, omikuji_data = new OmikujiData { result_id = draw != null ? draw.result_id : 0, date_id = DateId(DateTime.Today) }, speech = "" };
 			});
 
 			On<OmikujiDrawExecuteSend>("omikuji_draw/execute", (context, send) =>
@@ -76,7 +76,7 @@ namespace GameServer
 				Store.Save();
 				return new OmikujiDrawExecuteReceive
 				{
-					omikuji_data = new OmikujiData { result_id = result.result_id },
+					omikuji_data = new OmikujiData { result_id = result.result_id, date_id = DateId(DateTime.Today) },
 					speech = result.speech,
 					coin_gain_data = result.coin > 0 ? new CoinGainData { gain_count = (uint)result.coin } : null,
 				};
