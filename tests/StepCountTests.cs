@@ -13,16 +13,18 @@ namespace Tests
 	public class StepCountTests
 	{
 		/// <summary>
-		/// Logs in with a day walked last month, makes what Home would have made (the pedometer
-		/// request, the currency bar) and opens the scene.
+		/// Logs in with a day walked last month (and the steps of the days before today, if given),
+		/// makes what Home would have made (the pedometer request, the currency bar) and opens the scene.
 		/// </summary>
-		static GameRun Open(int steps)
+		static GameRun Open(int steps, params int[] daysBefore)
 		{
 			var run = new GameRun();
 			Plugins.AndroidStep.StepsPerDay = steps;
 			run.LogIn();
 			DateTime lastMonth = DateTime.Today.AddDays(1 - DateTime.Today.Day).AddMonths(-1);
 			run.Player.Server.Store.step_days.Add(new GameServer.StepDay { user_id = 1001, date_id = lastMonth.ToString("yyyyMMdd"), step_count = 8100, coin_count = 80 });
+			for (int i = 0; i < daysBefore.Length; i++)
+				run.Player.Server.Store.step_days.Add(new GameServer.StepDay { user_id = 1001, date_id = DateTime.Today.AddDays(i - daysBefore.Length).ToString("yyyyMMdd"), step_count = daysBefore[i], coin_count = daysBefore[i] / 100 });
 			StepCountRequest.Create(ok => { });
 			run.Do("wait 1", "call Common.CLifeSceneManager LoadScene StepCount", "wait 3");
 			return run;
@@ -56,20 +58,25 @@ namespace Tests
 		}
 	
 		[Fact]
-		public void TodaysStepsSentWithRewardPopupsBeforeTheNote()
+		public void TodaysStepsSentWithRewardPopupsBeforeTheNoteAndTheWalkingEventCountsItsDays()
 		{
-			using (var run = Open(5200))
+			// the walking event's first two days: its goal (5000) reached, then passed; today passes it too
+			using (var run = Open(5200, 5000, 5001))
 			{
 				run.Do("tap Screen_StepCount/View_StepCount_History/Table/ListItem_StepCount_History(Clone)/ToNoteButton", "wait 2");
 				var store = run.Player.Server.Store;
-				int gain = store.step_days.FindAll(d => d.user_id == 1001).ConvertAll(d => d.coin_count).Sum() - 80;
-				Assert.Contains("コイン\\n×" + gain, run.Screen("View_GainCoinPopup(Clone)"));
+				Assert.Contains("コイン\\n×50", run.Screen("View_GainCoinPopup(Clone)"));
 				run.Do("call View_GainCoinPopup(Clone) DidTapClose", "wait 2");
-				Assert.Contains("5000歩のごほうび", run.Screen("View_WalkRewardPopup(Clone)"));
-				Assert.Equal(2500 + gain + 300, store.WalletOf(1001).coin_count);
+				Assert.Contains("目標達成1日のごほうび", run.Screen("View_WalkRewardPopup(Clone)"));
+				Assert.Equal(new[] { 2500 + 50 + 300, 1200 }, new[] { store.WalletOf(1001).coin_count, store.WalletOf(1001).free_gem_count });
 				run.Do("call View_WalkRewardPopup(Clone) DidTapClose", "wait 3");
 				Assert.Equal(5200, ((Note.NoteParamStepCount)Note.ToNoteSceneParam.data).Data.step);
 				Assert.Equal("Note", run.Scene);
+				// two days passed the goal: the first reward (1 day) is stamped, the second (3 days) not yet
+				run.Do("scene Home", "wait 3", "tap Screen_Home(Clone)/WalkEventButton", "wait 2");
+				Assert.Contains("AchievementCountLabel [UILabel] \"2\"", run.Screen("WalkingEvent_Popup(Clone)"));
+				Assert.Contains("AchieveStampSprite", run.Screen("WalkingEvent_Popup(Clone)/Reward[0]"));
+				Assert.DoesNotContain("AchieveStampSprite", run.Screen("WalkingEvent_Popup(Clone)/Reward[1]"));
 			}
 		}
 	}

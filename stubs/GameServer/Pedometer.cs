@@ -1,8 +1,8 @@
 /*
  * Part of the game-server stand-in: the pedometer. The client reports each day's steps; every
  * 1000 steps of a day earn 10 coins (once), and a day before today is then fixed. A walking event
- * runs from start_days_ago days back for a number of days; its rewards go out when the steps
- * reported during it reach a reward's count.
+ * runs from start_days_ago days back for a number of days; its rewards go out when its days whose
+ * steps pass the goal (the first reward's step count) reach a reward's day count.
  */
 using System;
 using System.Collections.Generic;
@@ -63,10 +63,10 @@ namespace GameServer
 				WalkEvent ev = RunningWalkEvent();
 				if (ev != null)
 				{
-					int steps = EventSteps(ev, userId);
+					int days = EventDays(ev, userId);
 					for (int i = 0; i < ev.rewards.Count; i++)
 					{
-						if (steps < ev.rewards[i].step_count || ev.rewarded_user_ids.Contains(userId * 100 + i)) continue;
+						if (days < ev.rewards[i].day_count || ev.rewarded_user_ids.Contains(userId * 100 + i)) continue;
 						ev.rewarded_user_ids.Add(userId * 100 + i);
 						items.Add(ev.reward_items[i]);
 						if (ev.reward_items[i].type == ITEM_TYPE_COIN) Store.WalletOf(userId).coin_count += (int)ev.reward_items[i].count;
@@ -126,10 +126,14 @@ namespace GameServer
 			return Store.walk_events.Find(e => e.start_days_ago >= 0 && e.days > e.start_days_ago);
 		}
 
-		int EventSteps(WalkEvent ev, int userId)
+		/// <summary>
+		/// The event's days with more steps than the goal, the first reward's step count, as the popup counts them.
+		/// </summary>
+		int EventDays(WalkEvent ev, int userId)
 		{
 			string from = DateId(DateTime.Today.AddDays(-ev.start_days_ago));
-			return Store.step_days.Where(s => s.user_id == userId && string.CompareOrdinal(s.date_id, from) >= 0).Sum(s => s.step_count);
+			uint goal = ev.rewards.Count > 0 ? ev.rewards[0].step_count : 0;
+			return Store.step_days.Count(s => s.user_id == userId && string.CompareOrdinal(s.date_id, from) >= 0 && s.step_count > goal);
 		}
 
 		PedometerGetStatusReceive StatusOf(int userId)
@@ -150,7 +154,7 @@ namespace GameServer
 			WalkEvent ev = RunningWalkEvent();
 			if (ev != null)
 			{
-				int eventSteps = EventSteps(ev, userId);
+				int eventDays = EventDays(ev, userId);
 				DateTime start = DateTime.Today.AddDays(-ev.start_days_ago);
 				status.event_data = new EventData
 				{
@@ -163,7 +167,7 @@ namespace GameServer
 					{
 						step_count = r.step_count, day_count = r.day_count, item_type = ev.reward_items[i].type, item_id = ev.reward_items[i].item_id,
 						item_name = ev.reward_items[i].name, item_count = ev.reward_items[i].count, bundle_version = 1,
-						achieve_flag = eventSteps >= r.step_count ? 1u : 0u,
+						achieve_flag = eventDays >= r.day_count ? 1u : 0u,
 					}).ToArray(),
 				};
 			}
