@@ -1,4 +1,6 @@
+using System;
 using Common;
+using GameServer;
 using Xunit;
 
 namespace Tests
@@ -163,22 +165,49 @@ namespace Tests
 			}
 		}
 
-		[Fact]
-		public void WaterHistoryListsWaterBackAndAlready()
+		/// <summary>
+		/// さくら watered me at the start of yesterday (I watered back at its end: mutual) and at the
+		/// start of 6 days ago (I had watered her a minute before, the day before: past the 7 days).
+		/// </summary>
+		static void Waterings(GameRun run)
 		{
-			using (var run = new GameRun())
+			Func<int, int, uint> at = (days, minutes) => (uint)new DateTimeOffset(DateTime.Today.AddDays(days).AddMinutes(minutes)).ToUnixTimeSeconds();
+			run.Player.Server.Store.waters.AddRange(new[] {
+				new PairRecord { user_id = 1002, target_user_id = 1001, created = at(-1, 1) }, new PairRecord { user_id = 1001, target_user_id = 1002, created = at(0, -1) },
+				new PairRecord { user_id = 1002, target_user_id = 1001, created = at(-6, 1) }, new PairRecord { user_id = 1001, target_user_id = 1002, created = at(-6, -1) } });
+		}
+
+		[Fact]
+		public void WaterHistoryListsThePast7DaysMutualOnTheSameLocalDayWaterBackAndAlready()
+		{
+			string tz = Environment.GetEnvironmentVariable("TZ");
+			try
 			{
-				run.LogIn();
-				run.Do("scene WaterHistory", "wait 3");
-				string screen = run.Screen("WaterHistory");
-				Assert.Contains("grid0 [UIGrid]\n    500 [ListContent]", screen);
-				Assert.Contains("labelName [UILabel] \"さくら\"", run.Screen("WaterHistory/grid0/500"));
-				Assert.Contains("labelName [UILabel] \"さくら\"", run.Screen("WaterHistory/grid1/500"));
-				run.Do("call WaterHistory/grid0/500 OnClickWater", "wait 2");
-				Assert.Contains("btnWater [CommonButton, UIPlaySound] (disabled)", run.Screen("WaterHistory/grid1/500"));
-				Assert.Equal(2, run.Player.Server.Store.waters.FindAll(r => r.user_id == 1001 && r.target_user_id == 1002).Count);
-				run.Do("call WaterHistory/grid0/500 OnClickWater", "wait 2");
-				Assert.Equal(2, run.Player.Server.Store.waters.FindAll(r => r.user_id == 1001 && r.target_user_id == 1002).Count);
+				// UTC+9: yesterday's two waterings fall on two days of UTC, the two a minute either side of 6 days ago on one
+				Environment.SetEnvironmentVariable("TZ", "Etc/GMT-9");
+				TimeZoneInfo.ClearCachedData();
+				using (var run = new GameRun())
+				{
+					Waterings(run);
+					run.LogIn();
+					run.Do("scene WaterHistory", "wait 3");
+					Assert.Contains("spriteWater", run.Screen("WaterHistory/grid0/500"));
+					Assert.DoesNotContain("spriteWater", run.Screen("WaterHistory/grid0/501"));
+					Assert.Contains("labelDate [UILabel] \"6日前\"", run.Screen("WaterHistory/grid0/501"));
+					Assert.Contains("spriteWater", run.Screen("WaterHistory/grid1/500"));
+					Assert.DoesNotContain("501", run.Screen("WaterHistory/grid1"));
+					run.Do("call WaterHistory/grid0/500 OnClickWater", "wait 2");
+					Assert.Contains("btnWater [CommonButton, UIPlaySound] (disabled)", run.Screen("WaterHistory/grid1/500"));
+					Assert.Equal(3, run.Player.Server.Store.waters.FindAll(r => r.user_id == 1001 && r.target_user_id == 1002).Count);
+					run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "call WaterHistory/grid0/500 OnClickWater", "wait 2");
+					Assert.Contains("既に水やり済みです。", run.Screen("Popup(Clone)"));
+					Assert.Equal(3, run.Player.Server.Store.waters.FindAll(r => r.user_id == 1001 && r.target_user_id == 1002).Count);
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("TZ", tz);
+				TimeZoneInfo.ClearCachedData();
 			}
 		}
 
@@ -187,6 +216,7 @@ namespace Tests
 		{
 			using (var run = new GameRun())
 			{
+				Waterings(run);
 				run.LogIn();
 				run.Player.Server.Store.friends.Add(new GameServer.PairRecord { user_id = 1001, target_user_id = 1002 });
 				run.Do(Footer + "MainButton1", Footer + "SubMenu1/SubButton3", "wait 4");

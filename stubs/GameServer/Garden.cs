@@ -148,24 +148,28 @@ namespace GameServer
 
 		bool WateredToday(int userId, int targetUserId)
 		{
-			return Store.waters.Exists(r => r.user_id == userId && r.target_user_id == targetUserId && r.created / 86400 == WaterDay);
+			return Store.waters.Exists(r => r.user_id == userId && r.target_user_id == targetUserId && LocalDay(r.created) == WaterDay);
 		}
 
+		/// <summary>
+		/// As the screen's help says: the past 7 days, at most 50 rows, and a row is mutual when the
+		/// other one watered back on the same day.
+		/// </summary>
 		GardenGetWaterReceivedListReceive WaterHistory(User me, bool received, uint hideInteract, uint from, uint count)
 		{
-			var rows = Store.waters.Where(r => r.user_id != r.target_user_id && (received ? r.target_user_id == me.user_id : r.user_id == me.user_id)).OrderByDescending(r => r.created)
+			var rows = Store.waters.Where(r => r.user_id != r.target_user_id && (received ? r.target_user_id == me.user_id : r.user_id == me.user_id) && WaterDay - LocalDay(r.created) < 7).OrderByDescending(r => r.created)
 				.Select(r =>
 				{
 					User other = Store.FindUser(received ? r.user_id : r.target_user_id);
 					return other == null ? null : new WaterHistoryData
 					{
 						user_id = (uint)other.user_id, user_data = UserDataFor(other, me), created = r.created, elapsed = Now - r.created,
-						interact_flag = Store.Has(Store.waters, me.user_id, other.user_id) && Store.Has(Store.waters, other.user_id, me.user_id) ? 1u : 0u,
+						interact_flag = Store.waters.Exists(b => b.user_id == r.target_user_id && b.target_user_id == r.user_id && LocalDay(b.created) == LocalDay(r.created)) ? 1u : 0u,
 						available_flag = WateredToday(me.user_id, other.user_id) ? 0u : 1u,
 						new_flag = Now - r.created < 86400 ? 1u : 0u,
 					};
 				})
-				.Where(d => d != null && (hideInteract == 0 || d.interact_flag == 0)).ToList();
+				.Where(d => d != null && (hideInteract == 0 || d.interact_flag == 0)).Take(50).ToList();
 			return new GardenGetWaterReceivedListReceive { total_count = (uint)rows.Count, water_history_list = rows.Skip((int)from).Take((int)count).ToArray() };
 		}
 

@@ -51,7 +51,12 @@ namespace GameServer
 
 		static uint Now { get { return (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
-		static uint WaterDay { get { return Now / 86400; } }
+		/// <summary>
+		/// The day of a time on the phone's clock (days since 1970-01-01 there), as omikuji, diet and the pedometer take the day.
+		/// </summary>
+		static uint LocalDay(uint time) { return (uint)(DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime.Date - new DateTime(1970, 1, 1)).Days; }
+
+		static uint WaterDay { get { return LocalDay(Now); } }
 
 		void AddProfileRoutes()
 		{
@@ -159,7 +164,7 @@ namespace GameServer
 			{
 				int me = context.User.user_id, target = (int)send.user_id;
 				if (Store.FindUser(target) == null) return Fail(STATUS_NO_USER, "ユーザーが見つかりません。");
-				if (Store.waters.Exists(r => r.user_id == me && r.target_user_id == target && r.created / 86400 == WaterDay)) return Fail(STATUS_WATERED, "既に水やり済みです。");
+				if (WateredToday(me, target)) return Fail(STATUS_WATERED, "既に水やり済みです。");
 				Store.waters.Add(new PairRecord { user_id = me, target_user_id = target, created = Now });
 				Store.Save();
 				return new GardenWaterExecuteReceive();
@@ -215,7 +220,7 @@ namespace GameServer
 			data.friend_flag = friend ? 1u : 0u;
 			data.request_sent_flag = Store.Has(Store.friend_requests, viewer.user_id, user.user_id) ? 1u : 0u;
 			data.request_received_flag = Store.Has(Store.friend_requests, user.user_id, viewer.user_id) ? 1u : 0u;
-			data.water_flag = Store.waters.Exists(r => r.user_id == viewer.user_id && r.target_user_id == user.user_id && r.created / 86400 == WaterDay) ? 1u : 0u;
+			data.water_flag = WateredToday(viewer.user_id, user.user_id) ? 1u : 0u;
 			if (data.birthday_open_type == 3 || (data.birthday_open_type == 2 && !friend))
 			{
 				data.birth_month = 0;
