@@ -50,7 +50,7 @@ namespace Tests
 				Assert.Contains("BtnWater [UISprite, UIButton]", run.Screen(Garden));
 				run.Player.Server.Store.blocks.Add(new GameServer.PairRecord { user_id = 1002, target_user_id = 1001 });
 				run.Do("scene Garden", "wait 5");
-				Assert.True(run.Scene == "Room" || run.Output.ToString().Contains("Scene 'Room' is not in the build"));
+				Assert.Equal("Room", run.Scene);
 				Assert.Equal(1001u, StaticManager.roomUserId);
 				// any other failure: its popup, then Title
 				run.Player.Server.Mode = "fail:garden/get";
