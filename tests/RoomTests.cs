@@ -40,8 +40,10 @@ namespace Tests
 				Assert.All(avatars, a => Assert.Equal(144, a.MotionId));
 				Assert.Contains(1001, run.Player.Server.Store.dancers);
 				Assert.Null(GameObject.Find("SceneRoom/uiRoot/rootMain"));
+				Assert.Contains("danceFinishButton", run.Screen("SceneRoom"));
 				run.Do("call SceneRoom OnClickDanceFinishButton", "wait 1");
 				Assert.Contains("button3", run.Screen(RightBottom));
+				Assert.DoesNotContain("danceFinishButton", run.Screen("SceneRoom"));
 
 				// the message board: empty, then too long, get the code's popups; then a post lands on their board
 				const string Board = "SceneRoom/uiRoot/rootMain/Menu(Clone)/PopupMessageBoard(Clone)";
@@ -72,11 +74,14 @@ namespace Tests
 				Assert.DoesNotContain("rootLoading", room);
 				Assert.Contains("FooterMenu(Clone)", room);
 				Assert.Equal(1, room.Split('\n').Count(l => l.Contains("AvatarController(Clone)")));
+				// the player's own avatar has no AI (it neither wanders nor plays motions by itself); the others' have
+				Assert.Contains("AvatarController(Clone) [AvatarController]\n", room);
 
 				Visit(run);
 				room = run.Screen("SceneRoom");
 				Assert.Contains("\"さくら\"", room);
 				Assert.Equal(1 + run.Player.Server.Store.RoomOf(1002).avatars.Count, room.Split('\n').Count(l => l.Contains("AvatarController(Clone)")));
+				Assert.Equal(run.Player.Server.Store.RoomOf(1002).avatars.Count, room.Split('\n').Count(l => l.Contains("AvatarController(Clone) [AvatarController, AvatarAI]")));
 				run.Do("tap " + RightBottom + "/button2", "wait 2");
 				Assert.Contains("お庭の木に水やりをしました。", run.Screen("Popup(Clone)/label"));
 				run.Do("call Popup(Clone) OnFinishedFade", "call Popup(Clone) UIButton_OnClickOk", "call Popup(Clone) OnFinishedFade", "wait 1", "tap " + RightBottom + "/button2", "wait 2");
@@ -98,12 +103,17 @@ namespace Tests
 			using (var run = OwnRoom())
 			{
 				int coins = run.Player.Server.Store.WalletOf(1001).coin_count;
+				var avatar = Object.FindObjectOfType<AvatarController>();
 				run.Do("tap SceneRoom/rootInterior/Interior_060101", "wait 10");
 				Assert.Contains("ItemSprite [UI2DSprite] sprite=ef_05", run.Screen(Avatar + "/container/SmileAvatar(Clone)/Avatar/effect03"));
 				Assert.Contains("_effectGoldShowerPrefab(Clone)", run.Screen(Avatar));
 				Assert.Equal(coins + 10, run.Player.Server.Store.WalletOf(1001).coin_count);
 				Assert.Contains(string.Format("\"{0:N0}\"", coins + 10), run.Screen("CurrencyBar(Clone)/Coin"));
+				// get up (a step to a floor tile), then lie down again: the second use pays nothing today
+				run.Do("touch 320 244", "wait 8");
+				Assert.Equal(4, avatar.MotionId);
 				run.Do("tap SceneRoom/rootInterior/Interior_060101", "wait 10");
+				Assert.Equal(92, avatar.MotionId);
 				Assert.Equal(coins + 10, run.Player.Server.Store.WalletOf(1001).coin_count);
 				run.Do("tap SceneRoom/rootInterior/Interior_130101/New Game Object/NoteIcon", "wait 5");
 				Assert.Equal("Note", run.Scene);
@@ -122,6 +132,9 @@ namespace Tests
 				Assert.Equal(new Vector3(0, -288, 0), avatar.transform.localPosition);
 				run.Do("touch 320 300", "wait 2");
 				Assert.Contains("ProfileAvatar", run.Screen("SceneRoom/uiRoot"));
+				// a touch on the UI (its buttons stand at its centre) is the UI's: the room makes no avatar of it
+				run.Do("touch 320 568", "wait 2");
+				Assert.Single(Object.FindObjectsOfType<AvatarController>());
 				run.Do("tap SceneRoom/rootInterior/Interior_020101", "wait 3");
 				Assert.Equal("Garden", run.Scene);
 			}

@@ -616,11 +616,42 @@ namespace UnityEngine
             return go;
         }
 
-        // GetComponent / GetComponentInChildren on a placeholder: add the concrete component asked for.
+        // GetComponent / GetComponentInChildren on a placeholder: add the concrete component asked for,
+        // unless the game only ever adds that type itself.
         public static Component MakeMissing(GameObject go, Type type)
         {
-            if (go.destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || IsBaseClass(type)) return null;
+            if (go.destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || IsBaseClass(type) || AddedByGame(type)) return null;
             return AddComponent(go, type);
+        }
+
+        // A type the game's code adds with AddComponent<T>() and no inspector field of its classes holds:
+        // no scene or prefab carries one (e.g. the AI the room adds to other players' avatars only).
+        static readonly Dictionary<Assembly, HashSet<Type>> addedByGame = new Dictionary<Assembly, HashSet<Type>>();
+        static bool AddedByGame(Type type)
+        {
+            var asm = type.Assembly;
+            if (asm == engineAssembly) return false;
+            HashSet<Type> set;
+            if (!addedByGame.TryGetValue(asm, out set))
+            {
+                set = addedByGame[asm] = new HashSet<Type>();
+                for (int i = 1; ; i++)      // the generic method instances the assembly calls
+                {
+                    MethodBase m;
+                    try { m = asm.ManifestModule.ResolveMethod(0x2B000000 | i); }
+                    catch (ArgumentOutOfRangeException) { break; }
+                    catch (ArgumentException) { continue; }
+                    if (m.DeclaringType == typeof(GameObject) && m.Name == "AddComponent") set.Add(m.GetGenericArguments()[0]);
+                }
+                foreach (var t in asm.GetTypes())
+                    if (!t.ContainsGenericParameters)
+                        foreach (var f in SerializedFields(t))
+                        {
+                            var ft = f.FieldType;
+                            set.Remove(ft.IsArray ? ft.GetElementType() : ft.IsGenericType ? ft.GetGenericArguments()[0] : ft);
+                        }
+            }
+            return set.Contains(type);
         }
 
         public static void ApplyPrefabComponents(GameObject go)
