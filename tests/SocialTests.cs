@@ -102,6 +102,7 @@ namespace Tests
 		{
 			using (GameRun run = OpenTalk())
 			{
+				Assert.Contains("firstCautionPanel", run.Screen(Talk));
 				run.Do("call " + Talk + " FirstCautionAgreeButtonOnClick");
 				Assert.DoesNotContain("firstCautionPanel", run.Screen(Talk));
 				string row = run.Screen(Talk + "/talkHistoryGrid/TalkHistory0");
@@ -114,6 +115,10 @@ namespace Tests
 				Assert.Contains("tweetLabel [UILabel] \"はじめました\"", run.Screen(Talk + "/talkFriendGrid/TalkFriend0"));
 				run.Do("type " + Talk + "/searchInput はるか", "wait 2");
 				Assert.Contains("noSearchTips", run.Screen(Talk));
+				// agreed once, the caution stays away on the next visit
+				run.Do("scene Talk", "wait 3");
+				Assert.Contains("TalkHistory0", run.Screen(Talk + "/talkHistoryGrid"));
+				Assert.DoesNotContain("firstCautionPanel", run.Screen(Talk));
 			}
 		}
 
