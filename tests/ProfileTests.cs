@@ -165,7 +165,11 @@ namespace Tests
 				Assert.Equal(new[] { "ロボたろう", "よろしくね" }, new[] { robo.name, robo.introduction });
 				Assert.Contains("labelName [UILabel] \"ロボたろう\"", run.Screen(Robo));
 				Assert.DoesNotContain("btnSqueal", run.Screen(Robo));
-				run.Do("call " + Robo + " Close", "wait 2", "call Profile.ProfileRobo Show 1002 2", "wait 2", "call " + Robo + " Squeal", "wait 2");
+				Assert.Contains("btnEditName", run.Screen(Robo));
+				// a visitor gets no edit buttons on another player's robot
+				run.Do("call " + Robo + " Close", "wait 2", "call Profile.ProfileRobo Show 1002 2", "wait 2");
+				Assert.DoesNotContain("btnEdit", run.Screen(Robo));
+				run.Do("call " + Robo + " Squeal", "wait 2");
 				Assert.Contains("btnSqueal", run.Screen(Robo));
 				Assert.Contains("さくらロボ", run.Screen(Robo));
 				run.Do("call Report(Clone) UIButton_OnClickCancel", "wait 2");

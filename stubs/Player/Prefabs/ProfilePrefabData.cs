@@ -2,7 +2,7 @@
  * Stand-in for the inspector data of the Profile and Report prefabs, which are not part of the
  * source: the button and row arrays they fill (hobby sprites and check boxes, the age, job and
  * blood-type pickers, the report reasons), the fades' On Finished and the inputs' On Change
- * calls. Button On Click wiring is left to the Player's `call` and `tap` commands, except the
+ * calls, and the robot's buttons that start hidden. Button On Click wiring is left to the Player's `call` and `tap` commands, except the
  * report reasons, whose click hands the row itself to the popup.
  */
 using System.Linq;
@@ -28,6 +28,11 @@ namespace Player
 			{
 				robo.profileEdit = Drop(robo.profileEdit);
 				EventDelegate.Set(robo.tweenAlphaFade.onFinished, robo.OnFinishedFade);
+				// shown by the robot's answer: the edit buttons to its owner, the report button to others
+				foreach (GameObject button in new[] { robo.btnEditName, robo.btnEditTweet, robo.btnEditIntroDuction, robo.btnSqueal })
+				{
+					button.SetActive(false);
+				}
 			}
 			var edit = Own<ProfileEdit>();
 			if (edit != null)
