@@ -55,6 +55,8 @@ namespace Tests
 				run.Do("call EventDig/gridReward/rewardItem(Clone) OnClickEvent", "wait 1");
 				Assert.Contains("報酬を受け取りました\\n\\nジェム\\n×5", run.Screen("Popup(Clone)"));
 				Assert.Contains("受取済み", run.Screen("EventDig/gridReward"));
+				// the loading modal went once the reward came
+				Assert.DoesNotContain("\n  modal\n", run.Screen("EventDig"));
 			}
 		}
 

@@ -101,6 +101,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheLoadingModalGoesAndAnItemPreviewCloses()
+		{
+			using (var run = new GameRun())
+			{
+				OpenGacha(run);
+				OpenTheme(run);
+				run.Do("call Gacha/menu/scrollArea(Clone)/itemGrid/itemDispGm(Clone) OnClickEvent", "wait 1");
+				Assert.DoesNotContain("\n  modal\n", run.Screen("Gacha"));
+				Assert.Contains("\n  panelDisp\n", run.Screen("Gacha"));
+				run.Do("call Gacha DisableDisp", "wait 1");
+				Assert.DoesNotContain("panelDisp", run.Screen("Gacha"));
+			}
+		}
+
+		[Fact]
 		public void GemDrawsTakeThePriceAndGiveOneOrElevenItems()
 		{
 			using (var run = new GameRun())

@@ -45,6 +45,8 @@ namespace Tests
 				run.Do("call Quest/btnMenu2 OnClickEvent", "wait 2");
 				Assert.Contains("ガチャを回そう\"", run.Screen("Quest/uiTable0"));
 				Assert.Contains("spriteGetOff", run.Screen("Quest/uiTable0"));
+				// each page's loading modal went once its list came
+				Assert.DoesNotContain("\n  modal\n", run.Screen("Quest"));
 			}
 		}
 

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Gacha scene file's inspector data, which is not part of the source: the theme
  * list's parts under gachaList, the theme menu's parts under menu, the panels that start hidden,
- * and the tabs' numbers. Taps on
+ * the loading modal's and the item preview's fades, and the tabs' numbers. Taps on
  * banners, tabs and items are left to the Player's `call` command (their OnClickEvent).
  */
 using UnityEngine;
@@ -25,6 +25,8 @@ namespace Player
 			{
 				panel.SetActive(false);
 			}
+			gacha.tweenAlphaModal = Fades.Fade(gacha.spriteModal, gacha.tweenAlphaModal, gacha.modal, gacha.OnFinishedModal);
+			gacha.tweenAlphaModalDisp = Fades.Fade(gacha.spriteModalDisp, gacha.tweenAlphaModalDisp, gacha.panelDisp, gacha.OnFinishedDisp);
 			gacha.tab1.btnIdx = 1;
 			gacha.tab2.btnIdx = 2;
 		}
