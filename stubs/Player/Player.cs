@@ -86,6 +86,7 @@ namespace Player
 			{ "SceneSystemTrade", new[] { typeof(SystemTrade.TradeCoinManager) } },
 			{ "ItemFilterView", new[] { typeof(SystemTradePrefabData) } },
 			{ "TradeItemToStarPiecePopup", new[] { typeof(SystemTradePrefabData) } },
+			{ "BuyItemPopup", new[] { typeof(SystemTradePrefabData) } },
 			{ "View_Option_Push", new[] { typeof(OptionPrefabData) } },
 			{ "View_Option_RandomVisit", new[] { typeof(OptionPrefabData) } },
 			{ "View_Option_PassbookGem", new[] { typeof(OptionPrefabData) } },
