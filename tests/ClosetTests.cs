@@ -176,7 +176,13 @@ namespace Tests
 				Assert.Equal("Closet", run.Scene);
 				Do(run, "call Closet/ContainerTop/BtnBack OnClickEvent|wait 1|call Popup(Clone) OnFinishedFade|call Popup(Clone) UIButton_OnClickCancel|wait 3");
 				Assert.Equal("Home", run.Scene);
-				Do(run, "scene Closet|wait 5|call Closet/ContainerTop/BtnWindowOpen OnClickEvent|wait 1|call Closet/popList/BtnMenu1 OnClickEvent|wait 3");
+				// the menu opens over its modal and closes with it
+				Do(run, "scene Closet|wait 5|call Closet/ContainerTop/BtnWindowOpen OnClickEvent|wait 1");
+				Assert.Contains("\n  panelModal\n", run.Screen("Closet"));
+				Do(run, "call Closet/popList/BtnClose OnClickEvent|wait 2");
+				Assert.DoesNotContain("popList", run.Screen("Closet"));
+				Assert.DoesNotContain("panelModal", run.Screen("Closet"));
+				Do(run, "call Closet/ContainerTop/BtnWindowOpen OnClickEvent|wait 1|call Closet/popList/BtnMenu1 OnClickEvent|wait 3");
 				Assert.Equal("Shop", run.Scene);
 				foreach (var entry in new[] { "0|Gacha", "2|SystemTrade" })
 				{

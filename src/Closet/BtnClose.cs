@@ -31,7 +31,7 @@ namespace Closet
          */
         public void OnFinishedFade()
         {
-            if (1f < spriteBg.alpha)
+            if (1f > spriteBg.alpha)
             {
                  targetObj.SetActive(false);
                  // Modalパネルを非表示に

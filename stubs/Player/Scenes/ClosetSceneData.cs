@@ -1,8 +1,10 @@
 /*
  * Stand-in for the Closet scene file's inspector data, which is not part of the source: the
  * category buttons and their subcategories, the avatars inside the carousel's panels, the palette
- * and face-move buttons, the code, sort, save, menu (opener and its three) and post-area buttons (to Note, back, to Room) with their numbers, and
- * the `closet` reference every button holds. Taps are left to the Player's `call` command.
+ * and face-move buttons, the code, sort, save, menu (opener, its three and its close button, with
+ * the menu's fade) and post-area buttons (to Note, back, to Room) with their numbers, the modal
+ * that starts hidden, and the `closet` reference every button holds. Taps are left to the
+ * Player's `call` command.
  */
 using Closet;
 using UnityEngine;
@@ -77,8 +79,24 @@ namespace Player
 			sorts[1].anotherBtn = sorts[0].thisBtn;
 
 			Add<BtnBack>(closet.ContainerTop, "BtnBack", b => b.closet = closet);
-			Add<BtnWindowOpen>(closet.ContainerTop, "BtnWindowOpen", b => { b.closet = closet; b.tweenScale = closet.popList.AddComponent<TweenScale>(); b.tweenAlpah = closet.popList.AddComponent<TweenAlpha>(); });
+			// the menu's background fades in on opening; its close button fades it out, and the fade's end hides it and the modal
+			UISprite menuBg = closet.popList.AddComponent<UISprite>();
+			TweenScale grow = closet.popList.AddComponent<TweenScale>();
+			TweenAlpha fade = closet.popList.AddComponent<TweenAlpha>();
+			fade.from = 0f;
+			Add<BtnWindowOpen>(closet.ContainerTop, "BtnWindowOpen", b => { b.closet = closet; b.tweenScale = grow; b.tweenAlpah = fade; });
 			for (int idx = 0; idx < 3; idx++) Add<BtnMenu>(closet.popList, "BtnMenu" + idx, b => b.btnIdx = idx);
+			Add<BtnClose>(closet.popList, "BtnClose", b =>
+			{
+				b.closet = closet;
+				b.tweenScale = grow;
+				b.tweenAlpah = fade;
+				b.targetObj = closet.popList;
+				b.modalPanel = closet.panelModal;
+				b.spriteBg = menuBg;
+				EventDelegate.Set(fade.onFinished, b.OnFinishedFade);
+			});
+			closet.panelModal.SetActive(false);
 			Add<BtnPostBack>(closet.ContainerBottom2, "BtnPostBack", b => b.closet = closet);
 			Add<BtnPostClose>(closet.ContainerBottom2, "BtnPostClose", null);
 			Add<BtnMoveNote>(closet.ContainerBottom2, "BtnMoveNote", b => b.closet = closet);
