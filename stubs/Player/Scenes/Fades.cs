@@ -10,12 +10,13 @@ namespace Player
 	{
 		/// <summary>
 		/// Puts the fade on the sprite, in place of the placeholder's own, and the sprite in the part it
-		/// covers.
+		/// covers, which starts hidden (the code shows it).
 		/// </summary>
 		public static TweenAlpha Fade(UIWidget sprite, TweenAlpha placeholder, GameObject part, EventDelegate.Callback onFinished)
 		{
 			Object.Destroy(placeholder.gameObject);
 			sprite.transform.SetParent(part.transform, false);
+			part.SetActive(false);
 			sprite.alpha = 0f;
 			TweenAlpha tween = sprite.gameObject.AddComponent<TweenAlpha>();
 			tween.from = 0f;
