@@ -58,6 +58,7 @@ namespace Tests
 			using (var run = Open())
 			{
 				int coins = run.Player.Server.Store.WalletOf(1001).coin_count;
+				run.Player.Server.Store.quests.Find(q => q.quest_id == "q03").reward.count = 2;
 				run.Do("call Quest RewardAllGet", "wait 1");
 				Assert.Contains("報酬をまとめて\\n受け取りました。\\n\\nうさみみカチューシャ\\nジェム×5\\nコイン×800", run.Screen("Popup(Clone)"));
 				run.Do(PopupOk);
@@ -67,7 +68,9 @@ namespace Tests
 				run.Do(PopupOk);
 				Assert.Contains("受け取り可能な報酬がありません", run.Screen("Quest/labelNotFound"));
 				Assert.Equal(coins + 900, run.Player.Server.Store.WalletOf(1001).coin_count);
-				Assert.Contains(run.Player.Server.Store.owned_items, o => o.user_id == 1001 && o.item_id == "100101");
+				// the avatar reward's two copies join the closet's one
+				run.Do("scene Closet", "wait 5", "call Closet/ItemCategoryPanel/BtnCategory1001 OnTouchEvent", "wait 2");
+				Assert.Contains("labelCnt [UILabel] \"3 / 3\"", run.Screen("Closet/ItemScroll1"));
 			}
 		}
 

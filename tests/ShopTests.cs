@@ -117,7 +117,8 @@ namespace Tests
 				Assert.Contains("labelBuyMoney1 [UILabel] \"500\"", run.Screen("Shop"));
 				Assert.Contains("クローゼットへ行って", run.Screen());
 				Assert.Equal(730, Wallet(run).free_gem_count + Wallet(run).paid_gem_count);
-				Assert.Equal(new[] { 0, 1, 1 }, new[] { "010103", "020103", "030202" }.Select(id => run.Player.Server.Store.OwnedAvatarItems(1001).TryGetValue(id, out var o) ? o.count : 0));
+				// the skirt an avatar wears with no record counts one, and the one bought makes two
+				Assert.Equal(new[] { 0, 1, 2 }, new[] { "010103", "020103", "030202" }.Select(id => run.Player.Server.Store.OwnedAvatarItems(1001).TryGetValue(id, out var o) ? o.count : 0));
 				run.Do("call Popup(Clone) UIButton_OnClickCancel", "wait 3", "call Shop/uIScrollItemCategory/BtnCategory1101 OnTouchEvent", "wait 1");
 				run.Do(areas + "1(Clone)/scrollView/dispArea/ShopItem0 OnClicEvent", "wait 2", "call Shop DispBuyWindow", "call Shop ExecBuy", "wait 1");
 				Assert.Contains("所持ジェムが不足しています。", run.Screen("Popup(Clone)"));
@@ -125,6 +126,8 @@ namespace Tests
 				run.Do("wait 2");
 				Assert.Contains("View_GemBuyPop(Clone)", run.Screen());
 				Assert.Equal(730, Wallet(run).free_gem_count + Wallet(run).paid_gem_count);
+				run.Do("scene Closet", "wait 5", "call Closet/ItemCategoryPanel/BtnCategory0301 OnTouchEvent", "wait 2");
+				Assert.Contains("labelCnt [UILabel] \"1 / 2\"", run.Screen("Closet/ItemScroll2"));
 			}
 		}
 

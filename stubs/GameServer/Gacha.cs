@@ -111,17 +111,7 @@ namespace GameServer
 				int roll = _GachaRandom.Next(lines.Sum(l => GACHA_WEIGHTS[l.rarity - 1]));
 				GachaItemData line = lines.First(l => (roll -= GACHA_WEIGHTS[l.rarity - 1]) < 0);
 				wins[i] = new WinItemData { type = line.type, item_id = line.item_id, name = line.name, rarity = line.rarity, count = 1, bundle_version = 1, new_flag = _GachaCount(userId, line) == 0 ? 1u : 0u };
-				if (line.type == (uint)GachaItemType.Piece)
-				{
-					OwnedAvatarItem owned = Store.owned_avatar_items.Find(o => o.user_id == userId && o.item_id == line.item_id);
-					if (owned == null) Store.owned_avatar_items.Add(owned = new OwnedAvatarItem { user_id = userId, item_id = line.item_id, count = _GachaCount(userId, line) });
-					owned.count++;
-					owned.created = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-				}
-				else
-				{
-					Store.GiveItem(userId, new ItemData { item_id = line.item_id, type = line.type });
-				}
+				Store.GiveItem(userId, new ItemData { item_id = line.item_id, type = line.type });
 			}
 			return wins;
 		}

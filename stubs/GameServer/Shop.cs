@@ -50,13 +50,23 @@ namespace GameServer
 		public List<AdView> ad_views = new List<AdView>();
 
 		/// <summary>
-		/// Gives the user one more of an item.
+		/// Gives the user the item's count of it (one when the record names no count); avatar items
+		/// are the closet's records, where a worn item with no record yet already counts as one.
 		/// </summary>
 		public void GiveItem(int userId, ItemData item)
 		{
+			int count = Math.Max(1, (int)item.count);
+			if (item.type == (uint)ItemCategoryType.Avatar)
+			{
+				OwnedAvatarItem mine = owned_avatar_items.Find(o => o.user_id == userId && o.item_id == item.item_id);
+				if (mine == null) owned_avatar_items.Add(mine = new OwnedAvatarItem { user_id = userId, item_id = item.item_id, count = OwnedAvatarItems(userId).TryGetValue(item.item_id, out OwnedAvatarItem worn) ? worn.count : 0 });
+				mine.count += count;
+				mine.created = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				return;
+			}
 			OwnedItem owned = owned_items.Find(o => o.user_id == userId && o.item_id == item.item_id);
 			if (owned == null) owned_items.Add(owned = new OwnedItem { user_id = userId, item_id = item.item_id, type = item.type });
-			owned.count++;
+			owned.count += count;
 		}
 
 		public int CountOf(int userId, string itemId)
@@ -118,10 +128,7 @@ namespace GameServer
 				// a set brings each of its items; avatar items are the closet's owned records
 				foreach (ShopItemData item in items.SelectMany(s => s.set_item_list != null ? s.set_item_list.Select(i => Store.shop_avatar_items.Find(a => a.shop_item_id == i.shop_item_id)) : new[] { s }))
 				{
-					OwnedAvatarItem owned = Store.owned_avatar_items.Find(o => o.user_id == wallet.user_id && o.item_id == item.item_data.item_id);
-					if (owned == null) Store.owned_avatar_items.Add(owned = new OwnedAvatarItem { user_id = wallet.user_id, item_id = item.item_data.item_id });
-					owned.count++;
-					owned.created = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+					Store.GiveItem(wallet.user_id, item.item_data);
 				}
 				Store.AddPassbook(wallet.user_id, "gem", "out", string.Join("、", items.Select(s => s.name)), items.Sum(s => (int)s.sell_price));
 				Store.Save();

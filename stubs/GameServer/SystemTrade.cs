@@ -74,8 +74,7 @@ namespace GameServer
 				TradeCoin pieces = Store.TradeCoinOf(context.User.user_id, STAR_PIECE);
 				if (pieces.count < item.trade_coin_count) return Fail(NOT_ENOUGH, "星のかけらが足りません。");
 				pieces.count -= (int)item.trade_coin_count;
-				if (item.item_data.type == (uint)ItemCategoryType.Avatar) _GiveAvatarItem(context.User.user_id, item.item_data.item_id);
-				else Store.GiveItem(context.User.user_id, item.item_data);
+				Store.GiveItem(context.User.user_id, item.item_data);
 				Store.Save();
 				return new SystemTradeExchangeCoinToItemExecuteReceive();
 			});
@@ -143,14 +142,6 @@ namespace GameServer
 		{
 			IEnumerable<ItemData> sorted = direction == "asc" ? items.OrderBy(i => i.max_created) : items.OrderByDescending(i => i.max_created);
 			return sorted.Skip((int)Math.Min(from, int.MaxValue)).Take((int)Math.Min(count, int.MaxValue)).ToArray();
-		}
-
-		void _GiveAvatarItem(int userId, string itemId)
-		{
-			OwnedAvatarItem owned = Store.owned_avatar_items.Find(o => o.user_id == userId && o.item_id == itemId);
-			if (owned == null) Store.owned_avatar_items.Add(owned = new OwnedAvatarItem { user_id = userId, item_id = itemId });
-			owned.count++;
-			owned.created = (int)DateTimeOffset.Now.ToUnixTimeSeconds();
 		}
 	}
 }
