@@ -153,15 +153,15 @@ namespace Tests
 			{
 				OpenGacha(run);
 				var store = run.Player.Server.Store;
-				int Rare() => store.OwnedAvatarItems(1001)["110101"].count + store.CountOf(1001, "i000301");
-				int before = Rare();
+				// the tab's ★3 lines less the wings: the ★3 draw gives the lamp
+				store.gacha_themes[0].categories[0].lines.RemoveAll(l => l.item_id == "110101");
 				OpenTheme(run);
 				run.Do("call Gacha/menu/scrollArea/GachaButtonTicketRarity3(Clone) _OnClickButton", "wait 1");
 				Assert.Contains("\"★3確定チケットを\\n1枚消費して\\nガチャをまわします。\\nよろしいですか？\"", run.Screen("Popup(Clone)"));
 				Ok(run);
 				Reveal(run);
 				Assert.Equal(new[] { "000001" }, Wallet(run).gacha_tickets.Select(t => t.gacha_ticket_id));
-				Assert.Equal(before + 1, Rare());
+				Assert.Equal(1, store.CountOf(1001, "i000301"));
 				// the menu came back without the used ticket's button
 				Assert.DoesNotContain("GachaButtonTicketRarity3", run.Screen("Gacha/menu"));
 
@@ -172,6 +172,15 @@ namespace Tests
 				Assert.Empty(Wallet(run).gacha_tickets);
 				Assert.Equal(new[] { "★3確定チケットで1回まわす", "チケットで1回まわす" }, store.passbook.Where(r => r.book == "ticket" && r.list == "out").Select(r => r.name));
 				Assert.Equal(1230, Wallet(run).free_gem_count + Wallet(run).paid_gem_count);
+
+				// the lamps drawn are placed in the room layout (the header menu's second place) and listed in the trade house
+				int lamps = store.CountOf(1001, "i000301");
+				run.Do("call Gacha OnClickHeaderMenuButton", "wait 1", "call Gacha/MenuPopup(Clone)/grid/MenuPopupButton1 _OnClickButton", "wait 5",
+					"call LoadingManager CloseTutorial", "tap SceneRoomLayout/footerView/_categoryScrollView/_scrollView/Category6", "wait 1");
+				Assert.Contains("label [UILabel] \"" + lamps + " / " + lamps + "\"", run.Screen("SceneRoomLayout/footerView/_buttonGrid/Itemi000301"));
+				run.Do("scene SystemTrade", "wait 3", "call LoadingManager CloseTutorial", "tap SceneSystemTrade/bodyTop/itemToStarPieceButton", "wait 1",
+					"tap SceneSystemTrade/bodyItemToStarPiece/changeItemTypeButton", "wait 2");
+				Assert.Contains("sprite=i000301_disp", run.Screen("SceneSystemTrade/bodyItemToStarPiece/itemGrid"));
 			}
 		}
 

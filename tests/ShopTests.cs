@@ -148,6 +148,11 @@ namespace Tests
 				run.Do("tap " + popup + "/footerButton", "wait 2");
 				Assert.DoesNotContain("BuyItemPopup", run.Screen());
 				Assert.Equal(1, run.Player.Server.Store.CountOf(1001, "i000101"));
+				// the table bought is placed in the room layout
+				const string table = "SceneRoomLayout/footerView/_buttonGrid/Itemi000101";
+				run.Do("scene RoomLayout", "wait 5", "call LoadingManager CloseTutorial", "tap SceneRoomLayout/footerView/_categoryScrollView/_scrollView/Category6", "wait 1", "tap " + table + "/button", "wait 1");
+				Assert.Contains("label [UILabel] \"0 / 1\"", run.Screen(table));
+				Assert.Contains("Interior_i000101", run.Screen("SceneRoomLayout/interiorRoot"));
 			}
 		}
 

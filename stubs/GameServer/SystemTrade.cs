@@ -34,12 +34,12 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// An interior's record: from the coin shop or the trade house's offers.
+		/// An interior's record: the room items' master, which the coin shop's, the gacha's and the
+		/// trade house's interiors are in.
 		/// </summary>
 		public ItemData FindRoomItem(string itemId)
 		{
-			return shop_series.SelectMany(s => s.shop_item_list).Select(s => s.item_data).Concat(trade_items.Select(t => t.item_data))
-				.FirstOrDefault(i => i.item_id == itemId && i.type != (uint)ItemCategoryType.Avatar);
+			return room_items.Find(i => i.item_id == itemId);
 		}
 	}
 
