@@ -94,8 +94,12 @@ namespace Tests
 		{
 			using (var run = Enter())
 			{
+				// a second of the gacha's ★3 wings, as a draw gives it: the newest item
+				run.Player.Server.Store.GiveItem(1001, new Data.ItemData { item_id = "110101", type = 11 });
+				run.Do("scene SystemTrade", "wait 3", "call LoadingManager CloseTutorial");
 				const string popup = Root + "TradeItemToStarPiecePopup(Clone)";
 				run.Do("tap SceneSystemTrade/bodyTop/itemToStarPieceButton", "wait 1", "tap " + Mine + "TradeMyItemContainer0/TradeMyItemButton(Clone)/button", "wait 1");
+				Assert.Contains("itemNameLabel [UILabel] \"はばたくはね\"", run.Screen(popup));
 				Assert.Contains("itemFreeCountLabel [UILabel] \"1個\"", run.Screen(popup));
 				run.Do("tap " + popup + "/footerOkButton");
 				Ok(run, popup);
@@ -104,7 +108,7 @@ namespace Tests
 				Assert.Contains("星のかけら\\n50個と\\n交換しました。", run.Screen(popup));
 				Ok(run, popup);
 				Assert.Equal(90, Coin(run, "000001"));
-				Assert.Equal(1, run.Player.Server.Store.owned_avatar_items.Find(o => o.item_id == "081001").count);
+				Assert.Equal(1, run.Player.Server.Store.owned_avatar_items.Find(o => o.item_id == "110101").count);
 				Assert.Contains("labelCountMax [UILabel] \"1\"", run.Screen(Mine + "TradeMyItemContainer0"));
 			}
 		}
