@@ -70,7 +70,10 @@ namespace Tests
 				run.Do("call EventDig/panelPop ClosePop", "wait 2");
 				screen = run.Screen("EventDig");
 				Assert.Contains("labelCount0 [UILabel] \"7 個\"", screen);
-				Assert.Contains("label_star_count [UILabel] \"3\"", screen);
+				// the grains are the trade house's: 250 and the 3 made, shown there too
+				Assert.Contains("label_star_count [UILabel] \"253\"", screen);
+				run.Do("tap EventDig/bt_trade", "wait 3");
+				Assert.Contains("starGrainCountLabel [CountLabel]\n    _label [UILabel] \"253\"", run.Screen("SceneSystemTrade"));
 			}
 		}
 

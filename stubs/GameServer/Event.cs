@@ -40,9 +40,6 @@ namespace GameServer
 		public List<EventCropData> crops = new List<EventCropData>();
 		public List<string> received_quest_ids = new List<string>();
 		public int synthesis_count;
-		/// <summary>Star pieces (trade coin 000001) and star grains (000002).</summary>
-		public uint star_piece_count;
-		public uint star_grain_count;
 	}
 
 	public partial class Store
@@ -109,11 +106,8 @@ namespace GameServer
 						event_crop_synthesis_list = ev.syntheses.ToArray(),
 						event_crop_exchange_list = ev.exchanges.ToArray(),
 					},
-					trade_coin_list = new[]
-					{
-						new TradeCoinData { trade_coin_id = "000001", count = progress.star_piece_count },
-						new TradeCoinData { trade_coin_id = "000002", count = progress.star_grain_count },
-					},
+					// the trade house's star pieces and grains
+					trade_coin_list = new[] { STAR_PIECE, STAR_GRAIN }.Select(id => new TradeCoinData { trade_coin_id = id, count = (uint)Store.TradeCoinOf(context.User.user_id, id).count }).ToArray(),
 				};
 			});
 
@@ -185,18 +179,20 @@ namespace GameServer
 			return true;
 		}
 
+		/// <summary>
+		/// Star grains are the trade house's grain coin, gems and coins go into the wallet, other
+		/// items to the player's items.
+		/// </summary>
 		void GiveItem(int userId, EventProgress progress, ItemData item)
 		{
-			if (item.type == ITEM_TYPE_STAR) progress.star_grain_count += item.count;
-			else Give(Store.WalletOf(userId), item);
+			if (item.type == ITEM_TYPE_STAR) Store.TradeCoinOf(userId, STAR_GRAIN).count += (int)item.count;
+			else if (item.type == ITEM_TYPE_GEM || item.type == ITEM_TYPE_COIN) Give(Store.WalletOf(userId), item);
+			else Store.GiveItem(userId, item);
 		}
 
-		/// <summary>
-		/// Gems and coins of a reward go into the wallet.
-		/// </summary>
 		void GiveReward(int userId, RewardItemData reward)
 		{
-			Give(Store.WalletOf(userId), new ItemData { type = reward.type, count = reward.count });
+			GiveItem(userId, null, new ItemData { item_id = reward.item_id, type = reward.type, count = reward.count });
 		}
 	}
 }

@@ -73,8 +73,7 @@ namespace GameServer
 						return Fail(STATUS_NOT_ACHIEVED, "受け取れる報酬がありません。");
 					}
 					progress.received = true;
-					if (record.reward.type == ITEM_TYPE_GEM || record.reward.type == ITEM_TYPE_COIN) GiveReward(userId, record.reward);
-					else Store.GiveItem(userId, new ItemData { item_id = record.reward.item_id, type = record.reward.type, count = record.reward.count });
+					GiveReward(userId, record.reward);
 					rewards.Add(record.reward);
 				}
 				Store.Save();
