@@ -206,10 +206,12 @@ namespace Tests
 			{
 				OpenGacha(run);
 				run.Do("call Gacha OnClickHeaderTicketViewButton", "wait 1");
-				string tickets = run.Screen("Gacha/TicketListView(Clone)");
-				Assert.Contains("ガチャチケット", tickets);
-				Assert.Contains("★3確定チケット", tickets);
-				run.Do("call Gacha/TicketListView(Clone) Close", "wait 1");
+				string tickets = run.Screen("Gacha/TicketListView(Clone)/scrollView");
+				Assert.Contains("label1 [UILabel] \"ガチャチケット\"", tickets);
+				Assert.Contains("label1 [UILabel] \"★3確定チケット\"", tickets);
+				// the header's first right button closes the list
+				run.Do("tap Gacha/TicketListView(Clone)/TicketListHeader(Clone)/rightButtonGroup/Button", "wait 1");
+				Assert.DoesNotContain("TicketListView", run.Screen("Gacha"));
 
 				OpenTheme(run);
 				run.Do("call Gacha BackSean", "wait 3");

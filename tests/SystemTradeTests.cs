@@ -64,7 +64,7 @@ namespace Tests
 				run.Do("call " + Root + "BuyItemPopup(Clone) Close", "wait 1", "tap " + item + "1/PriceButtonSystemTrade(Clone)/button", "wait 1",
 					"tap " + Root + "BuyItemPopup(Clone)/footerButton");
 				Ok(run, Root + "BuyItemPopup(Clone)");
-				Assert.Contains("きせかえアイテム内に送りました", run.Screen(Root + "BuyItemPopup(Clone)"));
+				Assert.Contains("labelBodyHead [UILabel] \"アイテムを交換しました\"", run.Screen(Root + "BuyItemPopup(Clone)"));
 				Assert.Equal(10, Coin(run, "000001"));
 				Assert.Equal(4, run.Player.Server.Store.owned_avatar_items.Find(o => o.item_id == "061001").count);
 			}
