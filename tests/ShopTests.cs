@@ -117,7 +117,8 @@ namespace Tests
 				Assert.Contains("labelBuyMoney1 [UILabel] \"500\"", run.Screen("Shop"));
 				Assert.Contains("クローゼットへ行って", run.Screen());
 				Assert.Equal(730, Wallet(run).free_gem_count + Wallet(run).paid_gem_count);
-				Assert.Equal(new[] { 0, 1, 1 }, new[] { "010103", "020103", "030202" }.Select(id => run.Player.Server.Store.OwnedAvatarItems(1001).TryGetValue(id, out var o) ? o.count : 0));
+				// the skirt an avatar wears with no record counts one, and the one bought makes two
+				Assert.Equal(new[] { 0, 1, 2 }, new[] { "010103", "020103", "030202" }.Select(id => run.Player.Server.Store.OwnedAvatarItems(1001).TryGetValue(id, out var o) ? o.count : 0));
 				run.Do("call Popup(Clone) UIButton_OnClickCancel", "wait 3", "call Shop/uIScrollItemCategory/BtnCategory1101 OnTouchEvent", "wait 1");
 				run.Do(areas + "1(Clone)/scrollView/dispArea/ShopItem0 OnClicEvent", "wait 2", "call Shop DispBuyWindow", "call Shop ExecBuy", "wait 1");
 				Assert.Contains("所持ジェムが不足しています。", run.Screen("Popup(Clone)"));
@@ -125,6 +126,8 @@ namespace Tests
 				run.Do("wait 2");
 				Assert.Contains("View_GemBuyPop(Clone)", run.Screen());
 				Assert.Equal(730, Wallet(run).free_gem_count + Wallet(run).paid_gem_count);
+				run.Do("scene Closet", "wait 5", "call Closet/ItemCategoryPanel/BtnCategory0301 OnTouchEvent", "wait 2");
+				Assert.Contains("labelCnt [UILabel] \"1 / 2\"", run.Screen("Closet/ItemScroll2"));
 			}
 		}
 
@@ -145,6 +148,11 @@ namespace Tests
 				run.Do("tap " + popup + "/footerButton", "wait 2");
 				Assert.DoesNotContain("BuyItemPopup", run.Screen());
 				Assert.Equal(1, run.Player.Server.Store.CountOf(1001, "i000101"));
+				// the table bought is placed in the room layout
+				const string table = "SceneRoomLayout/footerView/_buttonGrid/Itemi000101";
+				run.Do("scene RoomLayout", "wait 5", "call LoadingManager CloseTutorial", "tap SceneRoomLayout/footerView/_categoryScrollView/_scrollView/Category6", "wait 1", "tap " + table + "/button", "wait 1");
+				Assert.Contains("label [UILabel] \"0 / 1\"", run.Screen(table));
+				Assert.Contains("Interior_i000101", run.Screen("SceneRoomLayout/interiorRoot"));
 			}
 		}
 
