@@ -143,7 +143,7 @@ namespace GameServer
 					items.Insert(0, ev.miracle_items[index]);
 				}
 				progress.synthesis_count++;
-				foreach (ItemData item in items) GiveItem(context.User.user_id, progress, item);
+				foreach (ItemData item in items) GiveItem(context.User.user_id, item);
 				Store.Save();
 				return new EventCropSynthesisExecuteReceive { item_list = items.ToArray() };
 			});
@@ -155,7 +155,7 @@ namespace GameServer
 				if (line == null) return Fail(STATUS_NO_EVENT, "交換できません。");
 				EventProgress progress = Store.EventProgressOf(context.User.user_id, ev);
 				if (!Spend(progress, line.event_crop_id, line.count)) return Fail(STATUS_TOO_FEW_CROPS, "作物が足りません。");
-				foreach (ItemData item in line.exchange_item_list) GiveItem(context.User.user_id, progress, item);
+				foreach (ItemData item in line.exchange_item_list) GiveItem(context.User.user_id, item);
 				Store.Save();
 				return new EventCropExchangeExecuteReceive();
 			});
@@ -183,7 +183,7 @@ namespace GameServer
 		/// Star grains are the trade house's grain coin, gems and coins go into the wallet, other
 		/// items to the player's items.
 		/// </summary>
-		void GiveItem(int userId, EventProgress progress, ItemData item)
+		void GiveItem(int userId, ItemData item)
 		{
 			if (item.type == ITEM_TYPE_STAR) Store.TradeCoinOf(userId, STAR_GRAIN).count += (int)item.count;
 			else if (item.type == ITEM_TYPE_GEM || item.type == ITEM_TYPE_COIN) Give(Store.WalletOf(userId), item);
@@ -192,7 +192,7 @@ namespace GameServer
 
 		void GiveReward(int userId, RewardItemData reward)
 		{
-			GiveItem(userId, null, new ItemData { item_id = reward.item_id, type = reward.type, count = reward.count });
+			GiveItem(userId, new ItemData { item_id = reward.item_id, type = reward.type, count = reward.count });
 		}
 	}
 }

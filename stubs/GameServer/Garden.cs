@@ -81,7 +81,7 @@ namespace GameServer
 				if (npc == null || NpcFor(npc, context.User.user_id).levelup_flag != 1) return Fail(STATUS_NOT_ACHIEVED, "受け取れる報酬がありません。");
 				NpcRelation relation = RelationOf(context.User.user_id, npc.npc.npc_id);
 				RewardItemData reward = npc.rewards[relation.received_count++];
-				GiveGardenItem(context.User.user_id, new ItemData { item_id = reward.item_id, type = reward.type, count = reward.count });
+				GiveReward(context.User.user_id, reward);
 				Store.Save();
 				return new NpcRewardReceiveExecuteReceive { reward_item_data = reward, speech = npc.reward_speech };
 			});
@@ -107,7 +107,7 @@ namespace GameServer
 				GardenEventState state = GardenStateOf(context.User.user_id, ev);
 				if (state.draws_used >= GARDEN_DRAWS || Store.garden_gacha_items.Count == 0) return Fail(STATUS_NOT_YET, "今日はもう引けません。");
 				WinItemData win = Store.garden_gacha_items[state.draws_used++ % Store.garden_gacha_items.Count];
-				GiveGardenItem(context.User.user_id, new ItemData { item_id = win.item_id, type = win.type, count = win.count });
+				GiveItem(context.User.user_id, new ItemData { item_id = win.item_id, type = win.type, count = win.count });
 				Store.Save();
 				return new EventGachaExecuteReceive { win_item_list = win };
 			});
@@ -136,7 +136,7 @@ namespace GameServer
 				GardenStateOf(context.User.user_id, ev).harvested_at = Now;
 				ItemData[] crops = Harvest(context.User.user_id, ev, 3);
 				var bonus = new ItemData { type = ITEM_TYPE_STAR, item_id = "star", name = "星のつぶ", count = PAID_HARVEST_STARS };
-				GiveItem(context.User.user_id, Store.EventProgressOf(context.User.user_id, ev), bonus);
+				GiveItem(context.User.user_id, bonus);
 				Store.Save();
 				return new EventCropHarvestPurchaseExecuteReceive { item_list = crops, bonus_item_list = new[] { bonus }, wallet_data = WalletDataOf(wallet) };
 			});
@@ -220,15 +220,6 @@ namespace GameServer
 				progress.crops.Find(p => p.event_crop_id == c.event_crop_id).count += times;
 				return new ItemData { item_id = c.event_crop_id, name = c.name, count = times };
 			}).ToArray();
-		}
-
-		/// <summary>
-		/// Gems and coins into the wallet, other items into the owned items.
-		/// </summary>
-		void GiveGardenItem(int userId, ItemData item)
-		{
-			if (item.type == ITEM_TYPE_GEM || item.type == ITEM_TYPE_COIN) Give(Store.WalletOf(userId), item);
-			else Store.GiveItem(userId, item);
 		}
 	}
 }
