@@ -169,8 +169,14 @@ namespace Tests
 				run.Do(ClosePopup);
 				run.Do("wait 3");
 				Assert.DoesNotContain(run.Player.Server.Store.talk_messages, m => m.comment == "またね");
-				run.Do("call " + Row + " FriendTalkBaloonOnClick", "call " + Talk + " ReportButtonOnClick", "wait 2");
+				// the "deleted" popup's OK reloads the conversation: the friend's message is the first row again
+				run.Do(ClosePopup);
+				run.Do("wait 3", "call " + Row + " FriendTalkBaloonOnClick", "call " + Talk + " ReportButtonOnClick", "wait 2");
 				Assert.Contains("reportSceneLabel [UILabel] \"１：１トーク\"", run.Screen("Report(Clone)"));
+				run.Do("call Report(Clone) UIButton_OnClickReason", "wait 2", "tap Report(Clone)/reasonGrid/Reason1", "wait 2", "call Report(Clone) UIButton_OnClickOk", "wait 2");
+				uint friends = run.Player.Server.Store.talk_messages.Where(m => m.user_id == 2002).Max(m => m.comment_id);
+				ReportRecord report = run.Player.Server.Store.reports.Single();
+				Assert.Equal(new uint[] { 2002, friends }, new[] { report.target_user_id, report.primary_id });
 			}
 		}
 
