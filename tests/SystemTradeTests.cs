@@ -96,6 +96,8 @@ namespace Tests
 			{
 				// a second of the gacha's ★3 wings, as a draw gives it: the newest item
 				run.Player.Server.Store.GiveItem(1001, new Data.ItemData { item_id = "110101", type = 11 });
+				// and two of the player's three chairs placed in the room: in use, so one is free
+				run.Player.Server.Store.RoomOf(1001).items.AddRange(new[] { new Data.ItemData { item_id = "i000102" }, new Data.ItemData { item_id = "i000102" } });
 				run.Do("scene SystemTrade", "wait 3", "call LoadingManager CloseTutorial");
 				const string popup = Root + "TradeItemToStarPiecePopup(Clone)";
 				run.Do("tap SceneSystemTrade/bodyTop/itemToStarPieceButton", "wait 1", "tap " + Mine + "TradeMyItemContainer0/TradeMyItemButton(Clone)/button", "wait 1");
@@ -110,6 +112,9 @@ namespace Tests
 				Assert.Equal(90, Coin(run, "000001"));
 				Assert.Equal(1, run.Player.Server.Store.owned_avatar_items.Find(o => o.item_id == "110101").count);
 				Assert.Contains("labelCountMax [UILabel] \"1\"", run.Screen(Mine + "TradeMyItemContainer0"));
+				run.Do("tap SceneSystemTrade/bodyItemToStarPiece/changeItemTypeButton", "wait 2", "tap " + Mine + "TradeMyItemContainer0/TradeMyItemButton(Clone)/button", "wait 1");
+				Assert.Contains("itemNameLabel [UILabel] \"木のいす\"", run.Screen(popup));
+				Assert.Contains("itemFreeCountLabel [UILabel] \"1個\"", run.Screen(popup));
 			}
 		}
 

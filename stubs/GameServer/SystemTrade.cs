@@ -126,6 +126,9 @@ namespace GameServer
 			}).ToList();
 		}
 
+		/// <summary>
+		/// The player's room items bought or won, with how many are free: not placed in the player's room.
+		/// </summary>
 		List<ItemData> _TradeRoomItems(int userId)
 		{
 			return Store.owned_items.Where(o => o.user_id == userId && o.count > 0).Select(o =>
@@ -133,7 +136,8 @@ namespace GameServer
 				ItemData master = Store.FindRoomItem(o.item_id);
 				if (master == null) return null;
 				ItemData item = JsonMapper.ToObject<ItemData>(JsonMapper.ToJson(master));
-				item.total_count = item.free_count = (uint)o.count;
+				item.total_count = (uint)o.count;
+				item.free_count = (uint)Math.Max(0, o.count - Store.RoomOf(userId).items.Count(p => p.item_id == o.item_id));
 				return item;
 			}).Where(i => i != null).ToList();
 		}
