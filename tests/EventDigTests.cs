@@ -71,11 +71,18 @@ namespace Tests
 				Assert.Contains("label [UILabel] \"×3\"", screen);
 				run.Do("call EventDig/panelPop ClosePop", "wait 2");
 				screen = run.Screen("EventDig");
+				Assert.DoesNotContain("panelPop", screen);
 				Assert.Contains("labelCount0 [UILabel] \"7 個\"", screen);
-				// the grains are the trade house's: 250 and the 3 made, shown there too
-				Assert.Contains("label_star_count [UILabel] \"253\"", screen);
+				// a second synthesis in the same visit fills the popup, hidden since its close, and shows it again
+				run.Do("call EventDig/gridSynthesis/synthesisItem(Clone) OnClickEvent", "wait 1", "call Popup(Clone) UIButton_OnClickOk", "wait 8");
+				Assert.Contains("label [UILabel] \"×3\"", run.Screen("EventDig/panelPop"));
+				run.Do("call EventDig/panelPop ClosePop", "wait 2");
+				screen = run.Screen("EventDig");
+				Assert.Contains("labelCount0 [UILabel] \"2 個\"", screen);
+				// the grains are the trade house's: 250 and the 3 made twice, shown there too
+				Assert.Contains("label_star_count [UILabel] \"256\"", screen);
 				run.Do("tap EventDig/bt_trade", "wait 3");
-				Assert.Contains("starGrainCountLabel [CountLabel]\n    _label [UILabel] \"253\"", run.Screen("SceneSystemTrade"));
+				Assert.Contains("starGrainCountLabel [CountLabel]\n    _label [UILabel] \"256\"", run.Screen("SceneSystemTrade"));
 			}
 		}
 

@@ -684,7 +684,7 @@ namespace EventDig
 					}
 					}
 
-					panelPop.spriteDisps [i].GetComponentInChildren<UILabel> ().text = 
+					panelPop.spriteDisps [i].GetComponentInChildren<UILabel> (true).text = 
 					(eventCropSynthesisExecuteReceive.item_list [i].type == (uint)SHOP_TAB_TYPE.SHOP_TAB_SP_ITEM) ? "×" + eventCropSynthesisExecuteReceive.item_list [i].count : string.Empty;
 					
 					panelPop.spriteDisps[i].gameObject.SetActive(true);

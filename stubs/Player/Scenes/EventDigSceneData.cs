@@ -1,8 +1,9 @@
 /*
  * Stand-in for the EventDig scene file's inspector data, which is not part of the source: the
  * arrays the scene fills (the crop count labels, the synthesis popup's two item pictures with
- * their count labels, the sound-effect sources) and the loading modal's fade. Button On Click
- * wiring is left to the Player's `call` command.
+ * their count labels, the sound-effect sources) and the fades of the loading modal and of the
+ * synthesis popup's modal (the popup starts hidden). Button On Click wiring is left to the
+ * Player's `call` command.
  */
 using UnityEngine;
 
@@ -29,6 +30,7 @@ namespace Player
 				new GameObject("label").AddComponent<UILabel>().transform.SetParent(dig.panelPop.spriteDisps[i].transform, false);
 			}
 			dig.tweenAlphaModal = Fades.Fade(dig.spriteModal, dig.tweenAlphaModal, dig.modal, dig.OnFinishedModal);
+			dig.panelPop.tweenAlphaModalPop = Fades.Fade(dig.panelPop.spriteModalPop, dig.panelPop.tweenAlphaModalPop, dig.panelPop.gameObject, dig.panelPop.OnFinishedFade);
 			dig.audioSources = new AudioSource[Sources];
 			for (int i = 0; i < Sources; i++) dig.audioSources[i] = dig.gameObject.AddComponent<AudioSource>();
 		}
