@@ -86,7 +86,7 @@ namespace Tests
 				store.WalletOf(1001).gacha_tickets.Add(new Data.GachaTicketData { gacha_ticket_id = "t1", name = "ガチャチケット", expire_date = soon });
 				run.LogIn();
 				Assert.Contains("textLabel [UILabel] \"メンテナンス延長のおわび\"", run.Screen(Bonus + "/apologyPopup"));
-				Assert.Equal(1, store.CountOf(1001, "i000901"));
+				Assert.Equal(1, store.CountOf(1001, "i000201"));
 				run.Do("tap " + Bonus + "/apologyPopup/closeButton", "wait 1", "tap " + Bonus + "/dailyPopup/stampButton", "wait 1");
 				Assert.Contains("Item0 [UI2DSprite]\n    Stamp", run.Screen(Bonus + "/dailyPopup/stampGrid").Replace("\r", ""));
 				Assert.Equal(2500 + 100, store.WalletOf(1001).coin_count);

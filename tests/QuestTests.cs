@@ -62,7 +62,7 @@ namespace Tests
 				int coins = run.Player.Server.Store.WalletOf(1001).coin_count;
 				run.Player.Server.Store.quests.Find(q => q.quest_id == "q03").reward.count = 2;
 				run.Do("call Quest RewardAllGet", "wait 1");
-				Assert.Contains("報酬をまとめて\\n受け取りました。\\n\\nうさみみカチューシャ\\nジェム×5\\nコイン×800", run.Screen("Popup(Clone)"));
+				Assert.Contains("報酬をまとめて\\n受け取りました。\\n\\nポシェット\\nジェム×5\\nコイン×800", run.Screen("Popup(Clone)"));
 				run.Do(PopupOk);
 				Assert.Contains("labelPage [UILabel] \"1/1\"", run.Screen("Quest"));
 				run.Do("call Quest/uiTable1/questContents(Clone) OnClickRewardGet", "wait 1");
