@@ -200,7 +200,7 @@ namespace Tests
 					Assert.Contains("UserImage0", run.Screen("RegistControlScript/userImageGridForWater0"));
 					Assert.False(WentHome(run));
 					run.Do("call RegistControlScript NextButtonOnClick", "wait 1");
-					Assert.Equal(1001, run.Player.Server.Store.tutorial_waters.Single().target_user_id);
+					Assert.Equal(1001, run.Player.Server.Store.waters.Single(w => w.user_id == StaticManager.userID).target_user_id);
 					Assert.Contains("次へ", run.Screen("RegistControlScript/waterButtonLabel"));
 					run.Do("call RegistControlScript NextButtonOnClick", "wait 3");
 				}

@@ -37,19 +37,12 @@ namespace GameServer
 		public string left_image_filename;
 	}
 
-	public class WaterRecord
-	{
-		public int user_id;
-		public int target_user_id;
-	}
-
 	public partial class Store
 	{
 		public List<ItemData> avatar_items = new List<ItemData>();
 		public List<RegistSet> regist_sets = new List<RegistSet>();
 		public List<RegistForm> regist_forms = new List<RegistForm>();
 		public List<AvatarRecord> avatars = new List<AvatarRecord>();
-		public List<WaterRecord> tutorial_waters = new List<WaterRecord>();
 
 		public ItemData FindAvatarItem(string itemId)
 		{
@@ -168,7 +161,7 @@ namespace GameServer
 				if (context.User == null) return Fail(STATUS_NO_SESSION, "ログインしてください。");
 				List<int> candidates = WaterCandidates(context.User).Select(a => a.user_id).ToList();
 				if (send.user_id_list == null || send.user_id_list.Length == 0 || send.user_id_list.Any(id => !candidates.Contains((int)id))) return Fail(STATUS_BAD_FORM, "水やりできないユーザーが含まれています。");
-				foreach (uint id in send.user_id_list) Store.tutorial_waters.Add(new WaterRecord { user_id = context.User.user_id, target_user_id = (int)id });
+				foreach (uint id in send.user_id_list) Store.waters.Add(new PairRecord { user_id = context.User.user_id, target_user_id = (int)id, created = Now });
 				Store.Save();
 				return new TutorialGardenBatchWaterExecuteReceive { quest_id = "" };
 			});
@@ -180,12 +173,12 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Other players whose avatar has a picture and whom the player has not watered in the tutorial yet.
+		/// Other players whose avatar has a picture and whose garden the player has not watered yet.
 		/// </summary>
 		IEnumerable<AvatarRecord> WaterCandidates(User user)
 		{
 			return Store.avatars.Where(a => a.avatar_id == 1 && a.user_id != user.user_id && !string.IsNullOrEmpty(a.right_image_filename)
-				&& !Store.tutorial_waters.Any(w => w.user_id == user.user_id && w.target_user_id == a.user_id)).Take(TUTORIAL_WATER_CANDIDATES);
+				&& !Store.waters.Any(w => w.user_id == user.user_id && w.target_user_id == a.user_id)).Take(TUTORIAL_WATER_CANDIDATES);
 		}
 	}
 }
