@@ -184,12 +184,15 @@ namespace Bonus
 							Debug.Log ("<color=blue>OptionLoginStamp</color>");
 							bonusNumber = Count;
 							RequestLoginStampGet (loginStampDataList [Count]);
+							break;
 						}
 					}
 				} else {
 					RequestMandatoryDistGetList ();
 				}
 			} else {
+				PopupClose ();
+				Destroy (gameObject);
 			}
 		}
 
@@ -242,6 +245,8 @@ namespace Bonus
 				loginStampDataList [bonusNumber] = recieve.login_stamp_data;
 				StartCoroutine (LoginStampTextureSetting(recieve.login_stamp_data));
 			} else {
+				bonusNumber++;
+				NextPopup ();
 			}
 		}
 
@@ -254,6 +259,12 @@ namespace Bonus
 			var www = new WWWClient(this,StaticManager.URL_MANDATORY_DIST_GET_LIST);
 			www.AddData("crypt",WWWEncryption.EncryptWWW(param));
 			www.OnDone = GetMandatoryDistGetList;
+			www.OnFail = (WWW wwwError) => {
+				Popup.Show(wwwError.error).OnClickOk += delegate() {
+					mandatoryDistDataList = new MandatoryDistData[0];
+					NextPopup ();
+				};
+			};
 			www.Request();
 		}
 
@@ -268,6 +279,8 @@ namespace Bonus
 				mandatoryDistDataList = recieve.mandatory_dist_list;
 				StartCoroutine (MandatoryDistTextureSetting ());
 			} else {
+				mandatoryDistDataList = new MandatoryDistData[0];
+				NextPopup ();
 			}
 		}
 
@@ -299,6 +312,8 @@ namespace Bonus
 				} else {
 					CheckGachaTicket ();
 				}
+			} else {
+				CheckGachaTicket ();
 			}
 		}
 
@@ -383,6 +398,7 @@ namespace Bonus
 						req.UpdateStatus ( (bool bSuccess) => { 
 							if (!bSuccess) {
 								Debug.LogError ( "歩数ステータス更新失敗" );
+								if ( didLoad != null ) { didLoad(); }
 								return;
 							}
 
