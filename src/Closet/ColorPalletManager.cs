@@ -103,7 +103,7 @@ namespace Closet
 		{
 			if (nowPage == page)
 			{
-				btnColorLeft.SetActive(true);
+				btnColorLeft.SetActive(page > 0);
 				btnColorRight.SetActive(false);
 			}
 			else if( nowPage == 0)
