@@ -66,7 +66,7 @@ namespace CoinShop {
 
             _RequestShopRoomGetList(receive => {
                 _ReceiveData = receive;
-                _SetupSeries(receive.shop_series_list?[0]);
+                _SetupSeries(receive.shop_series_list?.FirstOrDefault());
 
                 _IsAllowButton = true;
 
@@ -183,7 +183,7 @@ namespace CoinShop {
                 _ReceiveData = receive;
                 _CurrentShopSeriesData = receive.shop_series_list.FirstOrDefault(x => x.shop_series_id == _CurrentShopSeriesData.shop_series_id);
                 if (_CurrentShopSeriesData == null) {
-                    _CurrentShopSeriesData = receive.shop_series_list?[0];
+                    _CurrentShopSeriesData = receive.shop_series_list?.FirstOrDefault();
                 }
                 _SetupSeries(_CurrentShopSeriesData);
                 _IsAllowButton = true;
