@@ -142,6 +142,7 @@ namespace Common
                     return;
                 }
                 this._LabelSpacingY = value;
+                this._RefreshUI_LabelSpacingY();
             }
         }
 
@@ -331,9 +332,18 @@ namespace Common
         /// </summary>
         private void Start()
         {
-            this._ui.LoadingRings.transform.SetLocalScale(0.5f, 0.5f, 1f);
+            if (this._ui.LoadingRings != null)
+            {
+                this._ui.LoadingRings.transform.SetLocalScale(0.5f, 0.5f, 1f);
+            }
             this._RefreshUI_Depth();
             this._RefreshUI_IsShowLoading();
+            this._RefreshUI_IsShowFooterLine();
+            this._RefreshUI_Icon();
+            this._RefreshUI_Background();
+            this._RefreshUI_Text1();
+            this._RefreshUI_Text2();
+            this._RefreshUI_Text3();
             this.IsStart = true;
         }
 
