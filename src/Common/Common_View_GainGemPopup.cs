@@ -463,7 +463,8 @@ View_SlideScrollPop : ViewBase
 			}
 			
 			// できてたらSpriteを作って渡す
-			Sprite spt	= Sprite.Create( www.texture, new Rect( 0f, 0f, www.texture.width, www.texture.height ), new Vector2( 0.5f, 0.5f ) );
+			Texture2D tex	= www.texture;
+			Sprite spt	= Sprite.Create( tex, new Rect( 0f, 0f, tex.width, tex.height ), new Vector2( 0.5f, 0.5f ) );
 
 
 			if( didLoad != null ){
