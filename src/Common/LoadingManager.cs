@@ -45,6 +45,8 @@ namespace Common
 		[SerializeField] private UI2DSprite _spriteTutorial;
 		[SerializeField] private UILabel _labelTutorial;
 		private GameObject loadingRings;
+		private Sprite _tutorialSprite;
+		private string _tutorialKey;
 
 		/// <summary>
 		/// Overwritten by FadeIn and FadeOut; if the fade-out opens a tutorial, it is held until
@@ -141,6 +143,10 @@ namespace Common
                 if (www.error != null)
                 {
                     Debug.Log(www.error);
+                    PlayerPrefs.DeleteKey(_tutorialKey);
+                    loadingRings.SetActive(false);
+                    if (_tutorial.activeSelf) CloseTutorial();
+                    yield break;
                 }
                 Texture2D tex = www.texture;
                 Rect texRect = new Rect(0, 0, tex.width, tex.height);
@@ -149,6 +155,7 @@ namespace Common
                 // size.
                 Sprite sprite = Sprite.Create(tex, texRect, new Vector2(0.5f, 0.5f), 1.0f, 1, SpriteMeshType.FullRect);
                 _spriteTutorial.sprite2D = sprite;
+                _tutorialSprite = sprite;
 				loadingRings.SetActive(false);
             }
         }
@@ -161,6 +168,7 @@ namespace Common
 		{
 			DisableCollider();
 			_spriteTutorial.sprite2D = (Sprite)null;
+			if (_tutorialSprite != null) { Destroy(_tutorialSprite.texture); Destroy(_tutorialSprite); _tutorialSprite = null; }
 			_tutorial.SetActive(false);
 			if (_OnFinish != null) {
 				_OnFinish.Invoke ();
@@ -207,7 +215,7 @@ namespace Common
 					}
 				} else {
 					ShowTutorial ("つぶやきノートとは？", "tutorial01");
-					PlayerPrefs.SetInt ("TUTORIAL_CHECK_NOTE", 1);
+					PlayerPrefs.SetInt (_tutorialKey = "TUTORIAL_CHECK_NOTE", 1);
 				}
 				break;
 			case "NoteSquare":
@@ -218,7 +226,7 @@ namespace Common
 					}
 				} else {
 					ShowTutorial ("つぶやきノート広場とは？", "tutorial02");
-					PlayerPrefs.SetInt ("TUTORIAL_CHECK_NOTESQUARE", 1);
+					PlayerPrefs.SetInt (_tutorialKey = "TUTORIAL_CHECK_NOTESQUARE", 1);
 				}
 				break;
 			case "Talk":
@@ -229,7 +237,7 @@ namespace Common
 					}
 				} else {
 					ShowTutorial ("１：１トークとは？", "tutorial03");
-					PlayerPrefs.SetInt ("TUTORIAL_CHECK_TALK", 1);
+					PlayerPrefs.SetInt (_tutorialKey = "TUTORIAL_CHECK_TALK", 1);
 				}
 				break;
 			case "Closet":
@@ -240,7 +248,7 @@ namespace Common
 					}
 				} else {
 					ShowTutorial ("クローゼットとは？", "tutorial04");
-					PlayerPrefs.SetInt ("TUTORIAL_CHECK_CLOSET", 1);
+					PlayerPrefs.SetInt (_tutorialKey = "TUTORIAL_CHECK_CLOSET", 1);
 				}
 				break;
 			case "RoomLayout":
@@ -251,7 +259,7 @@ namespace Common
 					}
 				} else {
 					ShowTutorial ("お部屋レイアウトとは？", "tutorial05");
-					PlayerPrefs.SetInt ("TUTORIAL_CHECK_ROOMLAYOUT", 1);
+					PlayerPrefs.SetInt (_tutorialKey = "TUTORIAL_CHECK_ROOMLAYOUT", 1);
 				}
 				break;
 			case "Room":
@@ -270,7 +278,7 @@ namespace Common
 							}
 						} else {
 							ShowTutorial ("水やりとは？", "tutorial06");
-							PlayerPrefs.SetInt ("TUTORIAL_CHECK_ROOM", 1);
+							PlayerPrefs.SetInt (_tutorialKey = "TUTORIAL_CHECK_ROOM", 1);
 						}
 				}
 				break;
@@ -282,7 +290,7 @@ namespace Common
 					}
 				} else {
 					ShowTutorial ("初心者ショップとは？", "tutorial07");
-					PlayerPrefs.SetInt ("TUTORIAL_CHECK_SHOP", 1);
+					PlayerPrefs.SetInt (_tutorialKey = "TUTORIAL_CHECK_SHOP", 1);
 				}
 				break;
 			case "Gacha":
@@ -293,7 +301,7 @@ namespace Common
 					}
 				} else {
 					ShowTutorial ("ガチャとは？", "tutorial08");
-					PlayerPrefs.SetInt ("TUTORIAL_CHECK_GACHA", 1);
+					PlayerPrefs.SetInt (_tutorialKey = "TUTORIAL_CHECK_GACHA", 1);
 				}
 				break;
 			case "SystemTrade":
@@ -304,7 +312,7 @@ namespace Common
 					}
 				} else {
 					ShowTutorial ("ガチャ交易所とは？", "tutorial10");
-					PlayerPrefs.SetInt ("TUTORIAL_CHECK_SYSTEMTRADE", 1);
+					PlayerPrefs.SetInt (_tutorialKey = "TUTORIAL_CHECK_SYSTEMTRADE", 1);
 				}
 				break;
 			case "Quest":
@@ -315,11 +323,7 @@ namespace Common
 					}
 				} else {
 					ShowTutorial ("どうぶつクエストとは？", "tutorial11");
-					PlayerPrefs.SetInt ("TUTORIAL_CHECK_QUEST", 1);
-				}
-				DisableCollider ();
-				if (_OnFinish != null) {
-					_OnFinish.Invoke ();
+					PlayerPrefs.SetInt (_tutorialKey = "TUTORIAL_CHECK_QUEST", 1);
 				}
 				break;
 			default:
