@@ -649,6 +649,7 @@ namespace Common
 			}
 			else
 			{
+				SingletonMonoBehaviour<LoadingManager>.Instance.FadeOut();
 				this._GoToTitle(resultData.result, resultData.message);
 			}
 		}
