@@ -221,7 +221,7 @@ namespace Common
                                     // shows no popup.
                                     _PlaybackId = null;
                                     
-                                    var movieRewardCompletePopup = MovieRewardCompletePopup.Show(root.transform);
+                                    var movieRewardCompletePopup = MovieRewardCompletePopup.Show(root != null ? root.transform : null);
                                     movieRewardCompletePopup.HeaderText = "ジェムを取得しました";
                                     movieRewardCompletePopup.Sprite = _spriteGem;
                                     // Only the first reward item's count is shown, e.g. a count of
