@@ -116,6 +116,7 @@ namespace Common
                 if (_Sprite != value)
                 {
                     _Sprite = value;
+                    _RefreshUI_Sprite();
                 }
             }
         }
