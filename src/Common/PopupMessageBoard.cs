@@ -104,7 +104,7 @@ namespace Common
 
 			if (!IsCommentCollect(uiInput.value))
 			{
-                string text = uiInput.value.Length > 160 || CountLine(uiInput.value) > 10
+                string text = uiInput.value.Length > 160 || CountLine(uiInput.value) >= 10
                     ? "コメントは10行以内で投稿してください。"
                     : "文字を入力してください。";
                 var popup = Common.Popup.Show(text, Common.PopupType.OK, root.depth + 10, root.transform.localPosition.z - 1);
