@@ -84,6 +84,7 @@ namespace Common {
 				}
 
 				_Text = value;
+				_RefreshUI_Text();
 			}
 		}
 
