@@ -82,6 +82,7 @@ namespace Common
 
 		public void Setup(Data.MenuGetGlobalStateReceive menuData = null)
 		{
+			this._OnUpdate = this._OnUpdate_Idle;
 			if (menuData != null)
 			{
 				Data.RunningEventState runningEventState = menuData.running_event_state;
