@@ -167,6 +167,7 @@ namespace Common
                         button.Sprite = spritePool[state.bundlename];
                         button.BundleName = state.bundlename;
                         button.State = state;
+                        _UpdateBadge_RunningEvent(menuData);
                         OnSetupRunningEventCountButton?.Invoke(menuData);
                     });
                     break;
