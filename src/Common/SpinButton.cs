@@ -83,11 +83,12 @@ namespace Common {
 				return _Count;
 			}
 			set {
+				value = Mathf.Clamp(value, _CountMin, _CountMax);
 				if( _Count == value ) {
 					return;
 				}
 
-				_Count = Mathf.Clamp(value, _CountMin, _CountMax);
+				_Count = value;
 				_RefreshUI_Count();
 				ChangeCount(this, System.EventArgs.Empty);
 			}
