@@ -59,6 +59,7 @@ namespace Common
             try {
                 // Only whether parsing throws matters; the parsed number is discarded.
                 System.Convert.ToInt32 (value, 16);
+                isCode = !value.StartsWith ("0x", StringComparison.OrdinalIgnoreCase);
             } catch (Exception) {
                 isCode = false;
             }
@@ -93,22 +94,21 @@ namespace Common
         /// <param name="self">String.</param>
         public static string RemoveBBCode(this string self)
         {
-            // Each pattern uses a greedy (.*). With two tag pairs on one line, a single match runs
-            // from the first opening tag to the last closing tag, and the inner closing and
-            // opening tags stay. Because . does not match newlines, pairs that span lines are left
+            // Each pattern uses a lazy (.*?). With two tag pairs on one line, each pair is matched
+            // separately. Because . does not match newlines, pairs that span lines are left
             // untouched.
-            self = Regex.Replace(self, "\\[b\\](.*)\\[\\/b\\]", "$1", RegexOptions.IgnoreCase); // [b]～[/b] 太字
-            self = Regex.Replace(self, "\\[i\\](.*)\\[\\/i\\]", "$1", RegexOptions.IgnoreCase); // [i]～[/i] 斜体
-            self = Regex.Replace(self, "\\[u\\](.*)\\[\\/u\\]", "$1", RegexOptions.IgnoreCase); // [u]～[/u] 下線
-            self = Regex.Replace(self, "\\[s\\](.*)\\[\\/s\\]", "$1", RegexOptions.IgnoreCase); // [s]～[/s] 取り消し線
-            self = Regex.Replace(self, "\\[sub\\](.*)\\[\\/sub\\]", "$1", RegexOptions.IgnoreCase); // [sub]～[/sub] 下付き
-            self = Regex.Replace(self, "\\[sup\\](.*)\\[\\/sup\\]", "$1", RegexOptions.IgnoreCase); // [sup]～[/sup] 上付き
+            self = Regex.Replace(self, "\\[b\\](.*?)\\[\\/b\\]", "$1", RegexOptions.IgnoreCase); // [b]～[/b] 太字
+            self = Regex.Replace(self, "\\[i\\](.*?)\\[\\/i\\]", "$1", RegexOptions.IgnoreCase); // [i]～[/i] 斜体
+            self = Regex.Replace(self, "\\[u\\](.*?)\\[\\/u\\]", "$1", RegexOptions.IgnoreCase); // [u]～[/u] 下線
+            self = Regex.Replace(self, "\\[s\\](.*?)\\[\\/s\\]", "$1", RegexOptions.IgnoreCase); // [s]～[/s] 取り消し線
+            self = Regex.Replace(self, "\\[sub\\](.*?)\\[\\/sub\\]", "$1", RegexOptions.IgnoreCase); // [sub]～[/sub] 下付き
+            self = Regex.Replace(self, "\\[sup\\](.*?)\\[\\/sup\\]", "$1", RegexOptions.IgnoreCase); // [sup]～[/sup] 上付き
             // The lazy .*? ends the url parameter at the first ], so only the opening tag's
             // parameter is dropped.
-            self = Regex.Replace(self, "\\[url=.*?\\](.*)\\[\\/url\\]", "$1", RegexOptions.IgnoreCase); // [url="指定URL"]～[/url] リンク
+            self = Regex.Replace(self, "\\[url=.*?\\](.*?)\\[\\/url\\]", "$1", RegexOptions.IgnoreCase); // [url="指定URL"]～[/url] リンク
             // Only six-digit colour tags are removed. The 3-, 4- and 8-digit forms that ToColor
             // accepts stay in the text.
-            self = Regex.Replace(self, "\\[[0-9a-f]{6}\\](.*)\\[\\-\\]", "$1", RegexOptions.IgnoreCase); // [色指定]～[-] カラー
+            self = Regex.Replace(self, "\\[[0-9a-f]{6}\\](.*?)\\[\\-\\]", "$1", RegexOptions.IgnoreCase); // [色指定]～[-] カラー
             return self;
         }
         
