@@ -80,7 +80,7 @@ namespace Common
             var expiredDate = ticket.expire_date.UnixToDateTime();
             this.Text1 = ticket.name;
             this.Text2 = ticket.description;
-            this.Text3 = expiredDate.ToString("【期限】y年M月d日 H時m分 まで");
+            this.Text3 = expiredDate.ToString("【期限】yyyy年M月d日 H時m分 まで");
             if ((expiredDate - DateTime.Now).Days < _ALERT_DAYS)
             {
                 this.TextColor3 = "eb5f5f".ToColor();
