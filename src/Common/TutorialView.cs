@@ -121,6 +121,10 @@ namespace Common {
 			}
 		}
 		private IEnumerator __coroutine = null;
+		/// <summary>
+		/// ダウンロードで作成したスプライト
+		/// </summary>
+		private Sprite _DownloadedSprite;
 
 		#endregion
 
@@ -255,6 +259,9 @@ namespace Common {
 				Debug.LogWarning( "3" );
 				//画像が取れるまで待機します
 				yield return www;
+				while( !www.isDone ) {
+					yield return null;
+				}
 				// The component may have been destroyed during the wait; Unity's overloaded ==
 				// makes this == null true then, and the coroutine ends.
 				Debug.LogWarning( "4" );
@@ -280,8 +287,14 @@ namespace Common {
 				if( string.IsNullOrEmpty( www.error ) ) {
 
 					// 取れた画像を表示へ
-					var sprite = Sprite.Create( www.texture, new Rect( 0f, 0f, www.texture.width, www.texture.height ), new Vector2( 0.5f, 0.5f ) );
+					var texture = www.texture;
+					var sprite = Sprite.Create( texture, new Rect( 0f, 0f, texture.width, texture.height ), new Vector2( 0.5f, 0.5f ) );
 					this._ui.tutorialSprite.sprite2D = sprite;
+					if( this._DownloadedSprite != null ) {
+						Destroy( this._DownloadedSprite.texture );
+						Destroy( this._DownloadedSprite );
+					}
+					this._DownloadedSprite = sprite;
 
 				} else {
 					Debug.LogError( "<WWW> url = " + www.url + "\n" + www.error );
