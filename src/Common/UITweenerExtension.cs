@@ -12,7 +12,7 @@ namespace Common
         #region SetOnFinished
         public static void SetOnFinished(this UITweener tweener, Action action)
         {
-            tweener.SetOnFinished(action.Target as MonoBehaviour, action.Method.Name);
+            tweener.SetOnFinished(new EventDelegate(action.Invoke));
         }
 
         public static void SetOnFinished(this UITweener tweener, MonoBehaviour target, string methodName)
