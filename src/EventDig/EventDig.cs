@@ -32,6 +32,7 @@ namespace EventDig
 		public UILabel labelBt02;
 		public UI2DSprite bt_garden;
 		public UI2DSprite banner_gacha;
+		private bool hasGachaBanner;
 		public UI2DSprite img_line;
 		public UI2DSprite pr;
 		private Sprite[] prSprites;
@@ -299,6 +300,7 @@ namespace EventDig
 
 					if (bundle.Contains ("banner_gacha.png")) {
 						this.banner_gacha.sprite2D = CreateSp (bundle.LoadAsset ("banner_gacha.png") as Texture2D);
+						hasGachaBanner = true;
 						this.banner_gacha.depth = 9;
 
 						this.img_line.sprite2D = CreateSp (bundle.LoadAsset ("img_line.png") as Texture2D);
@@ -474,6 +476,9 @@ namespace EventDig
 
 					} else {
 						Debug.Log(wwwBundle.error);
+						LoadingManager.Instance.FadeOut(null);
+						Popup popup = Popup.Show("エラーが発生しました、タイトルに戻ります。", PopupType.OK, 500, -5.0f);
+						popup.OnClickOk += () => LoadingManager.Instance.FadeIn(() => CLifeSceneManager.LoadScene("Title"));
 					}
 			}
 		}
@@ -533,7 +538,7 @@ namespace EventDig
 				
 				GetScript<UISprite>("bar_star").gameObject.SetActive(bool_trade);	// 欠片の場合のみ欠片数を表示
 				GetScript<UISprite>("bt_trade").gameObject.SetActive(bool_trade);	// 欠片の場合のみ欠片ショップへ飛ぶボタンを表示
-				banner_gacha.gameObject.SetActive(!bool_trade);						// 欠片以外の場合のみガチャへ飛ぶボタンを表示
+				banner_gacha.gameObject.SetActive(!bool_trade && hasGachaBanner);		// 欠片以外の場合のみガチャへ飛ぶボタンを表示
 				
 				m_starCountLabel.text = eventGet.trade_coin_list.Length > 1 ? eventGet.trade_coin_list[1].count.ToString() : "0";
 				
@@ -745,8 +750,10 @@ namespace EventDig
 			DisableModal();									//モーダル解除
 			partsrootSynthesis.FlagHideForce = true;		//アニメーションの終了時に最初の位置に戻す
 			panelPop.OpenPop();								//ポップアップの起動
-			audioSources[0].clip = synthesisSE["eventse_3"];		//成功時SEの起動
-			audioSources[0].Play ();
+			if (synthesisSE.ContainsKey ("eventse_3")) {
+				audioSources[0].clip = synthesisSE["eventse_3"];		//成功時SEの起動
+				audioSources[0].Play ();
+			}
 			return true;
 		}
 
@@ -970,6 +977,9 @@ namespace EventDig
 		void Update () {
 			if (seActionTmp != null && seActionTmp.Count > 0) {
 				foreach (System.Collections.Generic.KeyValuePair<int, uint> kvp in seActionTmp) {
+					if (!synthesisSE.ContainsKey ("eventse_" + kvp.Value)) {
+						continue;
+					}
 					audioSources [kvp.Key].clip = synthesisSE ["eventse_" + kvp.Value];
 					audioSources [kvp.Key].Play ();
 				}
