@@ -79,10 +79,25 @@ namespace Gacha
             {
                 for (int i = 0; i < tmpItemDisp.Count; i++)
                 {
+                    if (tmpItemDisp[i].dispSpAnim != null)
+                    {
+                        foreach (var anim in tmpItemDisp[i].dispSpAnim)
+                        {
+                            Destroy(anim);
+                        }
+                    }
                     gacha.ReturnItemDisp(tmpItemDisp[i]);
                 }
                 tmpItemDisp.Clear();
+                foreach (var sp in tmpSprites.Values)
+                {
+                    Destroy(sp);
+                }
                 tmpSprites.Clear();
+                if (spriteSample.sprite2D != null)
+                {
+                    Destroy(spriteSample.sprite2D);
+                }
             }
             
             DateTime start = themeData.start_date.UnixToDateTime();
@@ -115,6 +130,7 @@ namespace Gacha
                     Destroy(disp.gameObject);
                 }
             }
+            _GachaButtonList.Clear();
 
             var btnPos = -400;
             foreach(var ticketGacha in shopGachaCategoryData.ticket_gacha_list) {
