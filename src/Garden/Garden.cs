@@ -854,6 +854,7 @@ namespace Garden
 						{
 							/// 採掘不可
 							/// カーソル非表示
+							startTime = System.DateTime.Now;
 							this.secondToHarvest = (float)receiveData.second_to_harvest;
 							SetDigStatus (false);	//採掘ボタンが隠されてるUI部分
 							
@@ -2101,6 +2102,7 @@ namespace Garden
 			else
 			{
 				/// ハルヴェスト実行
+				motionFinish = false;
 				EventCropHarvestExecute ();
 
 				smileAvatarManager.AvatarMotionComp = MotionFinish;
