@@ -40,6 +40,11 @@ public class GardenData : IDisposable
     private float m_remainHavestTime = 0.0f;
 
 	/// <summary>
+	/// 水やり残り時間カウントの世代番号.
+	/// </summary>
+    private int m_timerId = 0;
+
+	/// <summary>
 	/// リクエスト完了カウント.
 	/// </summary>
     private int m_cntReqSuccess = 0;
@@ -759,6 +764,7 @@ public class GardenData : IDisposable
         this.StarGetCount = resultData.paid_harvest_bonus_item_list.Length > 0 ? resultData.paid_harvest_bonus_item_list[0].count : 0;
         this.PricePaidHarvest = resultData.paid_harvest_price;
         m_remainHavestTime = resultData.second_to_harvest;
+        m_timerId++;
         CoroutineAgent.Execute(this.UpdateHervestTimer());
         // 収穫可能時間を保存しておく.
         DateTime nextHarvestDateTime = System.DateTime.Now.AddSeconds(m_remainHavestTime);
@@ -857,11 +863,13 @@ public class GardenData : IDisposable
 	/// </returns>
 	private IEnumerator UpdateHervestTimer()
 	{
-		while (m_remainHavestTime <= 1.0f) {yield return null;}
+		int timerId = m_timerId;
+		while (m_remainHavestTime <= 1.0f) {if (timerId != m_timerId) {yield break;} yield return null;}
         System.DateTime startTime = System.DateTime.Now;
 		float startRemainTime = m_remainHavestTime;
 		while (m_remainHavestTime > 1.0f)
 		{
+			if (timerId != m_timerId) {yield break;}
             m_remainHavestTime = startRemainTime - (float)(System.DateTime.Now - startTime).TotalSeconds;
 			int h = Mathf.FloorToInt(m_remainHavestTime / (60.0f * 60.0f));
 			int m = Mathf.FloorToInt((m_remainHavestTime - (60.0f * 60.0f) * h) / 60.0f);
@@ -880,6 +888,7 @@ public class GardenData : IDisposable
 			}
 			yield return null;
 		}
+		if (timerId != m_timerId) {yield break;}
 		m_remainHavestTime = 0f;
 		TextSecondToHervest = null;
 		CoroutineAgent.Execute(this.UpdateHervestTimer());
