@@ -142,6 +142,8 @@ namespace Garden{
 				hashNpc.Add( "oncomplete", coroutineName );
 				hashNpc.Add( "oncompletetarget", coroutineObj );
 			}else{
+				hashNpc["time"] = UnityEngine.Vector2.Distance( new UnityEngine.Vector3(100f, 225f, 0f), avatarObj.transform.localPosition ) / SPEED_AVATAR;
+				hashNpc["oncomplete"] = coroutineName;
 				hashNpc.Remove( "oncompletetarget" );
 				hashNpc.Add( "oncompletetarget", coroutineObj );
 			}
@@ -158,6 +160,8 @@ namespace Garden{
 				hashWater.Add( "oncomplete", coroutineName );
 				hashWater.Add( "oncompletetarget", coroutineObj );
 			}else{
+				hashWater["time"] = UnityEngine.Vector2.Distance( new UnityEngine.Vector3(-75f, 425f, 0f), avatarObj.gameObject.transform.localPosition ) / SPEED_AVATAR;
+				hashWater["oncomplete"] = coroutineName;
 				hashWater.Remove( "oncompletetarget" );
 				hashWater.Add( "oncompletetarget", coroutineObj );
 			}
@@ -200,7 +204,7 @@ namespace Garden{
 			if( hashHome.Count <= 0 ){
 				hashHome.Add( "x", 30f );
 				hashHome.Add( "y", 382f );
-				hashHome.Add( "time", UnityEngine.Vector2.Distance( new UnityEngine.Vector3(35f, 382f, 0f), avatarObj.transform.localPosition ) / SPEED_AVATAR );
+				hashHome.Add( "time", UnityEngine.Vector2.Distance( new UnityEngine.Vector3(30f, 382f, 0f), avatarObj.transform.localPosition ) / SPEED_AVATAR );
 				hashHome.Add( "islocal", true );
 				hashHome.Add( "easetype", iTween.EaseType.linear );
 				hashHome.Add( "oncomplete", coroutineName );
