@@ -1088,7 +1088,7 @@ namespace Garden
         private void SetActiveHUD(bool bActive)
         {
             m_goMenuRoot.SetActive(bActive);
-            bool watering = m_data != null && m_data.IsEvent && m_data.FlagWatering;
+            bool watering = m_data != null && m_data.FlagWatering;
             m_goWater.SetActive(bActive && watering);
             GetScript<UIButton>("BtnAnimal").gameObject.SetActive(bActive);
             IsEnableButton = bActive;
