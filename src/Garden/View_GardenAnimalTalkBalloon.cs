@@ -41,6 +41,7 @@ namespace Garden
 		public void Init(SpeechData[] speechList, Action didCheckNextReward = null, NpcRewardReceiveExecuteReceive rewardData = null, Sprite sptReward = null)
 		{
 			gameObject.SetActive(true);
+			m_tweenAlphaUp.onFinished.RemoveAll(e => true);
 			m_speechQueue.Clear();
 
 			m_speechList = speechList;
