@@ -22,7 +22,7 @@ namespace Graph {
 				tween.from = Vector3.one;
 				tween.duration = 0f;
 			}
-			transform.SetLocalPositionXY(x , Graph_Define.BAR_MAX_HEIGHT * size / max);
+			transform.SetLocalPositionXY(x , max == 0 ? 0 : Graph_Define.BAR_MAX_HEIGHT * size / max);
 		}
 		
 		public void Play()
