@@ -101,7 +101,7 @@ namespace Graph {
 			if(param.graphScene == GraphScene.WalkingEvent) {
 				CreateScrollLight(param);
 			}
-			m_centerCom.enabled = m_scrollUnitList.Count > 1;
+			m_centerCom.enabled = param.GraphUnitList.Count > 1;
 
 			m_childGrid.Reposition();
 			m_ScrollView.ResetPosition();
@@ -201,6 +201,9 @@ namespace Graph {
 		}
 
 		private void CreateScrollLight(GraphParamStepCount param) {
+			if(m_scrollLightList == null) {
+				InitLightButton();
+			}
 			for(int i = 0; i < param.GraphUnitList.Count ; i++) {
 				if(i >= m_scrollLightList.Count) {
 					var light_ins = GameObjectEx.LoadAndCreateObject("Prefabs/Graph/ListItem_Graph_ScrollLight", m_scrollLightGrid.gameObject);
