@@ -65,7 +65,22 @@ namespace Home {
 				StepCountManager.SharedInstance.DidCheckDevice -= ChangeStatePetometerView;
 				StepCountManager.SharedInstance.StopRepeat();
 			}
+			CurrencyBar.SharedInstance.SetEnabledButtonEvent -= OnSetEnabledButtonEvent;
+			CurrencyBar.SharedInstance.DidBuyGem -= OnDidBuyGem;
 			base.Dispose();
+		}
+
+		private void OnSetEnabledButtonEvent( bool _bActive )
+		{
+			IsEnableButton = _bActive;
+		}
+
+		private void OnDidBuyGem( bool _bSuccess )
+		{
+			if ( _bSuccess )
+			{
+				m_menuMng.UpdateBatch();
+			}
 		}
 
 		public void Init() {
@@ -84,12 +99,14 @@ namespace Home {
 			// The scene load runs only when FadeIn invokes its completion callback.
 			m_menuMng.OnClickDiet += (s, e) =>
 			{
+				IsEnableButton = false;
 				SingletonMonoBehaviour<LoadingManager>.Instance.FadeIn( () => {
 					CLifeSceneManager.LoadScene( "Diet" );
 				} );
 			};
 			m_menuMng.OnClickOmikuji += (s, e) =>
 			{
+				IsEnableButton = false;
 				SingletonMonoBehaviour<LoadingManager>.Instance.FadeIn( () => {
 					CLifeSceneManager.LoadScene( "Omikuji" );
 				} );
@@ -100,15 +117,8 @@ namespace Home {
 
 			// みんなの食事画面遷移でバーを消すので、こっち
 			CurrencyBar.SharedInstance.ViewMode = BarViewMode.Default;
-			CurrencyBar.SharedInstance.SetEnabledButtonEvent += ( _bActive ) => { 
-				IsEnableButton = _bActive;
-			};
-			CurrencyBar.SharedInstance.DidBuyGem += ( _bSuccess ) => { 
-				if ( _bSuccess )
-				{
-					m_menuMng.UpdateBatch();
-				}
-			};
+			CurrencyBar.SharedInstance.SetEnabledButtonEvent += OnSetEnabledButtonEvent;
+			CurrencyBar.SharedInstance.DidBuyGem += OnDidBuyGem;
 
 			// Applying the current state once before subscribing sets the buttons correctly even
 			// if no further device check is raised.
