@@ -58,6 +58,7 @@ namespace InviteFriend
 			else
 			{
 				Debug.Log("Error!:"+resData.message);
+				Popup.Show(resData.message, PopupType.OK);
 			}
 			
 			SingletonMonoBehaviour<LoadingManager>.Instance.FadeOut(null);
@@ -95,6 +96,7 @@ namespace InviteFriend
 		/// </summary>
 		public void OnClickTwitter()
 		{
+			if (myUserData == null) return;
 			string txt = "「チョコッとライフ」で一緒にアバターでオシャレに着飾って楽しく遊びませんか？\n\n\n1対1チャットやアバターでダンスもできます。\n\n友だちコード："+myUserData.uid+"\nhttps://link.example/android\nhttps://link.example/ios";
 			// The whole message, newlines included, is URL-escaped so it arrives as a single text
 			// query parameter.
@@ -106,6 +108,7 @@ namespace InviteFriend
 		/// </summary>
 		public void OnClickLINE()
 		{
+			if (myUserData == null) return;
 			string txt = "「チョコッとライフ」で一緒\nにアバターで可愛く着飾って\n楽しく遊ぼう。\n\n◆チョコッとライフ\nhttps://link.example/ios\nhttps://link.example/android\n\n【友だちの検索方法】\n友だち検索で友だちコード\n"+myUserData.uid+"\nを入力して「友だち申請」を\n押してください。";
 			// Escaping with UTF-8 explicitly keeps the Japanese text intact in the query string.
 			Application.OpenURL("http://line.naver.jp/R/msg/text/?" + WWW.EscapeURL(txt,System.Text.Encoding.UTF8));
@@ -125,6 +128,7 @@ namespace InviteFriend
 		{
 			// The empty recipient leaves the address for the player to fill in inside the mail
 			// app.
+			if (myUserData == null) return;
 			string mailAdd     = string.Empty;
 			string mailSubject = "「"+myUserData.name+"」さんからアプリの招待";
 			string mailBody    = "\n「チョコッとライフ」に招待されました。\n一緒にアバターでオシャレに着飾って楽しく遊びませんか？\n\n1対1チャットやアバターでダンスもできます。\n\n↓アプリから招待を送るので見てください。\n\n\n「"+myUserData.name+"」さんからの招待状をお送りします。\n--------------------------\n「チョコッとライフ」はコチラから\n\n▼iOS\nhttps://link.example/ios\n\n▼Android\nhttps://link.example/android\n\n上のリンクを押してストアからアプリをインストールしてください。\n\n--------------------------\n【友だちの検索方法】\n友だち検索で「"+myUserData.name+"」さんの友だちコード「"+myUserData.uid+"」を入力して「友だち申請」を押してください。\n\n可愛いアバターやインテリアで着飾って「"+myUserData.name+"」さんとチョコッとライフを楽しんでください。";
