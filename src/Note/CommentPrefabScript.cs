@@ -100,7 +100,7 @@ namespace Note{
 				replyButton.gameObject.SetActive(false);
 			}
 
-			replyButton.gameObject.SetActive((commentData.user_data.npc_flag == 0));
+			replyButton.gameObject.SetActive(replyButton.gameObject.activeSelf && (commentData.user_data.npc_flag == 0));
 
 			WriteBase();
 
