@@ -314,7 +314,7 @@ namespace Note
                 AgreeLabelReset(true);
                 agreeButton.enabled = true;
             }
-            else { Note_Panel_Object.SharedInstance.PopupMessage(res.message); }
+            else { Note_Panel_Object.SharedInstance.PopupMessage(res.message); agreeButton.enabled = true; }
             LockInputManager.SharedInstance.IsLock = false;
         }
         /// <summary> 共感処理(追加)完了:共感表示変更(双方向TO(詳細→TL)) </summary>
@@ -331,7 +331,7 @@ namespace Note
                 }
                 agreeButton.enabled = true;
             }
-            else { Note_Panel_Object.SharedInstance.PopupMessage(res.message); }
+            else { Note_Panel_Object.SharedInstance.PopupMessage(res.message); agreeButton.enabled = true; }
             LockInputManager.SharedInstance.IsLock = false;
         }
         /// <summary> 共感処理(削除)完了:共感表示変更(TL・共感削除) </summary>
@@ -346,6 +346,7 @@ namespace Note
             {
                 Debug.Log("result:" + res.result);
                 Note_Panel_Object.SharedInstance.PopupMessage(res.message);
+                agreeButton.enabled = true;
             }
             LockInputManager.SharedInstance.IsLock = false;
         }
@@ -363,7 +364,7 @@ namespace Note
                 }
                 agreeButton.enabled = true;
             }
-            else { Note_Panel_Object.SharedInstance.PopupMessage(res.message); }
+            else { Note_Panel_Object.SharedInstance.PopupMessage(res.message); agreeButton.enabled = true; }
             LockInputManager.SharedInstance.IsLock = false;
         }
 
