@@ -674,6 +674,13 @@ namespace Note {
                 }
             } else {
                Debug.Log("Error:" + result.message);
+               loadingPanel.SetActive(false);
+               Popup popup = Popup.Show(result.message, PopupType.OK, 100, -5f);
+               popup.transform.parent = popupPanel.transform;
+               if (firstFlag) {
+                   LoadingManager.Instance.FadeOut();
+                   firstFlag = false;
+               }
             }
         }
 
@@ -1474,6 +1481,7 @@ namespace Note {
                 }
             } else {
                 Popup.Show(result.message, PopupType.OK, 100, -5f);
+                loadingPanel.SetActive(false);
             }
         }
 
@@ -1521,7 +1529,7 @@ namespace Note {
                     myAgree.user_data = savedMyUserData;
                     myAgree.user_id = savedMyUserData.user_id;
 
-                    int from = (int)noteDetail.noteData.agree_count;
+                    int from = (int)noteDetail.noteData.agree_count - 1;
                     noteDetail.SetColumns();
                     if (noteDetail.noteData.agree_count < 100) {
                         if (!myAgreeDetailFlag) {
@@ -2341,6 +2349,7 @@ namespace Note {
             Debug.Log("TabNum0");
             if (allReceiptMade) {
                 StopAllCoroutines();
+                timelineTexDLFlag = false;
             }
             TabSpriteControl(0);
             timelineOptionButton.gameObject.SetActive(true);
@@ -2377,6 +2386,7 @@ namespace Note {
             Debug.Log("TabNum1");
             if (allReceiptMade) {
                 StopAllCoroutines();
+                timelineTexDLFlag = false;
             }
             TabSpriteControl(1);
             timelineOptionButton.gameObject.SetActive(false);
@@ -2390,6 +2400,7 @@ namespace Note {
             Debug.Log("TabAll");
             if (allReceiptMade) {
                 StopAllCoroutines();
+                timelineTexDLFlag = false;
             }
             TabSpriteControl(0);
             timelineOptionButton0.normalSprite = "txt_refine_n01_on";
@@ -2407,6 +2418,7 @@ namespace Note {
             Debug.Log("TabUser");
             if (allReceiptMade) {
                 StopAllCoroutines();
+                timelineTexDLFlag = false;
             }
             TabSpriteControl(0);
             timelineOptionButton0.normalSprite = "txt_refine_n01_off";
@@ -2424,6 +2436,7 @@ namespace Note {
             Debug.Log("TabFriend");
             if (allReceiptMade) {
                 StopAllCoroutines();
+                timelineTexDLFlag = false;
             }
             TabSpriteControl(0);
             timelineOptionButton0.normalSprite = "txt_refine_n01_off";
@@ -2441,6 +2454,7 @@ namespace Note {
             Debug.Log("TabNum4");
             if (allReceiptMade) {
                 StopAllCoroutines();
+                timelineTexDLFlag = false;
             }
             TabSpriteControl(4);
             selectedTimeline = 4;
@@ -2453,6 +2467,7 @@ namespace Note {
             Debug.Log("TabNum5");
             if (allReceiptMade) {
                 StopAllCoroutines();
+                timelineTexDLFlag = false;
             }
             TabSpriteControl(5);
             selectedTimeline = 5;
@@ -2467,6 +2482,7 @@ namespace Note {
             Debug.Log("TabNum6");
             if (allReceiptMade) {
                 StopAllCoroutines();
+                timelineTexDLFlag = false;
             }
             TabSpriteControl(6);
              timelineOptionButton.gameObject.SetActive(false);
@@ -3517,7 +3533,9 @@ namespace Note {
             }
         }
         private IEnumerator TimelineAvatarTextureDownLoad(List<Data.UserData> userList, int requestFrom, bool notOnlyBirthdayFlag) {
-            yield return !timelineTexDLFlag;
+            while (timelineTexDLFlag) {
+                yield return null;
+            }
             timelineTexDLFlag = true;
             for (int i = 0; i < userList.Count; i++) {
                 switch (userList[i].self_flag) {
@@ -3683,7 +3701,7 @@ namespace Note {
             cameraThumbnail.targetTexture = rt;
             cameraThumbnail.Render();
             RenderTexture.active = rt;
-            tex.ReadPixels(new Rect(0, 0, 2048, 2048), 0, 0);
+            tex.ReadPixels(new Rect(0, 0, BASE_HEIGHT, BASE_HEIGHT), 0, 0);
             tex.Apply();
             Debug.Log("tex");
             var cut = new Texture2D(512, 400, TextureFormat.RGB24, false);
@@ -3696,7 +3714,10 @@ namespace Note {
             Debug.Log("send");
             cameraThumbnail.targetTexture = null;
             RenderTexture.active = null;
+            RenderTexture.ReleaseTemporary(rt);
             var data = send.EncodeToPNG();
+            Destroy(tex);
+            Destroy(send);
             savedCoordinateImage2D = cut;
             savedCoordinateImage = data;
         }
