@@ -57,7 +57,7 @@ namespace Note
 			m_logo.spriteName = text.Contains(NoteDefine.TEXT_SNS_ROOM) ? "img_rogo_room" : "img_rogo_avatar";
 			m_debugSprite = GetComponentInChildren<UI2DSprite>(true);
 			m_debugSprite.gameObject.SetActive(m_debug);
-			m_screenScale = m_root.activeHeight / BASE_HEIGHT;
+			m_screenScale = (float)m_root.activeHeight / BASE_HEIGHT;
 			m_objPos = new Vector3(BASE_WIDTH * m_screenScale * POS_TIMES, 0, 0);
 			m_camera.transform.localPosition = m_objPos;
 			float _s = BASE_HEIGHT / (float)TMP_SIZE * m_screenScale;
@@ -148,6 +148,7 @@ namespace Note
 			var cut = new Texture2D(size_x, SIZE_Y, TextureFormat.RGB24, false);
 			cut.SetPixels(tex.GetPixels((TMP_SIZE - size_x)/2, (TMP_SIZE - SIZE_Y)/2, size_x, SIZE_Y));
 			cut.Apply();
+			Destroy(tex);
 			didCreated(cut, text, m_subjectType);
 			if(m_debug)
 			{
@@ -155,6 +156,8 @@ namespace Note
 				m_debugSprite.MakePixelPerfect();
 			}
 			RenderTexture.active = null;
+			m_camera.targetTexture = null;
+			RenderTexture.ReleaseTemporary(rt);
 			m_camera.gameObject.SetActive(false);
 			if(!m_debug)
 			{
