@@ -71,7 +71,7 @@ namespace Note
                     if (btn.name.Contains("Tab"))
                     {
                         btn.enabled = value;
-                        return;
+                        continue;
                     }
                     btn.isEnabled = value;
                 }
@@ -81,7 +81,7 @@ namespace Note
                     if (tgl.name.Contains("Tab"))
                     {
                         tgl.enabled = value;
-                        return;
+                        continue;
                     }
                     tgl.enabled = value;
                 }
