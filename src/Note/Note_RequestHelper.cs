@@ -43,6 +43,7 @@ namespace Note
 		private List<Data.TimelineData>				returnList;
 		private List<uint>							reqIndexList;
 		private uint								tlCount;
+		private int									reqPrefillCount;
 		#endregion
 
 		#region Public Method
@@ -222,6 +223,8 @@ namespace Note
 				}
 				else
 				{
+					Note_Panel_Object.SharedInstance.PopupMessage(resData.message);
+					Common.LoadingManager.Instance.FadeOut();
 				}
 			};
 			client.Request();
@@ -284,6 +287,11 @@ namespace Note
 						birthdayTimelineList = null;
 						IsReady = true;
 					}
+				}
+				else
+				{
+					Note_Panel_Object.SharedInstance.PopupMessage(resData.message);
+					Common.LoadingManager.Instance.FadeOut();
 				}
 			};
 			client.Request();
@@ -351,6 +359,7 @@ namespace Note
 					if( retryCount == 0)
 					{
 						reqIndexList.Add(reqFrom);
+						reqPrefillCount = (resList == null ? 0 : resList.Count);
 					}
 
 					if(resList == null)
@@ -368,9 +377,9 @@ namespace Note
 					}
 					else
 					{
-						for(uint i = reqIndexList[reqIndexList.Count-1]; i < reqIndexList[reqIndexList.Count - 1] + resList.Count; i++)
+						for(uint i = reqIndexList[reqIndexList.Count-1]; i < reqIndexList[reqIndexList.Count - 1] + resList.Count - reqPrefillCount; i++)
 						{
-							timelineList.Add(i, resList[(int)(i - reqIndexList[reqIndexList.Count-1])]);
+							timelineList.Add(i, resList[(int)(i - reqIndexList[reqIndexList.Count-1]) + reqPrefillCount]);
 						}
 						nextFrom = reqFrom + reqCount;
 
