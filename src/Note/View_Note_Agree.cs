@@ -42,8 +42,8 @@ namespace Note
 			int indexThrowX = 0;
 			for(int i = index; i < list.Length + index; i++)
 			{
-				Debug.Log("i:"+i+",x:"+indexThrowX+",through:"+(throughFlag && list[i].user_id == StaticManager.userID));
-				if(throughFlag && list[i].user_id == StaticManager.userID)
+				Debug.Log("i:"+i+",x:"+indexThrowX+",through:"+(throughFlag && list[i-index].user_id == StaticManager.userID));
+				if(throughFlag && list[i-index].user_id == StaticManager.userID)
 				{
 					indexThrowX = 1;
 					continue;
