@@ -717,6 +717,8 @@ namespace Note
             Debug.Log("send");
             cameraThumbnail.targetTexture = null;
             RenderTexture.active = null;
+            RenderTexture.ReleaseTemporary(rt);
+            Destroy(tex);
 
             SetCheckButton(postData, Sprite.Create(cut, new Rect(0, 0, 512, 400), Vector2.zero));
             SetPostButton(postData, send);
