@@ -219,6 +219,9 @@ namespace Note
 			}
 			else
 			{
+				uint prev = button[0].normalSprite == "switch_on01" ? NoteDefine.TRUE : NoteDefine.FALSE;
+				if( button == greetingPermitButton ) optionData.allow_note_post_flag = prev;
+				else optionData.allow_comment_post_flag = prev;
 				Note_Panel_Object.SharedInstance.PopupMessage( res.message );
 			}
 		}
