@@ -274,7 +274,7 @@ namespace Note
         {
             int newBirthday = Note_RequestHelper.SharedInstance.birthdayTimelineList == null ? 0 : Note_RequestHelper.SharedInstance.birthdayTimelineList.Count;
 
-            if (ToNoteSceneParam.data.UserId == 0 && Note_RequestHelper.SharedInstance.reloadFlag && Note_RequestHelper.SharedInstance.selectedTimeline == 0)
+            if (ToNoteSceneParam.data.UserId == 0 && Note_RequestHelper.SharedInstance.reloadFlag && Note_RequestHelper.SharedInstance.selectedTimeline == 0 && Note_RequestHelper.SharedInstance.birthdayTimelineList != null)
                 TimelineSet(Note_RequestHelper.SharedInstance.birthdayTimelineList, count, newBirthday, true);
 
             TimelineSet(list, count, newBirthday);
