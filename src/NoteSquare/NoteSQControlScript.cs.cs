@@ -279,6 +279,8 @@ namespace NoteSquare
             {
                 Common.Popup popup = Common.Popup.Show(responceData.message, Common.PopupType.OK, 100, -5f);
                 popup.transform.parent = popupPanel.transform;
+                loadingPanel.SetActive(false);
+                Common.SingletonMonoBehaviour<Common.LoadingManager>.Instance.FadeOut();
             }
         }
 
@@ -500,7 +502,7 @@ namespace NoteSquare
                 }
 
                 /*トータルがリクエスト数以下になったらボタン非表示　or 250件取得済み*/
-                if(requestCount.from + requestCount.count > responceData.total_note_count 
+                if(requestCount.from + requestCount.count >= responceData.total_note_count 
                     || requestCount.from + requestCount.count >= 250)
                 {
                     rightPageButton.gameObject.SetActive(false);
@@ -623,7 +625,7 @@ namespace NoteSquare
                 }
 
                 /*トータルがリクエスト数以下になったらボタン非表示　or 250件取得済み*/
-                if(requestCount.from + requestCount.count > responceData.total_note_count 
+                if(requestCount.from + requestCount.count >= responceData.total_note_count 
                     || requestCount.from + requestCount.count >= 250)
                 {
                     rightPageButton.gameObject.SetActive(false);
@@ -761,7 +763,7 @@ namespace NoteSquare
                 }
 
                 /*トータルがリクエスト数以下になったらボタン非表示 or 250件取得済み*/ 
-                if(requestCount.from + requestCount.count > responceData.total_note_count 
+                if(requestCount.from + requestCount.count >= responceData.total_note_count 
                     || requestCount.from + requestCount.count >= 250)
                 {
                     rightPageButton.gameObject.SetActive(false);
@@ -863,6 +865,8 @@ namespace NoteSquare
             {
                 /*サーバーからエラー*/
                 Debug.Log("<color=red>Error:" + responceData.message + "</color>");
+                Common.Popup popup = Common.Popup.Show(responceData.message, Common.PopupType.OK, 100, -5f);
+                popup.transform.parent = popupPanel.transform;
             }
             loadingPanel.SetActive(false);
 
@@ -1182,6 +1186,7 @@ namespace NoteSquare
         private void CheckCommentUpdate(WWW www)
         {
             var responceData = Common.WWWEncryption.DecryptWWW<Data.NoteCommentUpdateExecuteReceive>(www.text, true);
+            loadingPanel.SetActive(false);
             if (responceData.result == 0 || responceData.result == 604)
             {
                 Debug.Log("Success");
@@ -1200,7 +1205,6 @@ namespace NoteSquare
                 Common.Popup popup = Common.Popup.Show(responceData.message, Common.PopupType.OK, 100, -5f);
                 popup.transform.parent = popupPanel.transform;
             }
-            loadingPanel.SetActive(false);
         }
 
 
@@ -1225,6 +1229,7 @@ namespace NoteSquare
         private void CheckCommentDelete(WWW www)
         {
             var responceData = Common.WWWEncryption.DecryptWWW<Data.NoteCommentDeleteExecuteReceive>(www.text, true);
+            loadingPanel.SetActive(false);
             if (responceData.result == 0)
             {
                 Debug.Log("Success");
@@ -1251,7 +1256,6 @@ namespace NoteSquare
                 popup.transform.parent = popupPanel.transform;
                 myCommentPopupPanel.SetActive(false);
             }
-            loadingPanel.SetActive(false);
         }
 
         //
@@ -1271,10 +1275,14 @@ namespace NoteSquare
         private string NoteListPageLabelSet(uint page, uint listCount)
         {
             string rString;
-            float total = (float)(listCount / requestCount.count + 1);
-            if ((listCount / requestCount.count + 1) > 5)
+            float total = (float)((listCount + requestCount.count - 1) / requestCount.count);
+            if (((listCount + requestCount.count - 1) / requestCount.count) > 5)
             {
                 total = 5f;
+            }
+            else if (listCount == 0)
+            {
+                total = 1f;
             }
             
             rString = (page + 1).ToString() + "/" + total.ToString("F0");
