@@ -114,6 +114,7 @@ namespace Notice
 			www.OnDone = GetInfoGetList;
 			www.OnFail = delegate(WWW wwwError)
 			{
+				LoadingPanel.SetActive( false );
 				Popup.Show(wwwError.error, Common.PopupType.OK, 100, -5);
 			};
 			www.OnDisposed = delegate()
@@ -126,6 +127,12 @@ namespace Notice
 		public void GetInfoGetList (WWW www)
 		{
 			InfoGetListReceive response = WWWEncryption.DecryptWWW<InfoGetListReceive>(www.text, true) as InfoGetListReceive;
+			if(response.result != StaticManager.WWW_STATUS_SUCCESS)
+			{
+				LoadingPanel.SetActive( false );
+				LoadingManager.Instance.FadeOut(null);
+				Popup.Show(response.message, Common.PopupType.OK, 100, -5);
+			}
 			if(response.result == StaticManager.WWW_STATUS_SUCCESS)
 			{
 				// 도감 로드
@@ -219,6 +226,7 @@ namespace Notice
 		public void GetInfoGetPopupList (WWW www)
 		{
 			InfoGetPopupListReceive response = WWWEncryption.DecryptWWW<InfoGetPopupListReceive>(www.text, true) as InfoGetPopupListReceive;
+			LoadingPanel.SetActive( false );
 			if(response.result == StaticManager.WWW_STATUS_SUCCESS)
 			{
 				LoadingPanel.SetActive( false );
