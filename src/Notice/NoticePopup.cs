@@ -474,7 +474,7 @@ namespace Notice {
                 if ((noticeShowDictionary[noticeInfoData[0].info_id][1] == 0 && (UInt32)(TimeStamp.GetUnixTime(System.DateTime.Now) - (int)noticeShowDictionary[noticeInfoData[0].info_id][2]) > 86400) || showInNotice != ShowIn.home) {
                     this.NextNoticeSet(0);
                 } else {
-                    this.neverShowFlag = true;
+                    this.neverShowFlag = noticeShowDictionary[noticeInfoData[0].info_id][1] == 1;
                     OnClickExit();
                 }
             } else {
@@ -511,6 +511,11 @@ namespace Notice {
                 var infoDatas = new InfoData[ 1 ];
                 infoDatas[ 0 ] = data.info_data;
                 this.NoticeDataSet ( infoDatas, ShowIn.icon, DEFAULT_DEPTH, DEFAULT_Z );
+            } else {
+                showInNotice = ShowIn.icon;
+                loadingRing.SetActive(false);
+                errorTips.SetActive(true);
+                exitButton.enabled = true;
             }
         }
     }
