@@ -37,7 +37,7 @@ namespace Notice {
 
             client.AddData("crypt", Common.WWWEncryption.EncryptWWW(sendDat));
             client.OnDone = GetInfoGet;
-            client.OnFail = (WWW wwwError) => { Common.Popup.Show(wwwError.error, PopupType.OK); };
+            client.OnFail = (WWW wwwError) => { nCS.LoadingPanel.SetActive(false); Common.Popup.Show(wwwError.error, PopupType.OK); };
             client.OnDisposed = () => { };
 
             nCS.LoadingPanel.SetActive(true);
@@ -58,6 +58,9 @@ namespace Notice {
                 infoDatas[ 0 ] = data.info_data;
                 NoticePopup.Show ( infoDatas, ShowIn.list );
                 nCS.LoadingPanel.SetActive(false);
+            } else {
+                nCS.LoadingPanel.SetActive(false);
+                Common.Popup.Show(data.message, PopupType.OK);
             }
         }
     }
