@@ -67,6 +67,11 @@ public class Screen_Omikuji : ViewBase {
     // おみくじを引いた
     void OmikujiDrawExecuteDone( OmikujiDrawExecuteReceive res )
     {
+        if( res.result != StaticManager.WWW_STATUS_SUCCESS ) {
+            Common.Popup.Show( res.message, PopupType.OK );
+            IsEnableButton = true;
+            return;
+        }
         animController.gameObject.SetActive( true );
     }
 
