@@ -74,6 +74,7 @@ namespace Option
             client.AddData("crypt", WWWEncryption.EncryptWWW(sender));
             client.OnDone = GetUserData;
             client.OnFail = (WWW wwwError) => {
+                OptionMenuHelper.SharedInstance.IsLoading = false;
                 Popup p = Popup.Show("エラー\n" + wwwError.error, PopupType.OK, 100, -5);
                 p.OnClickOk += () => {
                     
