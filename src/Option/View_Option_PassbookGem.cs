@@ -189,6 +189,11 @@ namespace Option
                 client.Request();
             }
 
+            while (m_state == RequestState.Connecting)
+            {
+                yield return null;
+            }
+
             OptionMenuHelper.SharedInstance.IsLoading = false;
             IsEnableButton = true;
         }
@@ -217,6 +222,7 @@ namespace Option
             else
             {
                 Popup.Show(receive.message, PopupType.OK, 100, -5);
+                m_state = RequestState.Error;
             }
         }
 
@@ -231,6 +237,7 @@ namespace Option
             if (receive.result != StaticManager.WWW_STATUS_SUCCESS)
             {
                 Popup.Show(receive.message, PopupType.OK, 100, -5);
+                m_state = RequestState.Error;
                 return;
             }
 
@@ -251,6 +258,10 @@ namespace Option
         /// </summary>
         private void CreateList()
         {
+            if (m_resPassbook == null)
+            {
+                return;
+            }
             table.gameObject.DestroyChildren();
 
             GetScript<UIWidget>("Frame_Buy").gameObject.SetActive(m_currentMode == PassbookGemViewMode.Buy);
