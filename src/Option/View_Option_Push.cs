@@ -59,6 +59,10 @@ namespace Option
         /// </summary>
         private void DidChangeUserProfile()
         {
+            if (m_bApplying)
+            {
+                return;
+            }
             foreach (var root in TOGGLE_ROOT_NAMES_PROFILE)
             {
                 var onToggle = GetScript<UIToggle>(root + "/OnToggle");
@@ -90,6 +94,10 @@ namespace Option
         /// </summary>
         private void DidChangeNoteInfo()
         {
+            if (m_bApplying)
+            {
+                return;
+            }
             foreach (var root in TOGGLE_ROOT_NAMES_NOTE)
             {
                 var onToggle = GetScript<UIToggle>(root + "/OnToggle");
@@ -144,6 +152,10 @@ namespace Option
         /// </summary>
         private void DidChangeLoacalInfo()
         {
+            if (m_bApplying)
+            {
+                return;
+            }
             foreach (var root in TOGGLE_ROOT_NAMES_LOCAL_SAVE)
             {
                 var onToggle = GetScript<UIToggle>(root + "/OnToggle");
@@ -231,6 +243,7 @@ namespace Option
             {
                 savedUserData = res.user_data;
 
+                m_bApplying = true;
                 this.SwitchToggle("FriendRequest", savedUserData.pn_friend_request_flag);
                 this.SwitchToggle("FriendAccept", savedUserData.pn_friend_accept_flag);
                 this.SwitchToggle("Water", savedUserData.pn_garden_water_flag);
@@ -239,6 +252,7 @@ namespace Option
 
                 this.SwitchToggle("Event", (uint)PlayerPrefs.GetInt(GardenDefine.PPKEY_HARVEST_EVENT_ENABLED_PUSH));
                 this.SwitchToggle("Diet", (uint)PlayerPrefs.GetInt("DIET_ENABLED_PUSH"));
+                m_bApplying = false;
 
                 this.RequestUserOptionInfo(1);
             }
@@ -264,11 +278,13 @@ namespace Option
                 Debug.Log("agree:" + savedNoteOptionData.pn_note_agree_flag);
                 Debug.Log("comment:" + savedNoteOptionData.pn_note_comment_flag);
 
+                m_bApplying = true;
                 SwitchToggle("MyNoteComment", savedNoteOptionData.pn_note_comment_flag);
                 SwitchToggle("MyNoteAgree", savedNoteOptionData.pn_note_agree_flag);
                 SwitchToggle("MyMessageComment", savedNoteOptionData.pn_note_short_note_comment_flag);
                 SwitchToggle("MyCommentReplied", savedNoteOptionData.pn_note_short_note_reply_flag);
                 SwitchToggle("BirthDay", savedNoteOptionData.pn_note_birthday_flag);
+                m_bApplying = false;
 
                 this.RequestUserOptionInfo(2);
             }
@@ -555,6 +571,7 @@ namespace Option
     };
 
         private bool m_bInit;
+        private bool m_bApplying;
 
         private GameObject pushNoticeTopPanel;
         private Data.UserData savedUserData;
