@@ -14,6 +14,8 @@ namespace Option
 		
 		UserData savedUserData;
 		
+		bool isApplyingSavedData;
+		
 		Action m_didTapBack;
 		
 		public void CreateView( Action didBack )
@@ -86,8 +88,10 @@ namespace Option
 				savedUserData = receivePost.user_data;
 				
 				//ボタン反映
+				isApplyingSavedData = true;
 				SwitchToggle("Permit", savedUserData.allow_random_visit_flag);
 				SwitchToggle("Same", savedUserData.prefer_close_start_flag);
+				isApplyingSavedData = false;
 				randomVisitTopPanel.SetActive(true);
 			}
 			else
@@ -140,7 +144,9 @@ namespace Option
 			}
 			else
 			{
+				Popup.Show( receivePost.message, PopupType.OK, 100, -5f );
 				Debug.Log("Error:"+receivePost.message);
+				RequestUserOptionInfo(0);
 			}
 		}
 				
@@ -150,7 +156,7 @@ namespace Option
 			UIToggle offToggle = GetScript<UIToggle>( rootName + "/OffToggle" );
 	
 			onToggle.value = onValue == 1;
-			offToggle.value = !onToggle.value;
+			offToggle.value = onValue != 1;
 		}
 		
 		void InitToggle()
@@ -169,6 +175,11 @@ namespace Option
 		//オプション変更
 		void DidChangeUserProfile()
 		{
+			if( isApplyingSavedData )
+			{
+				return;
+			}
+			
 			foreach( var rootName in TOGGLE_ROOT_NAMES )
 			{
 				UIToggle onToggle = GetScript<UIToggle>( rootName + "/OnToggle" );
