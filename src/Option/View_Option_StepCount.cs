@@ -15,10 +15,18 @@ namespace Option
 		
 		Action m_didTapBack;
 		
+		Sprite m_downloadSprite;
+		
 		public override void Dispose ()
 		{
 			if (StepCountManager.SharedInstance != null) {
 				StepCountManager.SharedInstance.DidCheckDevice -= DidCheckDevicePedometer;
+			}
+			
+			if (m_downloadSprite != null) {
+				Destroy (m_downloadSprite.texture);
+				Destroy (m_downloadSprite);
+				m_downloadSprite = null;
 			}
 			
 			base.Dispose ();
@@ -166,9 +174,11 @@ namespace Option
 				}
 				
 				
-				Sprite spt = Sprite.Create( www.texture,
-					new Rect(0, 0, www.texture.width, www.texture.height),
+				Texture2D tex = www.texture;
+				Sprite spt = Sprite.Create( tex,
+					new Rect(0, 0, tex.width, tex.height),
 					new Vector2(0.5f, 0.5f) );
+				m_downloadSprite = spt;
 				
 				if( didLoad != null )
 				{
