@@ -402,6 +402,7 @@ namespace Profile
                 {
 
                     Debug.Log(www.error);
+                    yield break;
                 }
 
                 //NGUIのSprite特有の上下がくっつくバグ対策
@@ -738,6 +739,12 @@ namespace Profile
         public void UpdateUserNameModified(WWW www)
         {
             UserGetReceive receive = Common.WWWEncryption.DecryptWWW<UserGetReceive>(www.text, true);
+            if (receive.result != Common.StaticManager.WWW_STATUS_SUCCESS)
+            {
+                btn3.enabled = true;
+                GoToTitle(receive.result, receive.message);
+                return;
+            }
             savedUserDataReceive.user_data = receive.user_data;
             profileEdit.ShowEditDisp(savedUserDataReceive.user_data);
             btn3.enabled = true;
