@@ -682,12 +682,12 @@ namespace Profile
 				this.hobbyOpenType = userData.hobby_open_type;
 				this.profileFriendOpenManager.HobbyOpenType = userData.hobby_open_type;
 			}
-			this.labelFriendOpen.text = this.FriendOpenSetString(userData.birthday_open_type);
-			this.labelConstellationOpen.text = this.FriendOpenSetString(userData.zodiac_open_type);
-			this.labelAgeOpen.text = this.FriendOpenSetString(userData.generation_open_type);
-			this.labelJobOpen.text = this.FriendOpenSetString(userData.job_open_type);
-			this.labelBloodTypeOpen.text = this.FriendOpenSetString(userData.blood_type_open_type);
-			this.labelHobbyOpen.text = this.FriendOpenSetString(userData.hobby_open_type);
+			this.labelFriendOpen.text = this.FriendOpenSetString(this.birthdayOpenType);
+			this.labelConstellationOpen.text = this.FriendOpenSetString(this.constellationOpenType);
+			this.labelAgeOpen.text = this.FriendOpenSetString(this.ageOpenType);
+			this.labelJobOpen.text = this.FriendOpenSetString(this.jobOpenType);
+			this.labelBloodTypeOpen.text = this.FriendOpenSetString(this.bloodTypeOpenType);
+			this.labelHobbyOpen.text = this.FriendOpenSetString(this.hobbyOpenType);
 			this.seekFriendFlag = userData.seek_friend_flag;
 			if (this.seekFriendFlag == 0u)
 			{
@@ -1812,7 +1812,8 @@ namespace Profile
 			}
 			else
 			{
-				this.savedEditFlag = true;
+				this.savedEditFlag = false;
+				this.btnSaveName.enabled = true;
 				this.savedHobby = string.Empty;
 				Popup popup2 = Popup.Show(userProfileUpdateExecuteReceive.message, PopupType.OK, this.root.depth + 50, this.root.transform.localPosition.z - 1f);
 				popup2.transform.parent = base.transform;
