@@ -78,14 +78,14 @@ namespace Regist {
 
 		public void PageSet(float index, float length){
 			if (pageCount == 3) {
-				if (length / (index + 1) >= 3)
+				if (index < 8)
 					ScrollPage (1);
-				else if (length / (index + 1) >= 1.5f)
+				else if (index < 16)
 					ScrollPage (2);
 				else
 					ScrollPage (3);
 			} else if (pageCount == 2) {
-				if (length / (index + 1) >= 2)
+				if (index < 8)
 					ScrollPage (1);
 				else
 					ScrollPage (2);
