@@ -70,6 +70,7 @@ namespace Regist {
 			byte[] data = cut.EncodeToPNG();
 
 			Object.Destroy(tex);
+			Object.Destroy(cut);
 
 			if(thumbnailTmp == null){
 				//leftのデータを格納
