@@ -466,6 +466,7 @@ namespace Regist
             bundle.Unload(false);
           }else{
             Debug.Log("www.error:" + www.error);
+            setSpriteList.Add(null);
           }
         }
       }
@@ -572,6 +573,9 @@ namespace Regist
               bundle.Unload(false);
             }else{
               Debug.Log("www.error:" + www.error);
+              if(!tabChangingFlag){
+                spriteList.Add(null);
+              }
             }
           }
         }else{
