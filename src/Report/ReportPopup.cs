@@ -183,6 +183,10 @@ namespace Report {
 		
 		public void PostAbuseReportExecute(){
 			Debug.Log ("reportsend");
+			if (userData == null) {
+				onClickOkFlag = false;
+				return;
+			}
 			Data.AbuseReportExecuteSend data = new Data.AbuseReportExecuteSend();
 
 			//申告送信準備
@@ -204,6 +208,7 @@ namespace Report {
 			request.AddData("crypt", Common.WWWEncryption.EncryptWWW(data));
 			request.OnDone = new Common.WWWClient.FinishedDelegate(CheckAbuseReportExecute);
 			request.OnFail = (wwwError) => {
+				onClickOkFlag = false;
 				Common.Popup popup = Common.Popup.Show("エラー\n" + wwwError.error, Common.PopupType.OK, root.depth+10, -5);
 				popup.OnClickOk += () => {
 				};
