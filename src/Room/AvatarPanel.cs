@@ -139,6 +139,14 @@ namespace Room
 				return;
 			}
 
+			if( _avatar != null )
+			{
+				// A load still in progress is dropped and its clone removed before a new one is made.
+				_avatar.AvatarLoadComp = () => {};
+				Destroy( _avatar.transform.parent.gameObject );
+				_avatar = null;
+			}
+
 			// プレハブ取得
 			GameObject prefab = Common.StaticManager.smileAvatarPrefab;
 
