@@ -252,7 +252,7 @@ namespace Room
 			if ( _AnimationFrame != frame )
 			{
 				_AnimationFrame = frame;
-				_Sprite.sprite2D = _SpritePool[ "0_" + frame ];
+				_Sprite.sprite2D = _SpritePool[ ( ( ItemData.direction < 2 ) ? "0" : "1" ) + "_" + frame ];
 				_Sprite.MakePixelPerfect();
 			}
 		}
