@@ -97,6 +97,7 @@ namespace RoomLayout {
   /// </summary>
   void OnDestroy() {
    if ( _dispSprite.sprite2D != null ) {
+    GameObject.Destroy( _dispSprite.sprite2D.texture );
     GameObject.Destroy( _dispSprite.sprite2D );
     _dispSprite.sprite2D = null;
    }
@@ -135,6 +136,7 @@ namespace RoomLayout {
 
    // 画像が設定されていたら一旦破棄
    if ( _dispSprite.sprite2D != null ) {
+    GameObject.Destroy( _dispSprite.sprite2D.texture );
     GameObject.Destroy( _dispSprite.sprite2D );
     _dispSprite.sprite2D = null;
    }
@@ -168,20 +170,21 @@ namespace RoomLayout {
     yield return www;
 
     // エラーチェック
+    Texture2D texture = null;
     if ( !string.IsNullOrEmpty( www.error ) ) {
      Debug.LogError( "[ComboButton] www.error : " + www.error + "\n" );
     }
-    else if ( www.texture == null ) {
+    else if ( ( texture = www.texture ) == null ) {
      Debug.LogError( "[ComboButton] www.texture = null\n" );
     }
     else {
      // ボタンに表示
-     Sprite sprite          = Sprite.Create( www.texture, new Rect( 0, 0, www.texture.width, www.texture.height ), new Vector2( 0.5f, 0.5f ) );
+     Sprite sprite          = Sprite.Create( texture, new Rect( 0, 0, texture.width, texture.height ), new Vector2( 0.5f, 0.5f ) );
      _dispSprite.sprite2D   = sprite;
     }
 
     // ローディング表示を消す
-    GameObject.Destroy( loadingSprite );
+    GameObject.Destroy( loadingSprite.gameObject );
    }
   }
  }
