@@ -83,6 +83,9 @@ namespace RoomLayout {
 					}
 					else {
 						ClearFillColor();
+						if (_TargetEditData != null) {
+							_TargetEditData.UpdateDisplay -= _EditData_UpdateDisplay;
+						}
 
 						_TargetEditData = editData;
 						editData.UpdateDisplay += _EditData_UpdateDisplay;
@@ -93,6 +96,9 @@ namespace RoomLayout {
 					// 表示無し以外の場合.
 					ClearFillColor();
 					IsActive = true;
+					if (_TargetEditData != null) {
+						_TargetEditData.UpdateDisplay -= _EditData_UpdateDisplay;
+					}
 					
 					_TargetEditData = editData;
 					editData.UpdateDisplay += _EditData_UpdateDisplay;
