@@ -104,6 +104,9 @@ namespace RoomLayout {
 						
 						IsActive = true;
 						
+						if (_TargetEditData != null) {
+							_TargetEditData.UpdateDisplay -= _EditData_UpdateDisplay;
+						}
 						_TargetEditData = editData;
 						editData.UpdateDisplay += _EditData_UpdateDisplay;
 						
@@ -111,10 +114,22 @@ namespace RoomLayout {
 					}
 					else {
 						// 壁のアイテム以外は表示しない.
+						ClearFillColor();
+						IsActive = false;
+						if (_TargetEditData != null) {
+							_TargetEditData.UpdateDisplay -= _EditData_UpdateDisplay;
+							_TargetEditData = null;
+						}
 					}
 				}
 				else {
 					// アイテム以外は表示しない.
+					ClearFillColor();
+					IsActive = false;
+					if (_TargetEditData != null) {
+						_TargetEditData.UpdateDisplay -= _EditData_UpdateDisplay;
+						_TargetEditData = null;
+					}
 				}
 			}
 			else if (_TargetEditData != null) {
