@@ -172,8 +172,11 @@ namespace RoomLayout {
     edidtDataItem.UpdateDisplay    += _EditData_UpdateDisplay;
    }
 
+   _SetActive( _ui.spriteNew,    false );
    foreach ( EditData_Item editDataItem in editDataItemList ) {
-    _SetActive( _ui.spriteNew,    editDataItem.IsNew );
+    if ( editDataItem.IsNew ) {
+     _SetActive( _ui.spriteNew,    true );
+    }
 
     if ( !editDataItem.IsPlacing ) {
      _FreeCount++;
@@ -248,17 +251,27 @@ namespace RoomLayout {
     Debug.Log( "待機中" );
     yield return null;
    }
+   Data.ItemData itemData = ItemData;
+   if ( itemData == null ) {
+    yield break;
+   }
    _IsLoading = true;
    IsSuspended = false;
 
    // Spriteをダウンロード
-   _SPM.Load( this, RoomLayoutUtil.GetUrl_InteriorDisp( ItemData ), ( int )ItemData.bundle_version, FilterMode.Bilinear, pool => {
+   _SPM.Load( this, RoomLayoutUtil.GetUrl_InteriorDisp( itemData ), ( int )itemData.bundle_version, FilterMode.Bilinear, pool => {
 
-    if ( pool != null ) {
+    if ( pool != null && ItemData != itemData ) {
+     pool.Release();
+    }
+    else if ( pool != null ) {
+     if ( _SpritePool != null ) {
+      _SpritePool.Release();
+     }
      _SpritePool = pool;
 
      if ( _ui.spriteDisp != null ) {
-      _ui.spriteDisp.sprite2D = pool[ ItemData.item_id + "_disp" ];
+      _ui.spriteDisp.sprite2D = pool[ itemData.item_id + "_disp" ];
      }
      _SetActive( _ui.spriteLoadingRings, false );
     }
