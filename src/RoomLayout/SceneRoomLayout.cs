@@ -91,6 +91,9 @@ namespace RoomLayout
 
         bool _IsSaving { get; set; }
 
+        GameObject _ComboResultObject { get; set; }
+        Sprite _ComboResultSprite { get; set; }
+
         event Action _Update = () => { };
         event Action<bool> _OnApplicationPause = (bool pauseStatus) => { };
 
@@ -98,15 +101,17 @@ namespace RoomLayout
         {
             CurrencyBar.SharedInstance.ViewMode = BarViewMode.GemOnly;
             CurrencyBar.SharedInstance.AnchorType = BarViewAnchorType.RightTop;
-            CurrencyBar.SharedInstance.SetEnabledButtonEvent += delegate(bool bActive)
-            {
-                foreach (Collider collider in transform.gameObject.GetComponentsInChildrenAndMyself<Collider>())
-                {
-                    collider.enabled = bActive;
-                }
-            };
+            CurrencyBar.SharedInstance.SetEnabledButtonEvent += _CurrencyBar_SetEnabledButtonEvent;
             yield return null;
             _Start_1();
+        }
+
+        private void _CurrencyBar_SetEnabledButtonEvent(bool bActive)
+        {
+            foreach (Collider collider in transform.gameObject.GetComponentsInChildrenAndMyself<Collider>())
+            {
+                collider.enabled = bActive;
+            }
         }
 
         private void Update()
@@ -117,6 +122,8 @@ namespace RoomLayout
         private void OnDestroy()
         {
             _EM.ChangeCurrentEditData -= _EditManager_ChangeCurrentEditData;
+            CurrencyBar.SharedInstance.SetEnabledButtonEvent -= _CurrencyBar_SetEnabledButtonEvent;
+            _DestroyComboResult();
             _UnregisterGridObjectControllerEvents();
             _UnregisterFooterViewEvents();
             _UnregisterInputManagerEvents();
@@ -300,7 +307,10 @@ namespace RoomLayout
                     {
                         AvatarGridObject avatar = editDataAvatar.Avatar;
                         avatar.Depth += 5000;
-                        _main.gridFloorList.Add(avatar);
+                        if (!_main.gridFloorList.Contains(avatar))
+                        {
+                            _main.gridFloorList.Add(avatar);
+                        }
 
                         _main.interiorGrid_Wall.IsActive = false;
                         _main.interiorGrid_Floor.IsActive = true;
@@ -1059,15 +1069,34 @@ namespace RoomLayout
             camera.orthographicSize = orthographicSize;
             _main.ssCamera.LaunchScreenShot(270, 120, 1, 1, TextureFormat.RGB24, delegate(Texture2D tex)
             {
+                _DestroyComboResult();
                 GameObject o = new GameObject("スクショ結果");
                 o.transform.SetParent(_main.root.transform, false);
                 Sprite s = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                _ComboResultObject = o;
+                _ComboResultSprite = s;
                 UI2DSprite sprite = o.AddComponent<UI2DSprite>();
                 sprite.sprite2D = s;
                 sprite.MakePixelPerfect();
                 Popup popup = Popup.Show("おわりました", PopupType.OK);
                 popup.transform.SetParent(_ui.root.transform, false);
             });
+        }
+
+        void _DestroyComboResult()
+        {
+            if (_ComboResultSprite != null)
+            {
+                Texture2D comboTexture = _ComboResultSprite.texture;
+                Destroy(_ComboResultSprite);
+                Destroy(comboTexture);
+                _ComboResultSprite = null;
+            }
+            if (_ComboResultObject != null)
+            {
+                Destroy(_ComboResultObject);
+                _ComboResultObject = null;
+            }
         }
 
         #endregion // FooterView
