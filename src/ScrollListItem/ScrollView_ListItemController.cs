@@ -212,7 +212,7 @@ namespace ScrollListItem
                 scrollViewContainer.gameObject.SetActive(false);
             }
 
-            listItemCount += list.Count;
+            listItemCount += paramList.Count;
             Debug.Log("num_Table" + num_table + ", num_topTable:" + num_topTable);
         }
 
