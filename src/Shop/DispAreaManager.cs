@@ -23,7 +23,7 @@ namespace Shop
         {
             loadFlag = false;
 
-            totalPage = Mathf.CeilToInt((float)shopItemDatas.Count / (float)pageCnt);
+            totalPage = Mathf.Max(1, Mathf.CeilToInt((float)shopItemDatas.Count / (float)pageCnt));
             dispManagers = new DispManager[totalPage];
 
             dispManagers[0] = dispArea.GetComponent<DispManager>();
