@@ -112,7 +112,7 @@ namespace Shop
 		void OnDestroy()
 		{
 			// ルーチンが止まっていたら、DLしたアセットバンドルを解放.
-			if( routine != null && www != null )
+			if( routine != null && www != null && www.isDone && www.error == null && www.assetBundle != null )
 			{
 				www.assetBundle.Unload( true ) ;
 			}
@@ -225,7 +225,7 @@ namespace Shop
 				else
 				{
 					// 画像が取れなかったので、警告を出して終了.
-					Debug.Log( "ネットワークエラー　：" + shopItemData.item_data.item_id + "_disp not found" ) ;
+					Debug.Log( "ネットワークエラー　：" + bundleName + " not found" ) ;
 				}
 			}
 
