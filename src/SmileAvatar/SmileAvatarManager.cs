@@ -530,6 +530,12 @@ namespace SmileAvatar
 				
 				_LoadCount_Parts	= 6;
 			}
+			else
+			{
+				motionControlCnt = 0;
+				MotionIdx = motion;
+				AngleIdx = angle;
+			}
 		}
 		
 		/// <summary>
@@ -913,8 +919,8 @@ namespace SmileAvatar
 		/// </summary>
 		private IEnumerator _ItemLoad( string itemId )
 		{
-			//すでにロードしようとしているIDだったら1フレーム待つ
-			if( _IsLoadingSet.Contains( itemId ) ) yield return null;
+			//すでにロードしようとしているIDだったらそのロード完了に任せる
+			if( _IsLoadingSet.Contains( itemId ) ) yield break;
 
 			//ロード開始
 			_IsLoadingSet.Add( itemId );
@@ -1637,7 +1643,7 @@ namespace SmileAvatar
 				tmpItemDataDic[ "d08d" ].UI2DSprite.gameObject.SetActive( true );
 			}
 			
-			if( MotionIdx == 96 )
+			if( MotionIdx == 96 && tmpItemDataDic.ContainsKey( "g08d" ) )
 			{
 				tmpItemDataDic[ "g08d" ].UI2DSprite.gameObject.SetActive( true );
 			}
