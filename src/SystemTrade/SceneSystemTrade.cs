@@ -135,6 +135,8 @@ namespace SystemTrade
 
     private void _OnClickHeaderHelpButton()
     {
+      if (!_IsAllowButton) return;
+
       Transform parent = _ui.root != null ? _ui.root.transform : transform;
 
       switch (_TradePage)
