@@ -222,6 +222,7 @@ namespace SystemTrade
 			_ui.PriceButton.Click += _TradeStarPieceButton_Click;
 
 			// セットアップ.
+			_RefreshUI_Depth();
 			_RefreshUI_ItemButtonPositionY();
 			// The serialized Y values are applied now that the buttons exist; the property setters
 			// skip unchanged values and would never reapply them.
@@ -257,6 +258,10 @@ namespace SystemTrade
 					// Setup, keeps the new one, and takes the sprite stored under the bundle name
 					// key.
 					_SPM.Load(this, url, version, FilterMode.Bilinear, (spritePool) => {
+						if (TradeItemData != tradeItemData) {
+							if (spritePool != null) { spritePool.Release(); }
+							return;
+						}
 						if (_SpritePool != null) {
 							_ui.ItemDispLargeButton.ItemSprite = null;
 							_SpritePool.Release();
@@ -284,6 +289,11 @@ namespace SystemTrade
 					_ui.ItemDispLargeButton.IsGet = false;
 					_ui.ItemDispLargeButton.Rarity = 0;
 					_ui.ItemDispLargeButton.Name = null;
+				}
+				if (_SpritePool != null) {
+					_SpritePool.Release();
+					_SpritePool = null;
+					_SpritePoolKey = null;
 				}
 				if (_ui.PriceButton != null) {
 					_ui.PriceButton.Price = 0;
