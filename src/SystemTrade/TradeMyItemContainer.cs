@@ -59,6 +59,7 @@ namespace SystemTrade
         /// replaces it or on destroy.
         /// </summary>
         private SpritePool _SpritePool { get; set; }
+        private int _LoadRequest;
         #endregion
 
         #region public properties
@@ -133,8 +134,15 @@ namespace SystemTrade
                 }
 
                 int version = (int)itemData.bundle_version;
+                int request = ++_LoadRequest;
                 _SPM.Load(this, bundleUrl, version, FilterMode.Bilinear, (spritePool) =>
                     {
+                        // Only the most recent Setup may set the image; an older result is released.
+                        if (request != _LoadRequest)
+                        {
+                            spritePool.Release();
+                            return;
+                        }
                         // A later Setup may finish loading after an earlier one. The previous pool
                         // is therefore detached from the button and released before the new one is
                         // kept.
