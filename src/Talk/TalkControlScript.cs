@@ -576,7 +576,7 @@ namespace Talk {
             
 			Data.FriendGetListSend FriendGetListSend = new Data.FriendGetListSend();
 			FriendGetListSend.user_id = Common.StaticManager.userID;
-			FriendGetListSend.from = FRIEND_LIST_REQUEST_FROM;
+			FriendGetListSend.from = savedPostData.from;
 			FriendGetListSend.count = FRIEND_LIST_REQUEST_NUM;
 			FriendGetListSend.sort_key = savedPostData.sortKey;
 			FriendGetListSend.sort_direction = savedPostData.sortDirection;
@@ -634,10 +634,10 @@ namespace Talk {
 
 
 
-				if(takeOutCount.friendList < FriendGetListReceive.user_count)
+				if(FriendGetListReceive.user_list.Length > 0 && takeOutCount.friendList < FriendGetListReceive.user_count)
 				{
 				savedPostData.from = (uint)takeOutCount.friendList;
-		            RequestTalkGetList(0);
+		            RequestFriendGetList();
 				}
 				else
 				{
@@ -661,7 +661,7 @@ namespace Talk {
 			Data.FriendSearchUserSend FriendSeachSend = new Data.FriendSearchUserSend();
 			FriendSeachSend.user_id = 0;
 			FriendSeachSend.keyword = savedPostData.keyword;
-			FriendSeachSend.from = 0;
+			FriendSeachSend.from = savedPostData.from;
 			FriendSeachSend.count = FRIEND_LIST_REQUEST_NUM;
 			
 			Common.WWWClient FriendSearchUserClient = new Common.WWWClient(this,Common.StaticManager.URL_FRIEND_SEARCH_USER,false);
@@ -679,13 +679,14 @@ namespace Talk {
 			if(FriendSearchReceive.result == 0)
 			{
 				
+				int LF = (int)takeOutCount.friendList;
 				for(int i = 0; i < FriendSearchReceive.user_list.Length; i++)
 				{
-		            talkFriendList[i].cScript.userData = FriendSearchReceive.user_list[i];
+		            talkFriendList[LF + i].cScript.userData = FriendSearchReceive.user_list[i];
 					takeOutCount.friendList ++;
-					talkFriendList[i].cScript.TalkFriendSet(this);
-					ObjectIntoGrid(talkFriendList[i].cObject,talkFriendGrid.gameObject);
-					StartCoroutine(TalkFriendSpriteDownLoad(talkFriendList[i]));
+					talkFriendList[LF + i].cScript.TalkFriendSet(this);
+					ObjectIntoGrid(talkFriendList[LF + i].cObject,talkFriendGrid.gameObject);
+					StartCoroutine(TalkFriendSpriteDownLoad(talkFriendList[LF + i]));
 				}
 
 				talkFriendGrid.Reposition();
@@ -704,10 +705,10 @@ namespace Talk {
 				}
 	
 				
-				if(takeOutCount.friendList < FriendSearchReceive.user_count)
+				if(FriendSearchReceive.user_list.Length > 0 && takeOutCount.friendList < FriendSearchReceive.user_count)
 				{
 					savedPostData.from = (uint)takeOutCount.friendList;
-		            RequestTalkGetList(0);
+		            RequestFriendSearchUser();
 				}
 				else
 				{
@@ -1271,6 +1272,8 @@ namespace Talk {
 		{
 			Data.ItemStampGetListReceive ItemStampGetListReceive = Common.WWWEncryption.DecryptWWW<Data.ItemStampGetListReceive>(www.text, true);
 			
+			loadingPanel.SetActive(false);
+			loadingFlag = false;
             if(ItemStampGetListReceive.result != 0)
             {
 				ErrorPopup(ItemStampGetListReceive.message); 
@@ -1395,6 +1398,8 @@ namespace Talk {
 		{
 			Data.TalkCommentUpdateExecuteReceive TalkCommentUpdateReceive = Common.WWWEncryption.DecryptWWW<Data.TalkCommentUpdateExecuteReceive>(www.text, true);
 			
+			loadingPanel.SetActive(false);
+			loadingFlag = false;
             if(TalkCommentUpdateReceive.result != 0)
             {
 				ErrorPopup(TalkCommentUpdateReceive.message);
