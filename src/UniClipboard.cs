@@ -20,7 +20,14 @@ public class UniClipboard
         {
             if (_board == null)
             {
-                _board = new AndroidBoard();
+                if (Application.platform == RuntimePlatform.Android)
+                {
+                    _board = new AndroidBoard();
+                }
+                else
+                {
+                    _board = new EditorBoard();
+                }
             }
             return _board;
         }
