@@ -130,6 +130,11 @@ namespace Valralix.StepCount
 			{
 				bLoading = true;
 				Debug.Log( "[StepCountManager] RepeatGetProc run." );
+				if( m_lastGetToTodayTime < GameTime.SharedInstance.Today )
+				{
+					m_lastGetToTodayTime	= GameTime.SharedInstance.Today;
+					m_todayStep				= 0;
+				}
 
 				Get( m_lastGetToTodayTime, GameTime.SharedInstance.Now, ( res ) =>
 				{
