@@ -129,7 +129,8 @@ namespace WaterHistory
 		        if (www.error == null)
 		        {					
 			        spriteThumbnail.autoResizeBoxCollider = false;
-			        spriteThumbnail.sprite2D = Sprite.Create (www.texture,new Rect(0,0,www.texture.width,www.texture.height), new Vector2(0.5f, 0.5f));
+			        Texture2D tex = www.texture;
+			        spriteThumbnail.sprite2D = Sprite.Create (tex,new Rect(0,0,tex.width,tex.height), new Vector2(0.5f, 0.5f));
 			        spriteThumbnail.MakePixelPerfect();
 			        spriteThumbnail.depth = 2; // NGUIにするとカメラ画像が後ろに
 					spriteThumbnail.transform.SetLocalScaleXY(0.7692f,0.7692f);
