@@ -171,7 +171,7 @@ namespace Shop
 				else
 				{
 					// 画像が取れなかったので、警告を出して終了.
-					Debug.Log( "ネットワークエラー　：" + shopItemData.item_data.item_id + "_disp not found" ) ;
+					Debug.Log( "ネットワークエラー　：" + bundleName + " not found" ) ;
 				}
 			}
 		}
