@@ -132,6 +132,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ShopOpensWhenACategoryHasNothingOnSale()
+		{
+			using (var run = new GameRun())
+			{
+				run.LogIn();
+				run.Player.Server.Store.shop_avatar_items.RemoveAll(i => i.item_data != null && i.item_data.subcategory_id == "1101");
+				run.Do("scene Shop", "wait 3");
+				Assert.Contains("labelPrice2 [UILabel] \"640\"", run.Screen("Shop/panelBottom/dispAreaManager0"));
+				run.Do("call Shop/uIScrollItemCategory/BtnCategory1101 OnTouchEvent", "wait 1");
+				Assert.Contains("btn [CommonButton, UIPlaySound] (disabled)", run.Screen("Shop/uIScrollItemCategory/BtnCategory1101"));
+			}
+		}
+
+		[Fact]
 		public void CoinShopBuysWithCoins()
 		{
 			using (var run = Enter("CoinShop"))
@@ -153,6 +167,18 @@ namespace Tests
 				run.Do("scene RoomLayout", "wait 5", "call LoadingManager CloseTutorial", "tap SceneRoomLayout/footerView/_categoryScrollView/_scrollView/Category6", "wait 1", "tap " + table + "/button", "wait 1");
 				Assert.Contains("label [UILabel] \"0 / 1\"", run.Screen(table));
 				Assert.Contains("Interior_i000101", run.Screen("SceneRoomLayout/interiorRoot"));
+			}
+		}
+
+		[Fact]
+		public void CoinShopWithNoSeriesOnSaleStillTakesTaps()
+		{
+			using (var run = new GameRun())
+			{
+				run.LogIn();
+				run.Player.Server.Store.shop_series.Clear();
+				run.Do("scene CoinShop", "wait 3", "tap SceneCoinShop/headerSeriesButton", "wait 1");
+				Assert.Contains("headerLabel [UILabel] \"シリーズ選択\"", run.Screen("SceneCoinShop/root"));
 			}
 		}
 
