@@ -224,6 +224,7 @@ namespace Common
                         button.Sprite = spritePool[pastEventBundleName];
                         button.BundleName = pastEventBundleName;
                         button.State = state;
+                        _UpdateBadge_PastEvent(menuData);
                     });
                     break;
                 case CheckButtonResult.Remove:
