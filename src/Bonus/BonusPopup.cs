@@ -456,8 +456,9 @@ namespace Bonus
 					WWW www = new WWW(StaticManager.dlServerURL + "image/bonus/" + mandatoryDistDataList [count].filename);
 					using (www) {
 						yield return www;
-						Rect rec = new Rect (0, 0, www.texture.width, www.texture.height);
-						mandatoryTitleSprite.Add (Sprite.Create (www.texture, rec, Vector2.zero));
+						Texture2D tex = www.texture;
+						Rect rec = new Rect (0, 0, tex.width, tex.height);
+						mandatoryTitleSprite.Add (Sprite.Create (tex, rec, Vector2.zero));
 					}
 				}
 			}
@@ -514,8 +515,9 @@ namespace Bonus
 				WWW www = new WWW(StaticManager.dlServerURL + "image/bonus/bonus_title_" + loginStampData.login_stamp_id + ".png");
 				using (www) {
 					yield return www;
-					Rect rec = new Rect (0, 0, www.texture.width, www.texture.height);
-					loginStampPopupTitleSprite = Sprite.Create (www.texture, rec, Vector2.zero);
+					Texture2D tex = www.texture;
+					Rect rec = new Rect (0, 0, tex.width, tex.height);
+					loginStampPopupTitleSprite = Sprite.Create (tex, rec, Vector2.zero);
 				}
 			}
 
