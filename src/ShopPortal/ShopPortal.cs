@@ -193,7 +193,8 @@ namespace ShopPortal
 				}
 
 				// 画像を切り替える.
-				spriteGemBanner.sprite2D = Sprite.Create( www.texture, new Rect(0,0,www.texture.width,www.texture.height), new Vector2(0.5f,0.5f), 1, 1, SpriteMeshType.FullRect );
+				Texture2D tex = www.texture;
+				spriteGemBanner.sprite2D = Sprite.Create( tex, new Rect(0,0,tex.width,tex.height), new Vector2(0.5f,0.5f), 1, 1, SpriteMeshType.FullRect );
 				spriteGemBanner.MakePixelPerfect() ;
 
 				// デフォルトパックは表示を切る.
@@ -296,7 +297,8 @@ namespace ShopPortal
 				}
 
 				// 画像を切り替える.
-				spriteBanner.sprite2D = Sprite.Create( www.texture, new Rect(0,0,www.texture.width,www.texture.height), new Vector2(0.5f,0.5f), 1, 1, SpriteMeshType.FullRect );
+				Texture2D tex = www.texture;
+				spriteBanner.sprite2D = Sprite.Create( tex, new Rect(0,0,tex.width,tex.height), new Vector2(0.5f,0.5f), 1, 1, SpriteMeshType.FullRect );
 				spriteBanner.MakePixelPerfect() ;
 
 				// バナー表示.
