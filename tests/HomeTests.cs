@@ -104,6 +104,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BonusListsFailingCloseTheBonusOrGoOnToTheStamps()
+		{
+			using (var run = new GameRun("fail:login_stamp/get_list"))
+			{
+				run.LogIn();
+				Assert.DoesNotContain("BonusPopup(Clone)", run.Screen(Home));
+			}
+			using (var run = new GameRun("fail:mandatory_dist/get_list"))
+			{
+				run.LogIn();
+				Assert.Contains("textLabel [UILabel] \"まいにちスタンプ\"", run.Screen(Bonus + "/dailyPopup"));
+			}
+		}
+
+		[Fact]
 		public void FooterReachesEveryScene()
 		{
 			var map = new[]
@@ -220,6 +235,31 @@ namespace Tests
 				run.Do("tap " + RightTop + "/_runningEventCountButtonContainer/RunningEventCountButton(Clone)", "wait 2");
 				Assert.Equal("EventDig", run.Scene);
 				Assert.Equal("000001", StaticManager.eventDigId);
+			}
+		}
+
+		[Fact]
+		public void FirstRandomVisitWhoseOptionFailsEndsTheFade()
+		{
+			using (var run = new GameRun("fail:user_option_update/execute"))
+			{
+				run.LogIn();
+				Visit(run, 2);
+				run.Do(ClosePopup);
+				run.Do("wait 2");
+				Assert.Contains("[error_code=1]", run.Screen("Popup(Clone)"));
+				Assert.DoesNotContain("LoadingPanel", run.Screen("LoadingManager"));
+			}
+		}
+
+		[Fact]
+		public void EventBannerShowsItsBadgeOnTheFirstHome()
+		{
+			using (var run = new GameRun())
+			{
+				run.Player.Server.Store.event_progress.Find(p => p.user_id == 1001).score = 1000;
+				run.LogIn();
+				Assert.Contains("_badgeLabel [UILabel] \"3\"", run.Screen(Special + "/SpecialMenuButton_3_RunningEvent"));
 			}
 		}
 
