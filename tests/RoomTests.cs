@@ -141,6 +141,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AnAnimatedFloorItemFacingBackKeepsItsBackFramesAsItAnimates()
+		{
+			using (var run = new GameRun())
+			{
+				run.LogIn();
+				GameServer.Store store = run.Player.Server.Store;
+				store.room_items.Find(i => i.item_id == "050101").frame_count = 2;
+				store.RoomOf(1001).items.Find(i => i.item_id == "050101").direction = 2;
+				run.Do("tap " + Footer + "/MainButton0", "tap " + Footer + "/SubMenu0/SubButton0", "wait 5");
+				string frames = "";
+				for (int i = 0; i < 6; i++)
+				{
+					run.Do("wait 0.1");
+					frames += run.Screen("SceneRoom/rootInterior/Interior_050101");
+				}
+				Assert.Contains("sprite=1_0", frames);
+				Assert.DoesNotContain("sprite=0_", frames);
+			}
+		}
+
+		[Fact]
 		public void HideAndShowTheUiThenScreenshotSavesSharesAndPostsToNote()
 		{
 			using (var run = OwnRoom())
