@@ -145,6 +145,7 @@ namespace Tests
 				run.Do("call " + Footer + " OnClickComboLoadButton", "wait 1", "call " + Combo + " _OnClickButton", "call " + Combo + " _OnClickButton");
 				string list = run.Screen(Footer + "/_comboView");
 				Assert.Equal(2, list.Split('\n').Count(l => l.Contains("_dispSprite [UI2DSprite] sprite=(8x8)")));
+				Assert.DoesNotContain("LoadingRings", list);
 				Assert.Contains("_redFrameSprite", run.Screen(Combo));
 				run.Do("call " + Footer + "/_comboView _OnClickCloseButton", "call " + Footer + " OnClickComboDeleteButton", "wait 1",
 					"call " + Combo + " _OnClickButton", "call " + Combo + " _OnClickButton");
