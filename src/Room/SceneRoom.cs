@@ -124,6 +124,8 @@ namespace Room
             // 複数回数呼ばれると、例外はでないがエラーが出るかもしれないので呼んだ回数分だけ呼ばれる保障はない
             // タイトルからダンス画面に飛んだ際にエラーが出るのはダサいので出さないように対応した
             _UnregisterInputManagerEvents();
+            if (Common.Purchase.CurrencyBar.SharedInstance != null)
+                Common.Purchase.CurrencyBar.SharedInstance.DidBuyGem -= _CurrencyBar_DidBuyGem;
 
             D.Log80("部屋後始末おわり");
         }
@@ -1078,6 +1080,12 @@ namespace Room
 
         #region _Start Method
 
+        private void _CurrencyBar_DidBuyGem(bool bSuccess)
+        {
+            if (bSuccess)
+                _ui.menuManager.UpdateBatch();
+        }
+
         private void _Start()
         {
             _Debug_AddTime("_Start()");
@@ -1099,11 +1107,7 @@ namespace Room
             Common.Purchase.CurrencyBar.SharedInstance.ViewMode = Common.Purchase.BarViewMode.Hide;
             Common.Purchase.CurrencyBar.SharedInstance.AnchorType = Common.Purchase.BarViewAnchorType.RightTop;
             Common.Purchase.CurrencyBar.SharedInstance.SetEnabledButtonEvent += (bActive) => { _IsAllowClick = bActive; };
-            Common.Purchase.CurrencyBar.SharedInstance.DidBuyGem += (bSuccess) =>
-            {
-                if (bSuccess)
-                    _ui.menuManager.UpdateBatch();
-            };
+            Common.Purchase.CurrencyBar.SharedInstance.DidBuyGem += _CurrencyBar_DidBuyGem;
 
             _OnUpdate = _OnUpdateInitializing;
 
