@@ -162,6 +162,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheBathMotionFacingSideDrawsWithoutItsFrontOnlyProp()
+		{
+			using (var run = OwnRoom())
+			{
+				run.Do("call " + Avatar + " MotionChange 96 2", "wait 1");
+				Assert.DoesNotContain("Exception", run.Output.ToString());
+			}
+		}
+
+		[Fact]
 		public void HideAndShowTheUiThenScreenshotSavesSharesAndPostsToNote()
 		{
 			using (var run = OwnRoom())
