@@ -15,9 +15,9 @@ namespace Tests
 	{
 		const string Top = "Note_Panel_Object/View_Note_Top_Self(Clone)/", Detail = "Note_Panel_Object/View_Note_Detail(Clone)/";
 
-		static GameRun Open(INoteParam param, bool friendBirthday = false, Action<Store> setup = null)
+		static GameRun Open(INoteParam param, bool friendBirthday = false, Action<Store> setup = null, string serverMode = "")
 		{
-			var run = new GameRun();
+			var run = new GameRun(serverMode);
 			run.LogIn();
 			Store store = run.Player.Server.Store;
 			if (friendBirthday)
@@ -355,6 +355,36 @@ namespace Tests
 				NoteRecord note = run.Player.Server.Store.notes.Last();
 				Assert.Equal(new object[] { "コーデです", 2 }, new object[] { note.note_description, note.category_id });
 				Assert.EndsWith("note/" + note.note_id + ".png", note.attached_image_url);
+			}
+		}
+
+		[Fact]
+		public void FailedCategoryListStillFadesTheScreenIn()
+		{
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline), false, null, "fail:note/get_category_list"))
+			{
+				Assert.Contains("エラーが発生しました。", run.Screen(PanelPopup));
+				Do(run, Ok.Replace("Popup(Clone)", PanelPopup), "wait 2");
+				Assert.DoesNotContain("LoadingPanel", run.Screen("LoadingManager"));
+			}
+		}
+
+		[Fact]
+		public void FailedAgreeCanBeTriedAgain()
+		{
+			const string Sakura = Top + "NoteTable/ListItem_Note_Normal_Other(Clone)/", InDetail = Detail + "DetailTable/ListItem_Note_Normal_Other(Clone)/";
+			using (var run = Open(new NoteParamUser(0, NoteTabType.Timeline), true))
+			{
+				run.Player.Server.Mode = "fail:note_agree_add/execute";
+				Do(run, "tap " + Sakura + "AgreeIcon", "wait 2", Ok.Replace("Popup(Clone)", PanelPopup));
+				run.Player.Server.Mode = "";
+				Do(run, "tap " + Sakura + "AgreeIcon", "wait 2");
+				Assert.Contains("共感(1)", run.Screen(Sakura + "AgreeLabel"));
+				run.Player.Server.Mode = "fail:note_agree_cancel/execute";
+				Do(run, "tap " + Sakura + "CommentIcon", "wait 2", "tap " + InDetail + "AgreeIcon", "wait 2", Ok.Replace("Popup(Clone)", PanelPopup));
+				run.Player.Server.Mode = "";
+				Do(run, "tap " + InDetail + "AgreeIcon", "wait 2");
+				Assert.Contains("共感(0)", run.Screen(InDetail + "AgreeLabel"));
 			}
 		}
 	}
