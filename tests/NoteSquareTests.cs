@@ -13,10 +13,11 @@ namespace Tests
 		const string Pop = C + "/popupPanel/Popup(Clone)", Ok = "call " + Pop + " OnFinishedFade|call " + Pop + " UIButton_OnClickOk|call " + Pop + " OnFinishedFade";
 		const string Pancake = C + "/newNoteListWidget/listGrid/NoteHeading[3]";     // あおい's note with an NPC's comment
 
-		static GameRun Open(int sub = 0)
+		static GameRun Open(int sub = 0, System.Action<GameServer.Store> setup = null, string serverMode = "")
 		{
-			var run = new GameRun();
+			var run = new GameRun(serverMode);
 			run.LogIn();
+			if (setup != null) setup(run.Player.Server.Store);
 			Do(run, "tap " + Footer + "/MainButton2", "tap " + Footer + "/SubMenu2/SubButton" + sub, "wait 6");
 			return run;
 		}
@@ -181,6 +182,30 @@ namespace Tests
 				Assert.DoesNotContain("listPanel", run.Screen(C));
 				Do(run, "call " + C + " HeaderExitButtonOnClick", "wait 3");
 				Assert.Equal("Home", run.Scene);
+			}
+		}
+
+		[Fact]
+		public void FullPagesShowNoEmptyNextPage()
+		{
+			using (var run = Open(0, store => store.notes.RemoveAll(n => n.category_id == 1 && int.Parse(n.note_description.Substring(3)) <= 5)))
+			{
+				Do(run, "call " + C + "/categoryGrid/category[0] viewButtonOnClick", "wait 2");
+				Assert.Contains("\"1/1\"", run.Screen(C + "/listPageLabel"));
+				Assert.DoesNotContain("rightPageButton", run.Screen(C));
+				Do(run, "type " + C + "/listSearchInput 見つからない言葉", "wait 2");
+				Assert.Contains("\"1/1\"", run.Screen(C + "/listPageLabel"));
+			}
+		}
+
+		[Fact]
+		public void FailedCategoryListStillFadesTheScreenIn()
+		{
+			using (var run = Open(0, null, "fail:note/get_category_list"))
+			{
+				Assert.Contains("エラーが発生しました。", run.Screen(Pop));
+				Assert.DoesNotContain("LoadingPanel", run.Screen("LoadingManager"));
+				Assert.DoesNotContain("loadingPanel", run.Screen(C));
 			}
 		}
 	}
