@@ -185,6 +185,10 @@ namespace Option
         /// </summary>
         private void CreateList()
         {
+            if (this.m_res == null)
+            {
+                return;
+            }
             // 子要素を破棄.
             this.table.gameObject.DestroyChildren();
 
