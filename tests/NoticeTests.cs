@@ -68,6 +68,43 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void HomePopupSeenTodayIsOnlySkipped()
+		{
+			using (var run = Open())
+			{
+				long now = System.DateTimeOffset.Now.ToUnixTimeSeconds();
+				PlayerPrefs.SetString("NoticeShowData", "0000001:4102444800,0," + now + "/");
+				run.Do("call NoticeControlScript RequestInfoGetPopupList", "wait 1", "call Notice(Clone) OnClickExit", "wait 1");
+				Assert.Equal(0, run.Count("Notice(Clone)"));
+				Assert.Contains("0000001:4102444800,0,", PlayerPrefs.GetString("NoticeShowData"));
+			}
+		}
+
+		[Fact]
+		public void ListErrorIsShownAndFreesTheScreen()
+		{
+			using (var run = new GameRun("fail:info/get_list"))
+			{
+				run.LogIn();
+				run.Do("scene Notice", "wait 2");
+				Assert.Contains("エラーが発生しました。", run.Screen("Popup(Clone)"));
+				Assert.DoesNotContain("LoadingPanel", run.Screen("NoticeControlScript"));
+			}
+		}
+
+		[Fact]
+		public void OpenErrorIsShownAndFreesTheScreen()
+		{
+			using (var run = new GameRun("fail:info/get"))
+			{
+				run.LogIn();
+				run.Do("scene Notice", "wait 2", "call " + Grid + "/Notice0 OnClickOpenButton", "wait 1");
+				Assert.Contains("エラーが発生しました。", run.Screen("Popup(Clone)"));
+				Assert.DoesNotContain("LoadingPanel", run.Screen("NoticeControlScript"));
+			}
+		}
+
 		static int Count(string text, string part)
 		{
 			return text.Split(new[] { part }, System.StringSplitOptions.None).Length - 1;
