@@ -72,6 +72,33 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RandomVisitRejectedUpdateIsShownAndUndone()
+		{
+			using (var run = new GameRun("fail:user_option_update/execute"))
+			{
+				run.LogIn();
+				run.Do("scene Option", "wait 2", "tap " + R + "MenuWidget/RandomVisitButton", "wait 2");
+				const string W = R + "View_Option_RandomVisit(Clone)/RandomWidget";
+				run.Do("tap " + W + "/Same/OnToggle", "wait 1");
+				Assert.Contains("エラーが発生しました。", run.Screen("Popup(Clone)"));
+				Assert.Contains("Same\n    OnToggle [UIToggle] (off)", run.Screen(W).Replace("\r", ""));
+			}
+		}
+
+		[Fact]
+		public void PassbookGemTabBeforeHistoryArrives()
+		{
+			using (var run = new GameRun())
+			{
+				run.LogIn();
+				const string V = R + "View_Option_PassbookGem(Clone)";
+				run.Do("scene Option", "wait 2", "tap " + R + "MenuWidget/PassbookGemButton", "tap " + V + "/Tab/Use", "wait 2");
+				Assert.DoesNotContain("NullReferenceException", run.Output.ToString());
+				Assert.Contains("nameLabel [UILabel] \"ジェム100個\"", run.Screen(V + "/table"));
+			}
+		}
+
+		[Fact]
 		public void StepCounterOffOnAndDeviceCheck()
 		{
 			using (var run = Open("StepCount"))
