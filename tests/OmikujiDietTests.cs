@@ -54,6 +54,18 @@ namespace Tests
 		}
 	
 		[Fact]
+		public void OmikujiDrawFailureShowsTheMessageAndKeepsTheButton()
+		{
+			using (var run = Open("Omikuji"))
+			{
+				run.Player.Server.Mode = "fail:omikuji_draw/execute";
+				run.Do("call Screen_Omikuji OnClickOmikuji", "wait 5");
+				Assert.Contains("エラーが発生しました。", run.Screen("Popup(Clone)"));
+				Assert.Contains("OmikujiButton [UIButton]\n", run.Screen("Screen_Omikuji").Replace("\r", ""));
+			}
+		}
+
+		[Fact]
 		public void DietSearchAddsToMemosWithCoinsAndBack()
 		{
 			using (var run = Open("Diet"))
