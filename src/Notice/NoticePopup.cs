@@ -434,9 +434,10 @@ namespace Notice {
                                 using (WWW www = new WWW( StaticManager.dlServerURL + "image/info/" + data[i].description )) {
                                     yield return www;
                                     if (www.error == null) {
-                                        spriteRect.width = www.texture.width;
-                                        spriteRect.height = www.texture.height;
-                                        noticeSprite[i] = Sprite.Create(www.texture, spriteRect, new Vector2(0, 0));
+                                        Texture2D tex = www.texture;
+                                        spriteRect.width = tex.width;
+                                        spriteRect.height = tex.height;
+                                        noticeSprite[i] = Sprite.Create(tex, spriteRect, new Vector2(0, 0));
                                     } else {
                                         this.errorTips.SetActive(true);
                                     }
@@ -457,9 +458,10 @@ namespace Notice {
                             using (WWW www = new WWW( StaticManager.dlServerURL + "image/info/" + data[i].description )) {
                                 yield return www;
                                 if (www.error == null) {
-                                    spriteRect.width = www.texture.width;
-                                    spriteRect.height = www.texture.height;
-                                    noticeSprite[i] = Sprite.Create(www.texture, spriteRect, new Vector2(0, 0));
+                                    Texture2D tex = www.texture;
+                                    spriteRect.width = tex.width;
+                                    spriteRect.height = tex.height;
+                                    noticeSprite[i] = Sprite.Create(tex, spriteRect, new Vector2(0, 0));
                                 } else {
                                     this.errorTips.SetActive(true);
                                 }
