@@ -123,6 +123,40 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TalkFriendsPastTheFirstPageAllShow()
+		{
+			using (GameRun run = OpenTalk())
+			{
+				Store store = run.Player.Server.Store;
+				for (int i = 0; i < 120; i++)
+				{
+					store.users.Add(new User { user_id = 6000 + i, name = "F" + i, profile = new Data.UserData() });
+					store.friends.Add(new PairRecord { user_id = 6000 + i, target_user_id = 1001, created = 1600000000 - (uint)i });
+				}
+				run.Do("call " + Talk + " ListTabFriend", "wait 3");
+				string grid = run.Screen(Talk + "/talkFriendGrid");
+				Assert.Contains("TalkFriend100", grid);
+				Assert.Contains("\"F119\"", grid);
+			}
+		}
+
+		[Fact]
+		public void TalkStampListAndCommentEditLeaveTheScreenFree()
+		{
+			using (GameRun run = OpenTalk())
+			{
+				Store store = run.Player.Server.Store;
+				run.Do("call " + Talk + "/talkHistoryGrid/TalkHistory0 TalkButtonOnClick", "wait 3", "call " + Talk + " RequestItemStampGetList", "wait 2");
+				Assert.DoesNotContain("loadingPanel", run.Screen(Talk));
+				run.Do("type " + Talk + "/sendCommentInput またね", "wait 3",
+					"call " + Talk + "/talkUIScrollView/TalkDragScrollViewObject/TalkComment0 MyTalkBaloonOnClick", "call " + Talk + " PostTalkCommentUpdateExecute", "wait 2");
+				Assert.DoesNotContain("loadingPanel", run.Screen(Talk));
+				run.Do("call " + Talk + " StampClick03", "wait 3");
+				Assert.Equal(1u, store.talk_messages.Last().stamp_flag);
+			}
+		}
+
+		[Fact]
 		public void TalkOpensFromListAndProfileAndSends()
 		{
 			using (GameRun run = OpenTalk())
