@@ -149,6 +149,31 @@ namespace Tests
 		}
 
 		[Fact]
+		public void OwnEditFailuresKeepEditsUnsavedAndShowTheError()
+		{
+			const string Edit = Sakura + "/PanelEdit(Clone)";
+			using (var run = Open(1001))
+			{
+				User me = run.Player.Server.Store.users.Find(u => u.user_id == 1001);
+				me.profile.birth_month = 4;
+				me.profile.birth_day = 10;
+				run.Player.Server.Mode = "fail:user_profile_update/execute";
+				run.Do("call " + Sakura + " OnClickBtn3", "wait 1", "type " + Edit + "/uiInputIntroduction よろしく", "call " + Edit + " ChangeIntroductionValue",
+					"call " + Edit + " OnClickSaveProfile", "wait 1");
+				Assert.Contains("labelAgeOpen [UILabel] \"全体に公開\"", run.Screen(Edit));   // never set: sent as public
+				Assert.Contains("エラーが発生しました。", run.Screen(Edit + "/Popup(Clone)"));
+				run.Do(Ok.Select(line => line.Replace("Popup(Clone)", Edit + "/Popup(Clone)")).ToArray());
+				run.Do("call " + Edit + " Close", "wait 1");
+				Assert.Contains("変更内容が保存されていません。", run.Screen("Popup(Clone)"));
+				run.Do(Ok);
+				run.Player.Server.Mode = "fail:user/get";
+				run.Do("call " + Sakura + " OnClickBtn3", "wait 1");
+				Assert.Contains("[error_code=1]", run.Screen("Popup(Clone)"));
+				Assert.DoesNotContain("Exception", run.Output.ToString());
+			}
+		}
+
+		[Fact]
 		public void RobotOwnerEditsOthersReport()
 		{
 			const string Robo = "ProfileRobo(Clone)", Edit = Robo + "/PanelEdit(Clone)";
