@@ -406,9 +406,10 @@ namespace Profile
                 }
 
                 //NGUIのSprite特有の上下がくっつくバグ対策
-                var rect = new Rect(32, 0, www.texture.width - 32, www.texture.height);
+                Texture2D tex = www.texture;
+                var rect = new Rect(32, 0, tex.width - 32, tex.height);
 
-                spriteThumbnail.sprite2D = Sprite.Create(www.texture, rect, new Vector2(0.5f, 0.5f));
+                spriteThumbnail.sprite2D = Sprite.Create(tex, rect, new Vector2(0.5f, 0.5f));
                 spriteThumbnail.MakePixelPerfect();
                 spriteThumbnail.depth = 1;
                 spriteThumbnail.transform.SetLocalScaleXY(1.25f, 1.25f);
