@@ -1973,7 +1973,8 @@ namespace Regist
         using(www){
           yield return www;
           if (www.error == null) {
-            userImageSpriteList[i].sprite2D = Sprite.Create(www.texture, new Rect(0f,0f,www.texture.width,www.texture.height), new Vector2(0.5f,0.5f), 1f, 1, SpriteMeshType.FullRect);
+            Texture2D tex = www.texture;
+            userImageSpriteList[i].sprite2D = Sprite.Create(tex, new Rect(0f,0f,tex.width,tex.height), new Vector2(0.5f,0.5f), 1f, 1, SpriteMeshType.FullRect);
             userImageSpriteList[i].transform.parent.gameObject.SetActive(true);
           }else{
             Debug.Log("Error");
