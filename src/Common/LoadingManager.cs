@@ -167,7 +167,7 @@ namespace Common
 		public void CloseTutorial()
 		{
 			DisableCollider();
-			_spriteTutorial.sprite2D = (Sprite)null;
+			_spriteTutorial.sprite2D = null;
 			if (_tutorialSprite != null) { Destroy(_tutorialSprite.texture); Destroy(_tutorialSprite); _tutorialSprite = null; }
 			_tutorial.SetActive(false);
 			if (_OnFinish != null) {
