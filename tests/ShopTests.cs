@@ -13,10 +13,11 @@ namespace Tests
 	/// </summary>
 	public class ShopTests
 	{
-		static GameRun Enter(string scene)
+		static GameRun Enter(string scene, System.Action<GameServer.Store> setup = null)
 		{
 			var run = new GameRun();
 			run.LogIn();
+			if (setup != null) setup(run.Player.Server.Store);
 			run.Do("scene " + scene, "wait 3");
 			return run;
 		}
@@ -134,11 +135,8 @@ namespace Tests
 		[Fact]
 		public void ShopOpensWhenACategoryHasNothingOnSale()
 		{
-			using (var run = new GameRun())
+			using (var run = Enter("Shop", store => store.shop_avatar_items.RemoveAll(i => i.item_data != null && i.item_data.subcategory_id == "1101")))
 			{
-				run.LogIn();
-				run.Player.Server.Store.shop_avatar_items.RemoveAll(i => i.item_data != null && i.item_data.subcategory_id == "1101");
-				run.Do("scene Shop", "wait 3");
 				Assert.Contains("labelPrice2 [UILabel] \"640\"", run.Screen("Shop/panelBottom/dispAreaManager0"));
 				run.Do("call Shop/uIScrollItemCategory/BtnCategory1101 OnTouchEvent", "wait 1");
 				Assert.Contains("btn [CommonButton, UIPlaySound] (disabled)", run.Screen("Shop/uIScrollItemCategory/BtnCategory1101"));
@@ -173,11 +171,9 @@ namespace Tests
 		[Fact]
 		public void CoinShopWithNoSeriesOnSaleStillTakesTaps()
 		{
-			using (var run = new GameRun())
+			using (var run = Enter("CoinShop", store => store.shop_series.Clear()))
 			{
-				run.LogIn();
-				run.Player.Server.Store.shop_series.Clear();
-				run.Do("scene CoinShop", "wait 3", "tap SceneCoinShop/headerSeriesButton", "wait 1");
+				run.Do("tap SceneCoinShop/headerSeriesButton", "wait 1");
 				Assert.Contains("headerLabel [UILabel] \"シリーズ選択\"", run.Screen("SceneCoinShop/root"));
 			}
 		}
