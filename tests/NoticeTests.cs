@@ -49,6 +49,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void MoreThanAHundredNoticesAllList()
+		{
+			using (var run = new GameRun())
+			{
+				run.LogIn();
+				Data.InfoData first = run.Player.Server.Store.infos[0];
+				for (int i = 0; i < 100; i++)
+					run.Player.Server.Store.infos.Add(new Data.InfoData { info_id = "1" + i.ToString("000000"), category_id = first.category_id, category_name = first.category_name, title = "お知らせ" + i, start_date = first.start_date, end_date = first.end_date });
+				run.Do("scene Notice", "wait 2");
+				Assert.Contains("Notice102 [NoticeScript]", run.Screen(Grid));
+				Assert.DoesNotContain("LoadingPanel", run.Screen("NoticeControlScript"));
+			}
+		}
+
+		[Fact]
 		public void HomePopupNeverShowAgainAndVisit()
 		{
 			using (var run = Open())

@@ -62,7 +62,7 @@ namespace Notice
 			noticeButton.pressed = Color.white;
 			maintenanceButton.pressed = Color.white;
 			ListNew();
-			ReceiptMaker();
+			ReceiptMaker(receiptMakeNum);
 			RequestInfoGetList();
 		}
 
@@ -79,9 +79,9 @@ namespace Notice
 		}
 
 		//리스트 생성
-		public void ReceiptMaker()
+		public void ReceiptMaker(int needNum)
 		{
-			if(receiptCount.noticeContainer < receiptMakeNum)
+			while(receiptCount.noticeContainer < needNum)
 			{
 				for(int i = receiptCount.noticeContainer; i < receiptCount.noticeContainer+receiptMakeNum; i++)
 				{
@@ -140,6 +140,7 @@ namespace Notice
 				NoticeReadDictionaryLoad();
 				
 				infoList = response.info_list;
+				ReceiptMaker(infoList.Length);
 				
 				// 도감 숫자만큼 반복
 				for(int i = 0; i < response.info_list.Length; i++)

@@ -17,12 +17,10 @@ namespace GameServer
 
 	public partial class Server
 	{
-		const int INFO_LIST_MAX = 100;
-
 		void AddNoticeRoutes()
 		{
 			On<InfoGetListSend>("info/get_list", (context, send) =>
-				new InfoGetListReceive { info_list = RunningInfos().Take(INFO_LIST_MAX).ToArray() });
+				new InfoGetListReceive { info_list = RunningInfos().ToArray() });
 
 			On<InfoGetPopupListSend>("info/get_popup_list", (context, send) =>
 				new InfoGetPopupListReceive { info_list = RunningInfos().Where(i => Store.popup_info_ids.Contains(i.info_id)).ToArray() });
