@@ -282,8 +282,10 @@ namespace Tests
 				Assert.Equal(new object[] { DateTime.Today.ToString("yyyyMMdd"), 4 }, new object[] { note.omikuji_date_id, note.omikuji_result_id });
 				Do(run, "tap " + Posted + "SNS", "wait 3");
 				Assert.Contains("画像をSNSへ投稿しますか？", run.Screen("Popup(Clone)"));
-				Do(run, Ok, "wait 2");
-				Assert.EndsWith(".png", SocialConnector.SocialConnector.LastImagePath);
+				Do(run, "wait 25", Ok, "wait 2");   // the screenshot stays while the question is open
+				Assert.True(System.IO.File.Exists(SocialConnector.SocialConnector.LastImagePath));
+				Do(run, "wait 20");
+				Assert.False(System.IO.File.Exists(SocialConnector.SocialConnector.LastImagePath));
 				Do(run, "tap " + Top + "TopExitButton", "wait 3");
 				Assert.Equal("Garden", run.Scene);     // the Omikuji was opened from the Garden
 			}

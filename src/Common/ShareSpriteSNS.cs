@@ -36,7 +36,9 @@ namespace Common
 			{
 				SNSPostExecute(postType);
 				SocialConnector.SocialConnector.Share(shareText, string.Empty, filePath);
+				DelayDestroyTempFile();
 			};
+			popup.OnClickCancel += DelayDestroyTempFile;
 		}
 
 		public void Exec(Texture2D tex, string shareText, string popupText, int postType, Transform popParent = null)
@@ -57,8 +59,11 @@ namespace Common
 			Exec(texPath, shareText, popupText, postType, popParent);
 
 			m_tmpFilePathList.Add(texPath);
+		}
 
-			// 20秒たったら削除する
+		// ポップアップを閉じてから20秒たったら削除する
+		void DelayDestroyTempFile()
+		{
 			CancelInvoke("DestroyTempFile");
 			Invoke("DestroyTempFile", 20);
 		}
