@@ -57,7 +57,7 @@ namespace ScrollListItem
         public void RepositionTable()
         {
             SetHeight();
-            ResetTable();
+            StartCoroutine(TableWait());
         }
 
 
