@@ -2027,6 +2027,8 @@ namespace Note {
         // タイムラインデータを受け取り、Noteをセッティングする
         private void TimelineSet(Data.TimelineData[] responceTimelineList, uint responceTimelineCount, int newBirthdayCount) {
             int timelineRecord = timelineList.Count;
+            // 23, 26 と知らない種類には使うノートがないので除く
+            responceTimelineList = System.Array.FindAll(responceTimelineList, timeline => timeline.timeline_type >= 21 && timeline.timeline_type <= 28 && timeline.timeline_type != 23 && timeline.timeline_type != 26);
 
             int requestTimelineCount = responceTimelineList.Length;
             List<Data.UserData> timelineUserList = new List<Data.UserData>();
