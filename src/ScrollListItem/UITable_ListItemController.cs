@@ -56,8 +56,7 @@ namespace ScrollListItem
 
         public void RepositionTable()
         {
-            SetHeight();
-            StartCoroutine(TableWait());
+            RePosition();
         }
 
 
